@@ -1,0 +1,10 @@
+using System;
+
+namespace gs.events {
+	public interface ServerEvents {
+		/// <summary>
+		/// Handlers receive a GSServerEvent.
+		/// </summary>
+		event EventHandler<GSServerEvent> OnEvent;
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Kitty.DataModel
+{
+    public interface IModelChangeable
+    {
+        /// <summary>
+        /// Raised whenever the model changes, so views can redraw.
+        /// </summary>
+        event EventHandler ModelChanged;
+    }
+}

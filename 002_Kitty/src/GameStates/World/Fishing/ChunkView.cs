@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using Kitty.DataModel.Fishing;
+using gs;
+using gs.log;
+using UnityEngine;
+
+namespace Kitty.GameStates.World.Fishing
+{
+	/// <summary>
+	/// Builds one section of the pond from its definition. Saved state decides which objects come
+	/// back.
+	/// </summary>
+	public class ChunkView : MonoBehaviour
+	{
+		private static readonly gs.log.Logger logger = LoggerFactory.GetLogger<ChunkView>();
+
+		private int index;
+
+		private List<ChunkObjectView> chunkObjects = new List<ChunkObjectView>();
+
+		public List<ChunkObjectView> ChunksObjects
+		{
+			get
+			{
+				return chunkObjects;
+			}
+		}
+
+		public void Init(FishingRoot root, ChunkDef chunkDef, ChunkModel chunkModel, int index, Vector3 spawnPoint)
+		{
+			this.index = index;
+			transform.position = spawnPoint;
+			IDictionary<string, CatchableDef> catchables = chunkDef.Catchables;
+			// Caught or removed catchables are skipped so they do not appear again. Revealed ones
+			// keep their fish id.
+			foreach (string item in catchables.Keys)
+			{
+				if (chunkModel.CaughtCatchables.Contains(item) || chunkModel.RemovedCatchables.Contains(item))
+				{
+					continue;
+				}
+				CatchableVO catchableVO = new CatchableVO();
+				string value;
+				if (chunkModel.RevealedCatchables.TryGetValue(item, out value))
+				{
+					catchableVO.FishId = value;
+				}
+				GameObject gameObject;
+				if (Core.AssetManager.AssetManager.Instance.TryInstantiate<GameObject>(catchables[item].AssetId, out gameObject))
+				{
+					CatchableView component = gameObject.GetComponent<CatchableView>();
+					if (component != null)
+					{
+						component.gameObject.SetActive(true);
+						component.transform.SetParent(transform, false);
+						component.Init(index, item, new Action<string>(this.RemoveChunkObject), catchableVO, catchables[item]);
+						chunkObjects.Add(component);
+						continue;
+					}
+				}
+				// Reached only when instantiation fails or the prefab has no CatchableView.
+				logger.Error("Failed to load catchable asset with ID {0}", catchables[item].AssetId);
+			}
+			foreach (KeyValuePair<string, ObstacleDef> obstacle in chunkDef.Obstacles)
+			{
+				if (chunkModel.DestroyedDebris.Contains(obstacle.Key))
+				{
+					continue;
+				}
+				GameObject gameObject2;
+				if (Core.AssetManager.AssetManager.Instance.TryInstantiate<GameObject>(obstacle.Value.AssetId, out gameObject2))
+				{
+					ObstacleView component2 = gameObject2.GetComponent<ObstacleView>();
+					if (component2 != null)
+					{
+						component2.gameObject.SetActive(true);
+						component2.transform.SetParent(transform, false);
+						component2.Init(index, obstacle.Key, new Action<string>(this.RemoveChunkObject), obstacle.Value);
+						chunkObjects.Add(component2);
+						continue;
+					}
+				}
+				logger.Error("Failed to load catchable asset with ID {0}", obstacle.Value.AssetId);
+			}
+		}
+
+		public void Dispose()
+		{
+			foreach (ChunkObjectView chunkObject in chunkObjects)
+			{
+				chunkObject.Dispose();
+			}
+			chunkObjects.Clear();
+			chunkObjects = null;
+		}
+
+		/// <summary>
+		/// Called when earlier chunks are removed, so the indices the objects pass to the
+		/// controller still match fishingModel.Chunks.
+		/// </summary>
+		public void UpdateChunkIndex(int newIndex)
+		{
+			index = newIndex;
+			foreach (ChunkObjectView chunkObject in chunkObjects)
+			{
+				chunkObject.ChunkIndex = index;
+			}
+		}
+
+		/// <summary>
+		/// Guids are unique within a chunk, so the loop stops at the first match.
+		/// </summary>
+		private void RemoveChunkObject(string guid)
+		{
+			for (int i = 0; i < chunkObjects.Count; i++)
+			{
+				if (chunkObjects[i].Guid == guid)
+				{
+					chunkObjects[i].Dispose();
+					Destroy(chunkObjects[i].gameObject);
+					chunkObjects.RemoveAt(i);
+					break;
+				}
+			}
+		}
+	}
+}
