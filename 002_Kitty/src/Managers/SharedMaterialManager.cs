@@ -64,7 +64,7 @@ namespace Kitty.Managers
 		#endregion
 
 		#region Private members
-		private static Logger logger = LoggerFactory.GetLogger<DefaultLogger> ();
+		private static Logger logger = LoggerFactory.GetLogger<Utils.DefaultLogger> ();
 
 		private static Dictionary<string, SharedMaterialItem> materialMap 
 			= new Dictionary<string, SharedMaterialItem> ();

@@ -62,8 +62,10 @@ namespace Kitty.Timing
 			if (restart)
 			{
 				// Only a restart resets the start time and clears completion; otherwise a paused
-				// timer resumes where it stopped.
+				// timer resumes where it stopped. A paused timer's pause time is reset too, so the
+				// unpause below adds no paused span.
 				StartTs = ServerTimestampManager.NowTimestampMS;
+				if (Paused) PausedTs = StartTs;
 				IsComplete = false;
 			}
 

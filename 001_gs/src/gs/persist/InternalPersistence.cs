@@ -7,7 +7,7 @@ namespace gs.persist
 	/// Combines the three persistence contracts and adds handle-level Unregister and Store.
 	/// </summary>
 	public interface InternalPersistence : Persistence, MandatoryPersistence, DeviceOnlyPersistence {
-		void Unregister(Handle handle);
-		void Store(Handle handle, IDictionary<string, Object> data, Action<Boolean> callback);
+		void Unregister(PersistenceHandle handle);
+		void Store(PersistenceHandle handle, IDictionary<string, Object> data, Action<Boolean> callback);
 	}
 }

@@ -1,0 +1,4 @@
+namespace Unity.IO.Compression {
+    internal class InputBuffer {
+    }
+}

@@ -1,0 +1,4 @@
+namespace gs {
+	public interface SyncOpServices {
+	}
+}

@@ -1,0 +1,4 @@
+namespace gs.data.jxform.msgpack {
+	public interface Fingerprint : gs.data.rabinfingerprint.fingerprint.Fingerprint<long> {
+	}
+}

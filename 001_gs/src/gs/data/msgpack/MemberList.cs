@@ -1,0 +1,4 @@
+namespace gs.data.msgpack {
+	public class MemberList {
+	}
+}

@@ -1,0 +1,4 @@
+namespace gs.net {
+	public class NetworkRequest {
+	}
+}

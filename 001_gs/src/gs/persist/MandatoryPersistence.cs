@@ -1,0 +1,7 @@
+namespace gs.persist {
+	public interface MandatoryPersistence {
+	}
+
+	public interface DeviceOnlyPersistence {
+	}
+}

@@ -1,0 +1,7 @@
+namespace Core
+{
+	public interface IEventHandler
+	{
+		void HandleEvent(string eventType, object eventData);
+	}
+}

@@ -1,0 +1,12 @@
+namespace Kitty.Social.World
+{
+	/// <summary>
+	/// The "error" codes of world-state replies; the server stand-in sends the same ints.
+	/// </summary>
+	public enum WorldUserStateErrors
+	{
+		NONE = 0,
+		INVALID_USER = 1,
+		INVALID_STATE = 2
+	}
+}
