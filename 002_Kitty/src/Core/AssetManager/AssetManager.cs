@@ -54,7 +54,7 @@ namespace Core.AssetManager
         private static readonly gs.log.Logger logger = gs.LoggerFactory.GetLogger<AssetManager>();
 
         private readonly BaseRemoteAssetLoader loader;
-        private AssetManifestVO manifest = new AssetManifestVO();
+        private readonly AssetManifestVO manifest = new AssetManifestVO();
         private readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         private readonly Dictionary<string, Object> blankAssets = new Dictionary<string, Object>();
         private readonly Dictionary<int, List<string>> loads = new Dictionary<int, List<string>>();
@@ -147,7 +147,7 @@ namespace Core.AssetManager
                 if (error != null)
                 {
                     loads.Remove(proxy.LoadId);
-                    logger.Error("Loading assets [{0}] failed: {1}", string.Join(", ", ids), error);
+                    logger.Error("Loading {0} failed: {1}", ids.Count == 1 ? "asset '" + ids[0] + "'" : ids.Count + " assets", error);
                     if (onError != null)
                     {
                         onError(new AssetLoadError(error));
