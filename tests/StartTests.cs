@@ -40,7 +40,7 @@ namespace Kitty.Tests
 			string log = Output.Of(Game.Boot);
 			Assert.IsType<LandingState>(KittyGameStateController.Instance.CurrentState);
 			Assert.True(Data.Get<bool>(KittyDataManager.Config0, "globals.localization-enabled"));
-			Assert.Equal(1000L, Data.Get<long>(KittyDataManager.State0, "account.coins"));
+			Assert.Equal(1000L, Data.Get<long>(KittyDataManager.State0, "account.currencies.soft"));
 			Assert.True(((GameServicesClient)GS.Api).IsConnected);
 			Assert.Equal(1, PlayerModel.Instance.Level);
 			Assert.True(KittyLocalizationManager.Instance.Loaded);
@@ -59,7 +59,7 @@ namespace Kitty.Tests
 			Assert.Equal(JSON.Stringify(server.Store["config"]), JSON.Stringify(KittyDataManager.Config));
 			// A new player starts from the bundled files.
 			Assert.Equal(JSON.Stringify(KittyDataManager.Config0), JSON.Stringify(KittyDataManager.Config));
-			foreach (string path in new[] { "account.coins", "account.gems", "inventory" })
+			foreach (string path in new[] { "account.currencies.soft", "account.currencies.premium", "inventory" })
 			{
 				Assert.Equal(JSON.Stringify(Data.Get<object>(KittyDataManager.State0, path)), JSON.Stringify(Data.Get<object>(KittyDataManager.State, path)));
 				Assert.Equal(JSON.Stringify(Data.Get<object>(stored, path)), JSON.Stringify(Data.Get<object>(KittyDataManager.State, path)));
@@ -109,7 +109,7 @@ namespace Kitty.Tests
 				LoggerFactory.GetLogger<StartTests>().Info("hello {0}", 5);
 				LoggerFactory.GetLogger("named").Warn("careful");
 			});
-			Assert.Equal("[INFO] Kitty.Tests.StartTests: hello 5" + Environment.NewLine + "[WARN] named: careful" + Environment.NewLine, log);
+			Assert.Equal("[INFO] Kitty.Tests.StartTests: hello 5" + System.Environment.NewLine + "[WARN] named: careful" + System.Environment.NewLine, log);
 		}
 	}
 }

@@ -131,8 +131,8 @@ namespace Kitty.Ads
 
       // Spenders who skip videos need no SDK inventory, so no analytics request is tracked for
       // them.
-      if ((!isSpender || placementDef.SpendersWatchAds) && !CheckAndTrackInventory(context.Type)) { return AdAvailableResult.InventoryNotAvailable; }
-      return AdAvailableResult.Success;
+      if ((!isSpender || placementDef.SpendersWatchAds) && !CheckAndTrackInventory(context.Type)) { return AdAvailableResult.NoInventory; }
+      return AdAvailableResult.Available;
     }
 
     protected virtual bool IsPlacementEnabled(RewardedVideoAdPlacementDef placementDef)

@@ -138,7 +138,7 @@ namespace Core
 		/// <summary>
 		/// The amount followed by the currency's sprite tag, e.g. "25 <sprite name="premium">".
 		/// </summary>
-		public static string GetItNowValueIcon(string currency, int value)
+		public static string GetItNowValueIcon(string currency, long value)
 		{
 			return string.Format("{0} <sprite name=\"{1}\">", value, currency);
 		}

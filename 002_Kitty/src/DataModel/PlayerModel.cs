@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using gs.data;
 using Kitty.Managers;
@@ -12,6 +13,8 @@ namespace Kitty.DataModel
 		private const string ACCOUNT_KEY = "account";
 
 		private static PlayerModel instance;
+
+		private IDictionary<string, object> account;
 
 		public static PlayerModel Instance
 		{
@@ -32,13 +35,124 @@ namespace Kitty.DataModel
 
 		public void Init()
 		{
-			IDictionary<string, object> account = Data.Get<IDictionary<string, object>>(KittyDataManager.State, ACCOUNT_KEY);
+			account = Data.Get<IDictionary<string, object>>(KittyDataManager.State, ACCOUNT_KEY);
 			Level = Data.Opt(account, "level", 1);
 			Xp = Data.Opt(account, "xp", 0L);
+			AccountXpCurve = new XPCurveDef(Data.Get<IList<object>>(KittyDataManager.Config, "xpcurve"));
+			// The first session of an account is its install.
+			int sessions = Data.Opt(account, "sessions", 0);
+			IsInstall = sessions == 0;
+			Data.Set(account, "sessions", sessions + 1);
+			CoinCapacity = Data.Opt(account, "coincapacity", 0);
+			GoodsStorageCapacity = Data.Opt(account, "goodsstoragecapacity", 0);
+			BuildingMaterialsStorageCapacity = Data.Opt(account, "buildingmaterialsstoragecapacity", 0);
 		}
 
 		public int Level { get; private set; }
 
 		public long Xp { get; private set; }
+
+		public XPCurveDef AccountXpCurve { get; private set; }
+
+		public int MaxLevel
+		{
+			get { return AccountXpCurve.MaxLevel; }
+		}
+
+		public bool IsInstall { get; private set; }
+
+		/// <summary>Capacities (state "account": coincapacity, goodsstoragecapacity, buildingmaterialsstoragecapacity).</summary>
+		public int CoinCapacity { get; private set; }
+		public int GoodsStorageCapacity { get; private set; }
+		public int BuildingMaterialsStorageCapacity { get; private set; }
+
+		/// <summary>Raised when a change is made, before it is applied.</summary>
+		public event Action<XpDeltaContext> XpChangedEvent = delegate { };
+		public event Action<CurrencyDeltaContext> CurrencyChangedEvent = delegate { };
+		public event Action<int> SoftCurrencyCapacityChangedEvent = delegate { };
+		public event Action<int> GoodsStorageCapacityChangedEvent = delegate { };
+		public event Action<int> BuildingMaterialsStorageCapacityChangedEvent = delegate { };
+
+		/// <summary>
+		/// Reads the capacities again from the account state and raises the events of those that changed.
+		/// </summary>
+		public void UpdateAttributes()
+		{
+			int coins = Data.Opt(account, "coincapacity", 0);
+			int goods = Data.Opt(account, "goodsstoragecapacity", 0);
+			int materials = Data.Opt(account, "buildingmaterialsstoragecapacity", 0);
+			if (coins != CoinCapacity)
+			{
+				CoinCapacity = coins;
+				SoftCurrencyCapacityChangedEvent(coins);
+			}
+			if (goods != GoodsStorageCapacity)
+			{
+				GoodsStorageCapacity = goods;
+				GoodsStorageCapacityChangedEvent(goods);
+			}
+			if (materials != BuildingMaterialsStorageCapacity)
+			{
+				BuildingMaterialsStorageCapacity = materials;
+				BuildingMaterialsStorageCapacityChangedEvent(materials);
+			}
+		}
+
+		/// <summary>
+		/// The balance of a currency (state "account.currencies"); the bucket is not kept apart, so every
+		/// bucket reads the total.
+		/// </summary>
+		public int CurrencyBalance(string currencyId, string bucket = null)
+		{
+			return Data.Opt(account, "currencies." + currencyId, 0);
+		}
+
+		public CurrencyDeltaContext CurrencyAdd(string currencyId, int amount, string source)
+		{
+			int balance = CurrencyBalance(currencyId);
+			CurrencyDeltaContext context = new CurrencyDeltaContext(currencyId, balance, balance + amount,
+				() => Data.Set(account, "currencies." + currencyId, CurrencyBalance(currencyId) + amount));
+			CurrencyChangedEvent(context);
+			return context;
+		}
+
+		/// <summary>The tracking record (analytics) is not kept.</summary>
+		public CurrencyDeltaContext CurrencyConsume(string currencyId, int amount, object tracking = null)
+		{
+			return CurrencyAdd(currencyId, -amount, null);
+		}
+
+		/// <summary>Whether spending gems asks first (state "account.confirmgemspend").</summary>
+		public bool ConfirmGemSpend
+		{
+			get { return Data.Get<bool>(account, "confirmgemspend"); }
+			set { Data.Set(account, "confirmgemspend", value); }
+		}
+
+		/// <summary>XP is capped at the curve's last value; the level follows the XP when applied.</summary>
+		public XpDeltaContext XpAdd(long amount)
+		{
+			XpDeltaContext context = new XpDeltaContext(Xp, Math.Min(Xp + amount, AccountXpCurve.MaxXp), AccountXpCurve, () =>
+			{
+				Xp = Math.Min(Xp + amount, AccountXpCurve.MaxXp);
+				Level = AccountXpCurve.GetLevelEntry(Xp).Level;
+				Data.Set(account, "xp", Xp);
+				Data.Set(account, "level", Level);
+			});
+			XpChangedEvent(context);
+			return context;
+		}
+
+		/// <summary>A player who has bought with real money (state "account.spender").</summary>
+		public bool IsSpender
+		{
+			get { return Data.Opt(account, "spender", false); }
+		}
+
+		/// <summary>Called after each in-app purchase is granted: the player is a spender from then on.</summary>
+		public void OnIAPSuccess()
+		{
+			Data.Set(account, "spender", true);
+		}
 	}
 }

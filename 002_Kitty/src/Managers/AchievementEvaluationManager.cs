@@ -1,5 +1,6 @@
 using System;
 using Kitty.Characters;
+using Kitty.DataModel;
 using Kitty.GameStates.World;
 using Kitty.GameStates.World.Buildings;
 using Kitty.Tracking;
@@ -24,7 +25,7 @@ namespace Kitty.Managers
 			Character character = CharacterManager.GetCharacter(id);
 
 			//not a cat
-			if (character == null || character.CharacterDef.CharacterType != Character.Type.CAT)
+			if (character == null || character.CharacterDef.CharacterType != CharacterType.Cat)
 			{
 				return;
 			}

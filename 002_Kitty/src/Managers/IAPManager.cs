@@ -9,7 +9,7 @@ using Kitty.Ads;
 using Kitty.Controller;
 using Kitty.DataModel;
 using Kitty.Tracking;
-using Kitty.Util;
+using Kitty.Utils;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -55,6 +55,7 @@ namespace Kitty.Managers
 				}
 			}
 
+			IAP.iOSReceiptHandler.Create(OnLegacyReceiptProcessed);
 			// Kick off the remainder of the set-up with an asynchrounous call, passing the configuraiton 
 			// and this class' instance. Expect a response either in Kitty.Managers.IAPManager.OnInitialized or in Kitty.Managers.IAPManager.OnInitializeFailed.
 			UnityPurchasing.Initialize(this, builder);

@@ -248,11 +248,13 @@ namespace Kitty.Managers
 		private static void PollActiveRequests()
 		{
 			RetrieveAllActiveRequests(true);
+			Core.DelayedCallController.DelayCall(Core.TimeUtils.FormattedTimeToSeconds(GlobalsManager.Get<string>(GLOBALS_ACTIVE_REQUEST_POLL_FREQUENCY)), PollActiveRequests, allowDuplicates: true);
 		}
 
 		private static void PollUsersCompletedRequests()
 		{
 			RetrieveUsersCompletedRequests(null, true);
+			PollForUsersCompletedRequests();
 		}
 
 		public static void RetrieveAllActiveRequests(bool bypassCache = false)

@@ -50,6 +50,7 @@ namespace Kitty.Social
             GlobalEventDispatcher.Unsubscribe("CLAN_COMP_REWARD_ENTRY_PRESSED", this);
             GlobalEventDispatcher.Unsubscribe("CLAN_COMP_REWARD_CHOSEN", this);
             GlobalEventDispatcher.Unsubscribe("CLAN_COMP_REWARD_CLAIM_PRESSED", this);
+            GlobalEventDispatcher.Unsubscribe("CLAN_COMP_OPEN_LEADERBOARD_PRESSED", this);
         }
 
         public void HandleEvent(string eventType, object eventData)
@@ -83,6 +84,10 @@ namespace Kitty.Social
                     this.competitionVH.TabContainer.SelectTab(0, true);
                     break;
 
+                case "CLAN_COMP_OPEN_LEADERBOARD_PRESSED":
+                    manager.GetGlobalLeaderboard((Leaderboard leaderboard) => { if (this.rewardVH.gameObject.activeSelf) { this.competitionVH.GlobalLeaderboard.Show(leaderboard); } });
+                    break;
+
                 case "CLAN_COMP_REWARD_ENTRY_PRESSED":
                     // Entry presses are ignored until checkpoint rewards can be collected.
                     if (!CompetitionDataManager.Instance.ReadyToCollectCheckpointRewards)
@@ -106,7 +111,7 @@ namespace Kitty.Social
                             // The entry becomes the group's selection only after the player has
                             // previewed it in the tooltip; the view is then redrawn to show the
                             // choice.
-                            this.competitionVH.Tooltip.UpdateForRewards(entryVO, manager.CompetitionEnded, entry.transform.position, oncePreviewed: () =>
+                            this.competitionVH.Tooltip.UpdateForRewards(entryVO, manager.CompetitionEnded, entry.transform.position, onChosenPressed: () =>
                             {
                                 groupVO.SelectEntry(entry.EntryVOGuid);
                                 this.competitionVH.Tooltip.Hide();
@@ -159,6 +164,7 @@ namespace Kitty.Social
             GlobalEventDispatcher.Subscribe("CLAN_COMP_REWARD_CLAIM_PRESSED", this, true);
             GlobalEventDispatcher.Subscribe("CLAN_COMP_REWARD_CHOSEN", this, true);
             GlobalEventDispatcher.Subscribe("CLAN_COMP_REWARD_ENTRY_PRESSED", this, true);
+            GlobalEventDispatcher.Subscribe("CLAN_COMP_OPEN_LEADERBOARD_PRESSED", this, true);
             this.UpdateView();
         }
 

@@ -426,7 +426,7 @@ namespace Kitty.Social
             TaskBucket bucketState = task.BucketStates[crateVH.Index];
             // The tooltip shows how many matching items the player owns against the bucket size;
             // the crate is updated only after the manager confirms the fill.
-            this.competitionVH.Tooltip.UpdateForBucketFill(ClanDataManager.GetTaskIcon(task.DefId), (int)InventoryManager.InventoryItemCount(task.Def.Bucket.Argument), bucketState.Size, crateVH.transform.position, onFillPressed: () =>
+            this.competitionVH.Tooltip.UpdateForBucketFill(ClanDataManager.GetTaskIcon(task.DefId), (int)InventoryManager.InventoryItemCount(task.Def.Bucket.Argument), bucketState.Size, crateVH.transform.position, onLoadPressed: () =>
             {
                 this.competitionVH.Tooltip.Hide();
                 manager.FillBucket(crateVH.Index, () =>

@@ -76,7 +76,7 @@ namespace Kitty.Social
             onHelpPressed = null;
         }
 
-        public void UpdateForBucketFill(string iconId, int numerator, int denominator, Vector3 position, Action onLoadPressed, Action onHelpPressed)
+        public void UpdateForBucketFill(string iconId, int numerator, int denominator, Vector3 position, Action onLoadPressed, Action onHelpPressed = null)
         {
             Show(position);
             this.onLoadPressed = onLoadPressed;

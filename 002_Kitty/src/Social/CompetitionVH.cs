@@ -488,7 +488,7 @@ namespace Kitty.Social
                         int newTabIndex = -1;
                         // The current controller may reject a tab click and redirect to a
                         // different tab, for example while the end flow is in progress.
-                        if (currentUIController != null && currentUIController.HandlesTabClick(eventTabIndex, out newTabIndex))
+                        if (currentUIController != null && currentUIController.HandlesTabClick(eventTabIndex, ref newTabIndex))
                         {
                             // change the tab for the user
                             if (tabContainer.CurrentTab != newTabIndex)

@@ -5,7 +5,6 @@ using Core.GameEvent;
 using Kitty.Managers;
 using Kitty.Social.Clans;
 using Kitty.Social.Competitions;
-using Kitty.Social.Competitions.Leaderboard;
 using Kitty.UI;
 using Kitty.Utils;
 using UnityEngine;
@@ -33,7 +32,7 @@ namespace Kitty.Social
 
         private string clanId;
 
-        public void UpdateView(int rankIndex, Entry entry)
+        public void UpdateView(int rankIndex, LeaderboardEntry entry)
         {
             // Cleared first so OnView sends null for a row that is hidden or has no loaded clan.
             clanId = null;

@@ -8,9 +8,7 @@ using Kitty.Social.Competitions;
 using Kitty.Managers;
 using Kitty.Audio;
 using Kitty.Analytics;
-using Kitty.Constants;
 using Kitty.DataModel;
-using Kitty.Event;
 using Kitty.Utils;
 
 namespace Kitty.Social {

@@ -4,7 +4,6 @@ using Kitty.UI;
 using Kitty.UI.State;
 using Kitty.Social.Competitions;
 using Kitty.Social.Clans;
-using Kitty.Constants;
 using Kitty.Utils;
 
 namespace Kitty.Social {

@@ -2,7 +2,6 @@ using UnityEngine;
 using Core;
 using Kitty.UI;
 using Kitty.Social.Competitions;
-using Kitty.Constants;
 
 namespace Kitty.Social {
     /// <summary>

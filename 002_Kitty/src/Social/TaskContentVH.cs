@@ -4,10 +4,8 @@ using System;
 using Core;
 using Kitty.UI;
 using Kitty.UI.State;
-using Kitty.Constants;
 using Kitty.Social.Competitions;
 using Kitty.Managers;
-using Kitty.Event;
 using Kitty.Utils;
 using Kitty.Analytics;
 

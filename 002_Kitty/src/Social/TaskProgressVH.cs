@@ -1,11 +1,9 @@
 using UnityEngine;
 using Core;
-using Kitty.Constants;
 using Kitty.UI;
 using Kitty.UI.State;
 using Kitty.Managers;
 using Kitty.Social.Competitions;
-using Kitty.Event;
 using Kitty.Utils;
 using Kitty.Audio;
 

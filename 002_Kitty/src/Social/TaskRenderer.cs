@@ -3,9 +3,7 @@ using System.Collections;
 using Core;
 using Kitty.UI;
 using Kitty.Managers;
-using Kitty.Event;
 using Kitty.Utils;
-using Kitty.Constants;
 using Kitty.Social.Competitions;
 
 namespace Kitty.Social {

@@ -24,7 +24,8 @@ namespace gs.clan {
 	public enum JoinPermission {
 		Public,
 		Protected,
-		Private
+		Private,
+		None
 	}
 
 	/// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using Kitty.Social.Contacts;
 using Kitty.Social.UI;
 using Core;
-using Kitty.Core;
 using Kitty.GameStates.World;
 using Kitty.GameStates.WorldViewer.UI;
 

@@ -1,4 +1,3 @@
-using Kitty.GameManagers;
 using Kitty.GameStates.World.Buildings;
 using Kitty.Managers;
 using UnityEngine;

@@ -62,6 +62,7 @@ namespace Kitty.GameStates.World
             SocialNotificationCenter.Instance.Register(SocialNotificationType.ClanHub, this, true);
             SocialNotificationCenter.Instance.Register(SocialNotificationType.ClanChat, this, true);
             SocialNotificationCenter.Instance.SetNotificationCount(SocialNotificationType.ClanChat, KittyChatManager.Instance.UnreadMessageCount);
+            Core.GlobalEventDispatcher.Subscribe("PLAYER_LEFT_CLAN", this, true);
         }
 
         public override void Dispose()
@@ -73,6 +74,7 @@ namespace Kitty.GameStates.World
             SocialNotificationCenter.Instance.Deregister(SocialNotificationType.SocialHub, this);
             SocialNotificationCenter.Instance.Deregister(SocialNotificationType.ClanHub, this);
             SocialNotificationCenter.Instance.Deregister(SocialNotificationType.ClanChat, this);
+            Core.GlobalEventDispatcher.Unsubscribe("PLAYER_LEFT_CLAN", this);
         }
 
         protected override bool Unlocked()

@@ -132,7 +132,8 @@ namespace Kitty.GameStates.World
                         // e.g. cost 50 with 20 gems shows 30.
                         state.Description = Kitty.Utils.LocalizationUtils.Get("hard-currency-required-for-purchase", new System.Collections.Generic.Dictionary<string, string>
                         {
-                            { "{HARD_CURRENCY}", (terrainItemDef.GemCost - premiumCurrency).ToString() }
+                            { "{HARD_CURRENCY_AMOUNT}", (terrainItemDef.GemCost - premiumCurrency).ToString() },
+                            { "{HARD_CURRENCY}", Kitty.Utils.LocalizationUtils.Get("hard-currency") }
                         });
                     }
                 }

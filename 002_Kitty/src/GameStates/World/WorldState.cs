@@ -185,6 +185,11 @@ namespace Kitty.GameStates.World
 			base.OnExit();
 		}
 		
+		public override void Update(float elapsed)
+		{
+			this.actionStateMachine.Update(elapsed);
+		}
+
 		public override void OnStateMachineEvent(string e, PropertyContainer data)
 		{
 			base.OnStateMachineEvent(e, data);
@@ -248,6 +253,10 @@ namespace Kitty.GameStates.World
 				case END_TERRAIN_EDIT_EVENT:
 					this.actionStateMachine.DispatchEvent(END_TERRAIN_EDIT_EVENT);
 					break;
+
+				case USE_DEBUG_CAMERA_EVENT:
+					this.actionStateMachine.PushState(new DebugCameraAction(), null);
+					break;
 				#endregion
 
 				#region UI Events
@@ -269,7 +278,7 @@ namespace Kitty.GameStates.World
 						// Caller-supplied extraData is kept and the social-help flags are added to
 						// it. Dictionary.Add throws if either key is already present, so a caller
 						// must not pre-fill them.
-						Dictionary<string, object> extraData = Data.Opt<Dictionary<string, object>>(data, "extraData", null);
+						IDictionary<string, object> extraData = Data.Opt<IDictionary<string, object>>(data, "extraData", null);
 						if(extraData == null)
 						{
 							extraData = new Dictionary<string, object>()

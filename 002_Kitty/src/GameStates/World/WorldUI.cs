@@ -5,7 +5,6 @@ using Core;
 using Core.AssetManager;
 using Core.Logging;
 using Core.Timing;
-using Kitty.Debug;
 using Kitty.DebugConsole;
 using Kitty.DebugConsole.Managers;
 using Kitty.DataModel;
@@ -68,6 +67,7 @@ namespace Kitty.GameStates.World
 		[SerializeField] private TextMeshPro shopButtonBadgeLabel;
 		[Tooltip("Manager for invalid action popups")]
 		[SerializeField] private InvalidActionManager invalidActionManager;
+		[SerializeField] private TerrainDrawer terrainDrawer;
 
 		[Header("HUD Regions")]
 		[SerializeField] private BasicHudRegion levelProgressRegion;
@@ -131,7 +131,7 @@ namespace Kitty.GameStates.World
 		private AdditionalSettingsMenu additionalSettingsMenu;
 		private LanguageSelectorMenu languageSelectorMenu;
 		private LockboxRevealMenu lockboxRevealMenu;
-		private CityNameUI cityNameMenu;
+		private ChangeCityNameUI cityNameMenu;
 		
 		private QuestLogView questLogView;
 		private LoadingMenu loadingPanel;
@@ -217,6 +217,7 @@ namespace Kitty.GameStates.World
 			rushHarvestMenu = AssetManager.Instance.Instantiate<GameObject>("FarmPlotStatusTooltip").GetComponent<FarmBuildingRushHarvestMenu>();
 			rushHarvestMenu.transform.SetParent(transform, false);
 			rushHarvestMenu.Init();
+			terrainDrawer.Init();
 
 			if (settingsRegion != null)
 			{
@@ -350,6 +351,7 @@ namespace Kitty.GameStates.World
 				placeableShop.Dispose();
 				placeableShop = null;
 			}
+			terrainDrawer.Dispose();
 			if (instantCompleteTimerWidget != null)
 			{
 				instantCompleteTimerWidget.Dispose();
@@ -882,6 +884,7 @@ namespace Kitty.GameStates.World
 			// Destruction is tied to the menu's hidden callback, so hiding the menu is also what
 			// frees it.
 			timedOrdersWorldMenu.callbacksToCallOnHidden += OnTimedOrdersWorldMenuHidden;
+			timedOrdersWorldMenu.callbacksToCallOnHidden += onClosedCallback;
 		}
 		
 		public void HideTimedOrdersWorldMenu(bool immediate)
@@ -1235,12 +1238,12 @@ namespace Kitty.GameStates.World
 		{
 			HideCityNameMenu();
 
-			if (TryLoadMenu("CityNameUI"))
+			if (TryLoadMenu(ChangeCityNameUI.ASSET_ID))
 			{
 				DispatchEvent(ON_SHOW_MODAL_UI);
 
 				cityNameMenu =
-					AssetManager.Instance.Instantiate<GameObject>("CityNameUI").GetComponent<CityNameUI>();
+					AssetManager.Instance.Instantiate<GameObject>(ChangeCityNameUI.ASSET_ID).GetComponent<ChangeCityNameUI>();
 				cityNameMenu.transform.SetParent(transform, false);
 				CityNameParams showArgs = new CityNameParams
 				{
@@ -1250,7 +1253,7 @@ namespace Kitty.GameStates.World
 				};
 				// The menu is torn down before onComplete runs, so the callback can open the menu
 				// again without finding the old instance.
-				cityNameMenu.Show(showArgs, () =>
+				cityNameMenu.Show(showArgs, true, () =>
 				{
 					HideCityNameMenu();
 					if (onComplete != null)
@@ -1280,7 +1283,7 @@ namespace Kitty.GameStates.World
 				cityNameMenu = null;
 
 				DispatchEvent(ON_HIDE_MODAL_UI);
-				TryUnloadProxy("CityNameUI");
+				TryUnloadProxy(ChangeCityNameUI.ASSET_ID);
 			}
 		}
 
@@ -1326,7 +1329,7 @@ namespace Kitty.GameStates.World
 
 		public TerrainDrawer TerrainDrawer
 		{
-			get { return null; }
+			get { return terrainDrawer; }
 		}
 
 		public EditPlaceableMenu EditPlaceableMenu

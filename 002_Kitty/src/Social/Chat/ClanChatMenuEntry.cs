@@ -237,6 +237,7 @@ namespace Kitty.Social.Chat
             {
                 timeLabel.text = LocalizationUtils.Get("chat-time-now");
             }
+            DelayedCallController.DelayCall(TIMESTAMP_UPDATE_FREQUENCY_SECONDS, UpdateTimestamp, false);
         }
 
         public void OnEntryClicked()

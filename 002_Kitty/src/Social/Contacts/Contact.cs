@@ -1,3 +1,5 @@
+using System.Text.RegularExpressions;
+
 namespace Kitty.Social.Contacts
 {
 	/// <summary>
@@ -16,5 +18,18 @@ namespace Kitty.Social.Contacts
 		public string UserId { get; private set; }
 
 		public BackingNetwork BackingNetwork { get; private set; }
+
+		/// <summary>
+		/// The user id with the characters a store key cannot hold (. # $ [ ] /) replaced by '_'.
+		/// </summary>
+		public string SanitizedUserId
+		{
+			get { return UserId == null ? null : Regex.Replace(UserId, @"[.#$\[\]/]", "_"); }
+		}
+
+		/// <summary>
+		/// Display and player info; null until fetched (ContactsManager.CreateGetContactInfoRequest).
+		/// </summary>
+		public ContactInfo Info { get; set; }
 	}
 }

@@ -92,7 +92,7 @@ namespace Kitty.Social.UI
 			}
 		}
 
-		public void SetShowClanRank(bool showRank, bool shouldRefresh)
+		public void SetShowClanRank(bool showRank, bool shouldRefresh = false)
 		{
 			showClanRank = showRank;
 

@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace Kitty.GameStates.World.Fishing
 {
+    using Constants = Kitty.Events.EventTypes;
     /// <summary>
     /// Scrolls the rock texture horizontally in step with boat moves, driven by the move event
     /// rather than by a per-frame update.

@@ -10,6 +10,7 @@ using Kitty.Utils.Localization;
 
 namespace Kitty.GameStates.World.Fishing
 {
+    using Constants = Kitty.Events.EventTypes;
     public class FishingRoot : MonoBehaviour, IEventHandler
     {
 
@@ -122,8 +123,8 @@ namespace Kitty.GameStates.World.Fishing
             rockScroller.Init(moveSpeed, minMoveTime);
 
             GlobalEventDispatcher.Subscribe(Constants.FISH_MOVE_EVENT, this);
-            GlobalEventDispatcher.Subscribe(Constants.FISH_CHUNK_CREATED, this);
-            GlobalEventDispatcher.Subscribe(Constants.FISH_CHUNK_REMOVED, this);
+            GlobalEventDispatcher.Subscribe(Constants.FISH_CHUNK_CREATED_EVENT, this);
+            GlobalEventDispatcher.Subscribe(Constants.FISH_CHUNK_REMOVED_EVENT, this);
             GlobalEventDispatcher.Subscribe(Constants.FISH_TOOL_SELECTED_EVENT, this);
             GlobalEventDispatcher.Subscribe(Constants.FISH_TOOL_DESELECTED_EVENT, this);
             GlobalEventDispatcher.Subscribe(Constants.FISH_TOOL_MOVE_EVENT, this);
@@ -177,8 +178,8 @@ namespace Kitty.GameStates.World.Fishing
             GlobalEventDispatcher.Unsubscribe(Constants.FISH_TOOL_MOVE_EVENT, this);
             GlobalEventDispatcher.Unsubscribe(Constants.FISH_TOOL_DESELECTED_EVENT, this);
             GlobalEventDispatcher.Unsubscribe(Constants.FISH_TOOL_SELECTED_EVENT, this);
-            GlobalEventDispatcher.Unsubscribe(Constants.FISH_CHUNK_REMOVED, this);
-            GlobalEventDispatcher.Unsubscribe(Constants.FISH_CHUNK_CREATED, this);
+            GlobalEventDispatcher.Unsubscribe(Constants.FISH_CHUNK_REMOVED_EVENT, this);
+            GlobalEventDispatcher.Unsubscribe(Constants.FISH_CHUNK_CREATED_EVENT, this);
             GlobalEventDispatcher.Unsubscribe(Constants.FISH_MOVE_EVENT, this);
 
             if (fishingCharacter != null)
@@ -336,13 +337,13 @@ namespace Kitty.GameStates.World.Fishing
                         Move(amountToMove);
                     }
                     break;
-                case Constants.FISH_CHUNK_CREATED:
+                case Constants.FISH_CHUNK_CREATED_EVENT:
                     {
                         int index = (int) eventData;
                         AddChunk(index);
                     }
                     break;
-                case Constants.FISH_CHUNK_REMOVED:
+                case Constants.FISH_CHUNK_REMOVED_EVENT:
                     {
                         int index = (int) eventData;
                         RemoveChunk(index);

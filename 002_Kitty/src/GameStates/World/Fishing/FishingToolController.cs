@@ -7,6 +7,7 @@ using UnityEngine;
 
 namespace Kitty.GameStates.World.Fishing
 {
+    using Constants = Kitty.Events.EventTypes;
     public class FishingToolController: IEventHandler
     {
         private const float FISHING_RAYCAST_DIST = 2500.0f;

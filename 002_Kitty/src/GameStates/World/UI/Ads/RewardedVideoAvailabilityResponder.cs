@@ -27,7 +27,7 @@ namespace Kitty.GameStates.World.UI.Ads
             {
                 var context = new AdContext() { Type = AdType.RewardedVideo, PlacementId = placementId };
                 return (Ads != null && 
-                        (Ads.IsAdAvailable(context) == AdAvailability.Available || 
+                        (Ads.IsAdAvailable(context) == AdAvailableResult.Available || 
                          Ads.PendingRewards.Any((x) => x.PlacementId == placementId)));
             }
         }

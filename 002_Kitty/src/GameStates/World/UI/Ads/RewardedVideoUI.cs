@@ -63,7 +63,7 @@ namespace Kitty.GameStates.World.UI.Ads
                 return;
             }
 
-            if (KittyServices.Ads.IsAdAvailable(adContext) == AdAvailability.Available)
+            if (KittyServices.Ads.IsAdAvailable(adContext) == AdAvailableResult.Available)
             {
                 GetNextAd();
                 stateController.ChangeState(UI_STATE_INITIAL);
@@ -174,7 +174,7 @@ namespace Kitty.GameStates.World.UI.Ads
         void GrantReward(AdReward reward, bool wasFastForwarded)
         {
             claimedLoot = ClaimReward(reward);
-            if (KittyServices.Ads.IsAdAvailable(adContext) == AdAvailability.Available)
+            if (KittyServices.Ads.IsAdAvailable(adContext) == AdAvailableResult.Available)
             {
                 GetNextAd();
                 stateController.ChangeState(!wasFastForwarded ? UI_STATE_CLAIM_AND_WATCH_ANOTHER : UI_STATE_FAST_FORWARD_WATCH_ANOTHER);

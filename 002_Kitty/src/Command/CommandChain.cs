@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using Core;
+using gs.data;
+using Kitty.GameStates.World.Actions;
+
+namespace Kitty.Command
+{
+	/// <summary>
+	/// A quest phase's scripted steps, one command per element of the chain data (by its
+	/// "command" field), run one after another; onComplete follows the last.
+	/// </summary>
+	public class CommandChain
+	{
+		private readonly Action<CommandChain> onComplete;
+		private int index;
+
+		public CommandChain(CommandChainExecutionAction owner, string questId, string phase, List<object> data, Action<CommandChain> onComplete)
+		{
+			Owner = owner;
+			QuestId = questId;
+			Phase = phase;
+			this.onComplete = onComplete;
+			Commands = data.ConvertAll(ChainCommand.Create);
+		}
+
+		public CommandChainExecutionAction Owner { get; private set; }
+		public string QuestId { get; private set; }
+		public string Phase { get; private set; }
+		public List<ChainCommand> Commands { get; private set; }
+
+		public void Start()
+		{
+			index = -1;
+			Next();
+		}
+
+		private void Next()
+		{
+			index++;
+			if (index < Commands.Count)
+			{
+				Commands[index].Execute(this, Next);
+			}
+			else
+			{
+				onComplete(this);
+			}
+		}
+	}
+
+	/// <summary>
+	/// One step of a chain. A command name with no class of its own completes at once.
+	/// </summary>
+	public class ChainCommand
+	{
+		public static ChainCommand Create(object data)
+		{
+			switch (Data.Opt<string>(data, "command"))
+			{
+				case SkipIntroCommand.NAME:
+					return new SkipIntroCommand();
+				default:
+					return new ChainCommand();
+			}
+		}
+
+		public virtual void AddPreloadAssetIds(List<string> assetIds)
+		{
+		}
+
+		public virtual void Execute(CommandChain chain, Action onComplete)
+		{
+			onComplete();
+		}
+	}
+
+	/// <summary>
+	/// "SKIP_INTRO" as a chain's first command: the world opens without its intro.
+	/// </summary>
+	public class SkipIntroCommand : ChainCommand
+	{
+		public const string NAME = "SKIP_INTRO";
+
+		/// <summary>
+		/// Places the world camera where the chain starts, before the world shows.
+		/// </summary>
+		public static void TryPrePositionCamera(PropertyContainer data)
+		{
+		}
+	}
+}

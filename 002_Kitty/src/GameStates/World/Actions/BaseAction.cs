@@ -1,0 +1,63 @@
+using Core;
+using UnityEngine;
+
+namespace Kitty.GameStates.World.Actions
+{
+	/// <summary>
+	/// An action of the world's action machine. While it is the current action it gets the input
+	/// events (unless handlesInput is off); a tap is turned into a camera ray for TryHandleCellSelection.
+	/// </summary>
+	public class BaseAction : State<WorldState>
+	{
+		protected bool handlesInput = true;
+		protected bool handlesWorldZoom;
+		protected bool handlesWorldDrag;
+		protected bool handlesBuildingSelection;
+		protected int gridLayerMask = Physics.DefaultRaycastLayers;
+
+		public BaseAction()
+		{
+		}
+
+		public override void OnEnter()
+		{
+			base.OnEnter();
+			InputManager.Instance.InputEventRaised += OnInputEventRaised;
+		}
+
+		public override void OnExit()
+		{
+			InputManager.Instance.InputEventRaised -= OnInputEventRaised;
+			base.OnExit();
+		}
+
+		public virtual void OnInputEvent(InputEvents inputEvent, InputManager.InputEventInfo eventInfo)
+		{
+			if (inputEvent == InputEvents.Tap && WorldCamera.ActiveInstance != null)
+			{
+				TryHandleCellSelection(eventInfo, WorldCamera.ActiveInstance.Camera.ScreenPointToRay(eventInfo.Position));
+			}
+		}
+
+		/// <summary>
+		/// True when the tap was used.
+		/// </summary>
+		protected virtual bool TryHandleCellSelection(InputManager.InputEventInfo eventInfo, Ray rayFromCamera)
+		{
+			return false;
+		}
+
+		protected virtual void HandleChangeAction(BaseAction action, PropertyContainer properties)
+		{
+			Owner.ActionStateMachine.HandleChangeAction(action, properties);
+		}
+
+		private void OnInputEventRaised(InputEvents inputEvent, InputManager.InputEventInfo eventInfo)
+		{
+			if (handlesInput && stateMachine != null && stateMachine.CurrentState == this)
+			{
+				OnInputEvent(inputEvent, eventInfo);
+			}
+		}
+	}
+}

@@ -1,0 +1,79 @@
+using System.Linq;
+using Core;
+using Core.AssetManager;
+using Kitty.GameStates.World.Fishing;
+using Kitty.Managers;
+using UnityEngine;
+
+namespace Kitty.GameStates.World.Actions
+{
+	/// <summary>
+	/// The fishing mini-game: the pond model, the scene's 3D pond "FishingView3D" and the fishing
+	/// HUD. Leaving the action takes all three down.
+	/// </summary>
+	public class FishingAction : BaseAction
+	{
+		public const string FISHING_VIEW_3D_NAME = "FishingView3D";
+
+		private FishingController controller;
+
+		private AssetLoadProxy loadProxy;
+
+		public FishingRoot FishingView3D { get; private set; }
+
+		public FishingUI FishingView2D { get; private set; }
+
+		/// <summary>
+		/// The pond's assets are loaded first; a failed load leaves fishing at once.
+		/// </summary>
+		public override void OnEnter()
+		{
+			base.OnEnter();
+			handlesInput = false;
+			loadProxy = AssetManager.Instance.LoadAssetsAsync(FishingController.GetAllAssets(KittyDataManager.Config).ToList(), OnAssetsLoaded, (AssetLoadError error) => Complete());
+		}
+
+		/// <summary>
+		/// The model comes first (it makes the chunks), then the pond views built from it, then the
+		/// HUD, which reads the pond's camera.
+		/// </summary>
+		private void OnAssetsLoaded(AssetLoadProxy proxy)
+		{
+			controller = new FishingController();
+			controller.Init(this);
+			FishingView3D = GameObject.Find(FISHING_VIEW_3D_NAME).GetComponent<FishingRoot>();
+			FishingView3D.Init(controller);
+			FishingView2D = WorldUI.Instance.CreateGetFishingUI();
+			FishingView2D.Init(this);
+		}
+
+		public override void OnExit()
+		{
+			if (FishingView2D != null)
+			{
+				WorldUI.Instance.DestroyFishingUI();
+				FishingView2D = null;
+			}
+			if (FishingView3D != null)
+			{
+				FishingView3D.Dispose();
+				FishingView3D = null;
+			}
+			controller = null;
+			if (loadProxy != null)
+			{
+				AssetManager.Instance.UnloadAssets(loadProxy.LoadId);
+				loadProxy = null;
+			}
+			base.OnExit();
+		}
+
+		/// <summary>
+		/// The world state swaps this action for the feeding one.
+		/// </summary>
+		public void OpenFeedingMenu()
+		{
+			WorldUI.Instance.DispatchEvent(WorldViewerUI.ON_MANAGE_FEEDING, new PropertyContainer());
+		}
+	}
+}

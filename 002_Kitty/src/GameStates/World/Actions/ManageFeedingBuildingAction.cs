@@ -1,0 +1,33 @@
+using Kitty.GameStates.World.Buildings;
+
+namespace Kitty.GameStates.World.Actions
+{
+	/// <summary>
+	/// Managing the feeding building: the data holds "building", "focusCameraOnBuilding" and, when
+	/// given, "centerOnBuildingId". The back button ends it.
+	/// </summary>
+	public class ManageFeedingBuildingAction : BaseAction
+	{
+		public ManageFeedingBuildingAction()
+		{
+		}
+
+		public BaseBuilding Building { get; private set; }
+		public bool FocusCameraOnBuilding { get; private set; }
+		public string CenterOnBuildingId { get; private set; }
+
+		public override void OnEnter()
+		{
+			base.OnEnter();
+			Building = stateData.Get<BaseBuilding>("building");
+			FocusCameraOnBuilding = stateData.Get<bool>("focusCameraOnBuilding");
+			CenterOnBuildingId = stateData.Get<string>("centerOnBuildingId");
+		}
+
+		public override bool HandleBackButton()
+		{
+			Complete();
+			return true;
+		}
+	}
+}

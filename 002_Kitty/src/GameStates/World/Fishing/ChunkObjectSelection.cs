@@ -1,0 +1,9 @@
+namespace Kitty.GameStates.World.Fishing
+{
+	public enum ChunkObjectSelection
+	{
+		None,
+		Valid,
+		Invalid
+	}
+}

@@ -1,0 +1,3 @@
+// Namespaces the fishing files import that hold no type of their own.
+namespace Kitty.Sound { }
+namespace Kitty.Utils.Localization { }

@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using gs.data;
+using Kitty.Utils;
+using UnityEngine;
+
+namespace Kitty.GameStates.World
+{
+	/// <summary>
+	/// A grid of the world, on the object holding its collider: cells of size 1 on the local x/z
+	/// plane, row by row from the local origin.
+	/// </summary>
+	public class Grid : MonoBehaviour, IGrid
+	{
+		public string Id { get; set; }
+		public int Width { get; set; }
+		public int Height { get; set; }
+		public IList<ICell> Cells { get; private set; } = new List<ICell>();
+
+		public int GetOrientedCellIndex(int index)
+		{
+			return index;
+		}
+
+		/// <summary>
+		/// The cell under a world point, or null outside the grid.
+		/// </summary>
+		public ICell GetCellAtWorldPosition(Vector3 position)
+		{
+			Vector3 local = transform.InverseTransformPoint(position);
+			int index = GridUtils.GetCellIndex(this, local.x, local.z);
+			return index < 0 ? null : Cells[GetOrientedCellIndex(index)];
+		}
+	}
+
+	/// <summary>
+	/// A grid cell over its saved entry in the world state: "celltype" (a cell type prefab id, ""
+	/// for none) and "placeable" (the id of what stands on it).
+	/// </summary>
+	public class Cell : ICell
+	{
+		private readonly IDictionary<string, object> state;
+
+		public Cell(IDictionary<string, object> state)
+		{
+			this.state = state;
+		}
+
+		public string CellTypePrefabId
+		{
+			get { return Data.Opt(state, "celltype", string.Empty); }
+		}
+
+		public string PlaceableId
+		{
+			get { return Data.Opt<string>(state, "placeable"); }
+		}
+
+		/// <summary>The id of the region of land the cell belongs to ("region"), or null.</summary>
+		public string RegionId
+		{
+			get { return Data.Opt<string>(state, "region"); }
+		}
+
+		public bool HasPlaceable()
+		{
+			return !string.IsNullOrEmpty(PlaceableId);
+		}
+
+		public void UpdateCellTypePrefab(string cellTypePrefabId)
+		{
+			Data.Set(state, "celltype", cellTypePrefabId);
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Kitty.GameStates.World
+{
+	/// <summary>
+	/// The camera that draws the game's UI (the first NGUI UICamera).
+	/// </summary>
+	public static class KittyUICamera
+	{
+		public static Camera ActiveInstance
+		{
+			get { return UICamera.mainCamera; }
+		}
+	}
+}

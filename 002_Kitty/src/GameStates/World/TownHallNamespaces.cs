@@ -1,0 +1,2 @@
+// Namespaces the town hall files import that hold no type of their own.
+namespace Kitty.Utils.Logging { }

@@ -1,0 +1,17 @@
+namespace Kitty.Managers
+{
+	/// <summary>
+	/// Spawns placeables into the world over time. No spawner is written yet: the view has nothing to
+	/// load.
+	/// </summary>
+	public static class PlaceableSpawnerManager
+	{
+		public static void LoadView()
+		{
+		}
+
+		public static void UnloadView()
+		{
+		}
+	}
+}

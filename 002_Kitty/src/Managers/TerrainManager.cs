@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using Core.AssetManager;
+using gs.data;
+using Kitty.DataModel;
+using Kitty.DataModel.Terrain;
+using Kitty.GameStates.World.Terrain;
+
+namespace Kitty.Managers
+{
+	/// <summary>
+	/// Terrain drawer categories and the terrain sets of config "terrain", in the shape
+	/// TerrainSetManifest.ToJson exports: "terrainsets" (indexed by TerrainTile.TerrainIndex),
+	/// "specialterrainsets" [{state, set}] and "doodads".
+	/// </summary>
+	public static class TerrainManager
+	{
+		private const string TERRAIN_KEY = "terrain";
+
+		private static List<string> terrainSetIds = new List<string>();
+		private static Dictionary<TerrainState, string> specialTerrainSetIds = new Dictionary<TerrainState, string>();
+		private static Dictionary<TerrainState, TerrainSet> specialTerrainSets = new Dictionary<TerrainState, TerrainSet>();
+
+		public static List<TerrainCategoryDef> Categories { get; private set; } = new List<TerrainCategoryDef>();
+
+		public static List<TerrainSet> TerrainSets { get; private set; } = new List<TerrainSet>();
+
+		public static void LoadDefs()
+		{
+			IDictionary<string, object> config = Data.Get<IDictionary<string, object>>(KittyDataManager.Config, TERRAIN_KEY);
+			Categories = new List<TerrainCategoryDef>();
+			foreach (object category in Data.Opt<IList<object>>(config, "categories", new List<object>()))
+			{
+				Categories.Add(new TerrainCategoryDef((IDictionary<string, object>)category));
+			}
+			terrainSetIds = new List<string>();
+			foreach (object id in Data.Opt<IList<object>>(config, TerrainSetManifest.TERRAIN_SETS_KEY, new List<object>()))
+			{
+				terrainSetIds.Add((string)id);
+			}
+			specialTerrainSetIds = new Dictionary<TerrainState, string>();
+			foreach (object special in Data.Opt<IList<object>>(config, TerrainSetManifest.SPECIAL_TERRAIN_SETS_KEY, new List<object>()))
+			{
+				specialTerrainSetIds[Data.Get<TerrainState>(special, TerrainSetManifest.SpecialTerrainSet.STATE_KEY)] = Data.Get<string>(special, TerrainSetManifest.SpecialTerrainSet.SET_KEY);
+			}
+		}
+
+		public static IEnumerable<string> AssetIdsToLoad
+		{
+			get
+			{
+				List<string> ids = new List<string>(terrainSetIds);
+				ids.AddRange(specialTerrainSetIds.Values);
+				return ids;
+			}
+		}
+
+		/// <summary>
+		/// Fetches the loaded set assets; run after AssetIdsToLoad has been loaded.
+		/// </summary>
+		public static void LoadTerrainSets()
+		{
+			TerrainSets = terrainSetIds.ConvertAll(id => AssetManager.Instance.Get<TerrainSet>(id));
+			specialTerrainSets = new Dictionary<TerrainState, TerrainSet>();
+			foreach (KeyValuePair<TerrainState, string> pair in specialTerrainSetIds)
+			{
+				specialTerrainSets[pair.Key] = AssetManager.Instance.Get<TerrainSet>(pair.Value);
+			}
+		}
+
+		public static List<TerrainItemDef> GetTerrainItemDefsByCategory(string categoryId)
+		{
+			TerrainCategoryDef category = Categories.Find(c => c.Id == categoryId);
+			return category != null ? category.Items : new List<TerrainItemDef>();
+		}
+
+		public static TerrainSet GetSpecialTerrainSet(TerrainState state)
+		{
+			TerrainSet set;
+			specialTerrainSets.TryGetValue(state, out set);
+			return set;
+		}
+	}
+}

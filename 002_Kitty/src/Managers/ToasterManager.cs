@@ -1,0 +1,28 @@
+namespace Kitty.Managers
+{
+	/// <summary>
+	/// Shows toasts (quest, achievement, help done) in the world. The toast views come with their
+	/// areas; until then Init and Dispose only mark it running.
+	/// </summary>
+	public class ToasterManager
+	{
+		private static ToasterManager instance;
+
+		public static ToasterManager Instance
+		{
+			get { return instance ?? (instance = new ToasterManager()); }
+		}
+
+		public bool Running { get; private set; }
+
+		public void Init()
+		{
+			Running = true;
+		}
+
+		public void Dispose()
+		{
+			Running = false;
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using Kitty.GameStates.World;
+
+namespace Kitty.Managers
+{
+	/// <summary>
+	/// The world's untimed orders. The order views are not written yet: the view has nothing to load.
+	/// </summary>
+	public static class UntimedOrdersManager
+	{
+		public static void LoadView(World world)
+		{
+		}
+
+		public static void UnloadView()
+		{
+		}
+	}
+}

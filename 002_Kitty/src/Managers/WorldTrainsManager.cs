@@ -1,0 +1,23 @@
+namespace Kitty.Managers
+{
+	/// <summary>
+	/// The trains that cross the world. No train is written yet: the view has nothing to load.
+	/// </summary>
+	public class WorldTrainsManager
+	{
+		private static WorldTrainsManager instance;
+
+		public static WorldTrainsManager Instance
+		{
+			get { return instance ?? (instance = new WorldTrainsManager()); }
+		}
+
+		public void LoadView()
+		{
+		}
+
+		public void UnloadView()
+		{
+		}
+	}
+}

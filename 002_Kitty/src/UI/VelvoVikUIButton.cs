@@ -1,0 +1,9 @@
+namespace Kitty.UI
+{
+	/// <summary>
+	/// The game's button: an NGUI button.
+	/// </summary>
+	public class VelvoVikUIButton : UIButton
+	{
+	}
+}
