@@ -39,6 +39,12 @@ namespace GameServer {
 				{"GetWorld", GetWorld},
 				{"GetFilteredState", GetFilteredState},
 			};
+			// Each area's partial file adds its ops in a method named Add<Area>Handlers.
+			foreach (System.Reflection.MethodInfo method in GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)) {
+				if (method.Name.StartsWith("Add") && method.Name.EndsWith("Handlers") && method.GetParameters().Length == 0) {
+					method.Invoke(this, null);
+				}
+			}
 		}
 
 		public Dictionary<string, object> Players {
