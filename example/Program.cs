@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Kitty.GameStates.World.Fishing;
 using TMPro;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -33,9 +34,17 @@ namespace Example
 	{
 		public const float FrameSeconds = 1f / 30f;
 
-		// The scene: one object holding the game's start component.
+		// The scene: the NGUI camera, the fishing pond's root with its camera above the water, and the object
+		// holding the game's start component.
 		public static GameObject Boot()
 		{
+			Camera ui = new GameObject("UICamera", typeof(Camera), typeof(UICamera)).GetComponent<Camera>();
+			ui.orthographic = true;
+			ui.orthographicSize = Screen.height / 2f;
+			Transform pondCamera = EngineLoop.CreatePlaceholder("FishingView3D", false).GetComponent<FishingRoot>().FishingCamera.transform;
+			pondCamera.position = new Vector3(0f, 20f, 0f);
+			pondCamera.rotation = Quaternion.Euler(90f, 0f, 0f);
+			pondCamera.gameObject.SetActive(false);
 			return new GameObject("Main", typeof(Kitty.KittyMain));
 		}
 
@@ -60,6 +69,10 @@ namespace Example
 					break;
 				case "drag":
 					Drag(words[1], float.Parse(words[2]), float.Parse(words[3]));
+					break;
+				case "key":
+					EngineLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+					EngineLoop.Step(FrameSeconds);
 					break;
 				case "dump":
 					foreach (string text in Dump())

@@ -1,6 +1,8 @@
 using System;
 using Example;
 using Kitty.GameStates;
+using Kitty.GameStates.World;
+using Kitty.GameStates.World.Actions;
 using Kitty.Managers;
 using UnityEngine;
 using Xunit;
@@ -10,21 +12,44 @@ using Xunit;
 namespace Kitty.Tests
 {
 	/// <summary>
-	/// Boots the game as the example does (a fresh engine, the start object, frames) until Landing is done.
+	/// Boots the game as the example does (a fresh engine, the start object, frames): Boot until the world is
+	/// entered and its intro has handed over to IdleAction, BootLanding until Landing is done (the world then loads).
 	/// </summary>
 	public static class Game
 	{
+		public static WorldState World
+		{
+			get { return KittyGameStateController.Instance.CurrentState as WorldState; }
+		}
+
 		public static void Boot()
 		{
 			Reset();
 			Host.Boot();
-			RunUntil(() => KittyGameStateController.Instance.CurrentState is LandingState landing && landing.Stage == "done");
+			RunUntil(() => World != null && World.ActionStateMachine.CurrentState is IdleAction);
+		}
+
+		public static void BootLanding()
+		{
+			Reset();
+			Host.Boot();
+			LandingState landing = null;
+			RunUntil(() => (landing = landing ?? KittyGameStateController.Instance.CurrentState as LandingState) != null && landing.Stage == "done");
 		}
 
 		public static void Reset()
 		{
+			// The world is left as its exit button does, so its model subscriptions end with it.
+			if (World != null && World.Container != null)
+			{
+				World.Container.OnExitClicked();
+			}
 			EngineLoop.Reset();
 			gs.GS.Reset();
+			while (PopupManager.Queue.Current != null)
+			{
+				PopupManager.Queue.Current.Close(0);
+			}
 		}
 
 		public static void RunUntil(Func<bool> done, int maxFrames = 300)

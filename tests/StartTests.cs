@@ -6,6 +6,7 @@ using gs;
 using gs.data;
 using Kitty.DataModel;
 using Kitty.GameStates;
+using Kitty.GameStates.World;
 using Kitty.Managers;
 using Kitty.Utils;
 using Xunit;
@@ -38,7 +39,7 @@ namespace Kitty.Tests
 		public void StartReachesLandingDone()
 		{
 			string log = Output.Of(Game.Boot);
-			Assert.IsType<LandingState>(KittyGameStateController.Instance.CurrentState);
+			Assert.IsType<WorldState>(KittyGameStateController.Instance.CurrentState);
 			Assert.True(Data.Get<bool>(KittyDataManager.Config0, "globals.localization-enabled"));
 			Assert.Equal(1000L, Data.Get<long>(KittyDataManager.State0, "account.currencies.soft"));
 			Assert.True(((GameServicesClient)GS.Api).IsConnected);

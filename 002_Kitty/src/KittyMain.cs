@@ -1,5 +1,6 @@
 using Core.AssetManager;
 using Kitty.GameStates;
+using Kitty.GameStates.World;
 using Kitty.Managers;
 using UnityEngine;
 
@@ -13,6 +14,9 @@ namespace Kitty
 		void Awake()
 		{
 			KittyGameStateController.RegisterState("Landing", () => new LandingState());
+			KittyGameStateController.RegisterState("World", () => new WorldState());
+			KittyGameStateController.RegisterState("Visit", () => new Kitty.GameStates.Visit.VisitState());
+			new GameObject("WorldContainer");
 			AssetManager.Create(new SimulatedRemoteAssetLoader(), () => KittyGameStateController.Instance.ChangeState("Landing"));
 		}
 

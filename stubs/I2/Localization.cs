@@ -86,17 +86,19 @@ namespace I2.Loc
 
 		static string language = "", languageCode = "";
 
-		// Setting the name or the code also sets the other when a source knows the language.
+		const string SavedLanguageKey = "I2 Language";
+
+		// Setting the name or the code also sets the other when a source knows the language; the choice is saved.
 		public static string CurrentLanguage
 		{
 			get { return language; }
-			set { language = value; string code = Find(value, true); if (code != null) languageCode = code; }
+			set { language = value; string code = Find(value, true); if (code != null) languageCode = code; PlayerPrefs.SetString(SavedLanguageKey, language); }
 		}
 
 		public static string CurrentLanguageCode
 		{
 			get { return languageCode; }
-			set { languageCode = value; string name = Find(value, false); if (name != null) language = name; }
+			set { languageCode = value; string name = Find(value, false); if (name != null) language = name; PlayerPrefs.SetString(SavedLanguageKey, language); }
 		}
 
 		public static void SetLanguageAndCode(string language, string code)
@@ -105,11 +107,13 @@ namespace I2.Loc
 			languageCode = code;
 		}
 
-		// A source whose languages do not include the current one switches to the current code's
-		// language, or else to its first language.
+		// A saved choice the source knows becomes current. A source whose languages do not include the current one
+		// switches to the current code's language, or else to its first language.
 		public static void AddSource(LanguageSource source)
 		{
 			if (!Sources.Contains(source)) Sources.Add(source);
+			int saved = source.languageNames.IndexOf(PlayerPrefs.GetString(SavedLanguageKey));
+			if (saved >= 0) SetLanguageAndCode(source.languageNames[saved], source.languageCodes[saved]);
 			if (source.languageNames.Count == 0 || source.languageNames.Contains(language)) return;
 			int index = source.languageCodes.IndexOf(languageCode);
 			if (index < 0) index = 0;

@@ -1,5 +1,7 @@
-// Stand-in for the IronSource ads SDK: never has a video to show; the SDK calls do nothing.
+// Stand-in for the IronSource ads SDK: has a rewarded video only when a test says so (IronSourceStandIn); a shown
+// video opens, rewards and closes on the following frames; the other SDK calls do nothing.
 using System;
+using System.Collections;
 using UnityEngine;
 
 public class IronSource
@@ -33,7 +35,12 @@ public class IronSource
 
 	public bool isRewardedVideoAvailable()
 	{
-		return false;
+		return IronSourceStandIn.videoAvailable;
+	}
+
+	public void showRewardedVideo(string placementName)
+	{
+		IronSourceStandIn.Play(placementName);
 	}
 
 	public void onApplicationPause(bool isPaused)
@@ -61,8 +68,73 @@ public class IronSourceConfig
 	}
 }
 
-// Receives the SDK's native callbacks; with no SDK behind it the event never fires by itself.
+public class IronSourcePlacement
+{
+}
+
+public class IronSourceError
+{
+	private readonly string description;
+
+	public IronSourceError(string description)
+	{
+		this.description = description;
+	}
+
+	public string getDescription()
+	{
+		return description;
+	}
+}
+
+// Receives the SDK's callbacks; here they come from IronSourceStandIn.
 public class IronSourceEvents : MonoBehaviour
 {
 	public static event Action<bool> onRewardedVideoAvailabilityChangedEvent;
+	public static event Action onRewardedVideoAdOpenedEvent;
+	public static event Action<IronSourcePlacement> onRewardedVideoAdRewardedEvent;
+	public static event Action onRewardedVideoAdClosedEvent;
+	public static event Action<IronSourceError> onRewardedVideoAdShowFailedEvent;
+
+	internal static void AvailabilityChanged(bool available)
+	{
+		if (onRewardedVideoAvailabilityChangedEvent != null) onRewardedVideoAvailabilityChangedEvent(available);
+	}
+
+	// The whole video: opened, rewarded and closed on the following frames; no video: show failed at once.
+	internal static IEnumerator PlayVideo(string placementName)
+	{
+		if (!IronSourceStandIn.videoAvailable)
+		{
+			if (onRewardedVideoAdShowFailedEvent != null) onRewardedVideoAdShowFailedEvent(new IronSourceError("No ads to show"));
+			yield break;
+		}
+		yield return null;
+		if (onRewardedVideoAdOpenedEvent != null) onRewardedVideoAdOpenedEvent();
+		yield return null;
+		if (onRewardedVideoAdRewardedEvent != null) onRewardedVideoAdRewardedEvent(new IronSourcePlacement());
+		if (onRewardedVideoAdClosedEvent != null) onRewardedVideoAdClosedEvent();
+	}
+}
+
+// Test hook: whether the SDK has a rewarded video (none by default); a change is reported as the SDK does.
+public static class IronSourceStandIn
+{
+	internal static bool videoAvailable;
+	private static MonoBehaviour player;
+
+	public static void SetRewardedVideoAvailable(bool available)
+	{
+		videoAvailable = available;
+		IronSourceEvents.AvailabilityChanged(available);
+	}
+
+	internal static void Play(string placementName)
+	{
+		if (player == null)
+		{
+			player = new GameObject("IronSourceVideo").AddComponent<IronSourceEvents>();
+		}
+		player.StartCoroutine(IronSourceEvents.PlayVideo(placementName));
+	}
 }

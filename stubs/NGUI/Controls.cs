@@ -53,7 +53,16 @@ public class UIButton : MonoBehaviour
 
 public class UIToggle : MonoBehaviour
 {
-	public bool value;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
+	bool state;
+
+	// A new value runs the change list.
+	public bool value
+	{
+		get { return state; }
+		set { if (state == value) return; state = value; EventDelegate.Execute(onChange); }
+	}
 
 	void OnClick()
 	{
@@ -108,6 +117,7 @@ public class UICamera : MonoBehaviour
 {
 	public class MouseOrTouch
 	{
+		public Vector2 pos;
 		public Vector2 totalDelta;
 		public GameObject pressed;
 		public GameObject current;

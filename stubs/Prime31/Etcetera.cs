@@ -23,5 +23,14 @@ namespace Prime31
 		public static event Action<string> alertButtonClickedEvent;
 		public static event Action<string> promptFinishedWithTextEvent;
 		public static event Action promptCancelledEvent;
+
+		// What the native side sends when the player taps an alert button (here: a test, as the player).
+		public static void alertButtonClicked(string buttonText)
+		{
+			if (alertButtonClickedEvent != null)
+			{
+				alertButtonClickedEvent(buttonText);
+			}
+		}
 	}
 }

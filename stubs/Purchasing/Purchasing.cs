@@ -42,6 +42,7 @@ namespace UnityEngine.Purchasing
 	public class ProductMetadata
 	{
 		public decimal localizedPrice { get; set; }
+		public string localizedPriceString { get; set; }
 	}
 
 	public class Product
@@ -118,6 +119,13 @@ namespace UnityEngine.Purchasing
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
 			var products = builder.products.ConvertAll(d => new Product(d));
+			foreach (Product product in products)
+			{
+				decimal price;
+				StoreStandIn.prices.TryGetValue(product.definition.id, out price);
+				product.metadata.localizedPrice = price;
+				product.metadata.localizedPriceString = "$" + price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+			}
 			StoreTicker.Later(() =>
 			{
 				if (products.Count == 0)
@@ -137,10 +145,17 @@ namespace UnityEngine.Purchasing
 	public static class StoreStandIn
 	{
 		internal static string armedReceipt;
+		internal static readonly Dictionary<string, decimal> prices = new Dictionary<string, decimal>();
 
 		public static void AllowNextPurchase(string receiptJson)
 		{
 			armedReceipt = receiptJson;
+		}
+
+		// The price the store gives a product at set-up (none: 0).
+		public static void SetPrice(string productId, decimal price)
+		{
+			prices[productId] = price;
 		}
 	}
 

@@ -44,11 +44,19 @@ namespace UnityEngine.Purchasing.Security
 
 	// The real GooglePlayTangle/AppleTangle are generated into the game by the plug-in and hold the store keys.
 	// No key is known here: Data() is empty, so every receipt fails validation and the purchase check stays in force.
+	// Only a test's own call may hand it a public key (of a key pair the test made to sign its own receipt).
 	public class GooglePlayTangle
 	{
+		private static byte[] testKey;
+
 		public static byte[] Data()
 		{
-			return Array.Empty<byte>();
+			return testKey ?? Array.Empty<byte>();
+		}
+
+		public static void SetDataForTest(byte[] publicKey)
+		{
+			testKey = publicKey;
 		}
 	}
 
@@ -63,14 +71,17 @@ namespace UnityEngine.Purchasing.Security
 	public class CrossPlatformValidator
 	{
 		private readonly byte[] googlePublicKey;
+		private readonly string appBundleId;
 
 		public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId)
 		{
 			this.googlePublicKey = googlePublicKey;
+			this.appBundleId = appBundleId;
 		}
 
 		// Receipt: {"Store":"GooglePlay","TransactionID":..,"Payload":"{\"json\":..,\"signature\":..}"}; the signature is
-		// RSA-SHA1 PKCS#1 v1.5 over the UTF-8 bytes of "json", checked with the DER SubjectPublicKeyInfo key.
+		// RSA-SHA1 PKCS#1 v1.5 over the UTF-8 bytes of "json", checked with the DER SubjectPublicKeyInfo key; the
+		// purchase's packageName must be the app's bundle id.
 		public IPurchaseReceipt[] Validate(string receipt)
 		{
 			try
@@ -100,6 +111,10 @@ namespace UnityEngine.Purchasing.Security
 						using (var purchase = JsonDocument.Parse(json))
 						{
 							JsonElement p = purchase.RootElement;
+							if (Text(p, "packageName", false) != appBundleId)
+							{
+								throw new IAPSecurityException("Receipt is for another app");
+							}
 							JsonElement time = Field(p, "purchaseTime", true);
 							JsonElement state = Field(p, "purchaseState", false);
 							return new IPurchaseReceipt[] { new GooglePlayReceipt(

@@ -17,7 +17,8 @@ namespace UnityEngine
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		static readonly Dictionary<Type, FieldInfo[]> serialized = new Dictionary<Type, FieldInfo[]>(), copied = new Dictionary<Type, FieldInfo[]>();
 		static readonly List<Type> fillPath = new List<Type>();
-		const int FillDepth = 3;
+		static readonly Dictionary<Type, Type> concrete = new Dictionary<Type, Type>();
+		const int FillDepth = 5;
 
 		public static string ResourcesRoot { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 		public static bool QuitRequested { get; internal set; }
@@ -73,6 +74,9 @@ namespace UnityEngine
 		}
 
 		public static void SetPointer(Vector2 screenPos, bool down) { Input.feed.Enqueue((screenPos, down)); }
+
+		// The key is down for one frame (the next Step).
+		public static void PressKey(KeyCode key) { Input.keys.Enqueue(key); }
 
 		// Sends OnApplicationPause(paused) to the MonoBehaviours of active objects.
 		public static void Pause(bool paused) { foreach (MonoBehaviour m in Live()) if (m.awoken && !m.destroyed) Send(m, "OnApplicationPause", paused); }
@@ -162,12 +166,23 @@ namespace UnityEngine
 
 		// ---- components and placeholders ----
 
-		// Abstract engine component types get a plain concrete stand-in on placeholders.
+		// Abstract engine component types get a plain concrete stand-in on placeholders; another abstract type gets its
+		// only concrete subclass in the loaded assemblies, if there is exactly one.
 		internal static Type Concrete(Type t)
 		{
 			if (t == typeof(Collider)) return typeof(BoxCollider);
 			if (t == typeof(Renderer)) return typeof(SpriteRenderer);
-			return t.IsAbstract || t.IsInterface || t.ContainsGenericParameters ? null : t;
+			if (t.IsInterface || t.ContainsGenericParameters) return null;
+			if (!t.IsAbstract) return t;
+			if (concrete.TryGetValue(t, out Type found)) return found;
+			List<Type> subs = new List<Type>();
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type[] types;
+				try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
+				foreach (Type s in types) if (s != null && !s.IsAbstract && !s.ContainsGenericParameters && t.IsAssignableFrom(s)) subs.Add(s);
+			}
+			return concrete[t] = subs.Count == 1 ? subs[0] : null;
 		}
 
 		internal static Component AddComponent(GameObject g, Type type)
@@ -199,7 +214,8 @@ namespace UnityEngine
 		}
 
 		// A component added to a placeholder gets each empty serialized Component/GameObject field filled with a blank
-		// child placeholder holding that component (recursively, FillDepth levels, no type twice on one path).
+		// child placeholder holding that component (recursively, FillDepth levels, no type twice on one path); a null
+		// serialized array or list becomes an empty one, as Unity's deserialization gives.
 		static void Fill(Component c)
 		{
 			if (fillPath.Count >= FillDepth) return;
@@ -209,6 +225,11 @@ namespace UnityEngine
 				foreach (FieldInfo f in Fields(c.GetType(), serialized, IsSerialized))
 				{
 					Type ft = f.FieldType;
+					if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && f.GetValue(c) == null)
+					{
+						f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+						continue;
+					}
 					bool isGo = ft == typeof(GameObject);
 					if ((!isGo && !typeof(Component).IsAssignableFrom(ft)) || f.GetValue(c) != null) continue;
 					Type ct = isGo ? null : Concrete(ft);
@@ -469,16 +490,19 @@ namespace UnityEngine
 	}
 
 	// Fed by EngineLoop.SetPointer: one queued pointer state is taken per frame; phases follow from the previous frame.
+	// EngineLoop.PressKey queues a key that is down for one frame.
 	public static class Input
 	{
 		internal static readonly Queue<(Vector2, bool)> feed = new Queue<(Vector2, bool)>();
 		static Vector2 pos, lastPos;
 		static bool down, wasDown;
 		static Touch[] current = new Touch[0];
+		internal static readonly Queue<KeyCode> keys = new Queue<KeyCode>();
+		static KeyCode? keyDown;
 
 		public static Vector3 mousePosition { get { return pos; } }
 		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return keyDown == key; }
 		public static bool GetMouseButton(int button) { return button == 0 && down; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down && !wasDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !down && wasDown; }
@@ -490,6 +514,7 @@ namespace UnityEngine
 		{
 			wasDown = down;
 			lastPos = pos;
+			keyDown = keys.Count > 0 ? keys.Dequeue() : (KeyCode?)null;
 			if (feed.Count > 0) (pos, down) = feed.Dequeue();
 			if (!down && !wasDown) { current = new Touch[0]; return; }
 			TouchPhase phase = !wasDown ? TouchPhase.Began : !down ? TouchPhase.Ended : pos != lastPos ? TouchPhase.Moved : TouchPhase.Stationary;
@@ -499,6 +524,8 @@ namespace UnityEngine
 		internal static void Clear()
 		{
 			feed.Clear();
+			keys.Clear();
+			keyDown = null;
 			pos = lastPos = Vector2.zero;
 			down = wasDown = false;
 			current = new Touch[0];

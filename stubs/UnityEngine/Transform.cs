@@ -85,7 +85,8 @@ namespace UnityEngine
 			return new Vector3(Div(p.x, localScale.x), Div(p.y, localScale.y), Div(p.z, localScale.z));
 		}
 
-		// Finds a child by name or by a path of names separated by '/'.
+		// Finds a child by name or by a path of names separated by '/'. On a placeholder a missing child is made as a
+		// blank placeholder (the caller's path says what the prefab holds).
 		public Transform Find(string path)
 		{
 			Transform t = this;
@@ -93,6 +94,11 @@ namespace UnityEngine
 			{
 				Transform next = null;
 				foreach (Transform c in t.children) if (c.go.name == part) { next = c; break; }
+				if (next == null && t.go.placeholder)
+				{
+					next = EngineLoop.CreatePlaceholder(part, t.go.asset).transform;
+					next.SetParentRaw(t);
+				}
 				if (next == null) return null;
 				t = next;
 			}

@@ -7,6 +7,8 @@ namespace gs.bootstrap {
 
 namespace gs.chat {
 	public class ChatEventArgs : EventArgs {
+		public ChatMessage Message { get; set; }
+		public ChatError Error { get; set; }
 	}
 }
 

@@ -38,6 +38,9 @@ namespace gs {
 			Analytics = new gs.analytics.LocalAnalytics();
 			ClanManager = new gs.clan.LocalClanManager(this);
 			ServerTime = new gs.servertime.ClientServerTime(this);
+			FriendManager = new gs.friend.LocalFriendManager(this);
+			ChatManager = new gs.chat.ClientChatManager(this);
+			pvp = new gs.pvp.ClientPVPEventManager(this);
 		}
 
 		public bool IsConnected { get; private set; }
@@ -56,12 +59,12 @@ namespace gs {
 		public gs.dlc.DLC DLC { get { return null; } }
 		public gs.quest.QuestManager QuestManager { get { return null; } }
 		public gs.id.IdentityManager IdentityManager { get { return null; } }
-		public gs.chat.ChatManager ChatManager { get { return null; } }
+		public gs.chat.ChatManager ChatManager { get; private set; }
 		public gs.inbox.Inbox inbox { get { return null; } }
 		public gs.events.ServerEvents ServerEvents { get { return null; } }
-		public gs.friend.FriendManager FriendManager { get { return null; } }
+		public gs.friend.FriendManager FriendManager { get; private set; }
 		public gs.gifting.Gifting Gifting { get { return null; } }
-		public gs.pvp.PVPEventManager pvp { get { return null; } }
+		public gs.pvp.PVPEventManager pvp { get; private set; }
 		public gs.rating.Rating Rating { get { return null; } }
 
 		public bool IsSocialConnected { get { return false; } }

@@ -4,8 +4,8 @@ using Core.AsyncTasks;
 namespace Kitty.Ads
 {
 	/// <summary>
-	/// Shows one rewarded video through the SDK: AdStarted when it opens, complete once watched,
-	/// an error when the SDK has no video to show.
+	/// Shows one rewarded video through the SDK: AdStarted when it opens, complete when it closes
+	/// after its reward, an error when it cannot show or closes without the reward.
 	/// </summary>
 	public class WatchRewardedVideoTask : AsyncTask, IVideoAdTask
 	{
@@ -19,6 +19,8 @@ namespace Kitty.Ads
 
 		public string PlacementId { get; private set; }
 
+		private bool rewarded;
+
 		public WatchRewardedVideoTask(string placementId, AdReward reward, string trackingItemId)
 		{
 			PlacementId = placementId;
@@ -26,19 +28,50 @@ namespace Kitty.Ads
 			TrackingItemId = trackingItemId;
 		}
 
-		/// <summary>
-		/// The SDK stand-in has no video player, so a video it has is taken as opened and watched
-		/// at once.
-		/// </summary>
 		public override void StartTask()
 		{
-			if (!IronSource.Agent.isRewardedVideoAvailable())
-			{
-				Error(new AsyncTaskError("No rewarded video to show for " + PlacementId, AdsErrorCodes.SHOW_FAILED));
-				return;
-			}
+			IronSourceEvents.onRewardedVideoAdOpenedEvent += OnOpened;
+			IronSourceEvents.onRewardedVideoAdRewardedEvent += OnRewarded;
+			IronSourceEvents.onRewardedVideoAdClosedEvent += OnClosed;
+			IronSourceEvents.onRewardedVideoAdShowFailedEvent += OnShowFailed;
+			IronSource.Agent.showRewardedVideo(PlacementId);
+		}
+
+		private void OnOpened()
+		{
 			AdStarted(this, EventArgs.Empty);
-			Complete();
+		}
+
+		private void OnRewarded(IronSourcePlacement placement)
+		{
+			rewarded = true;
+		}
+
+		private void OnClosed()
+		{
+			Unhook();
+			if (rewarded)
+			{
+				Complete();
+			}
+			else
+			{
+				Error(new AsyncTaskError("Rewarded video closed before its reward for " + PlacementId, AdsErrorCodes.SHOW_FAILED));
+			}
+		}
+
+		private void OnShowFailed(IronSourceError error)
+		{
+			Unhook();
+			Error(new AsyncTaskError(error.getDescription(), AdsErrorCodes.SHOW_FAILED));
+		}
+
+		private void Unhook()
+		{
+			IronSourceEvents.onRewardedVideoAdOpenedEvent -= OnOpened;
+			IronSourceEvents.onRewardedVideoAdRewardedEvent -= OnRewarded;
+			IronSourceEvents.onRewardedVideoAdClosedEvent -= OnClosed;
+			IronSourceEvents.onRewardedVideoAdShowFailedEvent -= OnShowFailed;
 		}
 	}
 }

@@ -12,6 +12,7 @@ namespace Kitty.Characters
 		public string Id { get; private set; }
 		public CharacterType CharacterType { get; private set; }
 		public string AssociatedBuildingId { get; private set; }
+		public string DisplayNameId { get; private set; }
 
 		public CharacterDef(string id)
 		{
@@ -19,6 +20,7 @@ namespace Kitty.Characters
 			object config = Data.Get<object>(KittyDataManager.Config, "characters." + id);
 			CharacterType = Data.Opt(config, "type", CharacterType.None);
 			AssociatedBuildingId = Data.Opt<string>(config, "associatedbuildingid");
+			DisplayNameId = Data.Opt<string>(config, "displaynameid");
 		}
 	}
 }

@@ -37,6 +37,7 @@ namespace Kitty.Characters
 		public static void LoadView(World world)
 		{
 			LoadCharacters(world, false);
+			AchievementEvaluationManager.EvaluateCatsUnlocked();
 		}
 
 		public static void UnloadView()
@@ -65,9 +66,10 @@ namespace Kitty.Characters
 
 		public static Character CreateCharacter(string characterId, Action<Character> onReady)
 		{
-			Character character = new GameObject(characterId).AddComponent<Character>();
+			CharacterDef def = new CharacterDef(characterId);
+			Character character = (Character)new GameObject(characterId).AddComponent(def.CharacterType == CharacterType.Kitten ? typeof(Kitten) : typeof(Character));
 			character.CharacterModel = new CharacterModel(characterId);
-			character.CharacterDef = new CharacterDef(characterId);
+			character.CharacterDef = def;
 			character.IsLoading = true;
 			allCharacters.Add(character);
 			AssetManager.Instance.LoadAssetAsync(AssetId(characterId), proxy =>
@@ -105,13 +107,16 @@ namespace Kitty.Characters
 			return uiCharacter;
 		}
 
+		/// <summary>Each character stands at its state's "x"/"z".</summary>
 		internal static void LoadCharacters(World world, bool kittens)
 		{
-			foreach (string characterId in Data.Opt(world.Model.State, "characters", new Dictionary<string, object>()).Keys)
+			foreach (KeyValuePair<string, object> state in Data.Opt(world.Model.State, "characters", new Dictionary<string, object>()))
 			{
-				if ((new CharacterDef(characterId).CharacterType == CharacterType.Kitten) == kittens)
+				if ((new CharacterDef(state.Key).CharacterType == CharacterType.Kitten) == kittens)
 				{
-					CreateCharacter(characterId, null).transform.SetParent(world.transform, false);
+					Transform characterTransform = CreateCharacter(state.Key, null).transform;
+					characterTransform.SetParent(world.transform, false);
+					characterTransform.localPosition = new Vector3(Data.Opt(state.Value, "x", 0f), 0f, Data.Opt(state.Value, "z", 0f));
 				}
 			}
 		}

@@ -56,10 +56,21 @@ namespace Kitty.Command
 	{
 		public static ChainCommand Create(object data)
 		{
-			switch (Data.Opt<string>(data, "command"))
+			string name = Data.Opt<string>(data, "command");
+			switch (name)
 			{
 				case SkipIntroCommand.NAME:
 					return new SkipIntroCommand();
+				case WaitCommand.NAME:
+					return new WaitCommand(data);
+				case ColliderCommand.DISABLE_ALL:
+				case ColliderCommand.WHITELIST_OBJECTS:
+				case ColliderCommand.BLACKLIST_OBJECTS:
+				case ColliderCommand.WHITELIST_BUILDINGS:
+				case ColliderCommand.WHITELIST_SHOP_ITEMS:
+				case ColliderCommand.WHITELIST_QUEST_LOG_ENTRY:
+				case ColliderCommand.RESTORE:
+					return new ColliderCommand(name, data);
 				default:
 					return new ChainCommand();
 			}

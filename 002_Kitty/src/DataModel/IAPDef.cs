@@ -83,7 +83,7 @@ namespace Kitty.DataModel
 
 		public string CostString
 		{
-			get { return Product == null ? string.Empty : Product.metadata.localizedPrice.ToString(System.Globalization.CultureInfo.InvariantCulture); }
+			get { return Product == null ? string.Empty : Product.metadata.localizedPriceString; }
 		}
 	}
 }

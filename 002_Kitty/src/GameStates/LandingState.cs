@@ -4,6 +4,7 @@ using Core.AsyncTasks;
 using gs;
 using Kitty.DataModel;
 using Kitty.Managers;
+using Kitty.Services;
 
 namespace Kitty.GameStates
 {
@@ -44,6 +45,27 @@ namespace Kitty.GameStates
 
 			Stage = AnalyticsConsts.ItemLoadItemIds.MANAGER_INIT;
 			InventoryManager.Init();
+			ItemManager.LoadDefs();
+			GoodsManager.LoadDefs();
+			BuildingManager.LoadDefs();
+			CellTypeManager.LoadDefs();
+			TerrainManager.LoadDefs();
+			AchievementsManager.LoadDefs();
+			// Landing runs again when the world is left, so defs and subscriptions are dropped first.
+			LockboxManager.Dispose();
+			LockboxManager.LoadDefs();
+			LockboxManager.Init();
+			SocialHelpManager.Dispose();
+			SocialHelpManager.LoadDefs();
+			SocialHelpManager.Init();
+			SocialHelpManager.GetStartupAsyncTasks().StartTask();
+			AccountLevelRewardsManager.Dispose();
+			AccountLevelRewardsManager.Init();
+			ShopManager.LoadDefs();
+			IAPManager.Instance.LoadDefs();
+			ClanDataManager.LoadDefs();
+			KittyChatManager.Instance.Init();
+			KittyServices.Init().StartTask();
 
 			KittyLocalizationManager.Instance.Init();
 			AsyncTask localization = KittyLocalizationManager.Instance.GetLoadLocalizationBundleTask();
@@ -55,6 +77,7 @@ namespace Kitty.GameStates
 		{
 			Stage = "done";
 			logger.Info("Landing done");
+			controller.ChangeState("World", new PropertyContainer("worldName", "default"));
 		}
 
 		private void Fail(string error)

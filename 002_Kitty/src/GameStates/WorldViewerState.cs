@@ -185,6 +185,7 @@ namespace Kitty.GameStates
 			World = WorldManager.LoadWorld(worldInstanceId, GameObject.Find("WorldContainer").transform);
 			
 			CityPropertiesManager.Instance.LoadView(World);
+			TerrainManager.LoadView(World);
 			RegionManager.LoadView(World);
 			UntimedOrdersManager.LoadView(World);
 			TimedOrdersManager.Instance.LoadView(World);

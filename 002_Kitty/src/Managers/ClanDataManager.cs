@@ -123,6 +123,11 @@ namespace Kitty.Managers
 			return true;
 		}
 
+		public static IEnumerable<TaskDef> TaskDefs
+		{
+			get { return taskDefs.Values; }
+		}
+
 		public static TaskDef GetTaskDef(string defId)
 		{
 			return taskDefs[defId];

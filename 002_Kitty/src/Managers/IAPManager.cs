@@ -56,6 +56,7 @@ namespace Kitty.Managers
 			}
 
 			IAP.iOSReceiptHandler.Create(OnLegacyReceiptProcessed);
+			initializing = true;
 			// Kick off the remainder of the set-up with an asynchrounous call, passing the configuraiton 
 			// and this class' instance. Expect a response either in Kitty.Managers.IAPManager.OnInitialized or in Kitty.Managers.IAPManager.OnInitializeFailed.
 			UnityPurchasing.Initialize(this, builder);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using gs.data;
 using Kitty.DataModel;
 using Kitty.GameStates.World;
+using Kitty.GameStates.World.Buildings;
 
 namespace Kitty.Managers
 {
@@ -29,11 +30,18 @@ namespace Kitty.Managers
 		}
 
 		/// <summary>
-		/// The placed placeable with this id. Placing is not written yet, so there is none (null).
+		/// The placeable of the world's building with this id (made on first look-up), or null.
 		/// </summary>
 		public static Placeable GetPlaceable(string placeableId)
 		{
-			return null;
+			BaseBuilding building = BuildingManager.GetBuilding(placeableId);
+			if (building == null)
+			{
+				return null;
+			}
+			Placeable placeable = building.GetComponent<Placeable>() ?? building.gameObject.AddComponent<Placeable>();
+			placeable.Building = building;
+			return placeable;
 		}
 
 		/// <summary>Nothing to do until placeables unlock by level.</summary>

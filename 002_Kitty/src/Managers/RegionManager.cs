@@ -44,5 +44,10 @@ namespace Kitty.Managers
 		{
 			return string.IsNullOrEmpty(regionId) || Data.Opt(KittyDataManager.State, REGIONS_STATE_KEY + regionId, false);
 		}
+
+		public static void UnlockRegion(string regionId)
+		{
+			Data.Set(KittyDataManager.State, REGIONS_STATE_KEY + regionId, true);
+		}
 	}
 }

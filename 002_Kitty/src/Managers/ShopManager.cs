@@ -214,7 +214,7 @@ namespace Kitty.Managers
 		public static int GetBadgingContribution (ShopItemVO shopItemVO)
 		{
 			// Unavailable, unlimited or non-building items add nothing to the badge.
-			if (!shopItemVO.Available || shopItemVO.CanOwnInfinite || shopItemVO.BuildingDef == null) {
+			if (shopItemVO.BuildingDef == null || !shopItemVO.Available || shopItemVO.CanOwnInfinite) {
 				return 0;
 			}
 

@@ -193,6 +193,7 @@ namespace Kitty.Managers
 			// Stop polling timers.
 			Core.DelayedCallController.CancelCall(PollActiveRequests);
 			Core.DelayedCallController.CancelCall(PollUsersCompletedRequests);
+			Core.DelayedCallController.CancelCall(PollForUsersCompletedRequests);
 		}
 
 		public static void Dispose()
@@ -412,7 +413,10 @@ namespace Kitty.Managers
 				return;
 			}
 
-			usersCompletedRequestEntries = null;
+			if (string.IsNullOrEmpty(userId))
+			{
+				usersCompletedRequestEntries = null;
+			}
 			retrievingUsersCompletedRequests = true;
 
 			var getUsersCompletedHelpRequestsTask = new GetUsersCompletedHelpRequestsOp(userId);
@@ -421,15 +425,16 @@ namespace Kitty.Managers
 				{
 					retrievingUsersCompletedRequests = false;
 
+					var requestEntries = CreateRequestEntriesListFromData(responseData);
 					if (string.IsNullOrEmpty(userId))
 					{
-						usersCompletedRequestEntries = CreateRequestEntriesListFromData(responseData);
+						usersCompletedRequestEntries = requestEntries;
 						PruneCompletedRequests();
 					}
 
 					if (UsersCompletedRequestsRetrievedEvent != null)
 					{
-						UsersCompletedRequestsRetrievedEvent(usersCompletedRequestEntries);
+						UsersCompletedRequestsRetrievedEvent(requestEntries);
 					}
 				};
 
@@ -438,9 +443,9 @@ namespace Kitty.Managers
 				{
 					logger.Error("Failed to retrieve user's completed help requests: {0}", errorData.Message);
 					retrievingUsersCompletedRequests = false;
-					if (UsersCompletedRequestsRetrievedEvent != null)
+					if (UsersCompletedRequestRetrievalFailedEvent != null)
 					{
-						UsersCompletedRequestsRetrievedEvent(null);
+						UsersCompletedRequestRetrievalFailedEvent();
 					}
 				};
 
@@ -834,6 +839,7 @@ namespace Kitty.Managers
 		private static void DeleteAllUserRequestsInternal(List<SocialHelpRequestEntry> requests)
 		{
 			UsersActiveRequestsRetrievedEvent -= DeleteAllUserRequestsInternal;
+			UsersActiveRequestRetrievalFailedEvent -= DeleteAllUserRequestsFailure;
 
 			if (usersActiveRequestEntries != null)
 			{
@@ -849,6 +855,7 @@ namespace Kitty.Managers
 		private static void DeleteAllUserRequestsFailure()
 		{
 			UsersActiveRequestRetrievalFailedEvent -= DeleteAllUserRequestsFailure;
+			UsersActiveRequestsRetrievedEvent -= DeleteAllUserRequestsInternal;
 			UnityEngine.Debug.LogError("Failed to retrieve user's active help requests and delete them.");
 		}
 

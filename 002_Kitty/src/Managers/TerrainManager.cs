@@ -3,18 +3,21 @@ using Core.AssetManager;
 using gs.data;
 using Kitty.DataModel;
 using Kitty.DataModel.Terrain;
+using Kitty.GameStates.World;
 using Kitty.GameStates.World.Terrain;
+using UnityEngine;
 
 namespace Kitty.Managers
 {
 	/// <summary>
 	/// Terrain drawer categories and the terrain sets of config "terrain", in the shape
 	/// TerrainSetManifest.ToJson exports: "terrainsets" (indexed by TerrainTile.TerrainIndex),
-	/// "specialterrainsets" [{state, set}] and "doodads".
+	/// "specialterrainsets" [{state, set}] and "doodads"; and the world's grids.
 	/// </summary>
 	public static class TerrainManager
 	{
 		private const string TERRAIN_KEY = "terrain";
+		private const string GRIDS_KEY = "grids";
 
 		private static List<string> terrainSetIds = new List<string>();
 		private static Dictionary<TerrainState, string> specialTerrainSetIds = new Dictionary<TerrainState, string>();
@@ -64,6 +67,31 @@ namespace Kitty.Managers
 			foreach (KeyValuePair<TerrainState, string> pair in specialTerrainSetIds)
 			{
 				specialTerrainSets[pair.Key] = AssetManager.Instance.Get<TerrainSet>(pair.Value);
+			}
+		}
+
+		/// <summary>
+		/// Builds the world's grids from its state "grids": {id: {"width", "height", "cells"}}, cells
+		/// row by row, each saving into its entry. Each grid lies at the world's origin with a collider
+		/// over its cells for taps.
+		/// </summary>
+		public static void LoadView(World world)
+		{
+			foreach (KeyValuePair<string, object> pair in Data.Opt(world.Model.State, GRIDS_KEY, new Dictionary<string, object>()))
+			{
+				Grid grid = new GameObject(pair.Key).AddComponent<Grid>();
+				grid.transform.SetParent(world.transform, false);
+				grid.Id = pair.Key;
+				grid.Width = Data.Get<int>(pair.Value, "width");
+				grid.Height = Data.Get<int>(pair.Value, "height");
+				IList<object> cells = Data.Get<IList<object>>(pair.Value, "cells");
+				for (int i = 0; i < cells.Count; i++)
+				{
+					grid.Cells.Add(new Cell((IDictionary<string, object>)cells[i], grid.transform, new Vector3(i % grid.Width + 0.5f, 0f, i / grid.Width + 0.5f)));
+				}
+				BoxCollider collider = grid.gameObject.AddComponent<BoxCollider>();
+				collider.center = new Vector3(grid.Width * 0.5f, 0f, grid.Height * 0.5f);
+				collider.size = new Vector3(grid.Width, 0f, grid.Height);
 			}
 		}
 

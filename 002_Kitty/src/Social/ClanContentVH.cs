@@ -383,11 +383,11 @@ namespace Kitty.Social
             {
                 // The league is looked up by key in LeagueDefs, and the previous competition by
                 // key in Competitions.
-                currentLeagueDef = ClanDataManager.LeagueDefs[clanCompetitionData.League];
+                ClanDataManager.LeagueDefs.TryGetValue(clanCompetitionData.League ?? string.Empty, out currentLeagueDef);
 
                 if (!string.IsNullOrEmpty(clanCompetitionData.PreviousCompetition))
                 {
-                    previousCompetitionData = clanCompetitionData.Competitions[clanCompetitionData.PreviousCompetition];
+                    clanCompetitionData.Competitions.TryGetValue(clanCompetitionData.PreviousCompetition, out previousCompetitionData);
                 }
             }
 
@@ -469,7 +469,7 @@ namespace Kitty.Social
         {
             if (searchListButtonParent.transform.parent != transform)
             {
-                searchListButtonParent.transform.SetParent(transform);
+                searchListButtonParent.transform.SetParent(transform, false);
             }
 
             if (searchListButtonParent.gameObject.activeSelf)

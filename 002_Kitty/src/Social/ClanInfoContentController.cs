@@ -5,28 +5,32 @@ using Kitty.Social.Clans;
 namespace Kitty.Social
 {
     /// <summary>
-    /// Drives the ClanInfo state of the clan tab for one clan, including the join request.
+    /// Drives the ClanInfo state of the clan tab for one clan: the join request form and its sending.
     /// </summary>
     public class ClanInfoContentController
     {
         private readonly ClanProxy clanProxy;
+        private readonly ClanJoinRequest joinRequest;
 
-        public ClanInfoContentController(ClanProxy clanProxy)
+        public ClanInfoContentController(ClanProxy clanProxy, ClanJoinRequest joinRequest)
         {
             this.clanProxy = clanProxy;
+            this.joinRequest = joinRequest;
+        }
+
+        public void ShowJoinRequest()
+        {
+            joinRequest.Init(this);
+            joinRequest.Show();
         }
 
         /// <summary>
-        /// Clan.join({message}); on success the player's clan data and the proxy are refreshed, a
-        /// refusal shows the clan error popup.
+        /// Clan.join({message}); the reply updates the clan (and the player's clan when let in) and closes the
+        /// form; a refusal shows the clan error popup.
         /// </summary>
         public void SendJoinRequest(string message)
         {
-            clanProxy.Clan.join(Data.Obj("message", message), reply =>
-            {
-                GS.Api.ClanManager.syncUser();
-                ClientClanManager.UpdateClanProxy(clanProxy.ClanId);
-            }, (APIError error) => ClanContentVH.ShowClanError(error));
+            clanProxy.Clan.join(Data.Obj("message", message), reply => joinRequest.Hide(), (APIError error) => ClanContentVH.ShowClanError(error));
         }
     }
 }

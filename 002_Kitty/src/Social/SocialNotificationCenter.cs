@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Kitty.Managers;
 
 namespace Kitty.Social
 {
@@ -29,9 +30,15 @@ namespace Kitty.Social
 			get { return instance ?? (instance = new SocialNotificationCenter()); }
 		}
 
-		/// <summary>Counts are kept from world to world; Dispose drops the listeners.</summary>
+		/// <summary>
+		/// Counts are kept from world to world; Dispose drops the listeners. The social hub's count is the number of
+		/// the player's completed help requests, set whenever they are fetched.
+		/// </summary>
 		public void Init()
 		{
+			SocialHelpManager.UsersCompletedRequestsRetrievedEvent -= OnUsersCompletedRequests;
+			SocialHelpManager.UsersCompletedRequestsRetrievedEvent += OnUsersCompletedRequests;
+			OnUsersCompletedRequests(SocialHelpManager.UsersCompletedRequestEntries);
 		}
 
 		public void Dispose()
@@ -70,6 +77,11 @@ namespace Kitty.Social
 		{
 			int count;
 			return counts.TryGetValue(type, out count) ? count : 0;
+		}
+
+		private void OnUsersCompletedRequests(List<SocialHelpManager.SocialHelpRequestEntry> requests)
+		{
+			SetNotificationCount(SocialNotificationType.SocialHub, requests == null ? 0 : requests.Count);
 		}
 
 		public void SetNotificationCount(SocialNotificationType type, int count)

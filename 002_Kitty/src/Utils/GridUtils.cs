@@ -192,13 +192,11 @@ namespace Kitty.Utils
 		/// <returns>ICell at the specified x- and y-coordinate, or <code>null</code> if the coordinates are out of bounds</returns>
 		public static ICell GetCellAtCoords(IGrid grid, int x, int y)
 		{
-			if (grid == null)
+			if (grid == null || !IsCoordInGrid(grid, x, y))
 			{
 				return null;
 			}
 			
-			// Coordinates outside the grid can still wrap to a valid index, e.g. x equal to -1
-			// lands on the last cell of the previous row.
 			return GetCellAtIndex(grid, MathUtils.IndexFromCoords(x, y, grid.Width));
 		}
 		

@@ -12,8 +12,11 @@ namespace Kitty.DataModel.Clans
 		public ClanRoleDef(object config)
 		{
 			DisplayId = Data.Get<string>(config, "displayid");
-			Color = ColorUtils.HexToColor(Data.Get<string>(config, "color"));
+			ColorHex = Data.Get<string>(config, "color");
+			Color = ColorUtils.HexToColor(ColorHex);
 		}
+
+		public string ColorHex { get; private set; }
 
 		public string DisplayId { get; private set; }
 		public Color Color { get; private set; }

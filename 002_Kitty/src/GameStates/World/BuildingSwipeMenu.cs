@@ -1,27 +1,74 @@
 using System;
+using Core;
+using Kitty.Events;
 using Kitty.GameStates.World.Buildings;
+using Kitty.Utils;
 using UnityEngine;
 
 namespace Kitty.GameStates.World
 {
 	/// <summary>
-	/// The muck-cleaning menu: the player drags the cleaning tool over the building; the callback runs
-	/// when the muck is cleared.
+	/// The muck-cleaning menu: the player holds the cleaning tool and rubs it over the building; once the pointer
+	/// has travelled swipeDistanceToClear pixels over it, the callback runs (the muck is cleared). World input is
+	/// held (a modal action) while the tool is held.
 	/// </summary>
 	public class BuildingSwipeMenu : BuildingMenu
 	{
+		[SerializeField] private float swipeDistanceToClear = 100f;
+
 		private BaseBuilding building;
 		private Action buildingMuckClearedCallback;
+		private bool toolSelected;
+		private float swipedDistance;
+		private Vector3 lastPointerPosition;
 
 		public void EnableMenu(BaseBuilding building, Transform placeableTransform, Action buildingMuckClearedCallback)
 		{
 			this.building = building;
 			this.buildingMuckClearedCallback = buildingMuckClearedCallback;
-			Enable(placeableTransform);
+			swipedDistance = 0f;
+			Enable(placeableTransform, LocalizationUtils.Get(building.Def.DisplayNameId));
+			GlobalEventDispatcher.DispatchEvent(EventTypes.BUILDING_CLEANING_MENU_TRANISITIONED_IN, building);
+		}
+
+		/// <summary>The cleaning tool's press (true) and release (false).</summary>
+		public void OnToolPressed(bool pressed)
+		{
+			if (pressed == toolSelected || (pressed && building == null))
+			{
+				return;
+			}
+			toolSelected = pressed;
+			lastPointerPosition = Input.mousePosition;
+			WorldUI.Instance.DispatchEvent(pressed ? WorldUI.ON_SHOW_MODAL_UI : WorldUI.ON_HIDE_MODAL_UI);
+			GlobalEventDispatcher.DispatchEvent(pressed ? EventTypes.BUILDING_CLEANING_TOOL_SELECTED : EventTypes.BUILDING_CLEANING_TOOL_RELEASED, building);
+		}
+
+		void Update()
+		{
+			if (!toolSelected)
+			{
+				return;
+			}
+			Vector3 pointerPosition = Input.mousePosition;
+			RaycastHit hit;
+			if (Input.GetMouseButton(0) && Physics.Raycast(WorldCamera.ActiveInstance.Camera.ScreenPointToRay(pointerPosition), out hit)
+				&& hit.transform.GetComponentInParent<BaseBuilding>() == building)
+			{
+				swipedDistance += (pointerPosition - lastPointerPosition).magnitude;
+			}
+			lastPointerPosition = pointerPosition;
+			if (swipedDistance >= swipeDistanceToClear)
+			{
+				Action callback = buildingMuckClearedCallback;
+				OnToolPressed(false);
+				callback();
+			}
 		}
 
 		public override void DisableMenu(bool immediate = false)
 		{
+			OnToolPressed(false);
 			building = null;
 			buildingMuckClearedCallback = null;
 			base.DisableMenu(immediate);

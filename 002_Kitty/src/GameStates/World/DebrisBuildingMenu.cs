@@ -2,13 +2,15 @@ using System;
 using Core;
 using Kitty.Events;
 using Kitty.GameStates.World.Buildings;
+using Kitty.Managers;
+using Kitty.Utils;
 using UnityEngine;
 
 namespace Kitty.GameStates.World
 {
 	/// <summary>
-	/// The menu of debris: the player confirms clearing it with a debris-clearer item; the building's
-	/// callback then runs once.
+	/// The menu of debris: the player confirms clearing it with a debris-clearer item (the building def's
+	/// "debrisclearerid"); one item is used and the building's callback then runs once.
 	/// </summary>
 	public class DebrisBuildingMenu : BuildingMenu
 	{
@@ -19,8 +21,22 @@ namespace Kitty.GameStates.World
 		{
 			this.building = building;
 			this.destroyDebrisCallback = destroyDebrisCallback;
-			Enable(placeableTransform);
+			Enable(placeableTransform, LocalizationUtils.Get(building.Def.DisplayNameId));
 			GlobalEventDispatcher.DispatchEvent(EventTypes.DEBRIS_BUILDING_MENU_OPENED, building);
+		}
+
+		/// <summary>The confirm button: does nothing without a debris clearer.</summary>
+		public void OnClearButtonPressed()
+		{
+			if (destroyDebrisCallback == null || InventoryManager.InventoryItemCount(building.Def.DebrisClearerId) < 1)
+			{
+				return;
+			}
+			string debrisClearerId = building.Def.DebrisClearerId;
+			Action callback = destroyDebrisCallback;
+			destroyDebrisCallback = null;
+			InventoryManager.AddLootInventoryItem(debrisClearerId, -1, AnalyticsConsts.Categories.DEBRIS, "Use", building.Def.Id).Apply();
+			callback();
 		}
 
 		public override void DisableMenu(bool immediate = false)

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using Core.AssetManager;
 using gs.data;
+using Kitty.DataModel;
+using Kitty.Managers;
 using Kitty.Utils;
 using UnityEngine;
 
@@ -34,15 +37,22 @@ namespace Kitty.GameStates.World
 
 	/// <summary>
 	/// A grid cell over its saved entry in the world state: "celltype" (a cell type prefab id, ""
-	/// for none) and "placeable" (the id of what stands on it).
+	/// for none) and "placeable" (the id of what stands on it). Given its grid's transform, it shows
+	/// its cell type's asset at its centre.
 	/// </summary>
 	public class Cell : ICell
 	{
 		private readonly IDictionary<string, object> state;
+		private readonly Transform grid;
+		private readonly Vector3 center;
+		private GameObject look;
 
-		public Cell(IDictionary<string, object> state)
+		public Cell(IDictionary<string, object> state, Transform grid = null, Vector3 center = default(Vector3))
 		{
 			this.state = state;
+			this.grid = grid;
+			this.center = center;
+			ShowCellTypePrefab();
 		}
 
 		public string CellTypePrefabId
@@ -69,6 +79,22 @@ namespace Kitty.GameStates.World
 		public void UpdateCellTypePrefab(string cellTypePrefabId)
 		{
 			Data.Set(state, "celltype", cellTypePrefabId);
+			ShowCellTypePrefab();
+		}
+
+		private void ShowCellTypePrefab()
+		{
+			if (look != null)
+			{
+				Object.Destroy(look);
+			}
+			CellTypePrefabDef def = CellTypeManager.GetCellTypePrefabs().Find(d => d.Id == CellTypePrefabId);
+			look = grid == null || def == null ? null : AssetManager.Instance.Instantiate<GameObject>(def.AssetId);
+			if (look != null)
+			{
+				look.transform.SetParent(grid, false);
+				look.transform.localPosition = center;
+			}
 		}
 	}
 }

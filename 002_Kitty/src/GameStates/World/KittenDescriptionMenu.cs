@@ -1,13 +1,17 @@
 using System;
+using Kitty.Utils;
+using TMPro;
 using UnityEngine;
 
 namespace Kitty.GameStates.World
 {
 	/// <summary>
-	/// The tooltip describing a tapped kitten.
+	/// The tooltip describing a tapped kitten: its name.
 	/// </summary>
 	public class KittenDescriptionMenu : MonoBehaviour
 	{
+		[SerializeField] private TextMeshPro nameLabel;
+
 		private Kitten kitten;
 		private Action onClosed;
 
@@ -15,6 +19,7 @@ namespace Kitty.GameStates.World
 		{
 			this.kitten = kitten;
 			this.onClosed = onClosed;
+			nameLabel.text = LocalizationUtils.Get(kitten.CharacterDef.DisplayNameId);
 		}
 
 		public void Dispose()

@@ -4,13 +4,15 @@ using Core;
 using Kitty.DataModel;
 using Kitty.Events;
 using Kitty.Managers;
+using Kitty.NGUI;
 using UnityEngine;
 
 namespace Kitty.GameStates.World
 {
 	/// <summary>
-	/// The shop of placeables: one tab per shop category, and the items of the shown category.
-	/// An available item tapped is reported through ShopItemSelectedEvent.
+	/// The shop of placeables: one tab per shop category (its button shows that category), and the items
+	/// of the shown category. An available item tapped is reported through ShopItemSelectedEvent, an item's
+	/// drag copy released through ShopItemDroppedEvent with the screen point of the touch.
 	/// </summary>
 	public class PlaceableShop : MonoBehaviour
 	{
@@ -20,9 +22,12 @@ namespace Kitty.GameStates.World
 		[SerializeField] private UIGrid itemGrid;
 
 		public event Action<PlaceableShopItem> ShopItemSelectedEvent;
+		public event Action<PlaceableShopItem, Vector2> ShopItemDroppedEvent;
 
 		private List<PlaceableShopTab> tabs = new List<PlaceableShopTab>();
+		private List<string> tabCategoryIds = new List<string>();
 		private List<PlaceableShopItem> items = new List<PlaceableShopItem>();
+		private PlaceableShopItem draggedItem;
 
 		public void Init(PropertyContainer data)
 		{
@@ -32,12 +37,17 @@ namespace Kitty.GameStates.World
 			{
 				PlaceableShopTab tab = AddCopy(tabTemplate.gameObject, tabGrid).GetComponent<PlaceableShopTab>();
 				tab.Init(categoryDef);
+				string categoryId = categoryDef.Id;
+				EventDelegate.Set(tab.GetComponent<UIButton>().onClick, () => ShowCategory(categoryId));
 				tabs.Add(tab);
+				tabCategoryIds.Add(categoryId);
 			}
 			tabGrid.Reposition();
-			if (ShopManager.Categories.Count > 0)
+			// A purchase to unlock changes the item's state.
+			PlayerModel.Instance.CurrencyChangedEvent += OnCurrencyChanged;
+			if (tabs.Count > 0)
 			{
-				ShowCategory(ShopManager.Categories[0].Id);
+				ShowCategory(tabCategoryIds[0]);
 			}
 			Unhide(data);
 		}
@@ -45,14 +55,7 @@ namespace Kitty.GameStates.World
 		public void Unhide(PropertyContainer data)
 		{
 			gameObject.SetActive(true);
-			foreach (PlaceableShopItem item in items)
-			{
-				item.Refresh(true);
-			}
-			foreach (PlaceableShopTab tab in tabs)
-			{
-				tab.UpdateView();
-			}
+			Refresh();
 			GlobalEventDispatcher.DispatchEvent(EventTypes.PLACEABLE_SHOP_OPENED, null);
 		}
 
@@ -78,25 +81,48 @@ namespace Kitty.GameStates.World
 
 		public void Dispose()
 		{
+			PlayerModel.Instance.CurrencyChangedEvent -= OnCurrencyChanged;
 			ClearItems();
 			foreach (PlaceableShopTab tab in tabs)
 			{
 				tab.Dispose();
 			}
 			tabs.Clear();
+			tabCategoryIds.Clear();
 		}
 
+		/// <summary>
+		/// Switches the tabs' toggles so only the category's tab is on, and lists its items.
+		/// </summary>
 		private void ShowCategory(string categoryId)
 		{
 			ClearItems();
+			for (int i = 0; i < tabs.Count; i++)
+			{
+				tabs[i].GetComponentInChildren<UIToggle>().value = tabCategoryIds[i] == categoryId;
+				tabs[i].UpdateView();
+			}
 			foreach (ShopItemDef shopItemDef in ShopManager.GetShopItemDefsByCategory(categoryId))
 			{
 				PlaceableShopItem item = AddCopy(itemTemplate.gameObject, itemGrid).GetComponent<PlaceableShopItem>();
 				item.Init(new ShopItemVO(shopItemDef));
 				item.UnlockedItemClickedEvent += OnShopItemClicked;
+				item.DragDropItem.DragDropStartedEvent += copy => OnItemDragStarted(item, copy);
 				items.Add(item);
 			}
 			itemGrid.Reposition();
+		}
+
+		private void Refresh()
+		{
+			foreach (PlaceableShopItem item in items)
+			{
+				item.Refresh(true);
+			}
+			foreach (PlaceableShopTab tab in tabs)
+			{
+				tab.UpdateView();
+			}
 		}
 
 		private void ClearItems()
@@ -123,6 +149,33 @@ namespace Kitty.GameStates.World
 			if (ShopItemSelectedEvent != null)
 			{
 				ShopItemSelectedEvent(item);
+			}
+		}
+
+		private void OnItemDragStarted(PlaceableShopItem item, GameObject copy)
+		{
+			draggedItem = item;
+			copy.GetComponent<SGNUIDragDropItem>().DragDropReleasedEvent += OnItemDragReleased;
+			GlobalEventDispatcher.DispatchEvent(EventTypes.PLACEABLE_SHOP_ITEM_DRAG_STARTED, null);
+		}
+
+		private void OnItemDragReleased(GameObject copy)
+		{
+			PlaceableShopItem item = draggedItem;
+			draggedItem = null;
+			item.DragDropItem.StopDragging(copy);
+			GlobalEventDispatcher.DispatchEvent(EventTypes.PLACEABLE_SHOP_ITEM_DRAG_RELEASED, null);
+			if (ShopItemDroppedEvent != null)
+			{
+				ShopItemDroppedEvent(item, UICamera.currentTouch.pos);
+			}
+		}
+
+		private void OnCurrencyChanged(CurrencyDeltaContext context)
+		{
+			if (gameObject.activeSelf)
+			{
+				Refresh();
 			}
 		}
 	}

@@ -51,6 +51,8 @@ namespace Kitty.GameStates.World
 		[SerializeField] TextMeshPro purchaseToUnlockLabel;
 
 		Vector3 originalIconPosition;
+		Color badgeTextColor;
+		float badgeBackgroundAlpha;
 
 		public event Action<PlaceableShopItem> UnlockedItemClickedEvent;
 
@@ -71,6 +73,9 @@ namespace Kitty.GameStates.World
 			cachedTransform = transform;
 			
 			this.shopItemVO = shopItemVO;
+			cachedTransform.name = transform.name + "_" + shopItemVO.PlaceableDef.Id;
+			badgeTextColor = badgeText.color;
+			badgeBackgroundAlpha = badgeBackgroundSprite.alpha;
 
 			if (tooltipReceiver != null)
 			{
@@ -98,10 +103,6 @@ namespace Kitty.GameStates.World
 
 		public void Refresh(bool includingIcon = false)
 		{
-			// The def id is appended to transform.name on every call, so repeated refreshes keep
-			// lengthening the name.
-			cachedTransform.name = transform.name + "_" + shopItemVO.PlaceableDef.Id;
-			
 			// Purchase-to-unlock items report why they are locked in a fixed order: quests first,
 			// then level, then currency. Currency is shown only once the other two are met.
 			if (shopItemVO.ShopItemDef.PurchaseToUnlock)
@@ -184,6 +185,7 @@ namespace Kitty.GameStates.World
 				{
 					if (shopItemVO.TotalOwned == 0)
 					{
+						ShowBadge();
 						badgeText.text = LocalizationUtils.Get("new");
 					}
 					else
@@ -199,6 +201,7 @@ namespace Kitty.GameStates.World
 				}
 				else
 				{
+					ShowBadge();
 					// With no badging contribution the badge stays in place but fades out. Text
 					// takes the background colour and the background drops to the lowest alpha
 					// that still renders.
@@ -280,6 +283,15 @@ namespace Kitty.GameStates.World
 			{
 				itemUIAsyncTexture.TextureAssetId = shopItemVO.PlaceableDef.IconAssetId;
 			}
+		}
+
+		// Undoes the hiding and fading of earlier refreshes.
+		void ShowBadge()
+		{
+			badgeBackgroundSprite.gameObject.SetActive(true);
+			badgeText.gameObject.SetActive(true);
+			badgeText.color = badgeTextColor;
+			badgeBackgroundSprite.alpha = badgeBackgroundAlpha;
 		}
 
 		public void Dispose()

@@ -1,4 +1,5 @@
 using Kitty.GameStates.World.Buildings;
+using Kitty.Utils;
 using UnityEngine;
 
 namespace Kitty.GameStates.World
@@ -13,7 +14,7 @@ namespace Kitty.GameStates.World
 		public void EnableMenu(ProductionBuilding building, Transform placeableTransform)
 		{
 			this.building = building;
-			Enable(placeableTransform);
+			Enable(placeableTransform, LocalizationUtils.Get(building.Def.DisplayNameId));
 		}
 
 		public override void DisableMenu(bool immediate = false)

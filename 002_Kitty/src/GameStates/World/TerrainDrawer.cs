@@ -132,7 +132,7 @@ namespace Kitty.GameStates.World
             var itemB = b.GetComponent<TerrainDrawerItem>().TerrainItemDef;
             if (itemA == null || itemB == null)
             {
-                return -1;
+                return itemA == itemB ? 0 : itemA == null ? -1 : 1;
             }
 
             if (itemA.DisplayIndex < itemB.DisplayIndex)

@@ -17,7 +17,7 @@ namespace Kitty.GameStates.World
 			{
 				if (activeInstance == null)
 				{
-					new GameObject("WorldCamera").AddComponent<WorldCamera>();
+					new GameObject("Main Camera", typeof(Camera)).AddComponent<WorldCamera>();
 				}
 				return activeInstance;
 			}

@@ -132,6 +132,7 @@ namespace Kitty.GameStates.World
 			
 			KittyGameStateController.Instance.ToggleDebugMenu(true);
             TooltipManager.Init();
+			CustomerRelationshipManager.Init();
             AudioManager.PlayMusic("mus_gameloop", AudioManager.MusicTransition.CROSSFADE);
 
 			AnalyticsManager.TrackEvent(new FlowItemLoadEndTracking("world"));
@@ -168,6 +169,7 @@ namespace Kitty.GameStates.World
 			AudioManager.StopMusic();
 
             TooltipManager.Dispose();
+			NarrativeSpeechBubbleManager.Dispose();
 			ToasterManager.Instance.Dispose();
 			CustomerRelationshipManager.Dispose();
 

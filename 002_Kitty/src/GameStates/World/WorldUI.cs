@@ -1817,6 +1817,12 @@ namespace Kitty.GameStates.World
 			DispatchEvent("begin_terrain_edit_event");
 		}
 
+		/// <summary>The HUD's fishing button: the pond opens over the world.</summary>
+		public void OnFishingButtonClicked()
+		{
+			((WorldState)KittyGameStateController.Instance.CurrentState).ActionStateMachine.HandleChangeAction(new FishingAction(), null);
+		}
+
 		public void OnCloseTerrainEditorClicked()
 		{
 			DispatchEvent("end_terrain_edit_event");

@@ -161,9 +161,10 @@ namespace Kitty.Social.Clans
         /// </summary>
         public string SeralizeCurrentBadge()
         {
-            if (badgeTextures == null)
+            if (badgeTextures == null ||
+                badgeTextures.Length != CLAN_BADGE_LAYERS)
             {
-                return string.Empty;
+                CreateAsyncTextures();
             }
 
             StringBuilder stringBuilder = new StringBuilder();

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Core;
+using gs;
 using gs.data;
 using Kitty.AsyncTasks;
 using Kitty.Managers;
+using Kitty.Social.Contacts;
 
 namespace Kitty.Social.Competitions
 {
@@ -108,7 +111,8 @@ namespace Kitty.Social.Competitions
         }
 
         /// <summary>
-        /// Drops what is known; the hub stays closed until the data is loaded again.
+        /// Drops what is known and loads again: the current competition (pvp.getEvents: the first not yet over, else the
+        /// last), then the player's group in it (pvp.getGroup). Without a connection or a clan nothing is loaded.
         /// </summary>
         public void Reset()
         {
@@ -118,6 +122,92 @@ namespace Kitty.Social.Competitions
             StartedTask = null;
             RewardGroupVOs = new RewardGroupVO[0];
             ClientClanLeaderboardVOs = new List<LeaderboardEntryVO>();
+            if (GS.GetAPI() == null || GS.Api.pvp == null || GS.Api.ClanManager.currentClan == null)
+            {
+                return;
+            }
+            IsLoading = true;
+            GS.Api.pvp.getEvents(events =>
+            {
+                List<object> all = Data.Opt(events, "events", new List<object>());
+                object current = all.FirstOrDefault(e => Data.Opt(e, "end", 0L) > DateUtils.ToTimestampMS(DateTime.UtcNow)) ?? all.LastOrDefault();
+                if (current == null)
+                {
+                    IsLoading = false;
+                    return;
+                }
+                eventId = Data.Get<string>(current, "id");
+                CompetitionStartTime = DateUtils.FromTimestampMS(Data.Opt(current, "start", 0L));
+                CompetitionEndTime = DateUtils.FromTimestampMS(Data.Opt(current, "end", 0L));
+                NextCompetitionStartTime = DateUtils.FromTimestampMS(Data.Opt(current, "nextStart", 0L));
+                GS.Api.pvp.getGroup(eventId, OnGroup, error => IsLoading = false);
+            }, error => IsLoading = false);
+        }
+
+        private string eventId;
+        private int taskCount;
+
+        private object Settings
+        {
+            get { return Data.Opt<object>(KittyDataManager.Config, "clancomp"); }
+        }
+
+        private void OnGroup(IDictionary<string, object> group)
+        {
+            ClientLeagueId = Data.Get<string>(group, "league");
+            ClientRewardsReady = Data.Opt(group, "rewardsReady", false);
+            ClientClanScore = Data.Opt(Data.Opt(group, "clans", new List<object>()).FirstOrDefault(c => Data.Opt<string>(c, "clanId") == GS.Api.ClanManager.currentClan.id), "score", 0);
+            ClientClanLeaderboardVOs = Data.Opt(group, "members", new List<object>())
+                .Select(m => new LeaderboardEntryVO { playerContact = ContactsManager.GetContactById(Data.Get<string>(m, "userId")), points = Data.Opt(m, "points", 0) })
+                .OrderByDescending(m => m.points).ToList();
+            ClientTasksRemaining = ClanDataManager.LeagueDefs[ClientLeagueId].TaskCount - Data.Opt(GS.Api.State, "competition.tasks." + eventId, 0);
+            SkipCooldownCost = Data.Opt(Settings, "skipcooldowncost", 0L);
+            CompetitionReady = true;
+            NewChoices();
+            IsLoading = false;
+            IsLoaded = true;
+            DispatchAt(CompetitionStartTime, "CLAN_COMP_COMPETITION_STARTED");
+            DispatchAt(CompetitionEndTime, "CLAN_COMP_COMPETITION_ENDED");
+        }
+
+        // The event is sent when the time passes (once, while the game runs).
+        private void DispatchAt(DateTime time, string eventType)
+        {
+            double seconds = (time - DateTime.UtcNow).TotalSeconds;
+            if (seconds > 0 && seconds < int.MaxValue)
+            {
+                string loadedEvent = eventId;
+                DelayedCallController.DelayCall((float)seconds, () =>
+                {
+                    if (IsLoaded && eventId == loadedEvent)
+                    {
+                        GlobalEventDispatcher.DispatchEvent(eventType);
+                    }
+                }, true);
+            }
+        }
+
+        /// <summary>
+        /// The next "taskchoices" regular task defs in turn, each with "buckets" crates of "bucketsize" items.
+        /// </summary>
+        private void NewChoices()
+        {
+            List<TaskDef> defs = ClanDataManager.TaskDefs.Where(d => d.Difficulty != TaskDifficulty.Bonus).ToList();
+            State.TaskChoices = Enumerable.Range(0, Math.Min(Data.Opt(Settings, "taskchoices", 3), defs.Count))
+                .Select(i => NewTask(defs[(taskCount + i) % defs.Count])).ToArray();
+        }
+
+        private Task NewTask(TaskDef def)
+        {
+            int size = Data.Opt(Settings, "bucketsize", 1);
+            int buckets = Data.Opt(Settings, "buckets", 1);
+            return new Task(Data.Obj("id", "task-" + (++taskCount), "defId", def.Id, "totalSize", size * buckets,
+                "buckets", Enumerable.Repeat((object)Data.Obj("size", size), buckets).ToList()));
+        }
+
+        private void StartCooldown()
+        {
+            State.TaskCooldown = DateTime.UtcNow + TimeUtils.FormattedTimeToTimeSpan(Data.Opt<string>(Settings, "cooldown"));
         }
 
         /// <summary>
@@ -136,46 +226,88 @@ namespace Kitty.Social.Competitions
             onComplete();
         }
 
+        /// <summary>
+        /// Drops the started task; a regular one starts the cooldown.
+        /// </summary>
         public void AbortTasks(Action onComplete)
         {
+            if (StartedTask != null && StartedTask.Def.Difficulty != TaskDifficulty.Bonus)
+            {
+                StartCooldown();
+            }
             StartedTask = null;
             onComplete();
         }
 
+        /// <summary>
+        /// Adds the task's points to the player's points for the competition and reports them (pvp.updateScore, which
+        /// answers the clan's new score); a regular task counts down the remaining ones, starts the cooldown and brings
+        /// new choices.
+        /// </summary>
         public void CompleteTask(Action onComplete)
         {
-            ClientClanScore += ClanDataManager.GetTaskPoints(StartedTask.DefId);
-            if (StartedTask.Def.Difficulty == TaskDifficulty.Bonus)
+            Task task = StartedTask;
+            StartedTask = null;
+            Data.Set(GS.Api.State, "competition.points." + eventId, Data.Opt(GS.Api.State, "competition.points." + eventId, 0) + ClanDataManager.GetTaskPoints(task.DefId));
+            if (task.Def.Difficulty == TaskDifficulty.Bonus)
             {
                 BonusTaskComplete = true;
             }
             else
             {
+                Data.Set(GS.Api.State, "competition.tasks." + eventId, Data.Opt(GS.Api.State, "competition.tasks." + eventId, 0) + 1);
                 ClientTasksRemaining--;
+                StartCooldown();
+                NewChoices();
             }
-            StartedTask = null;
-            onComplete();
+            GS.Api.pvp.updateScore(eventId, reply =>
+            {
+                ClientClanScore = Data.Opt(reply, "score", ClientClanScore);
+                onComplete();
+            }, error => onComplete());
         }
 
         public void StartBonusTask(Action onComplete)
         {
+            TaskDef bonus = ClanDataManager.TaskDefs.FirstOrDefault(d => d.Difficulty == TaskDifficulty.Bonus);
+            if (bonus != null && StartedTask == null)
+            {
+                StartTask(NewTask(bonus), onComplete);
+                return;
+            }
             onComplete();
         }
 
+        /// <summary>
+        /// Uses the crate's items from the inventory and marks it filled by the player.
+        /// </summary>
         public void FillBucket(int bucketIndex, Action onComplete)
         {
-            StartedTask.BucketStates[bucketIndex].FilledBy = ServerIdentityManager.ClientIdentity;
+            TaskBucket bucket = StartedTask.BucketStates[bucketIndex];
+            InventoryManager.AddLootInventoryItem(StartedTask.Def.Bucket.Argument, -bucket.Size, "ClanComp", "FillBucket", StartedTask.DefId).Apply();
+            bucket.FilledBy = ServerIdentityManager.ClientIdentity;
+            TaskProgress = StartedTask.BucketStates.Where(b => b.FilledBy != null).Sum(b => b.Size);
             onComplete();
         }
 
         public void TrashTasks()
         {
-            State.TaskChoices = new Task[0];
+            NewChoices();
         }
 
+        /// <summary>
+        /// Claims the competition's rewards (pvp.claimReward) and adds what the reply lists.
+        /// </summary>
         public void ClaimCheckpointRewards(List<RewardEntryVO> entries)
         {
-            State.CollectedCheckpointRewards = true;
+            GS.Api.pvp.claimReward(eventId, reply =>
+            {
+                foreach (object reward in Data.Opt(reply, "rewards", new List<object>()))
+                {
+                    InventoryManager.AddLootInventoryItem(Data.Get<string>(reward, "id"), Data.Opt(reward, "amount", 0), "ClanComp", "Claim", eventId).Apply();
+                }
+                State.CollectedCheckpointRewards = true;
+            }, error => { });
         }
 
         public void FinalizeState()

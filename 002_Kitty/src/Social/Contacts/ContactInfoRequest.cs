@@ -10,6 +10,7 @@ namespace Kitty.Social.Contacts
 	/// <summary>
 	/// Fills Contact.Info of each contact from the "account" node of its player state
 	/// (op "GetFilteredState", reply {userId: {"account": {level, displayName, imageUri, clanId}}}).
+	/// NPC (Config) contacts are skipped: ContactsManager fills theirs from config.
 	/// </summary>
 	public class ContactInfoRequest : AsyncTask
 	{
@@ -19,7 +20,7 @@ namespace Kitty.Social.Contacts
 
 		public ContactInfoRequest(IEnumerable<Contact> contacts) : base(null)
 		{
-			this.contacts = contacts.Where(c => c != null).ToArray();
+			this.contacts = contacts.Where(c => c != null && c.BackingNetwork != BackingNetwork.Config).ToArray();
 		}
 
 		public override void StartTask()

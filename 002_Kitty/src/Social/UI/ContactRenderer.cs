@@ -169,8 +169,11 @@ namespace Kitty.Social.UI
 
 					ClanRoleDef roleDef = ClanDataManager.GetClanRoleDef(contactClanProxy.Clan, roleKey);
 					
-					clanRankLabel.text = LocalizationUtils.Get(roleDef.DisplayId);
-					clanRankLabel.color = roleDef.Color;
+					if (roleDef != null)
+					{
+						clanRankLabel.text = LocalizationUtils.Get(roleDef.DisplayId);
+						clanRankLabel.color = roleDef.Color;
+					}
 				}
 			}
 		}
@@ -179,7 +182,7 @@ namespace Kitty.Social.UI
 		{
 			// If the clan vanished or no longer lists this player, stop following it so the badge
 			// and rank are hidden on refresh.
-			if (contactClanProxy.Clan == null || !contactClanProxy.Clan.players.ContainsKey(contact.UserId))
+			if (contactClanProxy.Clan == null || (!contactClanProxy.Clan.players.ContainsKey(contact.UserId) && !contactClanProxy.Clan.players.ContainsKey(contact.SanitizedUserId)))
 			{
 				contactClanProxy.OnUpdate -= OnProxyUpdate;
 				contactClanProxy = null;

@@ -1,4 +1,5 @@
 using Core;
+using Kitty.GameStates.World.Buildings;
 using UnityEngine;
 
 namespace Kitty.GameStates.World.Actions
@@ -40,11 +41,11 @@ namespace Kitty.GameStates.World.Actions
 		}
 
 		/// <summary>
-		/// True when the tap was used.
+		/// True when the tap was used. An action that handles building selection selects what the tap hit.
 		/// </summary>
 		protected virtual bool TryHandleCellSelection(InputManager.InputEventInfo eventInfo, Ray rayFromCamera)
 		{
-			return false;
+			return handlesBuildingSelection && BaseBuilding.SelectAt(rayFromCamera);
 		}
 
 		protected virtual void HandleChangeAction(BaseAction action, PropertyContainer properties)

@@ -151,8 +151,10 @@ namespace Kitty.GameStates.World.Actions
 
 		private void OnLoadAssetsFailure(AssetLoadError error)
 		{
-			// A failed preload still starts the chain; the loading panel is not hidden on this
-			// path.
+			// A failed preload still starts the chain.
+			if (showLoadingPanel)
+				WorldViewerUI.Instance.HideLoadingPanel();
+
 			commandChain.Start();
 		}
 
@@ -327,8 +329,8 @@ namespace Kitty.GameStates.World.Actions
 
 		public void WhitelistCollidersByShopItemId(string[] whitelist)
 		{
-			// DisableAllColliders resets changedColliders, so the ContainsKey check below only
-			// guards duplicates within the whitelist.
+			// DisableAllColliders has recorded the shop item colliders as forced off; their records
+			// are turned to forced on below.
 			DisableAllColliders();
 
 			PlaceableShop shop = WorldUI.Instance.PlaceableShop;
@@ -356,6 +358,10 @@ namespace Kitty.GameStates.World.Actions
 					// Records that this collider was forced to true, so restoring reverts it only
 					// if it is still enabled.
 					changedColliders.Add(collider, new bool[] { collider.enabled , true });
+				}
+				else
+				{
+					changedColliders[collider][1] = true;
 				}
 
 				collider.enabled = true;

@@ -47,8 +47,19 @@ namespace Kitty.GameStates.World.Actions
 			FishingView2D.Init(this);
 		}
 
+		/// <summary>
+		/// A boat move still running is finished first, so its completion (and the pond events it
+		/// queued) does not run on a disposed pond or on the next visit.
+		/// </summary>
 		public override void OnExit()
 		{
+			if (FishingView3D != null)
+			{
+				foreach (Transform part in FishingView3D.GetComponentsInChildren<Transform>(true))
+				{
+					LeanTween.cancel(part.gameObject, true);
+				}
+			}
 			if (FishingView2D != null)
 			{
 				WorldUI.Instance.DestroyFishingUI();
@@ -66,6 +77,15 @@ namespace Kitty.GameStates.World.Actions
 				loadProxy = null;
 			}
 			base.OnExit();
+		}
+
+		/// <summary>
+		/// The fishing HUD leaves on the back button itself; reporting it handled keeps the world's
+		/// quit prompt away.
+		/// </summary>
+		public override bool HandleBackButton()
+		{
+			return true;
 		}
 
 		/// <summary>

@@ -81,7 +81,7 @@ namespace Kitty.GameStates.World.Fishing
 						continue;
 					}
 				}
-				logger.Error("Failed to load catchable asset with ID {0}", obstacle.Value.AssetId);
+				logger.Error("Failed to load obstacle asset with ID {0}", obstacle.Value.AssetId);
 			}
 		}
 

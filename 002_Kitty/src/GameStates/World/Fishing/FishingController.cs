@@ -198,13 +198,13 @@ namespace Kitty.GameStates.World.Fishing
 		/// <summary>
 		/// ChunkDist is the distance into the first chunk. Each finished chunk at the front takes
 		/// off its width. Example: widths 20 and 30, ChunkDist 27: the first finishes (27 &gt; 25)
-		/// and leaves 7. Index i is passed while the list shrinks, so i is always the current
+		/// and leaves 7. Index i stays 0 while the list shrinks, so i is always the current
 		/// front.
 		/// </summary>
 		private void RemoveOldChunks()
 		{
 			float num = fishingModel.ChunkDist;
-			for (int i = 0; i < fishingModel.Chunks.Count; i++)
+			for (int i = 0; i < fishingModel.Chunks.Count;)
 			{
 				ChunkModel model = fishingModel.Chunks[i];
 				if (IsChunkComplete(model.DefId, num))

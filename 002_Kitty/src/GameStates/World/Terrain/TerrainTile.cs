@@ -233,7 +233,7 @@ namespace Kitty.GameStates.World.Terrain
                     // Shrinks the tile bounds by the doodad's half size so an offset in 0..1 keeps
                     // the whole doodad inside, e.g. width 2 tile with 0.5 extents leaves x in
                     // -0.5..0.5.
-                    baseBounds.Expand(-1 * doodadSpriteBounds.extents);
+                    baseBounds.Expand(-2 * doodadSpriteBounds.extents);
                     doodadSprites[i].transform.localPosition = new Vector3(Mathf.Lerp(baseBounds.min.x, baseBounds.max.x, doodadOffsets[i].x), Mathf.Lerp(baseBounds.min.y, baseBounds.max.y, doodadOffsets[i].y), 0);
                 }
             }

@@ -34,13 +34,13 @@ namespace Kitty.GameStates.World.Terrain
         {
             if (immediate)
             {
-                Destroy(gameObject);
+                Object.Destroy(gameObject);
             }
             else
             {
                 // Register the exit callback before firing the trigger so a fast transition is not
                 // missed.
-                AnimationStateEvents.RespondExit(animator, destroyStateName, (args) => { Destroy(gameObject); });
+                AnimationStateEvents.RespondExit(animator, destroyStateName, (args) => { Object.Destroy(gameObject); });
                 animator.SetTrigger(destroyParamName);
             }
         }

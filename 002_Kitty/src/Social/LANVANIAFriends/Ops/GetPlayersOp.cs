@@ -1,14 +1,20 @@
+using gs;
 using Kitty.AsyncTasks;
 
 namespace Kitty.Social.LANVANIAFriends.Ops
 {
 	/// <summary>
-	/// The player's friends: reply {"friends": {userId: any}}.
+	/// The player's friends through gs.friend: reply {"friends": {userId: any}}.
 	/// </summary>
 	public class GetPlayersOp : NamedAsyncOpTask
 	{
-		public GetPlayersOp() : base("GetPlayers", null)
+		public GetPlayersOp() : base("friend.getPlayers", null)
 		{
+		}
+
+		public override void StartTask()
+		{
+			GS.Api.FriendManager.getPlayers(Succeed, Fail);
 		}
 	}
 }

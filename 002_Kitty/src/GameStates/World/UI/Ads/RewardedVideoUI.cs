@@ -214,7 +214,7 @@ namespace Kitty.GameStates.World.UI.Ads
             }
             else
             {
-                logger.Error("Ad reward preview contains more items than visible slots");
+                logger.Error("Failed to render ad reward; UI prefab is missing a reference");
             }
         }
 

@@ -52,6 +52,7 @@ namespace Kitty.GameStates.World.UI.Sales
 				{
 					delta.Apply();
 					popup.hide();
+					hide();
 				}, null);
 			}
 			else if (args.Id == "dismiss")

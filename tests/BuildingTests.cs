@@ -1,0 +1,377 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Core;
+using Example;
+using gs.data;
+using Kitty.DataModel;
+using Kitty.Events;
+using Kitty.GameStates.World;
+using Kitty.GameStates.World.Actions;
+using Kitty.GameStates.World.Buildings;
+using Kitty.Managers;
+using Kitty.Tracking;
+using Kitty.UI;
+using Kitty.UI.WorldHUD;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Kitty.Tests
+{
+	/// <summary>
+	/// Area C: a tap on a building in the world opens its menu; the menus' buttons are what Host.Send calls.
+	/// </summary>
+	public class BuildingTests
+	{
+		class Events : IEventHandler, IDisposable
+		{
+			public readonly List<string> Seen = new List<string>();
+			readonly string[] types;
+
+			public Events(params string[] types)
+			{
+				this.types = types;
+				foreach (string t in types) GlobalEventDispatcher.Subscribe(t, this);
+			}
+
+			public void HandleEvent(string e, object d) { Seen.Add(e); }
+
+			public void Dispose() { foreach (string t in types) GlobalEventDispatcher.Unsubscribe(t, this); }
+		}
+
+		static void Tap(string name) { Host.Drag(name, 0, 0); }
+
+		// A tap on the sky, where nothing stands.
+		static void TapNowhere()
+		{
+			EngineLoop.SetPointer(new Vector2(5f, 760f), true);
+			EngineLoop.Step(Host.FrameSeconds);
+			EngineLoop.SetPointer(new Vector2(5f, 760f), false);
+			EngineLoop.Step(Host.FrameSeconds);
+		}
+
+		static T Active<T>() where T : Component { return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(); }
+
+		static string Label(Component owner, string field)
+		{
+			return owner.GetComponentsInChildren<TextMeshPro>(true).First(l => l.name == field).text;
+		}
+
+		static int Premium { get { return PlayerModel.Instance.CurrencyBalance(Currency.PREMIUM); } }
+
+		static IDictionary<string, object> BuildingState(string id) { return Data.Opt<IDictionary<string, object>>(KittyDataManager.State, "world.buildings." + id); }
+
+		static void Send(string type, string method, params string[] args) { Host.Send(type, method, args); }
+
+		[Fact]
+		public void ProductionMenuOpensOnTapAndRefusesWhileClosing()
+		{
+			Game.Boot();
+			Tap("Mill");
+			ProductionBuildingMenu menu = Active<ProductionBuildingMenu>();
+			Assert.Equal("Mill", Label(menu, "titleLabel"));
+			Assert.Equal("mill", BaseBuilding.SelectedBuilding.Model.Id);
+			Tap("Mill");
+			Assert.False(menu.MenuDisabling);
+			TapNowhere();
+			Assert.Null(BaseBuilding.SelectedBuilding);
+			Assert.True(menu.MenuDisabling);
+			BaseBuilding mill = BuildingManager.GetBuilding("mill");
+			Assert.False(WorldUI.Instance.ShowProductionBuildingMenu((ProductionBuilding)mill, mill.transform));
+			EngineLoop.Run(10, Host.FrameSeconds);
+			Assert.False(menu.gameObject.activeSelf);
+			Tap("Mill");
+			Assert.True(menu.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void AnimalBuildingOpensTheAnimalMenuAndAnotherSelectionHidesIt()
+		{
+			Game.Boot();
+			Tap("Dairy");
+			AnimalProductionBuildingMenu menu = Active<AnimalProductionBuildingMenu>();
+			Assert.Equal("Dairy", Label(menu, "titleLabel"));
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<ProductionBuildingMenu>(), m => m.GetType() == typeof(ProductionBuildingMenu));
+			Tap("Mill");
+			Assert.True(menu.MenuDisabling);
+			Assert.Equal("mill", BaseBuilding.SelectedBuilding.Model.Id);
+		}
+
+		[Fact]
+		public void TreeOpensItsMenu()
+		{
+			Game.Boot();
+			Tap("AppleTree");
+			HarvestableTreeBuildingMenu menu = Active<HarvestableTreeBuildingMenu>();
+			Assert.Equal("Apple tree", Label(menu, "titleLabel"));
+			TapNowhere();
+			EngineLoop.Run(10, Host.FrameSeconds);
+			Assert.False(menu.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void DebrisIsClearedOnceWithAClearer()
+		{
+			Game.Boot();
+			using (Events events = new Events(EventTypes.DEBRIS_BUILDING_MENU_OPENED, EventTypes.DEBRIS_CLEARED_EVENT, EventTypes.DEBRIS_BUILDING_MENU_CLOSED))
+			{
+				Tap("Rocks");
+				Assert.Equal("Rocks", Label(Active<DebrisBuildingMenu>(), "titleLabel"));
+				Send("DebrisBuildingMenu", "OnClearButtonPressed");
+				Assert.NotNull(BuildingManager.GetBuilding("rocks"));
+				InventoryManager.AddLootInventoryItem("pickaxe", 1, null, null, null).Apply();
+				Send("DebrisBuildingMenu", "OnClearButtonPressed");
+				Send("DebrisBuildingMenu", "OnClearButtonPressed");
+				EngineLoop.Step(Host.FrameSeconds);
+				Assert.Equal(new[] { EventTypes.DEBRIS_BUILDING_MENU_OPENED, EventTypes.DEBRIS_BUILDING_MENU_CLOSED, EventTypes.DEBRIS_CLEARED_EVENT }, events.Seen);
+				Assert.Equal(0, InventoryManager.InventoryItemCount("pickaxe"));
+				Assert.Null(BuildingState("rocks"));
+				Assert.True(BuildingManager.GetBuilding("rocks") == null);
+			}
+		}
+
+		[Fact]
+		public void MuckIsSwipedOffWithTheCleaningTool()
+		{
+			Game.Boot();
+			using (Events events = new Events(EventTypes.BUILDING_CLEANING_TOOL_SELECTED, EventTypes.BUILDING_CLEANING_TOOL_RELEASED, EventTypes.BUILDING_MUCK_CLEARED_EVENT))
+			{
+				Tap("Shed");
+				BuildingSwipeMenu menu = Active<BuildingSwipeMenu>();
+				Send("BuildingSwipeMenu", "OnToolPressed", "True");
+				Assert.IsType<ModalUiAction>(Game.World.ActionStateMachine.CurrentState);
+				Host.Drag("Shed", 25, 0);
+				Host.Drag("Shed", 25, 0);
+				Assert.True(Data.Opt(BuildingState("shed"), "muck", false));
+				Host.Drag("Shed", 25, 0);
+				Assert.False(Data.Opt(BuildingState("shed"), "muck", false));
+				Assert.Equal(new[] { EventTypes.BUILDING_CLEANING_TOOL_SELECTED, EventTypes.BUILDING_CLEANING_TOOL_RELEASED, EventTypes.BUILDING_MUCK_CLEARED_EVENT }, events.Seen);
+				Assert.False(menu.gameObject.activeSelf);
+				Game.RunUntil(() => Game.World.ActionStateMachine.CurrentState is IdleAction);
+			}
+		}
+
+		[Fact]
+		public void StorageMenuShowsItsContentsAndIsRebuiltAfterClosing()
+		{
+			Game.Boot();
+			InventoryManager.AddLootInventoryItem("bread", 3, null, null, null).Apply();
+			InventoryManager.AddLootInventoryItem("planks", 2, null, null, null).Apply();
+			Tap("Barn");
+			StorageBuildingMenu menu = WorldUI.Instance.StorageBuildingMenu;
+			Assert.Equal("Barn", Label(menu, "titleLabel"));
+			Assert.Equal("3 of 50", Label(menu, "fillLabel"));
+			Assert.Equal("Bread x3", Label(menu, "contentsLabel"));
+			Send("StorageBuildingMenu", "OnCloseButtonPressed");
+			EngineLoop.Step(Host.FrameSeconds);
+			Assert.True(menu == null);
+			Assert.Null(WorldUI.Instance.StorageBuildingMenu);
+			Tap("Barn");
+			Assert.NotNull(WorldUI.Instance.StorageBuildingMenu);
+		}
+
+		[Fact]
+		public void GrowingPlotIsRushedForPremiumOrLeft()
+		{
+			Game.Boot();
+			using (Events events = new Events(EventTypes.FILLED_FARM_PLOT_SELECTED, EventTypes.FARMING_CROP_RUSHED, "FARM_MENU_CLOSING", "FARM_MENU_CLOSED"))
+			{
+				Tap("FarmPlot");
+				Assert.Equal("10", Label(Active<FarmBuildingRushHarvestMenu>(), "costLabel"));
+				Send("FarmBuildingRushHarvestMenu", "OnCancelButtonPressed");
+				Assert.Null(BaseBuilding.SelectedBuilding);
+				EngineLoop.Run(10, Host.FrameSeconds);
+				Tap("FarmPlot");
+				Send("FarmBuildingRushHarvestMenu", "OnRushButtonPressed");
+				Assert.Equal(40, Premium);
+				Assert.True(Data.Opt(BuildingState("farmplot"), "grown", false));
+				Assert.Equal(new[] { EventTypes.FILLED_FARM_PLOT_SELECTED, "FARM_MENU_CLOSING", "FARM_MENU_CLOSED", EventTypes.FILLED_FARM_PLOT_SELECTED,
+					"FARM_MENU_CLOSING", "FARM_MENU_CLOSED", EventTypes.FARMING_CROP_RUSHED }, events.Seen);
+				Tap("FarmPlot");
+				Assert.Null(BaseBuilding.SelectedBuilding);
+			}
+		}
+
+		[Fact]
+		public void ConstructionIsFinishedForPremium()
+		{
+			Game.Boot();
+			using (Events events = new Events(EventTypes.BUILDING_READY_TO_UNWRAP))
+			{
+				Tap("Cattery");
+				InstantCompleteTimerWidget widget = Active<InstantCompleteTimerWidget>();
+				Assert.Equal("Cattery", Label(widget, "titleLabel"));
+				Assert.Equal("10", Label(widget, "costLabel"));
+				Send("InstantCompleteTimerWidget", "OnInstantCompleteButtonPressed");
+				Assert.Equal(40, Premium);
+				Assert.True(Data.Opt(BuildingState("cattery"), "ready", false));
+				Assert.True(widget.MenuDisabling);
+				Assert.Single(events.Seen);
+			}
+		}
+
+		[Fact]
+		public void TimedOrdersMenuClosesAndDeselects()
+		{
+			Game.Boot();
+			Tap("OrderBoard");
+			Assert.NotNull(WorldUI.Instance.TimedOrdersBuildingmenu);
+			Assert.Equal("orderboard", BaseBuilding.SelectedBuilding.Model.Id);
+			Send("TimedOrdersWorldMenu", "OnCloseButtonPressed");
+			EngineLoop.Step(Host.FrameSeconds);
+			Assert.Null(WorldUI.Instance.TimedOrdersBuildingmenu);
+			Assert.Null(Active<TimedOrdersWorldMenu>());
+			Assert.Null(BaseBuilding.SelectedBuilding);
+		}
+
+		[Fact]
+		public void FishingShopSellsOneToolAndClosesWithTheCallersCallback()
+		{
+			Game.Boot();
+			int closed = 0;
+			WorldUI.Instance.ShowFishingShopMenu("fishingtool-hook", () => closed++);
+			FishingShopMenu menu = Active<FishingShopMenu>();
+			Assert.Equal("Hook", Label(menu, "titleLabel"));
+			Send("FishingShopMenu", "OnBuyButtonPressed");
+			EngineLoop.Step(Host.FrameSeconds);
+			Assert.Equal(45, Premium);
+			Assert.Equal(1, InventoryManager.InventoryItemCount("fishingtool-hook"));
+			Assert.Equal(1, closed);
+			Assert.True(menu == null);
+		}
+
+		[Fact]
+		public void LockedRegionIsUnlockedForCoins()
+		{
+			Game.Boot();
+			Game.World.ActionStateMachine.HandleChangeAction(new UnlockRegionAction(), new PropertyContainer { { UnlockRegionAction.REGION_ID_KEY, "north" } });
+			Assert.Equal("100", Label(Active<RegionUnlockMenu>(), "costLabel"));
+			Send("RegionUnlockMenu", "OnUnlockButtonPressed");
+			EngineLoop.Step(Host.FrameSeconds);
+			Assert.Equal(900, PlayerModel.Instance.CurrencyBalance(Currency.SOFT));
+			Assert.True(RegionManager.IsRegionUnlocked("north"));
+			Assert.Null(Active<RegionUnlockMenu>());
+			Assert.IsType<IdleAction>(Game.World.ActionStateMachine.CurrentState);
+		}
+
+		[Fact]
+		public void KittenTapShowsItsDescriptionUntilATapElsewhere()
+		{
+			Game.Boot();
+			Tap("kitten-tabby");
+			Assert.Equal("Tabby kitten", Label(Active<KittenDescriptionMenu>(), "nameLabel"));
+			Assert.Null(BaseBuilding.SelectedBuilding);
+			TapNowhere();
+			EngineLoop.Step(Host.FrameSeconds);
+			Assert.Null(Active<KittenDescriptionMenu>());
+		}
+
+		[Fact]
+		public void RepeatableBuildingPanelNamesTheBuildingAndCompletes()
+		{
+			Game.Boot();
+			int completed = 0;
+			WorldUI.Instance.ShowEditRepeatableBuildingUI(() => completed++, BuildingManager.GetBuildingDef("mill"));
+			Assert.Equal("Mill", Label(Active<EditRepeatableBuildingUI>(), "titleLabel"));
+			Send("EditRepeatableBuildingUI", "OnCloseButtonPressed");
+			Assert.Equal(1, completed);
+			WorldUI.Instance.HideEditRepeatableBuildingUI();
+			EngineLoop.Step(Host.FrameSeconds);
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<EditRepeatableBuildingUI>());
+		}
+
+		[Fact]
+		public void BuiltBuildingAlertsUntilUnwrapped()
+		{
+			Game.Boot();
+			using (Events events = new Events(EventTypes.BUILDING_READY_TO_UNWRAP, EventTypes.BUILDING_CONSTRUCTED))
+			{
+				ServerTimestampManager.Update(ServerTimestampManager.Now.AddMinutes(11));
+				EngineLoop.Run(5, Host.FrameSeconds);
+				GameObject cattery = BuildingManager.GetBuilding("cattery").gameObject;
+				InWorldAlertUI alert = Assert.Single(UnityEngine.Object.FindObjectsOfType<InWorldAlertUI>());
+				Assert.Same(cattery, alert.FollowTarget());
+				Vector3 screen = WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(cattery.transform.position + new Vector3(0f, 2f, 0f));
+				Vector3 expected = KittyUICamera.ActiveInstance.ScreenToWorldPoint(new Vector3(screen.x, screen.y, 0f));
+				Assert.Equal(expected, alert.transform.position);
+				Tap("Cattery");
+				EngineLoop.Step(Host.FrameSeconds);
+				Assert.Empty(UnityEngine.Object.FindObjectsOfType<InWorldAlertUI>());
+				Assert.Equal(new[] { EventTypes.BUILDING_READY_TO_UNWRAP, EventTypes.BUILDING_CONSTRUCTED }, events.Seen);
+				Assert.True(BuildingManager.IsBuildingUnlockedAndUseable("cattery"));
+				Assert.Equal(1, ActionTracker.GetTrackCount("cat.ul.cat-whiskers"));
+			}
+		}
+
+		[Fact]
+		public void RingScalesToTheSelectedBuilding()
+		{
+			Game.Boot();
+			SpriteRenderer sprite = new GameObject("MillSprite").AddComponent<SpriteRenderer>();
+			sprite.sprite = Sprite.Create(null, new Rect(0f, 0f, 200f, 200f), new Vector2(0.5f, 0.5f));
+			sprite.transform.SetParent(BuildingManager.GetBuilding("mill").transform, false);
+			Tap("Mill");
+			SelectedBuildingCircle ring = Active<SelectedBuildingCircle>();
+			Assert.Equal("mill", ring.Building.Model.Id);
+			float width = ring.transform.localScale.x;
+			Assert.True(width > 0.3f);
+			WorldCamera.ActiveInstance.transform.position += new Vector3(0f, 0f, 6f);
+			EngineLoop.Step(Host.FrameSeconds);
+			Assert.True(ring.transform.localScale.x > width);
+			TapNowhere();
+			Assert.Null(ring.Building);
+			Assert.False(ring.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void CatsCountOnceWhenTheirBuildingIsUsable()
+		{
+			Game.Boot();
+			// cat-mittens' dairy stands built; cat-whiskers' cattery is being built; cat-tom's building is not placed.
+			Assert.Equal(1, ActionTracker.GetTrackCount("cat.ul.cat-mittens"));
+			Assert.False(ActionTracker.HasTracking("cat.ul.cat-whiskers"));
+			Assert.False(ActionTracker.HasTracking("cat.ul.cat-tom"));
+			AchievementEvaluationManager.EvaluateCatsUnlocked();
+			AchievementEvaluationManager.EvaluateCatUnlocked("kitten-tabby");
+			Assert.Equal(1, ActionTracker.GetTrackCount("totalcatsunlocked"));
+		}
+
+		[Fact]
+		public void SpeechBubblesGoOnClickOrWithTheWorld()
+		{
+			Game.Boot();
+			NarrativeSpeechBubble clicked = NarrativeSpeechBubbleManager.Create("mill", "barn", "top");
+			Assert.Same(KittyGameStateController.Instance.OverlayContainer, clicked.transform.parent);
+			Assert.Equal("Mill", Label(clicked, "bodyLabel"));
+			Assert.Equal("Barn", Label(clicked, "footerLabel"));
+			Send("NarrativeSpeechBubble", "OnClick");
+			NarrativeSpeechBubble kept = NarrativeSpeechBubbleManager.Create("mill", null, "top", false);
+			Send("NarrativeSpeechBubble", "OnClick");
+			EngineLoop.Step(Host.FrameSeconds);
+			Assert.True(clicked == null);
+			Assert.False(kept == null);
+			WorldUI.Instance.DispatchEvent(WorldState.EXIT_WORLD_EVENT);
+			EngineLoop.Step(Host.FrameSeconds);
+			Assert.True(kept == null);
+		}
+
+		[Fact]
+		public void PaidActionsNeedTheirPrice()
+		{
+			Game.Boot();
+			PlayerModel.Instance.CurrencyConsume(Currency.PREMIUM, Premium).Apply();
+			Tap("Cattery");
+			Send("InstantCompleteTimerWidget", "OnInstantCompleteButtonPressed");
+			Assert.False(Data.Opt(BuildingState("cattery"), "ready", false));
+			Tap("FarmPlot");
+			Send("FarmBuildingRushHarvestMenu", "OnRushButtonPressed");
+			Assert.False(Data.Opt(BuildingState("farmplot"), "grown", false));
+			Assert.Equal("farmplot", BaseBuilding.SelectedBuilding.Model.Id);
+			WorldUI.Instance.ShowFishingShopMenu("fishingtool-hook", null);
+			Send("FishingShopMenu", "OnBuyButtonPressed");
+			Assert.Equal(0, InventoryManager.InventoryItemCount("fishingtool-hook"));
+			Assert.NotNull(Active<FishingShopMenu>());
+		}
+	}
+}

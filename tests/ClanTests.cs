@@ -1,0 +1,338 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Core.AssetManager;
+using Example;
+using GameServer;
+using gs;
+using gs.data;
+using Kitty.GameStates.Visit;
+using Kitty.GameStates.World.Actions;
+using Kitty.Managers;
+using Kitty.Social;
+using Kitty.Social.Chat;
+using Kitty.Social.Clans;
+using Kitty.UI.State;
+using Kitty.Utils;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Kitty.Tests
+{
+	public class ClanTests
+	{
+		static T F<T>(object target, string field) { return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target); }
+		static string Text(object target, string field) { return F<TextMeshPro>(target, field).text; }
+		static string Me { get { return ServerIdentityManager.ClientIdentity; } }
+		static IDictionary<string, object> StoreClan(string id) { return (IDictionary<string, object>)GameServerBackend.Current.Clans[id]; }
+		static ClanVH Hub { get { return F<ClanVH>(Game.World.Container, "clanVH"); } }
+		static ClanContentVH Content { get { return Hub.Content; } }
+		static string State { get { return Content.GetContentState(); } }
+		static gs.clan.Clan Mine { get { return GS.Api.ClanManager.currentClan; } }
+		static T[] Rows<T>() where T : Component { return Hub.GetComponentsInChildren<T>(); }
+		static GameObject Hud(string field) { return F<GameObject>(Game.World.Container.SocialRegion, field); }
+		static void Frames(int n = 3) { EngineLoop.Run(n, Host.FrameSeconds); }
+
+		// Enters the world with the clan panel's state names, which the scene holds, and opens the hub.
+		static void Boot()
+		{
+			Game.Boot();
+			ClanContentVH prefab = AssetManager.Instance.Get<GameObject>(ClanContentVH.ASSET_ID).GetComponent<ClanContentVH>();
+			F<UIStateController>(prefab, "clanContentUC").GetType().GetField("states", BindingFlags.Instance | BindingFlags.NonPublic)
+				.SetValue(F<UIStateController>(prefab, "clanContentUC"), new[] { "ClanInfo", "NoClan", "FindClan", "ClanRequest", "NoClanRequest", "MyClan" });
+			Game.RunUntil(() => !GS.Api.ClanManager.syncing);
+			Host.Send("WorldUI", "OnGuildButtonClicked");
+		}
+
+		// Finds the clan in the unfiltered list and taps its row.
+		static void Find(string clanId)
+		{
+			Content.OnFindClanPressed();
+			Frames();
+			Game.RunUntil(() => Rows<ClanSearchItem>().Length > 0);
+			Rows<ClanSearchItem>().Single(r => r.ClanProxy.ClanId == clanId).OnClicked();
+			Frames();
+		}
+
+		static void Join(string clanId, string message = "")
+		{
+			Find(clanId);
+			Content.OnRequestToJoinPressed();
+			ClanJoinRequest form = F<ClanJoinRequest>(Hub, "joinRequest");
+			F<TMP_InputFieldNGUI>(form, "requestMessage").text = message;
+			form.OnSendPressed();
+			Frames();
+		}
+
+		static void Create(string name)
+		{
+			Content.OnCreateClanPressed();
+			ClanCreateEditUI form = F<ClanCreateEditUI>(Hub, "createEditUI");
+			F<TMP_InputFieldNGUI>(form, "nameInput").text = name;
+			form.OnSavePressed();
+			Game.RunUntil(() => State == "MyClan");
+		}
+
+		static string PopupBody()
+		{
+			Game.RunUntil(() => PopupManager.Queue.Current != null);
+			Assert.Equal("Clan Error", PopupManager.Queue.Current.Data["titleText"]);
+			string body = (string)PopupManager.Queue.Current.Data["bodyText"];
+			PopupManager.Queue.Current.Close(0);
+			return body;
+		}
+
+		[Fact]
+		public void TheHubOpensOnTheNoClanViewAndCloses()
+		{
+			Boot();
+			Assert.Equal("NoClan", State);
+			Assert.Equal("100 " + ItemManager.GetIconAssetKey("premium"), Text(Content, "createClanButtonText"));
+			Hub.OnClosePressed();
+			Assert.Null(F<ClanVH>(Game.World.Container, "clanVH"));
+		}
+
+		[Fact]
+		public void AClansDetailsShowWithOrWithoutLeagueAndLastCompetition()
+		{
+			Boot();
+			StoreClan("clan-foxes")["data"] = Data.Obj("minLevel", 10, "previousCompetition", "comp-gone");
+			Find("clan-otters");
+			Assert.Equal("ClanInfo", State);
+			Assert.Equal(new[] { "River Otters", "#clan-otters\nFriendly bakers", "2 of 20 members", "Language: English", "Min. level: None", "Join", "Bronze League", "120", "2nd" },
+				new[] { "clanNameLabel", "clanDescLabel", "clanMemberCountLabel", "clanLanguageLabel", "clanMinLevelLabel", "joinClanButtonText", "currentLeagueLabel", "previousPointsLabel", "previousPlaceLabel" }.Select(l => Text(Content, l)));
+			Assert.Equal("icon_LeagueBronze", F<UIAsyncTexture>(Content, "leagueTexture").TextureAssetId);
+			// No league, and a previous competition the clan has no entry for.
+			Find("clan-foxes");
+			Assert.Equal(new[] { "Min. level: 10", "Ask to join", "N/A", "0", "N/A" },
+				new[] { "clanMinLevelLabel", "joinClanButtonText", "currentLeagueLabel", "previousPointsLabel", "previousPlaceLabel" }.Select(l => Text(Content, l)));
+			Assert.Null(F<UIAsyncTexture>(Content, "leagueTexture").TextureAssetId);
+		}
+
+		[Fact]
+		public void CreatingAClanMakesThePlayerItsLeader()
+		{
+			Boot();
+			Create("Cat Club");
+			Assert.Equal("Leader", Data.Get<string>(StoreClan(Mine.id), "players." + Me + ".rank"));
+			Assert.Equal("Cat Club", Text(Content, "clanNameLabel"));
+			Assert.True(F<UIButton>(Content, "editClanButton").gameObject.activeSelf);
+			Assert.True(Hud("chatButton").activeSelf);
+		}
+
+		[Fact]
+		public void FindingClansListsPagesAndFilters()
+		{
+			Boot();
+			for (int i = 0; i < 8; i++)
+			{
+				GameServerBackend.Current.Clans["clan-x" + i] = Data.Obj("id", "clan-x" + i, "displayName", "Extra " + i, "language", "en", "players", Data.Obj());
+			}
+			Transform button = F<UIWidget>(Content, "searchListButtonParent").transform;
+			Content.OnFindClanPressed();
+			Game.RunUntil(() => Rows<ClanSearchItem>().Length == 10);
+			Assert.Equal(new[] { "clan-otters", "clan-foxes" }, Rows<ClanSearchItem>().Take(2).Select(r => r.ClanProxy.ClanId));
+			Assert.True(Content.RecommenedGuildLabelGO.activeSelf);
+			Assert.Equal(F<UIGrid>(Hub, "searchList").transform, button.parent);
+			Content.OnGetMorePressed();
+			Game.RunUntil(() => Rows<ClanSearchItem>().Length == 11);
+			Assert.Equal(Content.transform, button.parent);
+			// A round trip under a moved parent keeps the button's local position.
+			GameObject moved = new GameObject("Moved");
+			moved.transform.position = new Vector3(5f, 5f, 0f);
+			Vector3 home = button.localPosition;
+			Content.ReparentSearchListButton(moved.transform);
+			Content.ReturnSearchListButton();
+			Assert.Equal(home, button.localPosition);
+			Content.SearchTermLabel.text = "FOX";
+			Content.OnSearchPressed();
+			Game.RunUntil(() => Rows<ClanSearchItem>().Length == 1);
+			Assert.False(Content.RecommenedGuildLabelGO.activeSelf);
+			Content.SearchTermLabel.text = "zzz";
+			Content.OnSearchPressed();
+			Game.RunUntil(() => Content.NoResultsLabelGO.activeSelf);
+			Content.OnClearPressed();
+			Game.RunUntil(() => Rows<ClanSearchItem>().Length == 10);
+		}
+
+		[Fact]
+		public void AskingToJoinEntersAPublicClanAndQueuesForAProtectedOne()
+		{
+			Boot();
+			Join("clan-foxes", "Let me in");
+			Assert.Equal("Let me in", Data.Get<string>(StoreClan("clan-foxes"), "pending." + Me + ".message"));
+			Assert.Equal("Requested", Text(Content, "joinClanButtonText"));
+			Assert.False(Content.JoinClanButton.enabled);
+			Assert.True(GS.Api.ClanManager.requests.ContainsKey("clan-foxes"));
+			Join("clan-otters");
+			Game.RunUntil(() => State == "MyClan");
+			Assert.Equal("clan-otters", Mine.id);
+			Assert.False(F<UIButton>(Content, "editClanButton").gameObject.activeSelf);
+			Assert.Empty(GS.Api.ClanManager.requests);
+			Assert.False(Data.Has(StoreClan("clan-foxes"), "pending." + Me));
+		}
+
+		[Fact]
+		public void TheJoinFormCountsAndCutsTheMessage()
+		{
+			Boot();
+			Find("clan-foxes");
+			Content.OnRequestToJoinPressed();
+			ClanJoinRequest form = F<ClanJoinRequest>(Hub, "joinRequest");
+			TMP_InputFieldNGUI input = F<TMP_InputFieldNGUI>(form, "requestMessage");
+			Frames(1);
+			Assert.Equal("0 of 100", Text(form, "characterLimitLabel"));
+			input.text = new string('a', 120);
+			Frames(1);
+			Assert.Equal(("100 of 100", 100), (Text(form, "characterLimitLabel"), input.text.Length));
+			form.OnClosePressed();
+			Assert.False(form.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void LeavingTheClanEndsMembershipAndHidesChat()
+		{
+			Boot();
+			Join("clan-otters");
+			Game.RunUntil(() => Hud("chatButton").activeSelf);
+			Content.OnLeavePressed();
+			Game.RunUntil(() => State == "NoClan");
+			Assert.Null(Mine);
+			Assert.False(Data.Has(StoreClan("clan-otters"), "players." + Me));
+			Assert.False(Hud("chatButton").activeSelf);
+			Assert.EndsWith("left the clan", Data.Get<string>(((List<object>)Data.Get<object>(GameServerBackend.Current.Store, "chats.clan-otters")).Last(), "body"));
+		}
+
+		[Fact]
+		public void EditingTheClanChangesItsDetails()
+		{
+			Boot();
+			Create("Cat Club");
+			Content.OnEditPressed();
+			ClanCreateEditUI form = F<ClanCreateEditUI>(Hub, "createEditUI");
+			Assert.Equal("Cat Club", F<TMP_InputFieldNGUI>(form, "nameInput").text);
+			F<TMP_InputFieldNGUI>(form, "nameInput").text = "Dog Club";
+			F<TMP_InputFieldNGUI>(form, "minLevelInput").text = "15";
+			form.OnBadgePressed();
+			form.OnPermissionPressed();
+			form.OnSavePressed();
+			Game.RunUntil(() => Text(Content, "clanMinLevelLabel") == "Min. level: 15");
+			Assert.Equal("Dog Club", Text(Content, "clanNameLabel"));
+			Assert.Equal(("Protected", form.Badge), (Data.Get<string>(StoreClan(Mine.id), "joinPermission"), Data.Get<string>(StoreClan(Mine.id), "displayImage")));
+			Assert.False(form.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void MembersAreListedManagedByRankAndVisited()
+		{
+			Boot();
+			Create("Cat Club");
+			StoreClan(Mine.id)["pending"] = Data.Obj("player-cy", Data.Obj("message", "hi"));
+			GS.Api.ClanManager.syncUser();
+			Game.RunUntil(() => Mine.pending.Count == 1);
+			Hub.OnViewRequestsPressed();
+			Assert.Equal(("ClanRequest", "hi"), (State, Text(Rows<ClanRequestItem>().Single(), "messageLabel")));
+			Rows<ClanRequestItem>().Single().OnAcceptPressed();
+			Game.RunUntil(() => State == "NoClanRequest");
+			Content.OnViewMembersPressed();
+			ClanMemberItem cy = Rows<ClanMemberItem>().Single(r => r.Contact.UserId == "player-cy");
+			ClanMemberItem self = Rows<ClanMemberItem>().Single(r => r.Contact.UserId == Me);
+			Assert.Equal((true, true), (F<GameObject>(cy, "manageButtonGO").activeSelf, F<GameObject>(cy, "visitButtonGO").activeSelf));
+			Assert.Equal((false, false), (F<GameObject>(self, "manageButtonGO").activeSelf, F<GameObject>(self, "visitButtonGO").activeSelf));
+			cy.OnManageUser();
+			F<ClanPromotionUI>(Hub, "promotionUI").OnPromotePressed();
+			Game.RunUntil(() => Data.Get<string>(StoreClan(Mine.id), "players.player-cy.rank") == "Admin");
+			F<ClanPromotionUI>(Hub, "promotionUI").OnKickPressed();
+			Game.RunUntil(() => Rows<ClanMemberItem>().Length == 1);
+			Assert.False(Data.Has(StoreClan(Mine.id), "players.player-cy"));
+			// Another clan's members can be visited but not managed.
+			Find("clan-otters");
+			Content.OnViewMembersPressed();
+			ClanMemberItem ada = Rows<ClanMemberItem>().Single(r => r.Contact.UserId == "player-ada");
+			Assert.Equal((false, true), (F<GameObject>(ada, "manageButtonGO").activeSelf, F<GameObject>(ada, "visitButtonGO").activeSelf));
+			ada.OnVisitPresssed();
+			Game.RunUntil(() => KittyGameStateController.Instance.CurrentState is VisitState);
+		}
+
+		[Fact]
+		public void TheClanBadgeDrawsTheClansLayers()
+		{
+			Boot();
+			ClanBadgeRenderer hud = F<ClanBadgeRenderer>(Game.World.Container.SocialRegion, "clanBadgeRenderer");
+			Assert.Equal("icon_NoGuildBadge,,", hud.SeralizeCurrentBadge());
+			Join("clan-otters");
+			Game.RunUntil(() => hud.SeralizeCurrentBadge() == "icon_GuildBadge01,icon_GuildBadge04,");
+			GameObject holder = new GameObject("Badge");
+			holder.transform.SetParent(Hub.transform, false);
+			Assert.Equal(",,", holder.AddComponent<ClanBadgeRenderer>().SeralizeCurrentBadge());
+		}
+
+		[Fact]
+		public void ClanChatSendsReceivesAndCountsUnread()
+		{
+			Boot();
+			Join("clan-otters");
+			Game.RunUntil(() => KittyChatManager.Instance.Messages.Count == 2);
+			Game.RunUntil(() => Hud("chatButton").activeSelf);
+			Assert.Equal("2", Text(Game.World.Container.SocialRegion, "chatNotificationLabel"));
+			Hub.OnClosePressed();
+			Host.Send("WorldUI", "OnChatButtonClicked");
+			ClanChatMenu menu = F<ClanChatMenu>(Game.World.Container, "clanChatMenu");
+			Assert.IsType<ClanChatAction>(Game.World.ActionStateMachine.CurrentState);
+			Assert.Equal(new[] { "Ada", "" }, menu.Entries.Select(e => e.NameLabel.text));
+			Assert.Equal(("Leader", "Welcome, neighbours!"), (Text(menu.Entries[0], "rankLabel"), Text(menu.Entries[0], "messageLabel")));
+			Assert.True(menu.Entries[0].IsUnreadMessage);
+			Assert.False(Hud("chatNotificationGO").activeSelf);
+			F<TMP_InputFieldNGUI>(menu, "messageInput").text = "Hi all";
+			menu.OnSendPressed();
+			Game.RunUntil(() => menu.Entries.Count == 3);
+			Assert.Equal(("Hi all", "Member", "now"), (Text(menu.Entries[2], "messageLabel"), Text(menu.Entries[2], "rankLabel"), Text(menu.Entries[2], "timeLabel")));
+			GameServerBackend.Current.AppendChat("clan-otters", "TEXT", "Ada", "Still there?", null, Data.Obj("client-id", "player-ada"));
+			Game.RunUntil(() => menu.Entries.Count == 4, 200);
+			menu.OnClosePressed();
+			Game.RunUntil(() => Game.World.ActionStateMachine.CurrentState is IdleAction);
+			GameServerBackend.Current.AppendChat("clan-otters", "TEXT", "Ada", "Hello?", null, Data.Obj("client-id", "player-ada"));
+			Game.RunUntil(() => Hud("chatNotificationGO").activeSelf, 200);
+			Assert.Equal("1", Text(Game.World.Container.SocialRegion, "chatNotificationLabel"));
+		}
+
+		[Fact]
+		public void AClanErrorShowsInAPopup()
+		{
+			Boot();
+			Join("clan-owls");
+			Assert.Equal("This clan takes no new members", PopupBody());
+			Assert.Null(Mine);
+		}
+
+		[Fact]
+		public void TheServerKeepsTheClanRules()
+		{
+			Boot();
+			Action<string, Action<Action<IDictionary<string, object>>, Action<APIError>>> refused = (msg, call) =>
+			{
+				APIError error = null;
+				call(r => { }, e => error = e);
+				Game.RunUntil(() => error != null);
+				Assert.Equal(msg, error.Message);
+			};
+			StoreClan("clan-otters")["players"] = Enumerable.Range(0, 20).ToDictionary(i => "m" + i, i => (object)Data.Obj("rank", "Member"));
+			Join("clan-otters");
+			Assert.Equal("This clan is full", PopupBody());
+			Join("clan-foxes");
+			refused("You have already asked to join this clan", (ok, fail) => GS.Api.ClanManager.createLocal(StoreClan("clan-foxes")).join(null, ok, fail));
+			Create("Cat Club");
+			refused("You are already in a clan", (ok, fail) => GS.Api.ClanManager.create("Again", ok, fail));
+			StoreClan(Mine.id)["players"] = Data.Obj(Me, Data.Obj("rank", "Admin"), "player-cy", Data.Obj("rank", "Member"), "player-bo", Data.Obj("rank", "Admin"));
+			refused("Cannot make Cy Admin", (ok, fail) => Mine.promote("player-cy", gs.clan.Rank.Admin, ok, fail));
+			refused("You cannot manage Bo", (ok, fail) => Mine.kick("player-bo", ok, fail));
+			refused("Only the leader and masters edit the clan", (ok, fail) => Mine.changeName("Mine now", ok, fail));
+			gs.chat.ChatError chatError = gs.chat.ChatError.NONE;
+			GS.Api.ChatManager.Error += (s, e) => chatError = e.Error;
+			GS.Api.ChatManager.Connect("clan-foxes");
+			Game.RunUntil(() => chatError == gs.chat.ChatError.BAD_CLAN_OR_USER);
+		}
+	}
+}

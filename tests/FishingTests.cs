@@ -1,0 +1,369 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Core.AssetManager;
+using Kitty.DataModel;
+using Kitty.DataModel.Fishing;
+using Kitty.GameStates.World;
+using Kitty.GameStates.World.Actions;
+using Kitty.GameStates.World.Fishing;
+using Kitty.GameStates.World.UI;
+using Kitty.Managers;
+using Kitty.NGUI;
+using Kitty.Tracking;
+using Kitty.UI.Tooltips;
+using Kitty.Utils;
+using TMPro;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Kitty.Tests
+{
+	public class FishingTests
+	{
+		static readonly Vector3 Water = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		static Camera ui;
+		static FishingRoot pond;
+
+		// Boots; the scene holds the NGUI camera and the pond root (Example.Host).
+		static void Scene()
+		{
+			Game.Boot();
+			ui = UICamera.mainCamera;
+			pond = GameObject.Find(FishingAction.FISHING_VIEW_3D_NAME).GetComponent<FishingRoot>();
+		}
+
+		// The HUD's fishing button (the rock prefab has a collider); one frame more starts the pond's effects.
+		static FishingAction Enter()
+		{
+			AssetManager.Instance.Get<GameObject>("fishing-rock").AddComponent<BoxCollider>();
+			WorldUI.Instance.OnFishingButtonClicked();
+			FishingAction action = (FishingAction)Game.World.ActionStateMachine.CurrentState;
+			Game.RunUntil(() => action.FishingView2D != null);
+			EngineLoop.Step();
+			return action;
+		}
+
+		static FishingToolElement Slot(string tool)
+		{
+			return Object.FindObjectsOfType<FishingToolElement>().Single(s => s.FishingToolDef.Id == "fishingtool-" + tool);
+		}
+
+		static T Part<T>(string tool)
+		{
+			return Slot(tool).gameObject.GetComponentInChildren<T>(true);
+		}
+
+		static long Owned(string tool)
+		{
+			return InventoryManager.InventoryItemCount("fishingtool-" + tool);
+		}
+
+		// The saved pond.
+		static FishingModel Model
+		{
+			get { return new FishingModel(); }
+		}
+
+		static Vector3 ScreenOf(Component target)
+		{
+			return pond.FishingCamera.WorldToScreenPoint(target.transform.position);
+		}
+
+		// What NGUI sends for a drag from the slot to a screen point; the dragged copy, or null when none is carried.
+		static GameObject Pick(string tool, Vector3 screen)
+		{
+			UICamera.currentCamera = ui;
+			Part<SGNUIDragDropItem>(tool).SendMessage("OnDragStart");
+			GameObject copy = UICamera.currentTouch.pressed;
+			EngineLoop.Step();
+			if (copy == null)
+			{
+				return null;
+			}
+			Vector3 to = copy.transform.parent.InverseTransformPoint(ui.ScreenToWorldPoint(screen));
+			copy.SendMessage("OnDrag", (Vector2)(to - copy.transform.localPosition));
+			return copy;
+		}
+
+		static void Use(string tool, Vector3 screen, int frames = 30)
+		{
+			Pick(tool, screen).SendMessage("OnDragEnd");
+			EngineLoop.Run(frames);
+		}
+
+		// A visible fish with no rock beside it.
+		static CatchableView FreeFish()
+		{
+			return pond.GetAllCatchableViews(true).First(c => c.Guid != "a2");
+		}
+
+		static object Tooltip(Component owner, string key)
+		{
+			owner.gameObject.GetComponentInChildren<TooltipReceiver>(true).SendMessage("OnPress", true);
+			EngineLoop.Run(20);
+			return TooltipManager.CurrentTooltipData[key];
+		}
+
+		[Fact]
+		public void EnteringBuildsThePondAndTheToolSlots()
+		{
+			Scene();
+			FishingAction action = Enter();
+			FishingModel model = Model;
+			Assert.True(model.Chunks.Count * 10f - model.ChunkDist >= FishingController.MIN_CHUNKS_SIZE);
+			Assert.True((model.Chunks.Count - 1) * 10f - model.ChunkDist < FishingController.MIN_CHUNKS_SIZE);
+			Assert.All(model.Chunks.Skip(1).Zip(model.Chunks), pair => Assert.NotEqual(pair.First.DefId, pair.Second.DefId));
+			Assert.Equal(model.Chunks.Count * 2, Object.FindObjectsOfType<CatchableView>().Length);
+			Assert.Equal(model.Chunks.Count, Object.FindObjectsOfType<ObstacleView>().Length);
+			Assert.True(pond.FishingCamera.gameObject.activeSelf);
+			Assert.Equal(0f, model.Distance);
+			Assert.Equal(5, Object.FindObjectsOfType<FishingToolElement>().Length);
+			Assert.False(Part<SGNUIDragDropItem>("dynamite").interactable);
+			Assert.True(Part<SGNUIDragDropItem>("net").interactable);
+			Assert.Same(action, Game.World.ActionStateMachine.CurrentState);
+		}
+
+		[Fact]
+		public void WithNoFishInViewTheBoatMovesAtOnce()
+		{
+			Scene();
+			pond.FishingCamera.transform.position = new Vector3(0f, 20f, 100f);
+			Enter();
+			Assert.Equal(10f, Model.Distance);
+		}
+
+		[Fact]
+		public void PickingUpAToolAimsIt()
+		{
+			Scene();
+			Enter();
+			GameObject net = Pick("net", ScreenOf(FreeFish()));
+			Assert.Equal("2", Part<TextMeshPro>("net").text);
+			Assert.All(Object.FindObjectsOfType<FishingToolElement>(), s => Assert.False(s.gameObject.GetComponentInChildren<SGNUIDragDropItem>(true).GetComponent<Collider>().enabled));
+			Assert.Equal(Color.green, net.GetComponent<UIWidget>().color);
+			net.SendMessage("OnDrag", new Vector2(Screen.width, 0f));
+			Assert.Equal(Color.white, net.GetComponent<UIWidget>().color);
+		}
+
+		[Fact]
+		public void ReleasingToolsCatchesRevealsAndPaddles()
+		{
+			Scene();
+			Enter();
+			CatchableView fish = FreeFish();
+			string guid = fish.Guid;
+			Use("net", ScreenOf(fish));
+			Assert.Equal(2, Owned("net"));
+			Assert.Contains(guid, Model.Chunks.SelectMany(c => c.CaughtCatchables));
+			Assert.Equal(3, ItemManager.GetItemDefs<FishItemDef>().Sum(f => InventoryManager.InventoryItemCount(f.Id)));
+			Assert.Equal(3, ActionTracker.GetTrackCount("num-fish-caught"));
+			Assert.True(fish == null);
+
+			CatchableView other = FreeFish();
+			Use("radar", ScreenOf(other));
+			Assert.NotNull(other.CatchableVO.FishId);
+			Assert.Equal(other.CatchableVO.FishId, Model.Chunks[other.ChunkIndex].RevealedCatchables[other.Guid]);
+			Assert.Equal(2, Owned("radar"));
+
+			Use("paddle", Water, 90);
+			Assert.Equal(20f, Model.Distance);
+			Assert.Equal(2, Owned("paddle"));
+		}
+
+		[Fact]
+		public void ARockBlocksTheNetUntilDynamiteClearsIt()
+		{
+			Scene();
+			PlayerModel.Instance.XpAdd(10).Apply();
+			Enter();
+			ObstacleView rock = Object.FindObjectsOfType<ObstacleView>().First(o => o.ChunkIndex == 0);
+			string guid = rock.Guid;
+			GameObject net = Pick("net", ScreenOf(rock));
+			Assert.Equal(Color.red, net.GetComponent<UIWidget>().color);
+			net.SendMessage("OnDragEnd");
+			EngineLoop.Step();
+			Assert.Equal(3, Owned("net"));
+			Use("dynamite", ScreenOf(rock));
+			Assert.Equal(2, Owned("dynamite"));
+			Assert.True(rock == null);
+			Assert.Equal(new[] { guid }, Model.Chunks[0].DestroyedDebris);
+		}
+
+		[Fact]
+		public void TheHookCatchesOneFishUnderIt()
+		{
+			Scene();
+			GameObject spot = AssetManager.Instance.Get<GameObject>("fishing-fishspot");
+			spot.layer = LayerMask.NameToLayer("Fishing");
+			spot.AddComponent<BoxCollider>();
+			InventoryManager.AddLootInventoryItem("fishingtool-hook", 1, null, null, null).Apply();
+			Enter();
+			CatchableView fish = FreeFish();
+			Use("hook", ScreenOf(fish));
+			Assert.True(fish == null);
+			Assert.Equal(1, ItemManager.GetItemDefs<FishItemDef>().Sum(f => InventoryManager.InventoryItemCount(f.Id)));
+			Assert.Equal(0, Owned("hook"));
+		}
+
+		[Fact]
+		public void KittenBonusKeepsThePaddle()
+		{
+			Scene();
+			InventoryManager.AddLootInventoryItem("kitten-tabby", 1, null, null, null).Apply();
+			Enter();
+			Use("paddle", Water, 90);
+			Assert.Equal(20f, Model.Distance);
+			Assert.Equal(3, Owned("paddle"));
+		}
+
+		[Fact]
+		public void PaddlingStreamsChunksAndDropsThePassedOnes()
+		{
+			Scene();
+			Enter();
+			Use("paddle", Water, 90);
+			List<string> before = Model.Chunks.Select(c => c.DefId).ToList();
+			Use("paddle", Water, 90);
+			FishingModel model = Model;
+			Assert.Equal(40f, model.Distance);
+			Assert.Equal(10f, model.ChunkDist);
+			Assert.Equal(before.Skip(2), model.Chunks.Select(c => c.DefId).Take(before.Count - 2));
+			CatchableView[] fish = Object.FindObjectsOfType<CatchableView>();
+			Assert.Equal(model.Chunks.Count * 2, fish.Length);
+			Assert.All(fish, c => Assert.Equal("pond-" + c.Guid[0], model.Chunks[c.ChunkIndex].DefId));
+		}
+
+		[Fact]
+		public void RevealedFishGetAMarkerUntilCaught()
+		{
+			Scene();
+			Enter();
+			CatchableView fish = FreeFish();
+			Use("radar", ScreenOf(fish));
+			RevealedFishMarker marker = Object.FindObjectsOfType<RevealedFishMarker>().Single();
+			Assert.Same(fish, marker.TrackedTarget);
+			Animation clips = marker.gameObject.GetComponentInChildren<Animation>(true);
+			Assert.Equal("UI_Anim_FishMarker_Intro", clips.PlayedClips.Last());
+			Assert.Equal(ScreenOf(fish).x, ui.WorldToScreenPoint(marker.transform.position).x, 3);
+			Assert.Equal(new[] { "1:1fish", "1:manybonus", "1:manyfish" }, new[] { "fish-salmon", "fish-goldfish", "fish-minnow" }.Select(id => marker.GetFishTypeState(ItemManager.GetItemDef<FishItemDef>(id))));
+
+			Assert.Equal(LocalizationUtils.Get(fish.CatchableVO.FishId + "-tooltip"), Tooltip(marker, "body_loc_id"));
+
+			Use("net", ScreenOf(fish));
+			Assert.Equal("UI_Anim_FishMarker_Outro", clips.PlayedClips.Last());
+			marker.gameObject.GetComponentInChildren<AnimatorProxy>(true).OnAnimationComplete("UI_Anim_FishMarker_Outro");
+			EngineLoop.Step();
+			Assert.Empty(Object.FindObjectsOfType<RevealedFishMarker>());
+		}
+
+		[Fact]
+		public void SlotsShowCountsBuyMoreAndTooltips()
+		{
+			Scene();
+			Enter();
+			Assert.Equal("3", Part<TextMeshPro>("net").text);
+			Assert.False(Part<TextMeshPro>("hook").gameObject.activeSelf);
+			Assert.True(Part<UIButton>("hook").gameObject.activeSelf);
+			Assert.Null(Pick("hook", Water));
+			Object.FindObjectsOfType<FishingShopMenu>().Single().OnBuyButtonPressed();
+			EngineLoop.Run(30);
+			Assert.Equal("1", Part<TextMeshPro>("hook").text);
+			Assert.False(Part<UIButton>("hook").gameObject.activeSelf);
+			Assert.Equal("Net", Tooltip(Slot("net"), "header_loc_id"));
+			Assert.Equal("Catches the fish in its circle.", Tooltip(Slot("net"), "body_loc_id"));
+			Assert.Equal("Unlocks at level 2", Tooltip(Slot("dynamite"), "body_loc_id"));
+		}
+
+		[Fact]
+		public void TheVideoPlaysOnTheFirstVisitOnly()
+		{
+			Scene();
+			FishingAction action = Enter();
+			Object.FindObjectsOfType<FTUEVideoModal>().Single().OnClosePressed();
+			EngineLoop.Step();
+			Assert.Empty(Object.FindObjectsOfType<FTUEVideoModal>());
+			Assert.Equal(1, ActionTracker.GetTrackCount("ftue-video-played.Fishing"));
+			action.FishingView2D.OnExitPressed();
+			Enter();
+			Assert.Empty(Object.FindObjectsOfType<FTUEVideoModal>());
+		}
+
+		[Fact]
+		public void HowToFishShowsThePopup()
+		{
+			Scene();
+			FishingAction action = Enter();
+			while (PopupManager.Queue.Current != null)
+			{
+				PopupManager.Queue.Current.Close(0);
+			}
+			action.FishingView2D.OnHowToFishButtonPressed();
+			Assert.Equal("How to Fish", PopupManager.Queue.Current.Data["titleText"]);
+			Assert.Equal("Drag a tool onto the pond to use it.", PopupManager.Queue.Current.Data["bodyText"]);
+		}
+
+		[Fact]
+		public void LeavingByBackKeyRestoresTheWorldAndFeedingTakesOver()
+		{
+			Scene();
+			Enter();
+			while (PopupManager.Queue.Current != null)
+			{
+				PopupManager.Queue.Current.Close(0);
+			}
+			EngineLoop.PressKey(KeyCode.Escape);
+			EngineLoop.Step();
+			Assert.IsType<IdleAction>(Game.World.ActionStateMachine.CurrentState);
+			Assert.Null(PopupManager.Queue.Current);
+			Assert.False(pond.FishingCamera.gameObject.activeSelf);
+			Assert.Empty(Object.FindObjectsOfType<FishingUI>());
+			Assert.Empty(Object.FindObjectsOfType<CatchableView>());
+			Enter().FishingView2D.OnFeedingMenuButtonClicked();
+			Assert.IsType<ManageFeedingBuildingAction>(Game.World.ActionStateMachine.CurrentState);
+			Assert.False(pond.FishingCamera.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void ALaterVisitFindsTheSavedPond()
+		{
+			Scene();
+			FishingAction action = Enter();
+			CatchableView caught = FreeFish();
+			string caughtGuid = caught.Guid;
+			int caughtChunk = caught.ChunkIndex;
+			Use("net", ScreenOf(caught));
+			CatchableView revealed = FreeFish();
+			string revealedGuid = revealed.Guid;
+			int revealedChunk = revealed.ChunkIndex;
+			Use("radar", ScreenOf(revealed));
+			string fishId = revealed.CatchableVO.FishId;
+			action.FishingView2D.OnExitPressed();
+			action = Enter();
+			CatchableView[] fish = Object.FindObjectsOfType<CatchableView>();
+			Assert.DoesNotContain(fish, c => c.Guid == caughtGuid && c.ChunkIndex == caughtChunk);
+			Assert.Equal(fishId, fish.Single(c => c.Guid == revealedGuid && c.ChunkIndex == revealedChunk).CatchableVO.FishId);
+			Use("paddle", Water, 3);
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			action.FishingView2D.OnExitPressed();
+			EngineLoop.Run(90);
+			Console.SetOut(console);
+			Assert.DoesNotContain("Exception", log.ToString());
+			Enter();
+			Assert.Equal(20f, Model.Distance);
+			Use("paddle", Water, 90);
+			Assert.Equal(40f, Model.Distance);
+		}
+
+		[Fact]
+		public void TheAssetListHoldsEachPondAssetOnceAndTheHud()
+		{
+			Game.Boot();
+			Assert.Equal(new[] { "fishing-fishspot", "fishing-rock", "FishingUI" }, FishingController.GetAllAssets(KittyDataManager.Config));
+		}
+	}
+}

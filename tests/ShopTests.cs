@@ -1,0 +1,359 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Core;
+using Core.AssetManager;
+using gs.data;
+using Kitty.DataModel;
+using E = Kitty.Events.EventTypes;
+using Kitty.GameStates.World;
+using Kitty.GameStates.World.Actions;
+using Kitty.Managers;
+using Kitty.UI.State;
+using Kitty.UI.Tooltips;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Kitty.Tests
+{
+	public class ShopTests
+	{
+		class Events : IEventHandler
+		{
+			public readonly List<string> Seen = new List<string>();
+			public Events(params string[] types) { foreach (string t in types) GlobalEventDispatcher.Subscribe(t, this); }
+			public void HandleEvent(string e, object d) { Seen.Add(e); }
+		}
+
+		static WorldUI UI { get { return Game.World.Container; } }
+		static PlaceableShop Shop { get { return UI.PlaceableShop; } }
+		static object Current { get { return Game.World.ActionStateMachine.CurrentState; } }
+		static IDictionary<string, object> State { get { return KittyDataManager.State; } }
+		static List<PlaceableShopTab> Tabs { get { return F<List<PlaceableShopTab>>(Shop, "tabs"); } }
+		static IEnumerable<string> Items { get { return F<List<PlaceableShopItem>>(Shop, "items").Select(i => i.ShopItemVO.ShopItemDef.Id); } }
+
+		static FieldInfo Field(object target, string field) { return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic); }
+		static T F<T>(object target, string field) { return (T)Field(target, field).GetValue(target); }
+		static string Text(object view, string label) { return F<TextMeshPro>(view, label).text; }
+		static string UIState(object view, string controller = "uiStateController") { return F<UIStateController>(view, controller).CurrentStateName; }
+		static bool Shown(PlaceableShopItem item) { return F<TextMeshPro>(item, "badgeText").gameObject.activeSelf; }
+		static PlaceableShopItem Item(string id) { return Shop.GetShopItemById(id); }
+		static int Balance(string currency) { return PlayerModel.Instance.CurrencyBalance(currency); }
+		static long Owned(string id) { return InventoryManager.InventoryItemCount(id); }
+		static void Own(string itemId, int count) { InventoryManager.AddLootInventoryItem(itemId, count, null, null, null).Apply(); }
+		static void Click(Component button) { button.gameObject.SendMessage("OnClick"); }
+		static void Edit(string button) { Click(F<UIButton>(UI.EditPlaceableMenu, button)); }
+		static void Press(string item) { F<TooltipReceiver>(Item(item), "tooltipReceiver").gameObject.SendMessage("OnPress", true); }
+
+		// The world with what the scene holds and placeholders lack: state names, a badge colour, and the camera looking
+		// down on the ground grid (2×2 cells at the origin), its centre over cell (1, 0).
+		static void Boot()
+		{
+			Game.Boot();
+			PlaceableShop shop = AssetManager.Instance.Get<GameObject>("PlaceableShop").transform.Find("PlaceableShop").GetComponent<PlaceableShop>();
+			PlaceableShopTab tab = F<PlaceableShopTab>(shop, "tabTemplate");
+			PlaceableShopItem item = F<PlaceableShopItem>(shop, "itemTemplate");
+			States(item, "uiStateController", "Active", "Inactive", "LevelLocked", "CurrencyLocked", "QuestLocked");
+			States(tab, "uiStateController", "TabActive", "TabInactive");
+			States(tab, "badgeUIStateController", "Active", "Inactive");
+			States(UI, "shopButtonUIStateController", "Normal", "NewItems");
+			F<UI2DSprite>(item, "badgeBackgroundSprite").color = Color.red;
+			WorldCamera.ActiveInstance.transform.position = new Vector3(1.5f, 10f, 0.5f);
+			WorldCamera.ActiveInstance.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+		}
+
+		static void States(object view, string controller, params string[] states)
+		{
+			UIStateController c = F<UIStateController>(view, controller);
+			Field(c, "states").SetValue(c, states);
+		}
+
+		static void OpenShop(int tab = -1)
+		{
+			UI.OnOpenShopClicked();
+			if (tab >= 0)
+			{
+				Click(Tabs[tab]);
+			}
+		}
+
+		// What NGUI sends for a mostly vertical drag of the item released over a world point.
+		static void DragOut(string item, Vector3 worldPoint)
+		{
+			GameObject pressed = Item(item).gameObject;
+			UICamera.currentTouch = new UICamera.MouseOrTouch { pressed = pressed, current = pressed, totalDelta = new Vector2(5f, 40f) };
+			UICamera.Notify(pressed, "OnPress", true);
+			UICamera.Notify(pressed, "OnDragStart", null);
+			GameObject copy = UICamera.currentTouch.pressed;
+			UICamera.Notify(copy, "OnDrag", new Vector2(0f, 40f));
+			UICamera.currentTouch.pos = WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(worldPoint);
+			UICamera.Notify(copy, "OnDragEnd", null);
+			UICamera.Notify(pressed, "OnPress", false);
+		}
+
+		[Fact]
+		public void CatalogueLoadsAtTheStart()
+		{
+			Game.BootLanding();
+			Assert.Equal(new[] { "building", "decoration", "road" }, ShopManager.Categories.Select(c => c.Id));
+			Assert.Equal(new[] { "shop-fountain", "shop-statue", "shop-gazebo", "shop-flowerbed" }, ShopManager.GetShopItemDefsByCategory("decoration").Select(d => d.Id));
+			ShopItemDef gazebo = ShopManager.GetShopItemDef("shop-gazebo");
+			Assert.Equal(("gazebo", 100, true, 1, "quest-garden", 2), (gazebo.BuildingId, gazebo.CoinCost, gazebo.PurchaseToUnlock, gazebo.MaxCap,
+				gazebo.QuestsToUnlockIdList[0].QuestId, gazebo.QuestsToUnlockIdList[0].MinimumQuestState));
+			Assert.Equal(new[] { 1, 3 }, ShopManager.GetItemPacksByItemId("bakery").Select(p => p.Quantity));
+		}
+
+		[Fact]
+		public void CatalogueSkipsStrayItemsAndReloads()
+		{
+			Game.BootLanding();
+			Data.Set(KittyDataManager.Config, "shop.shop-boat", Data.Obj("category", "boats", "buildingid", "bakery"));
+			Data.Set(KittyDataManager.Config, "shop.shop-ghost", Data.Obj("category", "building", "buildingid", "ghost", "maxcap", 3));
+			Assert.Contains("Shop item shop-boat is referencing invalid category boats", Output.Of(ShopManager.LoadDefs));
+			Assert.Equal((null, 4, 0), (ShopManager.GetShopItemDef("shop-boat"), ShopManager.GetShopItemDefsByCategory("building").Count,
+				ShopManager.GetShopItemDefsByCategory("boats").Count));
+			// An item whose building is unknown adds nothing to the badge (it threw before).
+			Assert.Equal(2, ShopManager.GetBadgingContributionTotal());
+		}
+
+		[Fact]
+		public void ShopOpensFromTheHud()
+		{
+			Boot();
+			Events events = new Events(E.PLACEABLE_SHOP_OPENED, E.PLACEABLE_SHOP_CLOSED);
+			OpenShop();
+			Assert.IsType<AddPlaceableAction>(Current);
+			Assert.Equal(new[] { "building", "decoration", "road" }, Tabs.Select(t => F<ShopCategoryDef>(t, "shopCategoryDef").Id));
+			Assert.Equal(new[] { "shop-bakery", "shop-windmill", "shop-tower" }, Items);
+			// The shop's close button sends cancel: the action ends, the shop is kept hidden and shown again.
+			UI.OnCancelPlaceableEdit();
+			Assert.Equal((typeof(IdleAction), false), (Current.GetType(), Shop.gameObject.activeSelf));
+			PlaceableShop shop = Shop;
+			OpenShop();
+			Assert.Equal((shop, true, "itemTemplate(Clone)_placeable-bakery"), (Shop, Shop.gameObject.activeSelf, Item("shop-bakery").name));
+			Assert.Equal(new[] { E.PLACEABLE_SHOP_OPENED, E.PLACEABLE_SHOP_CLOSED, E.PLACEABLE_SHOP_OPENED }, events.Seen);
+		}
+
+		[Fact]
+		public void ItemShowsItsState()
+		{
+			Boot();
+			Own("bakery", 2);
+			OpenShop();
+			// Two owned, one placed (bakery-1): one in storage.
+			PlaceableShopItem bakery = Item("shop-bakery"), windmill = Item("shop-windmill");
+			Assert.Equal(("Active", "1 of 2", "1 in storage", "Bakery"), (UIState(bakery), Text(bakery, "badgeText"), Text(bakery, "requirementText"), Text(bakery, "itemNameLabel")));
+			Assert.Equal(("CurrencyLocked", "Locked", "Unlock: 500 soft-currency-icon", false), (UIState(windmill), Text(windmill, "requirementText"),
+				Text(windmill, "purchaseToUnlockLabel"), Shown(windmill)));
+			Assert.Equal(("LevelLocked", "Requires level 5"), (UIState(Item("shop-tower")), Text(Item("shop-tower"), "requirementText")));
+			Click(Tabs[1]);
+			Assert.Equal(("QuestLocked", "Locked"), (UIState(Item("shop-gazebo")), Text(Item("shop-gazebo"), "requirementText")));
+			Assert.Equal(("Active", "New", "5 hard-currency-icon"), (UIState(Item("shop-fountain")), Text(Item("shop-fountain"), "badgeText"), Text(Item("shop-fountain"), "requirementText")));
+			Assert.Equal("Inactive", UIState(Item("shop-flowerbed")));
+		}
+
+		[Fact]
+		public void ItemBadgeAndTextFollowTheCounts()
+		{
+			Boot();
+			Own("bakery", 2);
+			Own("fountain", 1);
+			Data.Set(State, "world.buildings.bakery-9", Data.Obj("defid", "bakery"));
+			OpenShop(1);
+			// An unlimited item owned once loses its "new" badge.
+			Assert.False(Shown(Item("shop-fountain")));
+			Click(Tabs[0]);
+			// Both owned are placed: the cap is reached, the badge hides, and the item can't be placed.
+			PlaceableShopItem bakery = Item("shop-bakery");
+			Assert.Equal(("Inactive", "Max owned", false), (UIState(bakery), Text(bakery, "requirementText"), Shown(bakery)));
+			// The same view, shown again after one was stored: nothing left to buy, so the badge is back, faded.
+			Data.Del(State, "world.buildings.bakery-9");
+			UI.OnCancelPlaceableEdit();
+			OpenShop();
+			Assert.Equal(("Active", "1 of 2", "1 in storage", true), (UIState(bakery), Text(bakery, "badgeText"), Text(bakery, "requirementText"), Shown(bakery)));
+			Assert.Equal((Color.red, 0.003922f), (F<TextMeshPro>(bakery, "badgeText").color, F<UI2DSprite>(bakery, "badgeBackgroundSprite").alpha));
+			// One sold off: one left to buy, the badge takes its own colours again and the price is back.
+			Own("bakery", -1);
+			UI.OnCancelPlaceableEdit();
+			OpenShop();
+			Assert.Equal(("1 of 2", "200 soft-currency-icon", Color.white, 1f), (Text(bakery, "badgeText"), Text(bakery, "requirementText"),
+				F<TextMeshPro>(bakery, "badgeText").color, F<UI2DSprite>(bakery, "badgeBackgroundSprite").alpha));
+		}
+
+		[Fact]
+		public void TabsSwitchTheCategory()
+		{
+			Boot();
+			OpenShop();
+			Click(Tabs[1]);
+			Assert.Equal(ShopManager.GetShopItemDefsByCategory("decoration").Select(d => d.Id), Items);
+			Assert.Equal(new[] { "TabInactive", "TabActive", "TabInactive" }, Tabs.Select(t => UIState(t)));
+			// The badge counts what is left to buy: the bakery's cap of 2, none owned.
+			Assert.Equal(new[] { "Active", "Inactive", "Inactive" }, Tabs.Select(t => UIState(t, "badgeUIStateController")));
+			Assert.Equal("2", Text(Tabs[0], "badgeText"));
+		}
+
+		[Fact]
+		public void HudBadgeCountsWhatIsLeftToBuy()
+		{
+			Boot();
+			Own("bakery", 2);
+			// A kitten changes prices, so the badge is counted again: both bakeries owned, nothing left.
+			Own("kitten-tabby", 1);
+			Assert.Equal(("Normal", "0"), (UIState(UI, "shopButtonUIStateController"), Text(UI, "shopButtonBadgeLabel")));
+			// Level 2 unlocks the flower bed (cap 3).
+			PlayerModel.Instance.XpAdd(10).Apply();
+			Own("kitten-tabby", 1);
+			Assert.Equal(("NewItems", "3"), (UIState(UI, "shopButtonUIStateController"), Text(UI, "shopButtonBadgeLabel")));
+		}
+
+		[Fact]
+		public void KittenLowersPrices()
+		{
+			Boot();
+			Own("kitten-tabby", 1);
+			OpenShop();
+			// Buildings -10 %, decorations -20 % (ceiled).
+			Assert.Equal(("180 soft-currency-icon", "Unlock: 450 soft-currency-icon"), (Text(Item("shop-bakery"), "requirementText"), Text(Item("shop-windmill"), "purchaseToUnlockLabel")));
+			Click(Tabs[1]);
+			Assert.Equal("4 hard-currency-icon", Text(Item("shop-fountain"), "requirementText"));
+		}
+
+		[Fact]
+		public void TooltipTellsOfTheItem()
+		{
+			Boot();
+			OpenShop();
+			Press("shop-bakery");
+			Assert.Null(TooltipManager.CurrentTooltipData);
+			EngineLoop.Run(16);
+			PropertyContainer tip = TooltipManager.CurrentTooltipData;
+			Assert.Equal((Item("shop-bakery").ShopItemVO.ShopItemDef, 60, "Bakery", "Bakes bread for the town."),
+				(tip.Get<ShopItemDef>("shopItemDef"), tip.Get<int>("constructionTime"), tip.Get<string>("header_loc_id"), tip.Get<string>("body_loc_id")));
+			// A locked item shows its tooltip at once, when its term exists (the windmill has none).
+			Press("shop-windmill");
+			Assert.Same(tip, TooltipManager.CurrentTooltipData);
+			Press("shop-tower");
+			Assert.Equal("bark-tech-shop-locked-tower", TooltipManager.CurrentTooltipData.Get<string>("loc_id"));
+			// No build time: header and body only.
+			Click(Tabs[1]);
+			Press("shop-fountain");
+			EngineLoop.Run(16);
+			tip = TooltipManager.CurrentTooltipData;
+			Assert.Equal(("Fountain", "A splash of water.", false), (tip.Get<string>("header_loc_id"), tip.Get<string>("body_loc_id"), tip.ContainsKey("shopItemDef")));
+		}
+
+		[Fact]
+		public void PurchaseUnlocksAnItem()
+		{
+			Boot();
+			OpenShop();
+			Item("shop-windmill").OnUnlockButtonClicked();
+			Assert.Equal((500, true), (Balance("soft"), Data.Get<bool>(State, "shop.shop-windmill.purchased")));
+			Assert.Equal(("Active", "Drag to place"), (UIState(Item("shop-windmill")), Text(Item("shop-windmill"), "requirementText")));
+		}
+
+		[Fact]
+		public void PurchaseIsRefusedWhenShort()
+		{
+			Boot();
+			PlayerModel.Instance.CurrencyConsume("soft", 600).Apply();
+			OpenShop();
+			Item("shop-windmill").OnUnlockButtonClicked();
+			Click(Tabs[1]);
+			// 80 gems asked, 50 held.
+			Item("shop-statue").OnUnlockButtonClicked();
+			Assert.Equal((400, 50, false, "CurrencyLocked"), (Balance("soft"), Balance("premium"), Data.Has(State, "shop"), UIState(Item("shop-statue"))));
+			PlayerModel.Instance.CurrencyAdd("premium", 30, null).Apply();
+			Item("shop-statue").OnUnlockButtonClicked();
+			Assert.Equal((400, 0, "Active"), (Balance("soft"), Balance("premium"), UIState(Item("shop-statue"))));
+		}
+
+		[Fact]
+		public void DraggedItemIsPlacedInTheWorld()
+		{
+			Boot();
+			Events events = new Events(E.PLACEABLE_SHOP_ITEM_DRAG_STARTED, E.PLACEABLE_SHOP_ITEM_DRAG_RELEASED, E.PLACEABLE_SHOP_ITEM_DRAGGED_IN_WORLD, "EDIT_PLACEABLE_MENU_OPENED");
+			OpenShop();
+			DragOut("shop-bakery", new Vector3(0.5f, 0f, 1.5f));
+			Assert.Equal((false, true), (Shop.gameObject.activeSelf, UI.EditPlaceableMenu.gameObject.activeSelf));
+			Assert.Equal(new Vector3(0.5f, 0f, 1.5f), F<Placeable>(Current, "placeable").transform.localPosition);
+			Edit("confirmButton");
+			Assert.Equal(new[] { E.PLACEABLE_SHOP_ITEM_DRAG_STARTED, E.PLACEABLE_SHOP_ITEM_DRAG_RELEASED, "EDIT_PLACEABLE_MENU_OPENED", E.PLACEABLE_SHOP_ITEM_DRAGGED_IN_WORLD }, events.Seen);
+			Assert.IsType<IdleAction>(Current);
+			Assert.Equal(Data.Obj("defid", "bakery", "x", 0.5f, "z", 1.5f, "orientation", "NORTH", "state", "Constructing"), Data.Get<object>(State, "world.buildings.bakery-2"));
+			Assert.Equal((800, 1L, 1L), (Balance("soft"), Owned("bakery"), Kitty.Tracking.ActionTracker.GetTrackCount("shop-bakery.itemscollected")));
+			Assert.NotNull(BuildingManager.GetBuilding("bakery-2"));
+		}
+
+		[Fact]
+		public void TappedItemIsEditedThenPlaced()
+		{
+			Boot();
+			OpenShop(1);
+			Click(Item("shop-fountain"));
+			// Placed at the screen's centre.
+			Transform placeable = F<Placeable>(Current, "placeable").transform;
+			Assert.Equal(new Vector3(1.5f, 0f, 0.5f), placeable.localPosition);
+			Edit("rotateButton");
+			Edit("rotateButton");
+			Assert.Equal(Quaternion.Euler(0f, 180f, 0f), placeable.localRotation);
+			Edit("confirmButton");
+			Assert.Equal(("SOUTH", 45, false), (Data.Get<string>(State, "world.buildings.fountain-1.orientation"), Balance("premium"), Data.Has(State, "world.buildings.fountain-1.state")));
+		}
+
+		[Fact]
+		public void StoreKeepsItAndCancelDropsIt()
+		{
+			Boot();
+			OpenShop(2);
+			Click(Item("shop-road"));
+			Edit("storeButton");
+			Assert.IsType<IdleAction>(Current);
+			Assert.Equal((990, 1L, 0), (Balance("soft"), Owned("road"), BuildingManager.GetPlacedBuildingCountByDefId("road")));
+			OpenShop();
+			Assert.Equal("1 in storage", Text(Item("shop-road"), "requirementText"));
+			// Taken from storage: nothing is charged.
+			Click(Item("shop-road"));
+			Edit("confirmButton");
+			Assert.Equal((990, 1L, 1), (Balance("soft"), Owned("road"), BuildingManager.GetPlacedBuildingCountByDefId("road")));
+			// Once bought, roads are free.
+			OpenShop();
+			Assert.Equal("Free", Text(Item("shop-road"), "requirementText"));
+			Click(Tabs[0]);
+			Click(Item("shop-bakery"));
+			Edit("cancelButton");
+			Assert.Equal((typeof(IdleAction), 990, 0L), (Current.GetType(), Balance("soft"), Owned("bakery")));
+			EngineLoop.Step();
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<Placeable>());
+		}
+
+		[Fact]
+		public void PlacingNeedsAFreeCellAnAvailableItemAndThePrice()
+		{
+			Boot();
+			PlayerModel.Instance.CurrencyConsume("premium", 48).Apply();
+			Events events = new Events(E.PLACEABLE_SHOP_ITEM_CANCELED);
+			OpenShop();
+			// The tower is locked; off the grids nothing is placed either. The shop stays open.
+			DragOut("shop-tower", new Vector3(0.5f, 0f, 1.5f));
+			DragOut("shop-bakery", new Vector3(5f, 0f, 5f));
+			Assert.Equal((true, 2), (Shop.gameObject.activeSelf, events.Seen.Count));
+			// The clubhouse stands on cell (0, 0): confirm is off until the placeable is tapped onto a free cell.
+			Click(Tabs[1]);
+			DragOut("shop-fountain", new Vector3(0.5f, 0f, 0.5f));
+			Assert.False(F<UIButton>(UI.EditPlaceableMenu, "confirmButton").isEnabled);
+			Vector3 free = WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(new Vector3(1.2f, 0f, 1.7f));
+			EngineLoop.SetPointer(free, true);
+			EngineLoop.SetPointer(free, false);
+			EngineLoop.Run(2);
+			Assert.Equal(new Vector3(1.5f, 0f, 1.5f), F<Placeable>(Current, "placeable").transform.localPosition);
+			Assert.True(F<UIButton>(UI.EditPlaceableMenu, "confirmButton").isEnabled);
+			// 5 gems asked, 2 held.
+			Edit("confirmButton");
+			Assert.Equal((typeof(AddPlaceableAction), 2, 0L), (Current.GetType(), Balance("premium"), Owned("fountain")));
+		}
+	}
+}

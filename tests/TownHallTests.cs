@@ -1,0 +1,268 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Example;
+using gs.data;
+using Kitty.DataModel;
+using Kitty.GameStates.World;
+using Kitty.GameStates.World.Actions;
+using Kitty.GameStates.World.UI.Settings;
+using Kitty.GameStates.WorldViewer.UI.Lockboxes;
+using Kitty.Managers;
+using Kitty.UIElements;
+using Kitty.Utils;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Kitty.Tests
+{
+	public class TownHallTests
+	{
+		const int Claimed = (int)BaseQuestDef.State.RewardClaimed, Ready = (int)BaseQuestDef.State.ReadyToClaim;
+
+		static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+		}
+
+		static T Find<T>() where T : Object
+		{
+			return Object.FindObjectsOfType<T>().FirstOrDefault();
+		}
+
+		static string Text(object owner, string label)
+		{
+			return Field<TextMeshPro>(owner, label).text;
+		}
+
+		// The player's saved progress: quest states and tracked counts.
+		static void Progress(object quests, string tracking = null, long count = 0)
+		{
+			Data.Set(KittyDataManager.State, "quests", quests);
+			if (tracking != null) Data.Set(KittyDataManager.State, "tracking", Data.Obj(tracking, count));
+		}
+
+		static TownHallBuildingMenu OpenTownHall()
+		{
+			WorldUI.Instance.ShowTownHallMenu(null);
+			return Find<TownHallBuildingMenu>();
+		}
+
+		// The entries in the menu's list order.
+		static List<AchievementEntyItem> Entries(TownHallBuildingMenu menu)
+		{
+			Transform list = Field<Transform>(menu, "scrollListContentsTransform");
+			return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponent<AchievementEntyItem>())
+				.Where(e => e.gameObject.activeSelf).ToList();
+		}
+
+		[Fact]
+		public void TownHallShowsCityNameEntriesInStateOrderAndClaimedCount()
+		{
+			Game.Boot();
+			Progress(Data.Obj("ach-fish-1", Claimed, "ach-fish-2", Claimed, "ach-fish-3", Claimed, "ach-cats-1", Ready));
+			TownHallBuildingMenu menu = OpenTownHall();
+
+			Assert.Equal("Kittyville", Text(menu, "cityNameHeaderLabel"));
+			Assert.Equal("3/6 complete", Text(menu, "achievementsCountLabel"));
+			Assert.False(Field<GameObject>(menu, "achievementTemplateObject").activeSelf);
+			List<AchievementEntyItem> entries = Entries(menu);
+			Assert.Equal(new[] { AchievementEntyItem.State.ReadyToCollect, AchievementEntyItem.State.Complete }, entries.Select(e => e.state));
+			Assert.Equal("Catch 100 fish", Text(entries[1], "description"));
+		}
+
+		[Fact]
+		public void EntryShowsTheFirstUnclaimedTierWithClampedProgress()
+		{
+			Game.Boot();
+			Progress(Data.Obj("ach-fish-1", Claimed), "num-fish-caught", 12);
+			AchievementEntyItem fish = Entries(OpenTownHall()).Single(e => Text(e, "title") == "Master Angler");
+
+			Assert.Equal(AchievementEntyItem.State.InProgress, fish.state);
+			Assert.Equal("Catch 50 fish", Text(fish, "description"));
+			Assert.Equal("12 of 50", Text(fish, "meterCount"));
+			Assert.Equal(0.24f, Field<UIProgressBar>(fish, "progressMeter").value, 3);
+			Assert.Equal("250", Text(fish, "reward"));
+			Assert.Equal("soft", Field<Kitty.UI.Items.ItemIcon>(fish, "rewardIcon").ItemId);
+
+			// Progress past the target shows the target; in-progress entries come after ready ones, then by display index.
+			WorldUI.Instance.HideTownHallMenu();
+			EngineLoop.Step();
+			Progress(Data.Obj("ach-fish-1", Ready), "num-fish-caught", 70);
+			List<AchievementEntyItem> entries = Entries(OpenTownHall());
+			Assert.Equal("10 of 10", Text(entries[0], "meterCount"));
+			Assert.Equal("Unlock 1 cats", Text(entries[1], "description"));
+		}
+
+		[Fact]
+		public void ClaimingATierGrantsTheRewardOnceAndMovesToTheNextTier()
+		{
+			Game.Boot();
+			Progress(Data.Obj("ach-cats-1", Ready), "totalcatsunlocked", 1);
+			TownHallBuildingMenu menu = OpenTownHall();
+			AchievementEntyItem cats = Entries(menu)[0];
+			EngineLoop.Step();
+			Assert.Contains("UI_AchieveStar_In", Field<Animation>(cats, "star1Controller").PlayedClips);
+			int gems = PlayerModel.Instance.CurrencyBalance("premium");
+
+			cats.OnCollectButtonPressed();
+			cats.OnCollectButtonPressed();
+			Assert.Equal(Claimed, KittyQuestManager.GetQuestState("ach-cats-1"));
+			Assert.Equal("1/6 complete", Text(menu, "achievementsCountLabel"));
+			Assert.False(Field<UIButton>(cats, "claimButton").enabled);
+			Assert.Contains("UI_AchieveStar_Out", Field<Animation>(cats, "star1Controller").PlayedClips);
+
+			// The star's out clip ends (its animation event): the entry moves on to tier 2.
+			Field<AnimatorProxy>(cats, "star1AnimatorProxy").OnAnimationComplete("UI_AchieveStar_Out");
+			Assert.Equal("Unlock 5 cats", Text(cats, "description"));
+			Assert.Equal(AchievementEntyItem.State.InProgress, cats.state);
+			Assert.True(Field<UIButton>(cats, "claimButton").enabled);
+			Game.RunUntil(() => PlayerModel.Instance.CurrencyBalance("premium") != gems);
+			EngineLoop.Run(60);
+			Assert.Equal(gems + 5, PlayerModel.Instance.CurrencyBalance("premium"));
+		}
+
+		[Fact]
+		public void RenamingTheCityRefusesBadNamesAndSavesAGoodOne()
+		{
+			Game.Boot();
+			TownHallBuildingMenu menu = OpenTownHall();
+			menu.OnEditNameButtonPressed();
+			ChangeCityNameUI dialog = Find<ChangeCityNameUI>();
+			TMP_InputFieldNGUI input = Field<TMP_InputFieldNGUI>(dialog, "nameInput");
+			Assert.Equal("Kittyville", input.text);
+
+			foreach (var (name, error) in new[] { ("ab", "That name is too short."), ("Abcdefghijklmnopq", "That name is too long."), ("Shit Town", "Please choose a friendlier name.") })
+			{
+				input.text = name;
+				dialog.OnOkClicked();
+				Assert.Equal(error, PopupManager.Queue.Current.Data["bodyText"]);
+				PopupManager.Queue.Current.Close(1);
+				Assert.True(dialog.gameObject.activeSelf);
+			}
+			// Typing past the limit is cut to it.
+			input.text = "Abcdefghijklmnopq";
+			EngineLoop.Step();
+			Assert.Equal("Abcdefghijklmnop", input.text);
+
+			input.text = "Purrington";
+			dialog.OnOkClicked();
+			EngineLoop.Step();
+			Assert.True(dialog == null);
+			Assert.Null(PopupManager.Queue.Current);
+			Assert.Equal("Purrington", CityPropertiesManager.CityName);
+			Assert.Equal("Purrington", Data.Get<string>(KittyDataManager.State, "city.name"));
+			Assert.Equal("Purrington", Text(menu, "cityNameHeaderLabel"));
+		}
+
+		// A chain for the claim of cats tier 1 (config the quest data gives), claimed from the town hall.
+		static void ClaimWithChain(params object[] commands)
+		{
+			Data.Set(KittyDataManager.Config, "questchains", Data.Obj("ach-cats-1", Data.Obj("RewardClaimed", commands.ToList())));
+			Progress(Data.Obj("ach-cats-1", Ready), "totalcatsunlocked", 1);
+			Entries(OpenTownHall())[0].OnCollectButtonPressed();
+			EngineLoop.Step();
+		}
+
+		[Fact]
+		public void QuestCommandChainRunsAsAWorldActionAndEndsWithTheQuestManager()
+		{
+			Game.Boot();
+			ClaimWithChain(Data.Obj("command", "WAIT", "seconds", 1));
+
+			var chain = Assert.IsType<CommandChainExecutionAction>(Game.World.ActionStateMachine.CurrentState);
+			Assert.Equal(("ach-cats-1", "RewardClaimed"), (chain.QuestId, chain.QuestPhase));
+			Assert.Equal("RewardClaimed", Data.Get<string>(KittyDataManager.State, "questchains.ach-cats-1"));
+			Game.World.HandleBackButton();
+			Assert.Null(PopupManager.Queue.Current);
+
+			Game.RunUntil(() => Game.World.ActionStateMachine.CurrentState is IdleAction, 60);
+			Assert.False(Data.Has(KittyDataManager.State, "questchains.ach-cats-1"));
+		}
+
+		[Fact]
+		public void ChainLimitsTapsToWhitelistedObjectsAndRestoresThemAfter()
+		{
+			Game.Boot();
+			Transform world = WorldManager.CurrentWorld.transform;
+			Collider Add(string name, string id, bool enabled, int layer = 0)
+			{
+				GameObject go = new GameObject(name, typeof(BoxCollider));
+				go.layer = layer;
+				go.transform.SetParent(world, false);
+				if (id != null) go.AddComponent<ObjectId>().Id = id;
+				go.GetComponent<Collider>().enabled = enabled;
+				return go.GetComponent<Collider>();
+			}
+			Collider listed = Add("listed", "obj-a", false), other = Add("other", "obj-b", true), off = Add("off", null, false),
+				shadow = Add("shadow", null, true, LayerMask.NameToLayer("ShadowReceiver"));
+			WorldUI.Instance.ShowPlaceableShop();
+			Collider bakery = WorldUI.Instance.PlaceableShop.GetShopItemById("shop-bakery").GetComponent<Collider>();
+			bakery.enabled = false;
+
+			ClaimWithChain(Data.Obj("command", "WHITELIST_OBJECTS", "ids", new List<object> { " obj- a" }), Data.Obj("command", "WAIT", "seconds", 1),
+				Data.Obj("command", "WHITELIST_SHOP_ITEMS", "ids", new List<object> { "shop-bakery" }), Data.Obj("command", "WAIT", "seconds", 1));
+			Assert.Equal(new[] { true, false, false, true, false }, new[] { listed, other, off, shadow, bakery }.Select(c => c.enabled));
+
+			// The next limit replaces the first: only the shop item answers.
+			Game.RunUntil(() => bakery.enabled, 60);
+			Assert.Equal(new[] { false, false, false, true }, new[] { listed, other, off, shadow }.Select(c => c.enabled));
+
+			// Forced-on whitelisted objects are not recorded, so "listed" stays on; the rest are as before the chain.
+			Game.RunUntil(() => Game.World.ActionStateMachine.CurrentState is IdleAction, 60);
+			Assert.Equal(new[] { true, true, false, true, false }, new[] { listed, other, off, shadow, bakery }.Select(c => c.enabled));
+		}
+
+		[Fact]
+		public void ChestDefinitionsAndTheWorldChestModelLoadAtStart()
+		{
+			Game.Boot();
+			Assert.Equal("common", LockboxManager.GetLockboxDef("wooden-chest").QualityId);
+			Assert.Equal("lockbox-common", LockboxManager.GetLockboxQualityDef("common").PrefabAssetId);
+			Assert.Null(LockboxManager.GetLockboxDef("nope"));
+			Assert.Null(LockboxManager.GetLockboxDef(""));
+			Assert.Null(LockboxManager.GetLockboxQualityDef(null));
+			Assert.Equal("wooden-chest", LockboxManager.WorldLockboxDef.LockboxId);
+			Assert.Same(Data.Get<object>(KittyDataManager.State, "worldlockbox"), LockboxManager.WorldLockboxModel.State);
+		}
+
+		[Fact]
+		public void TheWorldChestIsCreatedInTheWorld()
+		{
+			Game.Boot();
+			Lockbox chest = Object.FindObjectsOfType<Lockbox>().Single();
+			Assert.Equal("wooden-chest", chest.Def.Id);
+			Assert.Same(WorldManager.CurrentWorld.transform, chest.transform.parent);
+
+			bool created = false;
+			LockboxManager.CreateLockbox("nope", box => created = true);
+			EngineLoop.Run(5);
+			Assert.False(created);
+		}
+
+		[Fact]
+		public void OpeningAChestTakesGemsOnlyWhenThePlayerCanPay()
+		{
+			Game.Boot();
+			int gems = PlayerModel.Instance.CurrencyBalance("premium");
+			var results = new List<bool>();
+			LockboxConfirmationPopup.Display(gems + 1, "wooden-chest", results.Add);
+			Game.RunUntil(() => Find<LockboxConfirmationPopup>() != null);
+			LockboxConfirmationPopup popup = Find<LockboxConfirmationPopup>();
+			Assert.Equal((gems + 1) + " hard-currency-icon", Text(popup, "costText"));
+
+			Host.Send("LockboxConfirmationPopup", "OnUnlockButtonPressed");
+			Assert.True(popup.gameObject.activeSelf);
+			Assert.Equal(gems, PlayerModel.Instance.CurrencyBalance("premium"));
+			Host.Send("LockboxConfirmationPopup", "OnCloseButtonPressed");
+			Assert.Equal(new[] { false }, results);
+
+			LockboxConfirmationPopup.Display(20, "wooden-chest", results.Add);
+			Game.RunUntil(() => results.Count == 2 || Find<LockboxConfirmationPopup>() != null);
+			Host.Send("LockboxConfirmationPopup", "OnUnlockButtonPressed");
+			Assert.Equal(new[] { false, true }, results);
+			Assert.Equal(gems - 20, PlayerModel.Instance.CurrencyBalance("premium"));
+		}
+	}
+}
