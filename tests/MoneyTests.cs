@@ -276,10 +276,10 @@ namespace Kitty.Tests
 			Assert.Contains("No State Named: ClaimAndWatchAnother", log);
 			Assert.Single(Data.Get<List<object>>(KittyDataManager.State, "ads.placements.hud.wts"));
 			Assert.Empty(KittyServices.Ads.PendingRewards);
-			Assert.Equal(1000, Soft);
-			// The next watch applies the loot still waiting; the second reaches the quota.
-			log = Output.Of(() => { ui.OnMainButtonClicked(); EngineLoop.Run(3); });
 			Assert.Equal(1050, Soft);
+			// Each watched ad's loot is claimed at once; the second watch reaches the quota.
+			log = Output.Of(() => { ui.OnMainButtonClicked(); EngineLoop.Run(3); });
+			Assert.Equal(1100, Soft);
 			Assert.Contains("No State Named: SmallClaim", log);
 			ui.OnCloseButtonPressed();
 			Game.RunUntil(() => Soft == 1100, 60);

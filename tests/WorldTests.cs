@@ -149,7 +149,8 @@ namespace Kitty.Tests
 			// A capacity change re-sets the coin bar and the cap label.
 			Data.Set(KittyDataManager.State, "account.coincapacity", 6000);
 			player.UpdateAttributes();
-			Assert.Equal("Max coins: 6000|800 of 6001", Labels(Cap, Coins));
+			// The level-up's 100 coins are claimed with the XP; the bar shows them once the popup's doobers land.
+			Assert.Equal("Max coins: 6000|900 of 6001", Labels(Cap, Coins));
 		}
 
 		[Fact]

@@ -3,17 +3,19 @@ using System;
 namespace Kitty.DataModel
 {
 	/// <summary>
-	/// A change that is announced when made and committed by Apply, which then raises Applied (once).
+	/// A change, committed when made and then announced; Apply raises Applied (once) when the change may be shown.
 	/// </summary>
 	public abstract class DeltaContext : IDeltaContext
 	{
-		private readonly Action commit;
 		private bool applied;
 
 		protected DeltaContext(long deltaValue, Action commit)
 		{
 			DeltaValue = deltaValue;
-			this.commit = commit;
+			if (commit != null)
+			{
+				commit();
+			}
 		}
 
 		public event EventHandler Applied = delegate { };
@@ -27,10 +29,6 @@ namespace Kitty.DataModel
 				return;
 			}
 			applied = true;
-			if (commit != null)
-			{
-				commit();
-			}
 			Applied(this, EventArgs.Empty);
 		}
 	}
