@@ -40,10 +40,16 @@ namespace Kitty.GameStates.World.Buildings
 			get { return BuildingManager.GetBuildingDef(Data.Opt(State, "defid", Model.Id)); }
 		}
 
-		/// <summary>The building's entry in the state of the world it stands in.</summary>
+		private IDictionary<string, object> worldState;
+
+		/// <summary>The building's entry in the state of the world it stands in (the current one when first read).</summary>
 		protected IDictionary<string, object> State
 		{
-			get { return Data.GetOSD(WorldManager.CurrentWorld.Model.State, "buildings." + Model.Id, Data.Obj()); }
+			get
+			{
+				worldState = worldState ?? WorldManager.CurrentWorld.Model.State;
+				return Data.GetOSD(worldState, "buildings." + Model.Id, Data.Obj());
+			}
 		}
 
 		/// <summary>
