@@ -45,9 +45,9 @@ namespace Kitty.Tests
 				TaskProgressVH progress = F<TaskProgressVH>(panel, view);
 				Set(progress, "taskCrates", Enumerable.Range(0, 2).Select(i =>
 				{
-					GameObject crate = new GameObject("Crate" + i);
+					GameObject crate = EngineLoop.CreatePlaceholder("Crate" + i, true);
 					crate.transform.SetParent(progress.transform, false);
-					return crate.AddComponent<TaskCrateVH>();
+					return crate.GetComponent<TaskCrateVH>();
 				}).ToArray());
 			}
 			Data.Set(GameServerBackend.Current.Clans[clanId], "players." + Me, Data.Obj("rank", "Member"));
@@ -67,10 +67,11 @@ namespace Kitty.Tests
 		// Fills each crate of the started task from the tooltip's load button.
 		static void FillCrates()
 		{
-			foreach (TaskCrateVH crate in Hub.GetComponentsInChildren<TaskCrateVH>().Where(c => c.gameObject.activeSelf))
+			foreach (TaskCrateVH crate in F<TaskCrateVH[]>(F<TaskProgressVH>(Hub.TaskContent, "basicTaskProgress"), "taskCrates"))
 			{
 				typeof(TaskCrateVH).GetMethod("OnPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(crate, null);
 				Hub.Tooltip.OnLoadPressed();
+				F<AnimatorProxy>(crate, "animProxy").OnAnimationComplete("UI_GuildComp_CrateFill");
 			}
 		}
 
@@ -97,6 +98,7 @@ namespace Kitty.Tests
 			Choose(0);
 			Assert.Equal((task, "TurnInTask"), (Comp.StartedTask, TaskState));
 			FillCrates();
+			Console.WriteLine("PROBE " + string.Join(",", Comp.StartedTask?.BucketStates.Select(b => b.Size + ":" + b.FilledBy) ?? new string[0]) + " " + TaskState + " crates=" + F<TaskCrateVH[]>(F<TaskProgressVH>(Hub.TaskContent, "basicTaskProgress"), "taskCrates").Length);
 			Game.RunUntil(() => Comp.StartedTask == null && TaskState == "Cooldown");
 			Assert.Equal(1L, InventoryManager.InventoryItemCount("bread"));
 			Assert.Equal((70, 2), (Comp.ClientClanScore, Comp.ClientTasksRemaining));
@@ -105,11 +107,22 @@ namespace Kitty.Tests
 		}
 
 		[Fact]
-		public void TheCooldownIsSkippedWithPremiumOnlyWhenAffordable()
+		public void AbortingStartsTheCooldownWhichPremiumSkipsOnlyWhenAffordable()
 		{
 			Boot();
 			Choose(1);
-			Hub.TaskContent.basicTaskProgressTrash();
+			F<TaskProgressVH>(Hub.TaskContent, "basicTaskProgress").OnTrashPressed();
+			Assert.Equal("clan-comp-trash-task-header2", PopupManager.Queue.Current.Data["titleText"]);
+			PopupManager.Queue.Current.Close(1);
+			Assert.Equal((null, "Cooldown"), (Comp.StartedTask, TaskState));
+			int premium = PlayerModel.Instance.CurrencyBalance("premium");
+			PlayerModel.Instance.CurrencyConsume("premium", premium).Apply();
+			PlayerModel.Instance.CurrencyAdd("premium", 4, null).Apply();
+			Hub.TaskContent.OnGetTaskNowPressed();
+			Assert.Equal((4, "Cooldown"), (PlayerModel.Instance.CurrencyBalance("premium"), TaskState));
+			PlayerModel.Instance.CurrencyAdd("premium", 3, null).Apply();
+			Hub.TaskContent.OnGetTaskNowPressed();
+			Assert.Equal((2, "SelectTask"), (PlayerModel.Instance.CurrencyBalance("premium"), TaskState));
 		}
 	}
 }

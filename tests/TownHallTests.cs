@@ -45,7 +45,7 @@ namespace Kitty.Tests
 
 		static TownHallBuildingMenu OpenTownHall()
 		{
-			WorldUI.Instance.ShowTownHallMenu(null);
+			Host.Drag("TownHall", 0, 0);
 			return Find<TownHallBuildingMenu>();
 		}
 
@@ -87,7 +87,7 @@ namespace Kitty.Tests
 			Assert.Equal("soft", Field<Kitty.UI.Items.ItemIcon>(fish, "rewardIcon").ItemId);
 
 			// Progress past the target shows the target; in-progress entries come after ready ones, then by display index.
-			WorldUI.Instance.HideTownHallMenu();
+			Kitty.GameStates.World.Buildings.BaseBuilding.Select(null);
 			EngineLoop.Step();
 			Progress(Data.Obj("ach-fish-1", Ready), "num-fish-caught", 70);
 			List<AchievementEntyItem> entries = Entries(OpenTownHall());
