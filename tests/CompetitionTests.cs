@@ -98,7 +98,6 @@ namespace Kitty.Tests
 			Choose(0);
 			Assert.Equal((task, "TurnInTask"), (Comp.StartedTask, TaskState));
 			FillCrates();
-			Console.WriteLine("PROBE " + string.Join(",", Comp.StartedTask?.BucketStates.Select(b => b.Size + ":" + b.FilledBy) ?? new string[0]) + " " + TaskState + " crates=" + F<TaskCrateVH[]>(F<TaskProgressVH>(Hub.TaskContent, "basicTaskProgress"), "taskCrates").Length);
 			Game.RunUntil(() => Comp.StartedTask == null && TaskState == "Cooldown");
 			Assert.Equal(1L, InventoryManager.InventoryItemCount("bread"));
 			Assert.Equal((70, 2), (Comp.ClientClanScore, Comp.ClientTasksRemaining));

@@ -52,7 +52,7 @@ namespace GameServer {
 				IDictionary<string, object> competition = Competitions.Values.Cast<IDictionary<string, object>>()
 					.Where(c => Data.Opt(c, "start", 0L) <= Now()).OrderBy(c => Data.Opt(c, "start", 0L)).LastOrDefault();
 				return Data.Obj("entries", Clans.Values.Cast<IDictionary<string, object>>().OrderByDescending(c => competition == null ? 0 : Score(competition, c))
-					.Select(c => (object)Data.Obj("clanId", Data.Opt<string>(c, "id"), "points", competition == null ? 0 : Score(competition, c))).ToList());
+					.Select(c => (object)Data.Obj("clanId", Data.Opt<string>(c, "id"), "points", competition == null ? 0 : Score(competition, c), "clan", c)).ToList());
 			};
 		}
 

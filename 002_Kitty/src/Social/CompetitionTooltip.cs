@@ -115,7 +115,7 @@ namespace Kitty.Social
             if (currentSelection != UICamera.selectedObject)
             {
                 // Close unless the new selection is a child of this
-                if (this.transform != TransformUtils.FindCommonAncestor(UICamera.selectedObject.transform, this.transform))
+                if (UICamera.selectedObject == null || this.transform != TransformUtils.FindCommonAncestor(UICamera.selectedObject.transform, this.transform))
                 {
                     OnClosePressed();
                 }

@@ -209,6 +209,7 @@ namespace Kitty.Social
                 }
             }
             UnloadAssets();
+            GlobalEventDispatcher.Unsubscribe("SOCIAL_TAB_CLICKED", this);
         }
 
         public override void Show()

@@ -46,7 +46,7 @@ namespace Kitty.Social
                 // because closing the tab skips the overlay's own completion callback.
                 this.OnClanInfoHidden();
                 this.clanInfo.Dispose();
-                GameObject.Destroy(this.clanInfo);
+                GameObject.Destroy(this.clanInfo.gameObject);
                 this.clanInfo = null;
             }
             GlobalEventDispatcher.Unsubscribe("CLAN_COMP_LEADERBOARD_VIEW_PRESSED", this);

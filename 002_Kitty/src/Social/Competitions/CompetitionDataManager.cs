@@ -6,6 +6,7 @@ using gs;
 using gs.data;
 using Kitty.AsyncTasks;
 using Kitty.Managers;
+using Kitty.Social.Clans;
 using Kitty.Social.Contacts;
 
 namespace Kitty.Social.Competitions
@@ -315,18 +316,21 @@ namespace Kitty.Social.Competitions
         }
 
         /// <summary>
-        /// Op "GetGlobalLeaderboard", reply {"entries": [{clanId, points}]} top first.
+        /// Op "GetGlobalLeaderboard", reply {"entries": [{clanId, points, clan}]} top first; each clan is set on its proxy.
         /// </summary>
         public void GetGlobalLeaderboard(Action<Leaderboard> onComplete)
         {
             NamedAsyncOpTask op = new NamedAsyncOpTask("GetGlobalLeaderboard", null);
             op.OperationSucceeded += (IDictionary<string, object> reply) =>
             {
+                List<object> entries = Data.Opt(reply, "entries", new List<object>());
+                foreach (object entry in entries)
+                {
+                    ClientClanManager.GetClanProxy(Data.Get<string>(entry, "clanId")).SetClan(GS.Api.ClanManager.createLocal(Data.Get<IDictionary<string, object>>(entry, "clan")));
+                }
                 onComplete(new Leaderboard
                 {
-                    Entries = Data.Opt(reply, "entries", new List<object>())
-                        .Select(e => new LeaderboardEntry { ClanId = Data.Get<string>(e, "clanId"), Points = new LeaderboardEntry.Score { Points = Data.Opt(e, "points", 0) } })
-                        .ToArray()
+                    Entries = entries.Select(e => new LeaderboardEntry { ClanId = Data.Get<string>(e, "clanId"), Points = new LeaderboardEntry.Score { Points = Data.Opt(e, "points", 0) } }).ToArray()
                 });
             };
             op.StartTask();
