@@ -33,7 +33,7 @@ namespace Kitty.Tests
 
 		// Enters the world as a member of the clan, with what the scene holds: the tasks panel's state names and two
 		// crates on the task view; then taps the HUD's competition element.
-		static void Boot(string clanId = "clan-otters")
+		static void Boot(int tasksDone = 0, bool ended = false)
 		{
 			Game.Boot();
 			AssetManager.Instance.LoadAssetSync(TaskContentVH.ASSET_ID);
@@ -50,7 +50,20 @@ namespace Kitty.Tests
 					return crate.GetComponent<TaskCrateVH>();
 				}).ToArray());
 			}
-			Data.Set(GameServerBackend.Current.Clans[clanId], "players." + Me, Data.Obj("rank", "Member"));
+			AssetManager.Instance.LoadAssetSync(LeagueContentVH.ASSET_ID);
+			LeagueContentVH leagues = AssetManager.Instance.Get<GameObject>(LeagueContentVH.ASSET_ID).GetComponent<LeagueContentVH>();
+			Set(leagues, "leagueInfo", Enumerable.Range(0, 2).Select(i =>
+			{
+				GameObject slot = EngineLoop.CreatePlaceholder("League" + i, true);
+				slot.transform.SetParent(leagues.transform, false);
+				return slot.GetComponent<LeagueInfoVH>();
+			}).ToArray());
+			Data.Set(GameServerBackend.Current.Clans["clan-otters"], "players." + Me, Data.Obj("rank", "Member"));
+			Data.Set(GS.Api.State, "competition.tasks.comp-1", tasksDone);
+			if (ended)
+			{
+				Data.Set(GameServerBackend.Current.Competitions["comp-1"], "end", DateTimeOffset.UtcNow.AddHours(-1).ToUnixTimeMilliseconds());
+			}
 			GS.Api.ClanManager.syncUser();
 			Game.RunUntil(() => Comp.IsLoaded);
 			Host.Send("CompetitionNotificationUI", "OnPressed");
@@ -81,6 +94,7 @@ namespace Kitty.Tests
 			Boot();
 			Assert.True(Hub.gameObject.activeSelf);
 			Assert.Equal((0, "SelectTask"), (Hub.TabContainer.CurrentTab, TaskState));
+			Assert.Equal("3 of 3 tasks left", F<TextMeshPro>(Hub.TaskContent, "tasksRemainingLabel").text);
 			Assert.Equal(("clan-otters", 60, "league1"), (GS.Api.ClanManager.currentClan.id, Comp.ClientClanScore, Comp.ClientLeagueId));
 			Frames(1);
 			Assert.Equal("60", F<TextMeshPro>(Hub, "scoreLabel").text);
@@ -111,7 +125,7 @@ namespace Kitty.Tests
 			Boot();
 			Choose(1);
 			F<TaskProgressVH>(Hub.TaskContent, "basicTaskProgress").OnTrashPressed();
-			Assert.Equal("clan-comp-trash-task-header2", PopupManager.Queue.Current.Data["titleText"]);
+			Assert.Equal("Drop this task?", PopupManager.Queue.Current.Data["titleText"]);
 			PopupManager.Queue.Current.Close(1);
 			Assert.Equal((null, "Cooldown"), (Comp.StartedTask, TaskState));
 			int premium = PlayerModel.Instance.CurrencyBalance("premium");
@@ -122,6 +136,162 @@ namespace Kitty.Tests
 			PlayerModel.Instance.CurrencyAdd("premium", 3, null).Apply();
 			Hub.TaskContent.OnGetTaskNowPressed();
 			Assert.Equal((2, "SelectTask"), (PlayerModel.Instance.CurrencyBalance("premium"), TaskState));
+		}
+
+		[Fact]
+		public void TheStandingsAndTheOwnClubsBoardRankByPoints()
+		{
+			Boot();
+			Hub.TabContainer.SelectTab(1, true);
+			Assert.Equal(new[] { ("1", "Sly Foxes", "90"), ("2", "River Otters", "60"), ("3", "Night Owls", "0") }, Hub.ClanStandings.Rows.Where(r => r.gameObject.activeSelf)
+				.Select(r => (F<TextMeshPro>(r, "rankLabel").text, F<TextMeshPro>(r, "nameLabel").text, F<TextMeshPro>(r, "scoreLabel").text)));
+			Hub.TabContainer.SelectTab(4, true);
+			Game.RunUntil(() => Hub.ClanLeaderboard.Rows.Count == 3);
+			Assert.Equal(new[] { ("player-ada", "40"), ("player-bo", "20"), (Me, "0") }, Hub.ClanLeaderboard.Rows.Select(r => (r.Entry.playerContact.UserId, F<TextMeshPro>(r, "pointsLabel").text)));
+			Assert.Equal("Bronze League", F<TextMeshPro>(Hub.ClanLeaderboard, "leagueLabel").text);
+		}
+
+		[Fact]
+		public void TheGlobalLeaderboardOpensAnotherClansPage()
+		{
+			Boot();
+			Hub.TabContainer.SelectTab(2, true);
+			// The panel's transition in, which shows it in the scene (MenuTransition here only calls back).
+			Hub.LeagueContent.gameObject.SetActive(true);
+			Hub.LeagueContent.OnGlobalLeaderboardPressed();
+			Game.RunUntil(() => Hub.GlobalLeaderboard.gameObject.activeSelf);
+			List<GlobalLeaderboardEntry> rows = F<List<GlobalLeaderboardEntry>>(Hub.GlobalLeaderboard, "entries");
+			Assert.Equal(new[] { "Sly Foxes", "River Otters", "Night Owls" }, rows.Where(r => r.gameObject.activeSelf).Select(r => F<TextMeshPro>(r, "nameLabel").text));
+			rows[0].OnView();
+			ClanVH page = F<ClanVH>(F<ICompetitionUC[]>(Hub, "uiControllers")[2], "clanInfo");
+			Game.RunUntil(() => page.ViewedProxy != null && page.ViewedProxy.ClanId == "clan-foxes" && F<TextMeshPro>(page.Content, "clanNameLabel").text == "Sly Foxes");
+			page.OnClosePressed();
+			Hub.GlobalLeaderboard.OnDismiss();
+			rows[1].OnView();
+			// Closing the hub with the page open takes the page's object away and leaves no tab listener behind.
+			Hub.Hide();
+			Frames(1);
+			Assert.True(page.gameObject == null);
+			GlobalEventDispatcher.DispatchEvent("SOCIAL_TAB_CLICKED", 0);
+		}
+
+		[Fact]
+		public void AnExpiredTaskIsDroppedOnTheNextDraw()
+		{
+			Boot();
+			Choose(0);
+			Assert.Equal(TimeSpan.FromMinutes(30), Comp.StartedTask.Def.Duration);
+			Comp.StartedTask.StartedTs = DateTime.UtcNow.AddMinutes(-31);
+			Hub.TabContainer.SelectTab(0, true);
+			Assert.Equal((null, "Cooldown"), (Comp.StartedTask, TaskState));
+		}
+
+		[Fact]
+		public void AfterTheLastTaskTheBonusTaskIsOffered()
+		{
+			Boot(3);
+			Assert.Equal((0, "TasksComplete"), (Comp.ClientTasksRemaining, TaskState));
+			Assert.Equal("Bonus task!", PopupManager.Queue.Current.Data["titleText"]);
+			PopupManager.Queue.Current.Close(1);
+			Assert.Equal(("bonus-bread", "BonusTurnInTask"), (Comp.StartedTask.DefId, TaskState));
+			InventoryManager.AddLootInventoryItem("bread", 4, null, null, null).Apply();
+			foreach (TaskCrateVH crate in F<TaskCrateVH[]>(F<TaskProgressVH>(Hub.TaskContent, "bonusTaskProgress"), "taskCrates"))
+			{
+				typeof(TaskCrateVH).GetMethod("OnPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(crate, null);
+				Hub.Tooltip.OnLoadPressed();
+				F<AnimatorProxy>(crate, "animProxy").OnAnimationComplete("UI_GuildComp_CrateFill");
+			}
+			Game.RunUntil(() => Comp.BonusTaskComplete && Comp.ClientClanScore == 110);
+			Assert.Equal("TasksComplete", TaskState);
+		}
+
+		[Fact]
+		public void TheNextTasksArePreviewedAndNewChoicesReplaceThem()
+		{
+			Boot();
+			Task[] choices = Comp.GetTaskChoices();
+			Hub.TaskContent.TaskPreviewTooltipReceiver.ShowTooltipEvent(Hub.gameObject);
+			Assert.Same(choices, TooltipManager.CurrentTooltipData.Get<Task[]>("task-choices"));
+			Hub.TaskContent.OnGetNewTaskPressed();
+			Assert.Equal("New tasks?", PopupManager.Queue.Current.Data["titleText"]);
+			PopupManager.Queue.Current.Close(1);
+			Assert.Equal("SelectTask", TaskState);
+			Assert.NotEqual(choices.Select(t => t.Id), Comp.GetTaskChoices().Select(t => t.Id));
+		}
+
+		[Fact]
+		public void AfterTheEndTheHubOpensOnTheStandingsWithTheFinalRanks()
+		{
+			Boot(ended: true);
+			Assert.Equal(1, Hub.TabContainer.CurrentTab);
+			Assert.Equal(("#2", "comp-1"), (Data.Get<string>(GameServerBackend.Current.Clans["clan-otters"], "data.competitions.comp-1.finalization.displayRank"),
+				Data.Get<string>(GameServerBackend.Current.Clans["clan-otters"], "data.previousCompetition")));
+			Hub.TabContainer.SelectTab(0, true);
+			Assert.Equal("CompetitionEnded", TaskState);
+			// The ended tasks tab keeps the player on it.
+			Hub.TabContainer.SelectTab(2, true);
+			Assert.Equal(0, Hub.TabContainer.CurrentTab);
+		}
+
+		[Fact]
+		public void TheServerKeepsTheCompetitionRules()
+		{
+			Boot();
+			Func<Action<Action<IDictionary<string, object>>, Action<APIError>>, string> refusal = call =>
+			{
+				string message = null;
+				call(r => message = "ok", e => message = e.Message);
+				Game.RunUntil(() => message != null);
+				return message;
+			};
+			Assert.Equal("The competition is still running", refusal((ok, fail) => GS.Api.pvp.claimReward("comp-1", ok, fail)));
+			Assert.Equal("No competition comp-9", refusal((ok, fail) => GS.Api.pvp.getGroup("comp-9", ok, fail)));
+			Data.Set(GameServerBackend.Current.Competitions["comp-1"], "end", 1L);
+			Assert.Equal("The competition is over", refusal((ok, fail) => GS.Api.pvp.updateScore("comp-1", ok, fail)));
+			Assert.Equal("ok", refusal((ok, fail) => GS.Api.pvp.claimReward("comp-1", ok, fail)));
+			Assert.Equal("The rewards are already claimed", refusal((ok, fail) => GS.Api.pvp.claimReward("comp-1", ok, fail)));
+			GameServerBackend.Current.Clans.Remove("clan-otters");
+			Assert.Equal("You are in no clan", refusal((ok, fail) => GS.Api.pvp.getGroup("comp-1", ok, fail)));
+		}
+
+		[Fact]
+		public void TheLeagueResultAndTheChosenRewardsAreClaimedAfterTheEnd()
+		{
+			Boot(ended: true);
+			CompetitionNotificationUI hud = F<CompetitionNotificationUI>(Game.World.Container.SocialRegion, "compNotifUI");
+			Assert.True(hud.NoticeGO.activeSelf);
+			Assert.Equal((1, true, "#2"), (Hub.TabContainer.CurrentTab, F<GameObject>(Hub.ClanStandings, "leagueResultGO").activeSelf, F<TextMeshPro>(Hub.ClanStandings, "leagueResultRankLabel").text));
+			int premium = PlayerModel.Instance.CurrencyBalance("premium");
+			Hub.ClanStandings.OnClaimLeagueBonusPressed();
+			Game.RunUntil(() => Hub.TabContainer.CurrentTab == 3);
+			Assert.Equal(premium + 5, PlayerModel.Instance.CurrencyBalance("premium"));
+			premium += 5;
+			// Without a choice for the reached group the claim is ignored.
+			Hub.RewardContent.OnClaimPressed();
+			Frames();
+			Assert.False(Comp.State.CollectedCheckpointRewards);
+			CompetitionRewardEntry entry = EngineLoop.CreatePlaceholder("Entry", false).GetComponent<CompetitionRewardEntry>();
+			entry.UpdateForPreview(Comp.RewardGroupVOs[0].entries[1]);
+			entry.OnPressed();
+			Hub.Tooltip.OnChooseButtonPressed();
+			Assert.Equal("l1-b", Comp.RewardGroupVOs[0].SelectedEntry.Guid);
+			Hub.RewardContent.OnClaimPressed();
+			Game.RunUntil(() => Comp.State.CollectedCheckpointRewards);
+			Assert.Equal((premium + 2, 0), (PlayerModel.Instance.CurrencyBalance("premium"), Hub.TabContainer.CurrentTab));
+			Hub.Hide();
+			Assert.False(hud.NoticeGO.activeSelf);
+		}
+
+		[Fact]
+		public void TheLeagueTabListsTheLeaguesWithTheClansOwn()
+		{
+			Boot();
+			Hub.TabContainer.SelectTab(2, true);
+			LeagueInfoVH[] slots = F<LeagueInfoVH[]>(Hub.LeagueContent, "leagueInfo");
+			Assert.Equal(new[] { ("league1", "Bronze League"), ("league2", "Silver League") }, slots.Select(s => (s.LeagueId, F<TextMeshPro>(s, "leagueNameLabel").text)));
+			Assert.Equal("icon_GuildBadge01,icon_GuildBadge04,", F<Kitty.Social.Clans.ClanBadgeRenderer>(slots[0], "badgeRenderer").SeralizeCurrentBadge());
+			slots[1].OnMoreInfoPressed();
+			Assert.Equal("4 tasks, 3 checkpoints", F<TextMeshPro>(Hub.Tooltip, "bodyLabel").text);
 		}
 	}
 }

@@ -26,7 +26,7 @@ namespace GameServer {
 					}
 				}
 				return Data.Obj("eventId", Data.Opt<string>(competition, "id"), "league", league, "rewardsReady", ended,
-					"clans", group.Select(c => (object)Data.Obj("clanId", Data.Opt<string>(c, "id"), "score", Score(competition, c), "rank", group.IndexOf(c) + 1)).ToList(),
+					"clans", group.Select(c => (object)Data.Obj("clanId", Data.Opt<string>(c, "id"), "score", Score(competition, c), "rank", group.IndexOf(c) + 1, "clan", c)).ToList(),
 					"members", Members(clan).Keys.Select(id => (object)Data.Obj("userId", id, "points", Data.Opt(EntryOf(competition, clan), "members." + id, 0))).ToList());
 			});
 			Handlers["pvp.updateScore"] = (clientId, data) => CompetitionOp(clientId, data, (competition, clan) => {

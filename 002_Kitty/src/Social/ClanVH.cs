@@ -270,9 +270,7 @@ namespace Kitty.Social
                 List<object> clans = Data.Opt(reply, "clans", new List<object>());
                 foreach (IDictionary<string, object> clan in clans)
                 {
-                    ClanProxy proxy = ClientClanManager.GetClanProxy(Data.Opt<string>(clan, "id"));
-                    proxy.SetClan(GS.Api.ClanManager.createLocal(clan));
-                    AddRow<ClanSearchItem>(ClanSearchItem.ASSET_ID, searchList).Init(this, proxy);
+                    AddRow<ClanSearchItem>(ClanSearchItem.ASSET_ID, searchList).Init(this, ClientClanManager.SetClan(clan));
                 }
                 content.RecommenedGuildLabelGO.SetActive(string.IsNullOrEmpty(term));
                 content.NoResultsLabelGO.SetActive(rows.Count == 0);

@@ -45,6 +45,22 @@ namespace Kitty.Social.Clans
         }
 
         /// <summary>
+        /// Sets a clan the server sent on its proxy; the player's own clan stays the client's current clan object.
+        /// </summary>
+        public static ClanProxy SetClan(IDictionary<string, object> clan)
+        {
+            string clanId = Data.Get<string>(clan, "id");
+            gs.clan.Clan current = GS.Api.ClanManager.currentClan;
+            if (current != null && current.id == clanId)
+            {
+                return ClientClanProxy();
+            }
+            ClanProxy proxy = GetClanProxy(clanId);
+            proxy.SetClan(GS.Api.ClanManager.createLocal(clan));
+            return proxy;
+        }
+
+        /// <summary>
         /// Fetches the clan (a search filtered by id, reply {"clans": [clan]}) and sets it on the
         /// proxy, which raises OnUpdate.
         /// </summary>
@@ -54,7 +70,14 @@ namespace Kitty.Social.Clans
             GS.Api.ClanManager.search(new List<object> { Data.Obj("id", clanId) }, null, 1, 0, (IDictionary<string, object> reply) =>
             {
                 List<object> clans = Data.Opt(reply, "clans", new List<object>());
-                proxy.SetClan(clans.Count > 0 ? GS.Api.ClanManager.createLocal((IDictionary<string, object>)clans[0]) : null);
+                if (clans.Count > 0)
+                {
+                    SetClan((IDictionary<string, object>)clans[0]);
+                }
+                else
+                {
+                    proxy.SetClan(null);
+                }
             }, (APIError error) =>
             {
             });

@@ -75,6 +75,16 @@ namespace Kitty.Social.Competitions
         public RewardGroupVO[] RewardGroupVOs { get; private set; }
         public List<LeaderboardEntryVO> ClientClanLeaderboardVOs { get; private set; }
 
+        /// <summary>
+        /// The player's group, best first.
+        /// </summary>
+        public List<LeaderboardEntry> GroupStandings { get; private set; }
+
+        /// <summary>
+        /// The player's clan's place in its group, from 1.
+        /// </summary>
+        public int ClientClanRank { get; private set; }
+
         private CompetitionDataManager()
         {
             Reset();
@@ -123,6 +133,7 @@ namespace Kitty.Social.Competitions
             StartedTask = null;
             RewardGroupVOs = new RewardGroupVO[0];
             ClientClanLeaderboardVOs = new List<LeaderboardEntryVO>();
+            GroupStandings = new List<LeaderboardEntry>();
             if (GS.GetAPI() == null || GS.Api.pvp == null || GS.Api.ClanManager.currentClan == null)
             {
                 return;
@@ -156,17 +167,38 @@ namespace Kitty.Social.Competitions
         private void OnGroup(IDictionary<string, object> group)
         {
             ClientLeagueId = Data.Get<string>(group, "league");
-            ClientRewardsReady = Data.Opt(group, "rewardsReady", false);
+            ClientRewardsReady = Data.Opt(group, "rewardsReady", false) && !Data.Opt(GS.Api.State, "competition.finalized." + eventId, false);
             ClientClanScore = Data.Opt(Data.Opt(group, "clans", new List<object>()).FirstOrDefault(c => Data.Opt<string>(c, "clanId") == GS.Api.ClanManager.currentClan.id), "score", 0);
+            ClientClanRank = Data.Opt(Data.Opt(group, "clans", new List<object>()).FirstOrDefault(c => Data.Opt<string>(c, "clanId") == GS.Api.ClanManager.currentClan.id), "rank", 0);
+            GroupStandings = Data.Opt(group, "clans", new List<object>()).Select(c =>
+            {
+                ClientClanManager.SetClan(Data.Get<IDictionary<string, object>>(c, "clan"));
+                return new LeaderboardEntry { ClanId = Data.Get<string>(c, "clanId"), Points = new LeaderboardEntry.Score { Points = Data.Opt(c, "score", 0) } };
+            }).ToList();
             ClientClanLeaderboardVOs = Data.Opt(group, "members", new List<object>())
                 .Select(m => new LeaderboardEntryVO { playerContact = ContactsManager.GetContactById(Data.Get<string>(m, "userId")), points = Data.Opt(m, "points", 0) })
                 .OrderByDescending(m => m.points).ToList();
             ClientTasksRemaining = ClanDataManager.LeagueDefs[ClientLeagueId].TaskCount - Data.Opt(GS.Api.State, "competition.tasks." + eventId, 0);
+            BonusTaskComplete = Data.Opt(GS.Api.State, "competition.bonus." + eventId, false);
             SkipCooldownCost = Data.Opt(Settings, "skipcooldowncost", 0L);
             CompetitionReady = true;
+            // Config "clancomp.rewardgroups.<league>": [{requiredscore, unlocked, unlockedleagueid, entries: [{guid,
+            // displaynameid, descriptionid, reward: {id, amount}}]}], reachable groups first.
+            RewardGroupVOs = Data.Opt(Settings, "rewardgroups." + ClientLeagueId, new List<object>()).Select(g => new RewardGroupVO
+            {
+                requiredScore = Data.Opt(g, "requiredscore", 0),
+                unlocked = Data.Opt(g, "unlocked", true),
+                unlockedLeagueId = Data.Opt<string>(g, "unlockedleagueid"),
+                entries = Data.Opt(g, "entries", new List<object>()).Select(e => new RewardEntryVO
+                {
+                    Guid = Data.Get<string>(e, "guid"), DisplayNameId = Data.Get<string>(e, "displaynameid"), DescriptionId = Data.Get<string>(e, "descriptionid"),
+                    Reward = new LootEntry { Id = Data.Get<string>(e, "reward.id"), Amount = Data.Get<int>(e, "reward.amount") }
+                }).ToArray()
+            }).ToArray();
             NewChoices();
             IsLoading = false;
             IsLoaded = true;
+            GlobalEventDispatcher.DispatchEvent("CLAN_COMP_MANAGER_RELOADED");
             DispatchAt(CompetitionStartTime, "CLAN_COMP_COMPETITION_STARTED");
             DispatchAt(CompetitionEndTime, "CLAN_COMP_COMPETITION_ENDED");
         }
@@ -253,6 +285,7 @@ namespace Kitty.Social.Competitions
             if (task.Def.Difficulty == TaskDifficulty.Bonus)
             {
                 BonusTaskComplete = true;
+                Data.Set(GS.Api.State, "competition.bonus." + eventId, true);
             }
             else
             {
@@ -297,9 +330,9 @@ namespace Kitty.Social.Competitions
         }
 
         /// <summary>
-        /// Claims the competition's rewards (pvp.claimReward) and adds what the reply lists.
+        /// The league result's bonus: claims the competition's rewards (pvp.claimReward) and adds what the reply lists.
         /// </summary>
-        public void ClaimCheckpointRewards(List<RewardEntryVO> entries)
+        public void ClaimLeagueRewards(Action onComplete)
         {
             GS.Api.pvp.claimReward(eventId, reply =>
             {
@@ -307,12 +340,30 @@ namespace Kitty.Social.Competitions
                 {
                     InventoryManager.AddLootInventoryItem(Data.Get<string>(reward, "id"), Data.Opt(reward, "amount", 0), "ClanComp", "Claim", eventId).Apply();
                 }
-                State.CollectedCheckpointRewards = true;
-            }, error => { });
+                State.CollectedLeagueRewards = true;
+                onComplete();
+            }, error => onComplete());
         }
 
+        /// <summary>
+        /// Adds the chosen checkpoint entries' rewards.
+        /// </summary>
+        public void ClaimCheckpointRewards(List<RewardEntryVO> entries)
+        {
+            foreach (RewardEntryVO entry in entries)
+            {
+                InventoryManager.AddLootInventoryItem(entry.Reward.Id, entry.Reward.Amount, "ClanComp", "Claim", entry.Guid).Apply();
+            }
+            State.CollectedCheckpointRewards = true;
+        }
+
+        /// <summary>
+        /// Done with the ended competition's rewards: the player's state remembers it, so they are not offered again.
+        /// </summary>
         public void FinalizeState()
         {
+            ClientRewardsReady = false;
+            Data.Set(GS.Api.State, "competition.finalized." + eventId, true);
         }
 
         /// <summary>
@@ -326,7 +377,7 @@ namespace Kitty.Social.Competitions
                 List<object> entries = Data.Opt(reply, "entries", new List<object>());
                 foreach (object entry in entries)
                 {
-                    ClientClanManager.GetClanProxy(Data.Get<string>(entry, "clanId")).SetClan(GS.Api.ClanManager.createLocal(Data.Get<IDictionary<string, object>>(entry, "clan")));
+                    ClientClanManager.SetClan(Data.Get<IDictionary<string, object>>(entry, "clan"));
                 }
                 onComplete(new Leaderboard
                 {

@@ -31,6 +31,7 @@ namespace Kitty.Social.Competitions
         public string Guid;
         public string DisplayNameId;
         public string DescriptionId;
+        public LootEntry Reward;
     }
 
     /// <summary>
