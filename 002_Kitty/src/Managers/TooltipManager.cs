@@ -31,7 +31,7 @@ namespace Kitty.Managers
 			{ TooltipType.HEADER_BODY, "HeaderBodyTooltip" },
 			{ TooltipType.BODY, "BodyTooltip" },
 			{ TooltipType.BUILDING_SHOP_ITEM, "BuildingShopItemTooltip" },
-			{ TooltipType.CLAN_COMP_TASK_PREVIEW, "ClanCompTaskPreviewTooltip" }
+			{ TooltipType.CLAN_COMP_TASK_PREVIEW, Kitty.Social.TaskPreviewTooltip.ASSET_ID }
 		};
 
 		private static bool running;
