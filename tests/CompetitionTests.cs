@@ -138,6 +138,31 @@ namespace Kitty.Tests
 			Assert.Equal((2, "SelectTask"), (PlayerModel.Instance.CurrencyBalance("premium"), TaskState));
 		}
 
+		// The player's progress is kept in the player's state: a reload (as on a clan change) finds the started task with
+		// its filled crate, then the cooldown of the dropped task; the skip clears the cooldown there.
+		[Fact]
+		public void TheProgressAndTheCooldownOutlastAReload()
+		{
+			Boot();
+			InventoryManager.AddLootInventoryItem("bread", 5, null, null, null).Apply();
+			string id = Comp.GetTaskChoices()[0].Id;
+			Choose(0);
+			TaskCrateVH crate = F<TaskCrateVH[]>(F<TaskProgressVH>(Hub.TaskContent, "basicTaskProgress"), "taskCrates")[0];
+			typeof(TaskCrateVH).GetMethod("OnPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(crate, null);
+			Hub.Tooltip.OnLoadPressed();
+			Comp.Reset();
+			Game.RunUntil(() => Comp.IsLoaded);
+			Assert.Equal((id, Me, null, 2f), (Comp.StartedTask.Id, Comp.StartedTask.BucketStates[0].FilledBy, Comp.StartedTask.BucketStates[1].FilledBy, Comp.TaskProgress));
+			Comp.AbortTasks(() => { });
+			Comp.Reset();
+			Game.RunUntil(() => Comp.IsLoaded);
+			Assert.True(Comp.PlayerOnTaskCooldown && Comp.StartedTask == null);
+			PlayerModel.Instance.CurrencyAdd("premium", 10, null).Apply();
+			Hub.TabContainer.SelectTab(0, true);
+			Hub.TaskContent.OnGetTaskNowPressed();
+			Assert.True(Data.Get<long>(GS.Api.State, "competition.cooldown") <= DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+		}
+
 		[Fact]
 		public void TheStandingsAndTheOwnClubsBoardRankByPoints()
 		{

@@ -17,7 +17,12 @@ namespace Kitty.Social.Competitions
     public class CompetitionPlayerState
     {
         public Task[] TaskChoices = new Task[0];
-        public DateTime TaskCooldown { get; set; }
+        // Kept in the player's state ("competition.cooldown"), as the skip sets it here.
+        public DateTime TaskCooldown
+        {
+            get { return DateUtils.FromTimestampMS(Data.Opt(GS.Api.State, "competition.cooldown", 0L)); }
+            set { Data.Set(GS.Api.State, "competition.cooldown", DateUtils.ToTimestampMS(value)); }
+        }
         public bool CollectedLeagueRewards;
         public bool CollectedCheckpointRewards;
     }
@@ -68,7 +73,11 @@ namespace Kitty.Social.Competitions
         public Task StartedTask { get; private set; }
         public int ClientTasksRemaining { get; private set; }
         public float TaskProgress { get; private set; }
-        public bool HasClientOptedOut { get; set; }
+        public bool HasClientOptedOut
+        {
+            get { return Data.Opt(GS.Api.State, "competition.optout", false); }
+            set { Data.Set(GS.Api.State, "competition.optout", value); }
+        }
         public bool BonusTaskComplete { get; private set; }
         public long SkipCooldownCost { get; private set; }
 
@@ -195,7 +204,21 @@ namespace Kitty.Social.Competitions
                     Reward = new LootEntry { Id = Data.Get<string>(e, "reward.id"), Amount = Data.Get<int>(e, "reward.amount") }
                 }).ToArray()
             }).ToArray();
-            NewChoices();
+            object saved = Data.Opt<object>(GS.Api.State, "competition.player." + eventId);
+            if (saved == null)
+            {
+                NewChoices();
+            }
+            else
+            {
+                taskCount = Data.Opt(saved, "count", 0);
+                State.TaskChoices = Data.Opt(saved, "choices", new List<object>()).Select(t => new Task(t)).ToArray();
+                object started = Data.Opt<object>(saved, "started");
+                StartedTask = started == null ? null : new Task(started);
+                TaskProgress = Data.Opt(saved, "progress", 0f);
+                State.CollectedLeagueRewards = Data.Opt(saved, "league", false);
+                State.CollectedCheckpointRewards = Data.Opt(saved, "checkpoint", false);
+            }
             IsLoading = false;
             IsLoaded = true;
             GlobalEventDispatcher.DispatchEvent("CLAN_COMP_MANAGER_RELOADED");
@@ -228,6 +251,24 @@ namespace Kitty.Social.Competitions
             List<TaskDef> defs = ClanDataManager.TaskDefs.Where(d => d.Difficulty != TaskDifficulty.Bonus).ToList();
             State.TaskChoices = Enumerable.Range(0, Math.Min(Data.Opt(Settings, "taskchoices", 3), defs.Count))
                 .Select(i => NewTask(defs[(taskCount + i) % defs.Count])).ToArray();
+            Save();
+        }
+
+        /// <summary>
+        /// The player's progress in the competition is kept in the player's state ("competition.player.&lt;eventId&gt;")
+        /// and read back on the next load.
+        /// </summary>
+        private void Save()
+        {
+            Data.Set(GS.Api.State, "competition.player." + eventId, Data.Obj("count", taskCount, "choices", State.TaskChoices.Select(ToData).ToList(),
+                "started", StartedTask == null ? null : ToData(StartedTask), "progress", TaskProgress,
+                "league", State.CollectedLeagueRewards, "checkpoint", State.CollectedCheckpointRewards));
+        }
+
+        private static object ToData(Task task)
+        {
+            return Data.Obj("id", task.Id, "defId", task.DefId, "totalSize", task.TotalSize, "startedTs", DateUtils.ToTimestampMS(task.StartedTs),
+                "buckets", task.BucketStates.Select(b => (object)Data.Obj("size", b.Size, "filledBy", b.FilledBy)).ToList());
         }
 
         private Task NewTask(TaskDef def)
@@ -256,6 +297,7 @@ namespace Kitty.Social.Competitions
             StartedTask = task;
             StartedTask.StartedTs = DateTime.UtcNow;
             TaskProgress = 0;
+            Save();
             onComplete();
         }
 
@@ -269,6 +311,7 @@ namespace Kitty.Social.Competitions
                 StartCooldown();
             }
             StartedTask = null;
+            Save();
             onComplete();
         }
 
@@ -294,6 +337,7 @@ namespace Kitty.Social.Competitions
                 StartCooldown();
                 NewChoices();
             }
+            Save();
             GS.Api.pvp.updateScore(eventId, reply =>
             {
                 ClientClanScore = Data.Opt(reply, "score", ClientClanScore);
@@ -321,6 +365,7 @@ namespace Kitty.Social.Competitions
             InventoryManager.AddLootInventoryItem(StartedTask.Def.Bucket.Argument, -bucket.Size, "ClanComp", "FillBucket", StartedTask.DefId).Apply();
             bucket.FilledBy = ServerIdentityManager.ClientIdentity;
             TaskProgress = StartedTask.BucketStates.Where(b => b.FilledBy != null).Sum(b => b.Size);
+            Save();
             onComplete();
         }
 
@@ -341,6 +386,7 @@ namespace Kitty.Social.Competitions
                     InventoryManager.AddLootInventoryItem(Data.Get<string>(reward, "id"), Data.Opt(reward, "amount", 0), "ClanComp", "Claim", eventId).Apply();
                 }
                 State.CollectedLeagueRewards = true;
+                Save();
                 onComplete();
             }, error => onComplete());
         }
@@ -355,6 +401,7 @@ namespace Kitty.Social.Competitions
                 InventoryManager.AddLootInventoryItem(entry.Reward.Id, entry.Reward.Amount, "ClanComp", "Claim", entry.Guid).Apply();
             }
             State.CollectedCheckpointRewards = true;
+            Save();
         }
 
         /// <summary>
