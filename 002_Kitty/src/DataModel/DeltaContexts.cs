@@ -3,19 +3,15 @@ using System;
 namespace Kitty.DataModel
 {
 	/// <summary>
-	/// A change, committed when made and then announced; Apply raises Applied (once) when the change may be shown.
+	/// A change already made to the model; Apply raises Applied (once) when the change may be shown.
 	/// </summary>
 	public abstract class DeltaContext : IDeltaContext
 	{
 		private bool applied;
 
-		protected DeltaContext(long deltaValue, Action commit)
+		protected DeltaContext(long deltaValue)
 		{
 			DeltaValue = deltaValue;
-			if (commit != null)
-			{
-				commit();
-			}
 		}
 
 		public event EventHandler Applied = delegate { };
@@ -35,7 +31,7 @@ namespace Kitty.DataModel
 
 	public class XpDeltaContext : DeltaContext
 	{
-		public XpDeltaContext(long oldXp, long newXp, XPCurveDef curve, Action commit) : base(newXp - oldXp, commit)
+		public XpDeltaContext(long oldXp, long newXp, XPCurveDef curve) : base(newXp - oldXp)
 		{
 			OldXp = oldXp;
 			NewXp = newXp;
@@ -56,7 +52,7 @@ namespace Kitty.DataModel
 
 	public class CurrencyDeltaContext : DeltaContext
 	{
-		public CurrencyDeltaContext(string currencyType, long oldValue, long newValue, Action commit) : base(newValue - oldValue, commit)
+		public CurrencyDeltaContext(string currencyType, long oldValue, long newValue) : base(newValue - oldValue)
 		{
 			CurrencyType = currencyType;
 			OldValue = oldValue;
@@ -70,7 +66,7 @@ namespace Kitty.DataModel
 
 	public class ItemDeltaContext : DeltaContext
 	{
-		public ItemDeltaContext(string itemId, long oldCount, long newCount, Action commit) : base(newCount - oldCount, commit)
+		public ItemDeltaContext(string itemId, long oldCount, long newCount) : base(newCount - oldCount)
 		{
 			ItemId = itemId;
 			OldCount = oldCount;

@@ -66,7 +66,7 @@ namespace Kitty.DataModel
 		public int GoodsStorageCapacity { get; private set; }
 		public int BuildingMaterialsStorageCapacity { get; private set; }
 
-		/// <summary>Raised when a change is made, before it is applied.</summary>
+		/// <summary>Raised when a change is made, before it is shown (Apply).</summary>
 		public event Action<XpDeltaContext> XpChangedEvent = delegate { };
 		public event Action<CurrencyDeltaContext> CurrencyChangedEvent = delegate { };
 		public event Action<int> SoftCurrencyCapacityChangedEvent = delegate { };
@@ -110,8 +110,8 @@ namespace Kitty.DataModel
 		public CurrencyDeltaContext CurrencyAdd(string currencyId, int amount, string source)
 		{
 			int balance = CurrencyBalance(currencyId);
-			CurrencyDeltaContext context = new CurrencyDeltaContext(currencyId, balance, balance + amount,
-				() => Data.Set(account, "currencies." + currencyId, CurrencyBalance(currencyId) + amount));
+			Data.Set(account, "currencies." + currencyId, balance + amount);
+			CurrencyDeltaContext context = new CurrencyDeltaContext(currencyId, balance, balance + amount);
 			CurrencyChangedEvent(context);
 			return context;
 		}
@@ -129,16 +129,15 @@ namespace Kitty.DataModel
 			set { Data.Set(account, "confirmgemspend", value); }
 		}
 
-		/// <summary>XP is capped at the curve's last value; the level follows the XP when applied.</summary>
+		/// <summary>XP is capped at the curve's last value; the level follows the XP.</summary>
 		public XpDeltaContext XpAdd(long amount)
 		{
-			XpDeltaContext context = new XpDeltaContext(Xp, Math.Min(Xp + amount, AccountXpCurve.MaxXp), AccountXpCurve, () =>
-			{
-				Xp = Math.Min(Xp + amount, AccountXpCurve.MaxXp);
-				Level = AccountXpCurve.GetLevelEntry(Xp).Level;
-				Data.Set(account, "xp", Xp);
-				Data.Set(account, "level", Level);
-			});
+			long oldXp = Xp;
+			Xp = Math.Min(Xp + amount, AccountXpCurve.MaxXp);
+			Level = AccountXpCurve.GetLevelEntry(Xp).Level;
+			Data.Set(account, "xp", Xp);
+			Data.Set(account, "level", Level);
+			XpDeltaContext context = new XpDeltaContext(oldXp, Xp, AccountXpCurve);
 			XpChangedEvent(context);
 			return context;
 		}

@@ -20,7 +20,7 @@ namespace Kitty.Managers
 		}
 
 		/// <summary>
-		/// Raised when a change is made, before it is applied: item type, id, the count after it, and
+		/// Raised when a change is made, before it is shown (Apply): item type, id, the count after it, and
 		/// the change.
 		/// </summary>
 		public static event Action<ItemDef.ItemType, string, long, ItemDeltaContext> OnInventoryModified = delegate { };
@@ -64,8 +64,8 @@ namespace Kitty.Managers
 					return PlayerModel.Instance.XpAdd(count);
 			}
 			long held = Data.Opt(inventory, itemId, 0L);
-			ItemDeltaContext context = new ItemDeltaContext(itemId, held, held + count,
-				() => inventory[itemId] = Data.Opt(inventory, itemId, 0L) + count);
+			inventory[itemId] = held + count;
+			ItemDeltaContext context = new ItemDeltaContext(itemId, held, held + count);
 			OnInventoryModified(ItemManager.GetItemType(itemId), itemId, held + count, context);
 			return context;
 		}
@@ -76,13 +76,13 @@ namespace Kitty.Managers
 			return AddLootInventoryItem(itemId, amount, "achievement", "claim", achievementId);
 		}
 
-		/// <summary>A caught fish; the caller applies the change.</summary>
+		/// <summary>A caught fish; the caller shows the change (Apply).</summary>
 		public static IDeltaContext AddFishingInventoryItem(string itemId, int amount)
 		{
 			return AddLootInventoryItem(itemId, amount, "Fishing", "Catch", null);
 		}
 
-		/// <summary>Uses up fishing tools; the change is applied at once.</summary>
+		/// <summary>Uses up fishing tools; the change is shown at once.</summary>
 		public static void RemoveFishingInventoryToolItem(string itemId, int qty, string source, string extra)
 		{
 			AddLootInventoryItem(itemId, -qty, source, "Use", extra).Apply();
