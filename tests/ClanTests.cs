@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Core.AssetManager;
 using Example;
 using GameServer;
@@ -23,7 +22,7 @@ namespace Kitty.Tests
 {
 	public class ClanTests
 	{
-		static T F<T>(object target, string field) { return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target); }
+		static T F<T>(object target, string field) { return Game.Field<T>(target, field); }
 		static string Text(object target, string field) { return F<TextMeshPro>(target, field).text; }
 		static string Me { get { return ServerIdentityManager.ClientIdentity; } }
 		static IDictionary<string, object> StoreClan(string id) { return (IDictionary<string, object>)GameServerBackend.Current.Clans[id]; }
@@ -40,8 +39,7 @@ namespace Kitty.Tests
 		{
 			Game.Boot();
 			ClanContentVH prefab = AssetManager.Instance.Get<GameObject>(ClanContentVH.ASSET_ID).GetComponent<ClanContentVH>();
-			F<UIStateController>(prefab, "clanContentUC").GetType().GetField("states", BindingFlags.Instance | BindingFlags.NonPublic)
-				.SetValue(F<UIStateController>(prefab, "clanContentUC"), new[] { "ClanInfo", "NoClan", "FindClan", "ClanRequest", "NoClanRequest", "MyClan" });
+			Game.Serialize(F<UIStateController>(prefab, "clanContentUC"), "states", new[] { "ClanInfo", "NoClan", "FindClan", "ClanRequest", "NoClanRequest", "MyClan" });
 			Game.RunUntil(() => !GS.Api.ClanManager.syncing);
 			Host.Send("WorldUI", "OnGuildButtonClicked");
 		}

@@ -22,8 +22,8 @@ namespace Kitty.Tests
 {
 	public class CompetitionTests
 	{
-		static T F<T>(object target, string field) { return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target); }
-		static void Set(object target, string field, object value) { target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value); }
+		static T F<T>(object target, string field) { return Game.Field<T>(target, field); }
+		static void Set(object target, string field, object value) { Game.Serialize(target, field, value); }
 		static string Me { get { return ServerIdentityManager.ClientIdentity; } }
 		static CompetitionDataManager Comp { get { return CompetitionDataManager.Instance; } }
 		static IDictionary<string, object> Store(string path) { return Data.Get<IDictionary<string, object>>(GameServerBackend.Current.Store, path); }

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using Example;
 using Kitty.GameStates;
 using Kitty.GameStates.World;
@@ -50,6 +51,28 @@ namespace Kitty.Tests
 			{
 				PopupManager.Queue.Current.Close(0);
 			}
+		}
+
+		/// <summary>A component's field, found up its class chain: the prefab's serialized data a test reads.</summary>
+		public static T Field<T>(object target, string name)
+		{
+			return (T)FieldOf(target, name).GetValue(target);
+		}
+
+		/// <summary>Sets a component's field, as the scene data would.</summary>
+		public static void Serialize(object target, string name, object value)
+		{
+			FieldOf(target, name).SetValue(target, value);
+		}
+
+		static FieldInfo FieldOf(object target, string name)
+		{
+			for (Type t = target.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				if (f != null) return f;
+			}
+			throw new MissingFieldException(name);
 		}
 
 		public static void RunUntil(Func<bool> done, int maxFrames = 300)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using Core;
@@ -31,11 +30,10 @@ namespace Kitty.Tests
 {
 	public class MoneyTests
 	{
-		static object Field(object target, string field, object value = null, Type type = null)
+		static object Field(object target, string field, object value = null)
 		{
-			FieldInfo info = (type ?? target.GetType()).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
-			if (value != null) info.SetValue(target, value);
-			return info.GetValue(target);
+			if (value != null) Game.Serialize(target, field, value);
+			return Game.Field<object>(target, field);
 		}
 
 		static int Premium { get { return PlayerModel.Instance.CurrencyBalance("premium"); } }
@@ -169,7 +167,7 @@ namespace Kitty.Tests
 			Assert.Contains("UIRoot/WorldUI/StarterPack/gemCountLabel: x200", labels);
 			Assert.Contains(labels, l => l.StartsWith("UIRoot/WorldUI/StarterPack/countdownLabel: 47:59:5"));
 			Assert.Contains(All<Kitty.Characters.UICharacter>(), c => c.name == "UICharacter_kitten-tabby");
-			var offer = (UnityCustomerRelationshipEvent)Field(WorldUI.Instance.StarterPackPopup, "crmEvent", null, typeof(CustomCRMPopup));
+			var offer = (UnityCustomerRelationshipEvent)Field(WorldUI.Instance.StarterPackPopup, "crmEvent");
 			Assert.True(offer.IsSeen);
 			// "ok" asks the store for the event's package; unpaid, nothing changes.
 			Host.Send("StarterPackPopup", "OnClick");

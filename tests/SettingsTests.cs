@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Example;
 using gs.data;
 using Kitty.DataModel;
@@ -19,7 +18,7 @@ namespace Kitty.Tests
 
 		static object Field(object target, string field)
 		{
-			return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+			return Game.Field<object>(target, field);
 		}
 
 		static T Find<T>() where T : Component

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Core;
 using Core.AssetManager;
 using gs.data;
@@ -34,8 +33,7 @@ namespace Kitty.Tests
 		static List<PlaceableShopTab> Tabs { get { return F<List<PlaceableShopTab>>(Shop, "tabs"); } }
 		static IEnumerable<string> Items { get { return F<List<PlaceableShopItem>>(Shop, "items").Select(i => i.ShopItemVO.ShopItemDef.Id); } }
 
-		static FieldInfo Field(object target, string field) { return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic); }
-		static T F<T>(object target, string field) { return (T)Field(target, field).GetValue(target); }
+		static T F<T>(object target, string field) { return Game.Field<T>(target, field); }
 		static string Text(object view, string label) { return F<TextMeshPro>(view, label).text; }
 		static string UIState(object view, string controller = "uiStateController") { return F<UIStateController>(view, controller).CurrentStateName; }
 		static bool Shown(PlaceableShopItem item) { return F<TextMeshPro>(item, "badgeText").gameObject.activeSelf; }
@@ -67,7 +65,7 @@ namespace Kitty.Tests
 		static void States(object view, string controller, params string[] states)
 		{
 			UIStateController c = F<UIStateController>(view, controller);
-			Field(c, "states").SetValue(c, states);
+			Game.Serialize(c, "states", states);
 		}
 
 		static void OpenShop(int tab = -1)

@@ -39,7 +39,7 @@ namespace Kitty.Tests
 		static IDictionary<string, object> Friends { get { return Data.Opt(Player(Me), "friends", Data.Obj()); } }
 		static void Befriend(params string[] ids) { Player(Me)["friends"] = ids.ToDictionary(id => id, id => (object)true); }
 		static VisitState Visiting { get { return KittyGameStateController.Instance.CurrentState as VisitState; } }
-		static T F<T>(object target, string field) { return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target); }
+		static T F<T>(object target, string field) { return Game.Field<T>(target, field); }
 		static string Label(string path) { return Host.Dump().Single(l => l.StartsWith("UIRoot/" + path + ": ")).Split(": ", 2)[1]; }
 		static ContactRenderer Card(SocialFriendItem[] cards, string id) { return F<ContactRenderer>(cards.Single(c => c.Contact.UserId == id), "contactRenderer"); }
 		static bool Run(Core.AsyncTasks.IAsyncTask task)

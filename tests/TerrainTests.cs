@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Core;
 using Core.AssetManager;
 using Example;
@@ -27,12 +26,12 @@ namespace Kitty.Tests
 		// Sets a serialized private field, as the scene data would.
 		static void Serialize(object target, string field, object value)
 		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+			Game.Serialize(target, field, value);
 		}
 
 		static object Field(object target, string field)
 		{
-			return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+			return Game.Field<object>(target, field);
 		}
 
 		static T Child<T>(Component item, string path) where T : Component

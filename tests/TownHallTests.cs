@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Example;
 using gs.data;
 using Kitty.DataModel;
@@ -23,7 +22,7 @@ namespace Kitty.Tests
 
 		static T Field<T>(object owner, string name)
 		{
-			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+			return Game.Field<T>(owner, name);
 		}
 
 		static T Find<T>() where T : Object

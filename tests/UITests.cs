@@ -1,4 +1,3 @@
-using System.Reflection;
 using Kitty.Managers;
 using Kitty.UI;
 using Kitty.UI.State;
@@ -14,12 +13,12 @@ namespace Kitty.Tests
 		// Sets a serialized private field, as the scene data would.
 		static void Serialize(object target, string field, object value)
 		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+			Game.Serialize(target, field, value);
 		}
 
 		static object Field(object target, string field)
 		{
-			return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+			return Game.Field<object>(target, field);
 		}
 
 		[Fact]

@@ -57,12 +57,7 @@ namespace Kitty.Tests
 
 		static T F<T>(object target, string field)
 		{
-			for (Type t = target.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (f != null) return (T)f.GetValue(target);
-			}
-			throw new MissingFieldException(field);
+			return Game.Field<T>(target, field);
 		}
 
 		const string Level = "levelProgressWidget/levelLabel", Xp = "levelProgressWidget/progressBarWidget/valuesWidget/label",
