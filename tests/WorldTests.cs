@@ -344,6 +344,8 @@ namespace Kitty.Tests
 			// Landing loads again and enters the world anew.
 			Game.RunUntil(() => Game.World != null && Current is IdleAction);
 			Assert.NotSame(old, CoinWidget);
+			// The same player comes back, coins and all.
+			Assert.Equal(1100, PlayerModel.Instance.CurrencyBalance("soft"));
 		}
 
 		[Fact]

@@ -18,6 +18,8 @@ namespace Kitty.GameStates
 
 		public string Stage { get; private set; }
 
+		private bool connected;
+
 		public override void OnEnter()
 		{
 			Stage = "data";
@@ -27,6 +29,14 @@ namespace Kitty.GameStates
 		private void ConnectGameServices()
 		{
 			Stage = AnalyticsConsts.ItemLoadItemIds.GS_INIT;
+			// Landing runs again when the world is left: the client stays connected, with the player's state, and
+			// the language data stays loaded.
+			connected = GS.Api != null;
+			if (connected)
+			{
+				InitPlayer();
+				return;
+			}
 			GS.Connect(() =>
 			{
 				KittyDataManager.Init();
@@ -67,6 +77,11 @@ namespace Kitty.GameStates
 			KittyChatManager.Instance.Init();
 			KittyServices.Init().StartTask();
 
+			if (connected)
+			{
+				Finish();
+				return;
+			}
 			KittyLocalizationManager.Instance.Init();
 			AsyncTask localization = KittyLocalizationManager.Instance.GetLoadLocalizationBundleTask();
 			localization.TaskCompleted += task => Finish();

@@ -68,6 +68,10 @@ namespace Kitty.Managers
 		{
 			messages.Clear();
 			topic = null;
+			// Landing runs again on the same client, so each handler is added once.
+			GS.Api.ClanManager.OnConnect -= OnClanChanged;
+			GS.Api.ClanManager.OnDisconnect -= OnClanChanged;
+			GS.Api.ChatManager.Received -= OnReceived;
 			GS.Api.ClanManager.OnConnect += OnClanChanged;
 			GS.Api.ClanManager.OnDisconnect += OnClanChanged;
 			GS.Api.ChatManager.Received += OnReceived;
