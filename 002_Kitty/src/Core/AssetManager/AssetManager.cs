@@ -209,10 +209,11 @@ namespace Core.AssetManager
         /// </summary>
         public T Instantiate<T>(string assetId) where T : Object
         {
-            GameObject prefab = Resolve(assetId) as GameObject;
+            Object asset = Resolve(assetId);
+            GameObject prefab = asset as GameObject;
             if (prefab == null)
             {
-                return Resolve(assetId) as T;
+                return asset as T;
             }
             if (typeof(T) != typeof(GameObject) && !typeof(Component).IsAssignableFrom(typeof(T)))
             {
