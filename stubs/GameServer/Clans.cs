@@ -271,9 +271,5 @@ namespace GameServer {
 		int MaxClanMembers {
 			get { return Data.Opt(Store["config"], "clans.settings.maxmembercount", 0); }
 		}
-
-		static long Now() {
-			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-		}
 	}
 }

@@ -35,7 +35,7 @@ namespace GameServer {
 			Store = JSON.Parse<Dictionary<string, object>>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "server-data.json")));
 			Handlers = new Dictionary<string, Func<string, IDictionary<string, object>, IDictionary<string, object>>> {
 				{"Connect", Connect},
-				{"GetServerTime", (clientId, data) => Data.Obj("time", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds())},
+				{"GetServerTime", (clientId, data) => Data.Obj("time", Now())},
 				{"GetWorld", GetWorld},
 				{"GetFilteredState", GetFilteredState},
 			};
@@ -94,6 +94,11 @@ namespace GameServer {
 		protected IDictionary<string, object> Player(string id) {
 			object player;
 			return id != null && Players.TryGetValue(id, out player) ? player as IDictionary<string, object> : null;
+		}
+
+		/// <summary>The server's clock, in unix ms.</summary>
+		protected static long Now() {
+			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 		}
 
 		protected static IDictionary<string, object> Error(int code, string msg) {

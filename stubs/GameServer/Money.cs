@@ -10,7 +10,7 @@ namespace GameServer {
 		/// </summary>
 		void AddMoneyHandlers() {
 			Handlers["GetCRMEvents"] = (clientId, data) => {
-				long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+				long now = Now();
 				var events = new List<object>();
 				foreach (KeyValuePair<string, object> offer in Data.Opt(Store, "crm", Data.Obj())) {
 					long seconds = Data.Opt(offer.Value, "durationseconds", 0L);

@@ -42,7 +42,7 @@ namespace GameServer {
 				long n = Data.Opt(Store, "helpRequestCount", 0L) + 1;
 				Store["helpRequestCount"] = n;
 				var request = Data.Obj("id", "help-" + n, "type", Data.Opt<string>(data, "type"), "createdBy", clientId,
-					"createdAt", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), "data", Data.Opt<object>(data, "data"));
+					"createdAt", Now(), "data", Data.Opt<object>(data, "data"));
 				HelpRequests(clientId).Add(request);
 				return Data.Obj("request", request);
 			};
