@@ -3,17 +3,27 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
 	Callback callback;
+	// The serialized form a prefab wires: a method of a component, by name.
+	[SerializeField] MonoBehaviour mTarget;
+	[SerializeField] string mMethodName;
 
+	public EventDelegate() { }
 	public EventDelegate(Callback callback) { this.callback = callback; }
+
+	public MonoBehaviour target { get { return mTarget; } set { mTarget = value; } }
+	public string methodName { get { return mMethodName; } set { mMethodName = value; } }
 
 	public void Execute()
 	{
 		if (callback != null) callback();
+		else if (mTarget != null && mTarget.gameObject.activeInHierarchy)
+			mTarget.GetType().GetMethod(mMethodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(mTarget, null);
 	}
 
 	public static EventDelegate Set(List<EventDelegate> list, Callback callback)

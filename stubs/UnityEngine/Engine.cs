@@ -14,6 +14,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<Coroutine> routines = new List<Coroutine>();
 		static readonly List<Object> pending = new List<Object>();
+		internal static readonly HashSet<Animation> animations = new HashSet<Animation>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		static readonly Dictionary<Type, FieldInfo[]> serialized = new Dictionary<Type, FieldInfo[]>(), copied = new Dictionary<Type, FieldInfo[]>();
 		static readonly List<Type> fillPath = new List<Type>();
@@ -36,6 +37,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour m in Live()) if (!m.started && m.onEnabled && !m.destroyed) { m.started = true; Send(m, "Start"); }
 			foreach (MonoBehaviour m in Live()) if (m.started && m.onEnabled && !m.destroyed) Send(m, "Update");
 			RunCoroutines(false);
+			foreach (Animation a in new List<Animation>(animations)) if (!a.Tick()) animations.Remove(a);
 			foreach (MonoBehaviour m in Live()) if (m.started && m.onEnabled && !m.destroyed) Send(m, "LateUpdate");
 			foreach (MonoBehaviour m in Live()) if (m.started && m.onEnabled && !m.destroyed) Send(m, "OnGUI");
 			RunCoroutines(true);
@@ -54,6 +56,7 @@ namespace UnityEngine
 			objects.Clear();
 			routines.Clear();
 			pending.Clear();
+			animations.Clear();
 			Time.t = Time.rt = 0;
 			Time.deltaTime = 0f;
 			Time.frameCount = 0;
@@ -70,6 +73,7 @@ namespace UnityEngine
 			GameObject g = new GameObject(name);
 			g.placeholder = true;
 			g.asset = prefab;
+			PrefabData.Attach(g, PrefabData.Load(name));
 			return g;
 		}
 
@@ -193,7 +197,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.go = g;
 			g.comps.Add(c);
-			if (g.placeholder) Fill(c);
+			if (g.placeholder) { PrefabData.Apply(c); Fill(c); }
 			if (c is MonoBehaviour m && g.activeInHierarchy) Wake(m);
 			return c;
 		}
@@ -213,9 +217,10 @@ namespace UnityEngine
 			return !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
 		}
 
-		// A component added to a placeholder gets each empty serialized Component/GameObject field filled with a blank
-		// child placeholder holding that component (recursively, FillDepth levels, no type twice on one path); a null
-		// serialized array or list becomes an empty one, as Unity's deserialization gives.
+		// A component added to a placeholder gets each empty serialized Component/GameObject field filled with the child
+		// placeholder of the field's name holding that component (recursively, FillDepth levels, no type twice on one
+		// path); a null serialized array, list or plain serializable class becomes an empty one, as Unity's
+		// deserialization gives.
 		static void Fill(Component c)
 		{
 			if (fillPath.Count >= FillDepth) return;
@@ -230,13 +235,17 @@ namespace UnityEngine
 						f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
 						continue;
 					}
+					if (ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft)
+						&& ft.Namespace != "System" && f.GetValue(c) == null)
+					{
+						f.SetValue(c, Activator.CreateInstance(ft, true));
+						continue;
+					}
 					bool isGo = ft == typeof(GameObject);
 					if ((!isGo && !typeof(Component).IsAssignableFrom(ft)) || f.GetValue(c) != null) continue;
 					Type ct = isGo ? null : Concrete(ft);
 					if (!isGo && (ct == null || fillPath.Contains(ct))) continue;
-					GameObject child = new GameObject(f.Name);
-					child.placeholder = true;
-					child.transform.SetParentRaw(c.transform);
+					GameObject child = PrefabData.Child(c.go, f.Name, true);
 					f.SetValue(c, isGo ? (object)child : child.GetComponent(ct));
 				}
 			}
@@ -325,6 +334,7 @@ namespace UnityEngine
 			d.SetActiveRaw(s.activeSelf);
 			d.layer = s.layer;
 			d.placeholder = s.placeholder;
+			d.data = s.data;
 			map[s] = d;
 			map[s.transform] = d.transform;
 			d.transform.localPosition = s.transform.localPosition;

@@ -10,6 +10,8 @@ namespace UnityEngine
 		internal readonly List<Component> comps = new List<Component>();
 		// placeholder: answers GetComponent<T>() for a missing T by adding it. asset: a prefab, not in the scene.
 		internal bool placeholder, asset;
+		// What the prefab data holds for this object (PrefabData), if anything.
+		internal System.Text.Json.JsonElement? data;
 		bool active = true;
 
 		public GameObject() : this("New Game Object") { }

@@ -173,26 +173,68 @@ namespace UnityEngine
 
 	public class AnimationClip : Object
 	{
+		// Set by the prefab data (read-only in Unity).
+		public float length { get; internal set; }
+		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
 		public void SampleAnimation(GameObject go, float time) { }
 	}
 
-	// Nothing animates: Play records the clip name and the clip counts as finished at once.
+	public sealed class AnimationEvent
+	{
+		public string functionName { get; set; }
+		public string stringParameter { get; set; }
+		public float time { get; set; }
+	}
+
+	// Nothing is drawn. Play plays the clip of that name from the serialized clips (the prefab data; an unknown clip
+	// has no length and no events) for its length, and raises the clip's events on its object at their times, as
+	// Unity runs a clip's animation events; a new Play or Stop ends the clip playing.
 	public class Animation : Behaviour
 	{
-		readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
+		[SerializeField] AnimationClip[] clips = new AnimationClip[0];
+		readonly Dictionary<string, AnimationClip> blank = new Dictionary<string, AnimationClip>();
 		public readonly List<string> PlayedClips = new List<string>();
+		AnimationClip playing;
+		double start;
+		int fired, startFrame;
 
 		public AnimationClip clip { get; set; }
-		public bool isPlaying { get { return false; } }
-		public bool Play() { PlayedClips.Add(clip != null ? clip.name : ""); return true; }
-		public bool Play(string animation) { PlayedClips.Add(animation); return true; }
-		public bool IsPlaying(string name) { return false; }
-		public void Stop() { }
+		public bool isPlaying { get { return playing != null; } }
+		public bool Play() { return clip != null ? Play(clip.name) : false; }
+		public bool IsPlaying(string name) { return playing != null && playing.name == name; }
+		public void Stop() { playing = null; }
+
+		public bool Play(string animation)
+		{
+			PlayedClips.Add(animation);
+			playing = GetClip(animation);
+			start = Time.t;
+			startFrame = Time.frameCount;
+			fired = 0;
+			EngineLoop.animations.Add(this);
+			return true;
+		}
 
 		public AnimationClip GetClip(string name)
 		{
-			if (!clips.TryGetValue(name, out AnimationClip c)) clips[name] = c = new AnimationClip { name = name };
-			return c;
+			foreach (AnimationClip c in clips) if (c != null && c.name == name) return c;
+			if (!blank.TryGetValue(name, out AnimationClip b)) blank[name] = b = new AnimationClip { name = name };
+			return b;
+		}
+
+		// One frame of the clip: its events that are due, then its end; false once it has ended.
+		internal bool Tick()
+		{
+			if (playing == null || destroyed || !isActiveAndEnabled) { playing = null; return false; }
+			if (Time.frameCount == startFrame) return true;
+			AnimationClip c = playing;
+			double elapsed = Time.t - start;
+			List<AnimationEvent> due = new List<AnimationEvent>(c.events);
+			due.Sort((a, b) => a.time.CompareTo(b.time));
+			while (fired < due.Count && due[fired].time <= elapsed && playing == c)
+				gameObject.SendMessage(due[fired].functionName, due[fired++].stringParameter);
+			if (playing == c && elapsed >= c.length) playing = null;
+			return playing != null;
 		}
 	}
 

@@ -86,7 +86,7 @@ namespace UnityEngine
 		}
 
 		// Finds a child by name or by a path of names separated by '/'. On a placeholder a missing child is made as a
-		// blank placeholder (the caller's path says what the prefab holds).
+		// placeholder (the caller's path says what the prefab holds), with its prefab data.
 		public Transform Find(string path)
 		{
 			Transform t = this;
@@ -94,11 +94,7 @@ namespace UnityEngine
 			{
 				Transform next = null;
 				foreach (Transform c in t.children) if (c.go.name == part) { next = c; break; }
-				if (next == null && t.go.placeholder)
-				{
-					next = EngineLoop.CreatePlaceholder(part, t.go.asset).transform;
-					next.SetParentRaw(t);
-				}
+				if (next == null && t.go.placeholder) next = PrefabData.Child(t.go, part, true).transform;
 				if (next == null) return null;
 				t = next;
 			}
