@@ -117,7 +117,7 @@ namespace Kitty.Tests
 		public void HudValuesOnEntry()
 		{
 			Game.Boot();
-			Assert.Equal("1|0 of 11|1000 of 5001|Max 5000|Max coins: 5000|50|0 of 50|" + ShopManager.GetBadgingContributionTotal(),
+			Assert.Equal("1|0 of 11|1000 of 5000|Max 5000|Max coins: 5000|50|0 of 50|" + ShopManager.GetBadgingContributionTotal(),
 				Labels(Level, Xp, Coins, "softCurrencyWidget/maxLabel", Cap, Gems, Goods, "shopButtonBadgeLabel"));
 		}
 
@@ -145,7 +145,7 @@ namespace Kitty.Tests
 			Data.Set(KittyDataManager.State, "account.coincapacity", 6000);
 			player.UpdateAttributes();
 			// The level-up's 100 coins are claimed with the XP; the bar shows them once the popup's doobers land.
-			Assert.Equal("Max coins: 6000|900 of 6001", Labels(Cap, Coins));
+			Assert.Equal("Max coins: 6000|900 of 6000", Labels(Cap, Coins));
 		}
 
 		[Fact]
@@ -154,7 +154,8 @@ namespace Kitty.Tests
 			Game.Boot();
 			string log = Output.Of(() => Host.Send("WorldUI", "OnAddSoftCurrencyClicked"));
 			Assert.Equal(1100, PlayerModel.Instance.CurrencyBalance("soft"));
-			Assert.Equal(1100, F<ProgressBarWidget>(CoinWidget, "progressBarWidget").DesiredValue);
+			Frames(30);
+			Assert.Equal("1100 of 5000", Labels(Coins));
 			Assert.Contains("Play sfx_receive_coin", log);
 		}
 
