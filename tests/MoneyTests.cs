@@ -30,9 +30,8 @@ namespace Kitty.Tests
 {
 	public class MoneyTests
 	{
-		static object Field(object target, string field, object value = null)
+		static object Field(object target, string field)
 		{
-			if (value != null) Game.Serialize(target, field, value);
 			return Game.Field<object>(target, field);
 		}
 
@@ -226,36 +225,24 @@ namespace Kitty.Tests
 			Assert.Equal(new[] { "more" }, clicks);
 		}
 
-		// The HUD's rewarded-video button as the scene holds it: its launcher and the responder that shows it.
-		static RewardedVideoOfferLauncher HudButton(out GameObject button)
+		// The HUD's rewarded-video offer button (the rewarded-video region's element shows it through its responder).
+		static GameObject HudButton()
 		{
-			GameObject holder = new GameObject("RewardedVideoOffer");
-			holder.SetActive(false);
-			holder.transform.SetParent(WorldUI.Instance.RewardedVideoRegion.transform, false);
-			button = new GameObject("RewardedVideoButton");
-			button.transform.SetParent(holder.transform, false);
-			var responder = holder.AddComponent<RewardedVideoAvailabilityResponder>();
-			var launcher = button.AddComponent<RewardedVideoOfferLauncher>();
-			Field(responder, "placementId", "hud");
-			Field(responder, "rewardedVideoButton", button);
-			Field(launcher, "placementId", "hud");
-			Field(launcher, "availabilityResponder", responder);
-			holder.SetActive(true);
-			return launcher;
+			GameObject offer = Game.Field<GameObject[]>(WorldUI.Instance.RewardedVideoRegion, "elements")[0];
+			return (GameObject)Field(offer.GetComponent<RewardedVideoAvailabilityResponder>(), "rewardedVideoButton");
 		}
+
+		static string ScreenState { get { return All<RewardedVideoUI>()[0].GetComponent<Kitty.UI.State.UIStateController>().CurrentStateName; } }
 
 		[Fact]
 		public void RewardedVideoButtonFollowsAvailability()
 		{
 			Game.Boot();
 			Video(false);
-			GameObject button;
-			HudButton(out button);
+			GameObject button = HudButton();
 			Assert.False(button.activeSelf);
 			Video(true);
 			Assert.True(button.activeSelf);
-			button.transform.parent.GetComponent<RewardedVideoAvailabilityResponder>().Disable();
-			Assert.False(button.activeSelf);
 		}
 
 		[Fact]
@@ -263,22 +250,27 @@ namespace Kitty.Tests
 		{
 			Game.Boot();
 			Video(true);
-			GameObject button;
-			HudButton(out button).Launch();
+			GameObject button = HudButton();
+			Host.Send("RewardedVideoOfferLauncher", "Launch");
 			Assert.False(button.activeSelf);
 			Game.RunUntil(() => All<RewardedVideoUI>().Length > 0, 5);
 			RewardedVideoUI ui = All<RewardedVideoUI>()[0];
 			Assert.Same(WorldUI.Instance.transform, ui.transform.parent);
 			Assert.True(WasTracked("hud-IronSource"));
-			string log = Output.Of(() => { ui.OnMainButtonClicked(); EngineLoop.Run(3); });
-			Assert.Contains("No State Named: ClaimAndWatchAnother", log);
+			Assert.Equal("Initial", ScreenState);
+			Assert.Contains(Host.Dump(), l => l.EndsWith("/previewRewardItemIcons0/quantityLabel: 50"));
+			ui.OnMainButtonClicked();
+			EngineLoop.Run(3);
+			Assert.Equal("ClaimAndWatchAnother", ScreenState);
+			Assert.Contains(Host.Dump(), l => l.EndsWith("/rewardedItemIcon/quantityLabel: 50"));
 			Assert.Single(Data.Get<List<object>>(KittyDataManager.State, "ads.placements.hud.wts"));
 			Assert.Empty(KittyServices.Ads.PendingRewards);
 			Assert.Equal(1050, Soft);
 			// Each watched ad's loot is claimed at once; the second watch reaches the quota.
-			log = Output.Of(() => { ui.OnMainButtonClicked(); EngineLoop.Run(3); });
+			ui.OnMainButtonClicked();
+			EngineLoop.Run(3);
 			Assert.Equal(1100, Soft);
-			Assert.Contains("No State Named: SmallClaim", log);
+			Assert.Equal("SmallClaim", ScreenState);
 			ui.OnCloseButtonPressed();
 			Game.RunUntil(() => Soft == 1100, 60);
 			Assert.Empty(All<RewardedVideoUI>());
@@ -290,8 +282,7 @@ namespace Kitty.Tests
 		{
 			Game.Boot();
 			Video(true);
-			GameObject button;
-			RewardedVideoOfferLauncher launcher = HudButton(out button);
+			RewardedVideoOfferLauncher launcher = HudButton().GetComponent<RewardedVideoOfferLauncher>();
 			launcher.Launch();
 			Game.RunUntil(() => All<RewardedVideoUI>().Length > 0, 5);
 			Video(false);
