@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Core;
-using Core.AssetManager;
 using gs.data;
 using Kitty.DataModel;
 using E = Kitty.Events.EventTypes;
@@ -45,27 +44,12 @@ namespace Kitty.Tests
 		static void Edit(string button) { Click(F<UIButton>(UI.EditPlaceableMenu, button)); }
 		static void Press(string item) { F<TooltipReceiver>(Item(item), "tooltipReceiver").gameObject.SendMessage("OnPress", true); }
 
-		// The world with what the scene holds and placeholders lack: state names, a badge colour, and the camera looking
-		// down on the ground grid (2×2 cells at the origin), its centre over cell (1, 0).
+		// The world with the camera looking down on the ground grid (2×2 cells at the origin), its centre over cell (1, 0).
 		static void Boot()
 		{
 			Game.Boot();
-			PlaceableShop shop = AssetManager.Instance.Get<GameObject>("PlaceableShop").transform.Find("PlaceableShop").GetComponent<PlaceableShop>();
-			PlaceableShopTab tab = F<PlaceableShopTab>(shop, "tabTemplate");
-			PlaceableShopItem item = F<PlaceableShopItem>(shop, "itemTemplate");
-			States(item, "uiStateController", "Active", "Inactive", "LevelLocked", "CurrencyLocked", "QuestLocked");
-			States(tab, "uiStateController", "TabActive", "TabInactive");
-			States(tab, "badgeUIStateController", "Active", "Inactive");
-			States(UI, "shopButtonUIStateController", "Normal", "NewItems");
-			F<UI2DSprite>(item, "badgeBackgroundSprite").color = Color.red;
 			WorldCamera.ActiveInstance.transform.position = new Vector3(1.5f, 10f, 0.5f);
 			WorldCamera.ActiveInstance.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-		}
-
-		static void States(object view, string controller, params string[] states)
-		{
-			UIStateController c = F<UIStateController>(view, controller);
-			Game.Serialize(c, "states", states);
 		}
 
 		static void OpenShop(int tab = -1)
