@@ -56,8 +56,7 @@ namespace Kitty.Tests
 			AdditionalSettingsMenu menu = Find<AdditionalSettingsMenu>();
 			UIToggle toggle = (UIToggle)Field(menu, "confirmPremiumCurrencySpendUIToggle");
 			Assert.True(toggle.value);
-			// The prefab wires the toggle's change list to the handler; the player taps it.
-			EventDelegate.Add(toggle.onChange, menu.OnConfirmPremiumCurrencySpendButtonClick);
+			// The player taps it.
 			UICamera.Notify(toggle.gameObject, "OnClick", null);
 			Assert.False(PlayerModel.Instance.ConfirmGemSpend);
 			Assert.False(Data.Get<bool>(KittyDataManager.State, "account.confirmgemspend"));
