@@ -129,25 +129,17 @@ namespace Kitty.Tests
 		[Fact]
 		public void ATabShowsTheItemsOfItsCategory()
 		{
-			// The drawer prefab holds three tabs, one more than the categories.
-			Game.Reset();
-			Host.Boot();
-			TerrainDrawer prefab = AssetManager.Instance.Get<WorldUI>("WorldUI").TerrainDrawer;
-			for (int i = 0; i < 3; i++)
-			{
-				GameObject tab = EngineLoop.CreatePlaceholder("Tab" + i, true);
-				tab.transform.SetParent((Transform)Field(prefab, "tabContainer"), false);
-				tab.AddComponent<UIToggle>();
-			}
-			Game.RunUntil(() => Game.World != null && Game.World.ActionStateMachine.CurrentState is IdleAction);
+			Game.Boot();
 			List<UIToggle> tabs = ((Transform)Field(Drawer, "tabContainer")).GetComponentsInChildren<UIToggle>(true).ToList();
-			Assert.Equal(new[] { "Ground", "Water" }, tabs.Take(2).Select(t => Child<UILabel>(t, "Label").text));
-			Assert.False(tabs[2].gameObject.activeSelf);
+			Assert.Equal(new[] { "Ground", "Water" }, tabs.Select(t => Child<UILabel>(t, "Label").text));
 
 			Ui.OnOpenTerrainEditorClicked();
-			EventDelegate.Add(tabs[1].onChange, Drawer.OnTabChanged);
 			tabs[1].SendMessage("OnClick");
 			Assert.Equal(new[] { "None", "Pond" }, Items().Select(i => Child<UILabel>(i, "Name").text));
+			// The tabs are one group: back to the first, the second goes off.
+			tabs[0].SendMessage("OnClick");
+			Assert.Equal(new[] { "None", "Grass", "Flowers", "Stone" }, Items().Select(i => Child<UILabel>(i, "Name").text));
+			Assert.False(tabs[1].value);
 		}
 
 		[Fact]

@@ -64,6 +64,8 @@ public class UIButton : MonoBehaviour
 public class UIToggle : MonoBehaviour
 {
 	public List<EventDelegate> onChange = new List<EventDelegate>();
+	// Toggles of one group (not 0) are radio buttons: one turned on turns the others off, the one on stays on.
+	public int group;
 
 	bool state;
 
@@ -71,7 +73,13 @@ public class UIToggle : MonoBehaviour
 	public bool value
 	{
 		get { return state; }
-		set { if (state == value) return; state = value; EventDelegate.Execute(onChange); }
+		set
+		{
+			if (state == value || (!value && group != 0)) return;
+			if (value && group != 0) foreach (UIToggle t in FindObjectsOfType<UIToggle>()) if (t != this && t.group == group && t.state) { t.state = false; EventDelegate.Execute(t.onChange); }
+			state = value;
+			EventDelegate.Execute(onChange);
+		}
 	}
 
 	void OnClick()
