@@ -113,7 +113,7 @@ namespace Kitty.Tests
 			Assert.Contains("UI_AchieveStar_Out", Field<Animation>(cats, "star1Controller").PlayedClips);
 
 			// The star's out clip ends (its animation event): the entry moves on to tier 2.
-			Field<AnimatorProxy>(cats, "star1AnimatorProxy").OnAnimationComplete("UI_AchieveStar_Out");
+			EngineLoop.Run(20);
 			Assert.Equal("Unlock 5 cats", Text(cats, "description"));
 			Assert.Equal(AchievementEntyItem.State.InProgress, cats.state);
 			Assert.True(Field<UIButton>(cats, "claimButton").enabled);
