@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Core.AssetManager;
 using Kitty.DataModel;
 using Kitty.DataModel.Fishing;
 using Kitty.GameStates.World;
@@ -35,10 +34,9 @@ namespace Kitty.Tests
 			pond = GameObject.Find(FishingAction.FISHING_VIEW_3D_NAME).GetComponent<FishingRoot>();
 		}
 
-		// The HUD's fishing button (the rock prefab has a collider); one frame more starts the pond's effects.
+		// The HUD's fishing button; one frame more starts the pond's effects.
 		static FishingAction Enter()
 		{
-			AssetManager.Instance.Get<GameObject>("fishing-rock").AddComponent<BoxCollider>();
 			WorldUI.Instance.OnFishingButtonClicked();
 			FishingAction action = (FishingAction)Game.World.ActionStateMachine.CurrentState;
 			Game.RunUntil(() => action.FishingView2D != null);
@@ -196,9 +194,6 @@ namespace Kitty.Tests
 		public void TheHookCatchesOneFishUnderIt()
 		{
 			Scene();
-			GameObject spot = AssetManager.Instance.Get<GameObject>("fishing-fishspot");
-			spot.layer = LayerMask.NameToLayer("Fishing");
-			spot.AddComponent<BoxCollider>();
 			InventoryManager.AddLootInventoryItem("fishingtool-hook", 1, null, null, null).Apply();
 			Enter();
 			CatchableView fish = FreeFish();
@@ -254,8 +249,7 @@ namespace Kitty.Tests
 
 			Use("net", ScreenOf(fish));
 			Assert.Equal("UI_Anim_FishMarker_Outro", clips.PlayedClips.Last());
-			marker.gameObject.GetComponentInChildren<AnimatorProxy>(true).OnAnimationComplete("UI_Anim_FishMarker_Outro");
-			EngineLoop.Step();
+			EngineLoop.Run(15);
 			Assert.Empty(Object.FindObjectsOfType<RevealedFishMarker>());
 		}
 

@@ -31,7 +31,7 @@ namespace Kitty.GameStates.World.Fishing
         [SerializeField] private FishingRockScroller rockScroller;
 
         [Header("Tweak Variables")]
-        [SerializeField] private float moveSpeed = 10f;
+        [SerializeField] private float moveSpeed;
         [SerializeField] private float minMoveTime = .5f;
 
         [SerializeField] private float moveToNewChunkDistance = 0;
