@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.AssetManager;
 using Example;
 using GameServer;
 using gs;
@@ -12,7 +11,6 @@ using Kitty.Managers;
 using Kitty.Social;
 using Kitty.Social.Chat;
 using Kitty.Social.Clans;
-using Kitty.UI.State;
 using Kitty.Utils;
 using TMPro;
 using UnityEngine;
@@ -34,12 +32,10 @@ namespace Kitty.Tests
 		static GameObject Hud(string field) { return F<GameObject>(Game.World.Container.SocialRegion, field); }
 		static void Frames(int n = 3) { EngineLoop.Run(n, Host.FrameSeconds); }
 
-		// Enters the world with the clan panel's state names, which the scene holds, and opens the hub.
+		// Enters the world and opens the hub.
 		static void Boot()
 		{
 			Game.Boot();
-			ClanContentVH prefab = AssetManager.Instance.Get<GameObject>(ClanContentVH.ASSET_ID).GetComponent<ClanContentVH>();
-			Game.Serialize(F<UIStateController>(prefab, "clanContentUC"), "states", new[] { "ClanInfo", "NoClan", "FindClan", "ClanRequest", "NoClanRequest", "MyClan" });
 			Game.RunUntil(() => !GS.Api.ClanManager.syncing);
 			Host.Send("WorldUI", "OnGuildButtonClicked");
 		}

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Core;
-using Core.AssetManager;
 using Example;
 using GameServer;
 using gs;
@@ -12,8 +10,6 @@ using Kitty.DataModel;
 using Kitty.Managers;
 using Kitty.Social;
 using Kitty.Social.Competitions;
-using Kitty.UI.State;
-using Kitty.Utils;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -23,7 +19,6 @@ namespace Kitty.Tests
 	public class CompetitionTests
 	{
 		static T F<T>(object target, string field) { return Game.Field<T>(target, field); }
-		static void Set(object target, string field, object value) { Game.Serialize(target, field, value); }
 		static string Me { get { return ServerIdentityManager.ClientIdentity; } }
 		static CompetitionDataManager Comp { get { return CompetitionDataManager.Instance; } }
 		static IDictionary<string, object> Store(string path) { return Data.Get<IDictionary<string, object>>(GameServerBackend.Current.Store, path); }
@@ -31,33 +26,10 @@ namespace Kitty.Tests
 		static string TaskState { get { return Hub.TaskContent.stateController.CurrentStateName; } }
 		static void Frames(int n = 3) { EngineLoop.Run(n, Host.FrameSeconds); }
 
-		// Enters the world as a member of the clan, with what the scene holds: the tasks panel's state names and two
-		// crates on the task view; then taps the HUD's competition element.
+		// Enters the world as a member of the clan, then taps the HUD's competition element.
 		static void Boot(int tasksDone = 0, bool ended = false)
 		{
 			Game.Boot();
-			AssetManager.Instance.LoadAssetSync(TaskContentVH.ASSET_ID);
-			TaskContentVH panel = AssetManager.Instance.Get<GameObject>(TaskContentVH.ASSET_ID).GetComponent<TaskContentVH>();
-			Set(panel.stateController, "states", new[] { "SelectTask", "SelectTaskFinal", "Cooldown", "TasksComplete", "BonusNonTurnInTask", "BonusTurnInTask",
-				"NonTurnInTask", "NonTurnInTaskFinal", "TurnInTask", "TurnInTaskFinal", "CompetitionEnded", "OptedOut" });
-			foreach (string view in new[] { "basicTaskProgress", "bonusTaskProgress" })
-			{
-				TaskProgressVH progress = F<TaskProgressVH>(panel, view);
-				Set(progress, "taskCrates", Enumerable.Range(0, 2).Select(i =>
-				{
-					GameObject crate = EngineLoop.CreatePlaceholder("Crate" + i, true);
-					crate.transform.SetParent(progress.transform, false);
-					return crate.GetComponent<TaskCrateVH>();
-				}).ToArray());
-			}
-			AssetManager.Instance.LoadAssetSync(LeagueContentVH.ASSET_ID);
-			LeagueContentVH leagues = AssetManager.Instance.Get<GameObject>(LeagueContentVH.ASSET_ID).GetComponent<LeagueContentVH>();
-			Set(leagues, "leagueInfo", Enumerable.Range(0, 2).Select(i =>
-			{
-				GameObject slot = EngineLoop.CreatePlaceholder("League" + i, true);
-				slot.transform.SetParent(leagues.transform, false);
-				return slot.GetComponent<LeagueInfoVH>();
-			}).ToArray());
 			Data.Set(GameServerBackend.Current.Clans["clan-otters"], "players." + Me, Data.Obj("rank", "Member"));
 			Data.Set(GS.Api.State, "competition.tasks.comp-1", tasksDone);
 			if (ended)
@@ -72,9 +44,8 @@ namespace Kitty.Tests
 
 		static void Choose(int choice)
 		{
-			GlobalEventDispatcher.DispatchEvent("CLAN_COMP_ON_TASK_SELECT_PRESSED", Comp.GetTaskChoices()[choice]);
-			// The selection clip's end event, which the clip holds in the scene.
-			F<AnimatorProxy>(Hub.TaskContent.selectableAnimator, "selectableAnimatorProxy").OnAnimationComplete("UI_GuildComp_Task_Select0" + (choice + 1));
+			F<SelectableTaskVH[]>(Hub.TaskContent, "selectableTasks")[choice].OnChoosePressed();
+			Game.RunUntil(() => Comp.StartedTask != null);
 		}
 
 		// Fills each crate of the started task from the tooltip's load button.
@@ -84,7 +55,6 @@ namespace Kitty.Tests
 			{
 				typeof(TaskCrateVH).GetMethod("OnPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(crate, null);
 				Hub.Tooltip.OnLoadPressed();
-				F<AnimatorProxy>(crate, "animProxy").OnAnimationComplete("UI_GuildComp_CrateFill");
 			}
 		}
 
@@ -92,7 +62,7 @@ namespace Kitty.Tests
 		public void TheHubOpensOnTheTasksTabAndCloses()
 		{
 			Boot();
-			Assert.True(Hub.gameObject.activeSelf);
+			Assert.True(Hub.TaskContent.gameObject.activeInHierarchy);
 			Assert.Equal((0, "SelectTask"), (Hub.TabContainer.CurrentTab, TaskState));
 			Assert.Equal("3 of 3 tasks left", F<TextMeshPro>(Hub.TaskContent, "tasksRemainingLabel").text);
 			Assert.Equal(("clan-otters", 60, "league1"), (GS.Api.ClanManager.currentClan.id, Comp.ClientClanScore, Comp.ClientLeagueId));
@@ -181,8 +151,6 @@ namespace Kitty.Tests
 		{
 			Boot();
 			Hub.TabContainer.SelectTab(2, true);
-			// The panel's transition in, which shows it in the scene (MenuTransition here only calls back).
-			Hub.LeagueContent.gameObject.SetActive(true);
 			Hub.LeagueContent.OnGlobalLeaderboardPressed();
 			Game.RunUntil(() => Hub.GlobalLeaderboard.gameObject.activeSelf);
 			List<GlobalLeaderboardEntry> rows = F<List<GlobalLeaderboardEntry>>(Hub.GlobalLeaderboard, "entries");
@@ -197,7 +165,8 @@ namespace Kitty.Tests
 			Hub.Hide();
 			Frames(1);
 			Assert.True(page.gameObject == null);
-			GlobalEventDispatcher.DispatchEvent("SOCIAL_TAB_CLICKED", 0);
+			Host.Send("CompetitionNotificationUI", "OnPressed");
+			Assert.Equal("SelectTask", TaskState);
 		}
 
 		[Fact]
@@ -224,7 +193,6 @@ namespace Kitty.Tests
 			{
 				typeof(TaskCrateVH).GetMethod("OnPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(crate, null);
 				Hub.Tooltip.OnLoadPressed();
-				F<AnimatorProxy>(crate, "animProxy").OnAnimationComplete("UI_GuildComp_CrateFill");
 			}
 			Game.RunUntil(() => Comp.BonusTaskComplete && Comp.ClientClanScore == 110);
 			Assert.Equal("TasksComplete", TaskState);
@@ -295,9 +263,7 @@ namespace Kitty.Tests
 			Hub.RewardContent.OnClaimPressed();
 			Frames();
 			Assert.False(Comp.State.CollectedCheckpointRewards);
-			CompetitionRewardEntry entry = EngineLoop.CreatePlaceholder("Entry", false).GetComponent<CompetitionRewardEntry>();
-			entry.UpdateForPreview(Comp.RewardGroupVOs[0].entries[1]);
-			entry.OnPressed();
+			F<List<CompetitionRewardEntry>>(F<List<CompetitionRewardGroup>>(Hub.RewardContent, "rewardGroups")[0], "entries")[1].OnPressed();
 			Hub.Tooltip.OnChooseButtonPressed();
 			Assert.Equal("l1-b", Comp.RewardGroupVOs[0].SelectedEntry.Guid);
 			Hub.RewardContent.OnClaimPressed();
