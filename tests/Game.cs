@@ -45,12 +45,13 @@ namespace Kitty.Tests
 			{
 				World.Container.OnExitClicked();
 			}
-			EngineLoop.Reset();
-			gs.GS.Reset();
+			// Popups left queued close before the engine's reset, which takes the views shown on closing with it.
 			while (PopupManager.Queue.Current != null)
 			{
 				PopupManager.Queue.Current.Close(0);
 			}
+			EngineLoop.Reset();
+			gs.GS.Reset();
 		}
 
 		/// <summary>A component's field, found up its class chain: the prefab's serialized data a test reads.</summary>

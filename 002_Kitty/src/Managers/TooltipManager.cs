@@ -1,12 +1,14 @@
 using System.Collections.Generic;
 using Core;
+using Core.AssetManager;
+using Kitty.UI.Tooltips;
 using UnityEngine;
 
 namespace Kitty.Managers
 {
 	/// <summary>
-	/// Shows one tooltip at a time beside a target. The tooltip views come with the later UI work; until
-	/// then ShowTooltip only keeps the request while the manager runs.
+	/// Shows one tooltip at a time beside a target, while the world runs: the view of TooltipTypeToAssetIdMap[type],
+	/// in the current state's container, filled from the data; HideTooltip (the press's release) takes it away.
 	/// </summary>
 	public static class TooltipManager
 	{
@@ -35,8 +37,9 @@ namespace Kitty.Managers
 		};
 
 		private static bool running;
+		private static BaseTooltip current;
 
-		/// <summary>The data of the tooltip shown last, or null.</summary>
+		/// <summary>The data of the tooltip shown, or null.</summary>
 		public static PropertyContainer CurrentTooltipData { get; private set; }
 
 		public static void Init()
@@ -46,16 +49,49 @@ namespace Kitty.Managers
 
 		public static void Dispose()
 		{
+			HideTooltip();
 			running = false;
-			CurrentTooltipData = null;
 		}
 
 		public static void ShowTooltip(TooltipType type, TooltipShowSide side, Transform target, PropertyContainer data)
 		{
-			if (running)
+			if (!running)
 			{
-				CurrentTooltipData = data;
+				return;
 			}
+			HideTooltip();
+			BaseTooltip view = AssetManager.Instance.Instantiate<BaseTooltip>(TooltipTypeToAssetIdMap[type]);
+			view.transform.SetParent(KittyGameStateController.Instance.CurrentState.container.transform, false);
+			if (!view.Show(data))
+			{
+				Object.Destroy(view.gameObject);
+				return;
+			}
+			view.transform.position = Beside(target, side, view.transform);
+			current = view;
+			CurrentTooltipData = data;
+		}
+
+		public static void HideTooltip()
+		{
+			if (current != null)
+			{
+				Object.Destroy(current.gameObject);
+			}
+			current = null;
+			CurrentTooltipData = null;
+		}
+
+		// The position that puts the tooltip's widgets edge to edge with the target's widgets on that side.
+		private static Vector3 Beside(Transform target, TooltipShowSide side, Transform tooltip)
+		{
+			Bounds to = NGUIMath.CalculateAbsoluteWidgetBounds(target);
+			Bounds own = NGUIMath.CalculateAbsoluteWidgetBounds(tooltip);
+			Vector3 centre = side == TooltipShowSide.TOP ? new Vector3(to.center.x, to.max.y + own.extents.y, to.center.z)
+				: side == TooltipShowSide.BOTTOM ? new Vector3(to.center.x, to.min.y - own.extents.y, to.center.z)
+				: side == TooltipShowSide.LEFT ? new Vector3(to.min.x - own.extents.x, to.center.y, to.center.z)
+				: new Vector3(to.max.x + own.extents.x, to.center.y, to.center.z);
+			return centre + tooltip.position - own.center;
 		}
 	}
 }

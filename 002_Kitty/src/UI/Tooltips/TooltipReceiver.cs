@@ -1,11 +1,12 @@
 using System;
+using Kitty.Managers;
 using UnityEngine;
 
 namespace Kitty.UI.Tooltips
 {
 	/// <summary>
 	/// Raises ShowTooltipEvent when its object is held down for LONG_PRESS_SECONDS, or at once when
-	/// UseLongPressDelay is off (NGUI sends OnPress).
+	/// UseLongPressDelay is off (NGUI sends OnPress); the release hides the tooltip shown.
 	/// </summary>
 	public class TooltipReceiver : MonoBehaviour
 	{
@@ -35,6 +36,10 @@ namespace Kitty.UI.Tooltips
 			if (pressed && !UseLongPressDelay)
 			{
 				RaiseShowTooltip();
+			}
+			if (!pressed)
+			{
+				TooltipManager.HideTooltip();
 			}
 		}
 

@@ -4,16 +4,40 @@ using UnityEngine;
 namespace Kitty.GameStates.WorldViewer.UI
 {
 	/// <summary>
-	/// Tells the player why an action cannot be done. The floating text view comes with the later UI
-	/// work; until then the message is logged.
+	/// Tells the player why an action cannot be done: the info's floating text at its UI position, shown for
+	/// displaySeconds.
 	/// </summary>
 	public class InvalidActionManager : MonoBehaviour
 	{
-		private static readonly gs.log.Logger logger = gs.LoggerFactory.GetLogger<InvalidActionManager>();
+		[SerializeField] private UILabel floatingText;
+		[SerializeField] private float displaySeconds = 2f;
+
+		// Seconds left to show the text.
+		private float secondsLeft;
+
+		void Awake()
+		{
+			floatingText.gameObject.SetActive(false);
+		}
 
 		public void ShowInvalidAction(InvalidActionParams info)
 		{
-			logger.Info("{0}: {1}", info.Type, info.FloatingText);
+			floatingText.text = info.FloatingText;
+			floatingText.transform.position = info.UIPosition;
+			floatingText.gameObject.SetActive(true);
+			secondsLeft = displaySeconds;
+		}
+
+		void Update()
+		{
+			if (secondsLeft > 0f)
+			{
+				secondsLeft -= Time.deltaTime;
+				if (secondsLeft <= 0f)
+				{
+					floatingText.gameObject.SetActive(false);
+				}
+			}
 		}
 	}
 }
