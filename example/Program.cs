@@ -21,7 +21,7 @@ namespace Example
 			string line;
 			while ((line = input.ReadLine()) != null)
 			{
-				if (!Host.Run(line))
+				if (!Host.Run(line) || EngineLoop.QuitRequested)
 				{
 					break;
 				}
