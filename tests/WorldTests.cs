@@ -390,7 +390,7 @@ namespace Kitty.Tests
 			LootManager.CreateTweeningLootDoober(claim, "bread", 4, Vector3.zero);
 			LootManager.CreateTweeningLootDoober(claim, "xp", 4, Vector3.zero);
 			LootManager.CreateTweeningLootDoober(claim, "nothing", 4, Vector3.zero);
-			Assert.Single(UnityEngine.Object.FindObjectsOfType<Doober>());
+			Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Doober>().Length);
 			Frames(20);
 			Assert.Equal(bread + 4, InventoryManager.InventoryItemCount("bread"));
 
