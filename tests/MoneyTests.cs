@@ -238,18 +238,16 @@ namespace Kitty.Tests
 		public void RewardedVideoButtonFollowsAvailability()
 		{
 			Game.Boot();
-			Video(false);
 			GameObject button = HudButton();
-			Assert.False(button.activeSelf);
-			Video(true);
 			Assert.True(button.activeSelf);
+			Video(false);
+			Assert.False(button.activeSelf);
 		}
 
 		[Fact]
 		public void LaunchedScreenWatchesAdsAndClaimsTheirLootUntilTheQuota()
 		{
 			Game.Boot();
-			Video(true);
 			GameObject button = HudButton();
 			Host.Send("RewardedVideoOfferLauncher", "Launch");
 			Assert.False(button.activeSelf);
@@ -272,8 +270,9 @@ namespace Kitty.Tests
 			Assert.Equal(1100, Soft);
 			Assert.Equal("SmallClaim", ScreenState);
 			ui.OnCloseButtonPressed();
-			Game.RunUntil(() => Soft == 1100, 60);
+			EngineLoop.Run(60);
 			Assert.Empty(All<RewardedVideoUI>());
+			Assert.Contains("UIRoot/WorldUI/softCurrencyWidget/progressBarWidget/valuesWidget/label: 1100 of 5000", Host.Dump());
 			Assert.False(button.activeSelf);
 		}
 
@@ -281,7 +280,6 @@ namespace Kitty.Tests
 		public void AdThatCannotShowOrIsNotThereEndsInAPopup()
 		{
 			Game.Boot();
-			Video(true);
 			RewardedVideoOfferLauncher launcher = HudButton().GetComponent<RewardedVideoOfferLauncher>();
 			launcher.Launch();
 			Game.RunUntil(() => All<RewardedVideoUI>().Length > 0, 5);
@@ -348,14 +346,14 @@ namespace Kitty.Tests
 			Assert.NotNull(GameObject.Find("IronSourceEvents").GetComponent<MonoBehaviourProxy>());
 			int changes = 0;
 			KittyServices.Ads.AdAvailabilityChanged += (s, e) => changes++;
-			Video(true);
+			Video(false);
 			PlayerModel.Instance.XpAdd(10).Apply();
 			Assert.Equal(2, changes);
 			KittyServices.Dispose();
 			EngineLoop.Step();
 			Assert.Null(KittyServices.Ads);
 			Assert.Null(GameObject.Find("IronSourceEvents"));
-			Video(false);
+			Video(true);
 			GlobalEventDispatcher.DispatchEvent("IAP_SUCCEEDED", null);
 			PlayerModel.Instance.XpAdd(20).Apply();
 			Assert.Equal(2, changes);

@@ -1,5 +1,6 @@
-// Stand-in for the IronSource ads SDK: has a rewarded video only when a test says so (IronSourceStandIn); a shown
-// video opens, rewards and closes on the following frames; the other SDK calls do nothing.
+// Stand-in for the IronSource ads SDK: has a rewarded video once initialised for that ad unit, as a served network
+// would (a test may switch it off, IronSourceStandIn); a shown video opens, rewards and closes on the following
+// frames; the other SDK calls do nothing.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -31,6 +32,7 @@ public class IronSource
 
 	public void init(string appKey, params string[] adUnits)
 	{
+		if (Array.IndexOf(adUnits, IronSourceAdUnits.REWARDED_VIDEO) >= 0) IronSourceStandIn.SetRewardedVideoAvailable(true);
 	}
 
 	public bool isRewardedVideoAvailable()
@@ -117,7 +119,7 @@ public class IronSourceEvents : MonoBehaviour
 	}
 }
 
-// Test hook: whether the SDK has a rewarded video (none by default); a change is reported as the SDK does.
+// Test hook: whether the SDK has a rewarded video (one once initialised); a change is reported as the SDK does.
 public static class IronSourceStandIn
 {
 	internal static bool videoAvailable;
