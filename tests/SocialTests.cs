@@ -114,7 +114,7 @@ namespace Kitty.Tests
 			GameServerBackend.Current.Players.Remove(Me);
 			request = ContactsManager.CreateFriendListRequest();
 			Assert.False(Run(request));
-			Assert.Contains("friend.getPlayers failed", request.ErrorResult.Message);
+			Assert.Equal("Unknown user " + Me, request.ErrorResult.Message);
 		}
 
 		[Fact]

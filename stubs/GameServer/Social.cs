@@ -11,7 +11,7 @@ namespace GameServer {
 		/// {"id", "type", "createdBy", "createdAt", "data", "completedBy" once another player has helped}.
 		/// </summary>
 		void AddSocialHandlers() {
-			Handlers["friend.getPlayers"] = (clientId, data) => Data.Obj("friends", Friends(clientId));
+			Handlers["friend.getPlayers"] = (clientId, data) => Player(clientId) == null ? Error(INVALID_USER, "Unknown user " + clientId) : Data.Obj("friends", Friends(clientId));
 			Handlers["friend.update"] = (clientId, data) => {
 				IDictionary<string, object> ids = Data.Opt(data, "ids", Data.Obj());
 				string unknown = ids.Keys.FirstOrDefault(id => Player(id) == null);
