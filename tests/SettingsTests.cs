@@ -33,6 +33,13 @@ namespace Kitty.Tests
 			return Find<SettingsMenu>();
 		}
 
+		// The settings menu's language button opens the selector: its entries.
+		static LanguageSelectorEntry[] OpenLanguages()
+		{
+			Host.Send("SettingsMenu", "OnLanguageButtonClicked");
+			return ((UILayout)Field(Find<LanguageSelectorMenu>(), "languageEntryLayoutGroup")).GetComponentsInChildren<LanguageSelectorEntry>();
+		}
+
 		[Fact]
 		public void TheHudButtonOpensTheSettingsMenuAndItsCloseRemovesIt()
 		{
@@ -73,9 +80,8 @@ namespace Kitty.Tests
 			try
 			{
 				SettingsMenu settings = OpenSettings();
-				Host.Send("SettingsMenu", "OnLanguageButtonClicked");
+				LanguageSelectorEntry[] entries = OpenLanguages();
 				LanguageSelectorMenu menu = Find<LanguageSelectorMenu>();
-				LanguageSelectorEntry[] entries = ((UILayout)Field(menu, "languageEntryLayoutGroup")).GetComponentsInChildren<LanguageSelectorEntry>();
 				Assert.Equal(KittyLocalizationManager.LanuageIconAssetIds.Keys, entries.Select(e => e.LanguageCode));
 				Assert.Equal("UI_Language_French", ((UIAsyncTexture)Field(entries[2], "iconAsyncTexture")).TextureAssetId);
 				Assert.False(((Component)Field(menu, "languageEntryTemplate")).gameObject.activeSelf);
@@ -91,6 +97,10 @@ namespace Kitty.Tests
 				Assert.Equal("Español", ((UILabel)Field(settings, "languageLabel")).text);
 				Assert.Equal("UI_Language_Spanish", ((UIAsyncTexture)Field(settings, "languageIcon")).TextureAssetId);
 				Assert.Equal("Ninguno", LocalizationUtils.Get("none"));
+				// German, which the language data doesn't hold, leaves the language as it is.
+				OpenLanguages()[3].OnSetLanguageButtonClicked();
+				Assert.Equal("es", KittyLocalizationManager.Instance.CurrentLanguageCode);
+				Assert.Equal("Español", ((UILabel)Field(settings, "languageLabel")).text);
 
 				// A new start with the saved choice.
 				string saved = PlayerPrefs.GetString("I2 Language");

@@ -88,17 +88,18 @@ namespace I2.Loc
 
 		const string SavedLanguageKey = "I2 Language";
 
-		// Setting the name or the code also sets the other when a source knows the language; the choice is saved.
+		// Setting the name or the code sets both when a source holds the language, and the choice is saved; a language
+		// no source holds leaves the current one as it is.
 		public static string CurrentLanguage
 		{
 			get { return language; }
-			set { language = value; string code = Find(value, true); if (code != null) languageCode = code; PlayerPrefs.SetString(SavedLanguageKey, language); }
+			set { string code = Find(value, true); if (code == null) return; language = value; languageCode = code; PlayerPrefs.SetString(SavedLanguageKey, language); }
 		}
 
 		public static string CurrentLanguageCode
 		{
 			get { return languageCode; }
-			set { languageCode = value; string name = Find(value, false); if (name != null) language = name; PlayerPrefs.SetString(SavedLanguageKey, language); }
+			set { string name = Find(value, false); if (name == null) return; languageCode = value; language = name; PlayerPrefs.SetString(SavedLanguageKey, language); }
 		}
 
 		public static void SetLanguageAndCode(string language, string code)
