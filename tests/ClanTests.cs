@@ -5,12 +5,14 @@ using Example;
 using GameServer;
 using gs;
 using gs.data;
+using Kitty.DataModel;
 using Kitty.GameStates.Visit;
 using Kitty.GameStates.World.Actions;
 using Kitty.Managers;
 using Kitty.Social;
 using Kitty.Social.Chat;
 using Kitty.Social.Clans;
+using Kitty.Social.UI;
 using Kitty.Utils;
 using TMPro;
 using UnityEngine;
@@ -60,13 +62,26 @@ namespace Kitty.Tests
 			Frames();
 		}
 
-		static void Create(string name)
+		static void Save(string name)
 		{
 			Content.OnCreateClanPressed();
 			ClanCreateEditUI form = F<ClanCreateEditUI>(Hub, "createEditUI");
 			F<TMP_InputFieldNGUI>(form, "nameInput").text = name;
 			form.OnSavePressed();
+		}
+
+		// Creates a clan with the 50 gems that the start's 50 lack of its price of 100.
+		static void Create(string name)
+		{
+			PlayerModel.Instance.CurrencyAdd("premium", 50, null).Apply();
+			Save(name);
 			Game.RunUntil(() => State == "MyClan");
+		}
+
+		static (string, string) Card(Component row)
+		{
+			ContactRenderer card = F<ContactRenderer>(row, "contactRenderer");
+			return (Text(card, "playerNameText"), Text(card, "clanRankLabel"));
 		}
 
 		static string PopupBody()
@@ -106,10 +121,14 @@ namespace Kitty.Tests
 		}
 
 		[Fact]
-		public void CreatingAClanMakesThePlayerItsLeader()
+		public void CreatingAClanCostsItsPriceAndMakesThePlayerItsLeader()
 		{
 			Boot();
+			Save("Cat Club");
+			Assert.Equal("You need 50 more gems.", PopupBody());
+			Assert.Null(Mine);
 			Create("Cat Club");
+			Assert.Equal(0, PlayerModel.Instance.CurrencyBalance("premium"));
 			Assert.Equal("Leader", Data.Get<string>(StoreClan(Mine.id), "players." + Me + ".rank"));
 			Assert.Equal("Cat Club", Text(Content, "clanNameLabel"));
 			Assert.True(F<UIButton>(Content, "editClanButton").gameObject.activeSelf);
@@ -224,13 +243,18 @@ namespace Kitty.Tests
 			Boot();
 			Create("Cat Club");
 			StoreClan(Mine.id)["pending"] = Data.Obj("player-cy", Data.Obj("message", "hi"));
-			GS.Api.ClanManager.syncUser();
+			// The hub, opened again, brings the player's clan up to date.
+			Hub.OnClosePressed();
+			Host.Send("WorldUI", "OnGuildButtonClicked");
 			Game.RunUntil(() => Mine.pending.Count == 1);
 			Hub.OnViewRequestsPressed();
-			Assert.Equal(("ClanRequest", "hi"), (State, Text(Rows<ClanRequestItem>().Single(), "messageLabel")));
+			Game.RunUntil(() => Rows<ClanRequestItem>().Length == 1);
+			Assert.Equal(("ClanRequest", "hi", "Cy"), (State, Text(Rows<ClanRequestItem>().Single(), "messageLabel"), Card(Rows<ClanRequestItem>().Single()).Item1));
 			Rows<ClanRequestItem>().Single().OnAcceptPressed();
 			Game.RunUntil(() => State == "NoClanRequest");
 			Content.OnViewMembersPressed();
+			Game.RunUntil(() => Rows<ClanMemberItem>().Length == 2);
+			Assert.Equal(new[] { ("Kitty Keeper", "Leader"), ("Cy", "Member") }, Rows<ClanMemberItem>().Select(Card));
 			ClanMemberItem cy = Rows<ClanMemberItem>().Single(r => r.Contact.UserId == "player-cy");
 			ClanMemberItem self = Rows<ClanMemberItem>().Single(r => r.Contact.UserId == Me);
 			Assert.Equal((true, true), (F<GameObject>(cy, "manageButtonGO").activeSelf, F<GameObject>(cy, "visitButtonGO").activeSelf));
@@ -244,6 +268,7 @@ namespace Kitty.Tests
 			// Another clan's members can be visited but not managed.
 			Find("clan-otters");
 			Content.OnViewMembersPressed();
+			Game.RunUntil(() => Rows<ClanMemberItem>().Length == 2);
 			ClanMemberItem ada = Rows<ClanMemberItem>().Single(r => r.Contact.UserId == "player-ada");
 			Assert.Equal((false, true), (F<GameObject>(ada, "manageButtonGO").activeSelf, F<GameObject>(ada, "visitButtonGO").activeSelf));
 			ada.OnVisitPresssed();
@@ -282,7 +307,7 @@ namespace Kitty.Tests
 			F<TMP_InputFieldNGUI>(menu, "messageInput").text = "Hi all";
 			menu.OnSendPressed();
 			Game.RunUntil(() => menu.Entries.Count == 3);
-			Assert.Equal(("Hi all", "Member", "now"), (Text(menu.Entries[2], "messageLabel"), Text(menu.Entries[2], "rankLabel"), Text(menu.Entries[2], "timeLabel")));
+			Assert.Equal(("Kitty Keeper", "Hi all", "Member", "now"), (menu.Entries[2].NameLabel.text, Text(menu.Entries[2], "messageLabel"), Text(menu.Entries[2], "rankLabel"), Text(menu.Entries[2], "timeLabel")));
 			GameServerBackend.Current.AppendChat("clan-otters", "TEXT", "Ada", "Still there?", null, Data.Obj("client-id", "player-ada"));
 			Game.RunUntil(() => menu.Entries.Count == 4, 200);
 			menu.OnClosePressed();

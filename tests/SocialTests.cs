@@ -126,7 +126,7 @@ namespace Kitty.Tests
 			Assert.Equal("Bo", F<TextMeshPro>(card, "playerNameText").text);
 			Assert.Equal("Level 3", F<TextMeshPro>(card, "playerLevelText").text);
 			Assert.Equal("portrait-bo", F<UITexture>(card, "playerPortrait").mainTexture.name);
-			Assert.False(F<GameObject>(card, "clanBadgeContainer").activeSelf);
+			Game.RunUntil(() => F<GameObject>(card, "clanBadgeContainer").activeSelf);
 		}
 
 		[Fact]

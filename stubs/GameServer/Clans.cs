@@ -11,7 +11,8 @@ namespace GameServer {
 		/// <summary>
 		/// Store "clans" {id: {id, displayName, description, displayImage, language, joinPermission, players {id: {rank}},
 		/// pending {id: {message}}, banned, data, createdBy, createdAt, ...}}, "chats" {clanId: [message]} and per player
-		/// "clanRequests" {clanId: {message}}. Clan ops reply {"clan", "requests"}; chat ops {"messages"}.
+		/// "clanRequests" {clanId: {message}} and its clan in its state's "account.clanId". Clan ops reply {"clan", "requests"};
+		/// chat ops {"messages"}.
 		/// Clan events are written into the clan's chat as system messages (no sender ids).
 		/// </summary>
 		void AddClansHandlers() {
@@ -29,6 +30,7 @@ namespace GameServer {
 					"players", Data.Obj(clientId, Data.Obj("rank", "Leader")), "pending", Data.Obj(), "banned", Data.Obj(),
 					"createdBy", clientId, "createdAt", Now(), "updatedBy", clientId, "updatedAt", Now());
 				Clans[(string)clan["id"]] = clan;
+				SetClanId(clientId, (string)clan["id"]);
 				DropRequests(clientId);
 				ClanEvent(clan, ChatMessageType.CLAN_CREATE, PlayerName(clientId) + " founded the clan");
 				return ClanReply(clientId, clan);
@@ -75,6 +77,7 @@ namespace GameServer {
 				if (!Members(clan).Remove(clientId)) {
 					return ClanError(ClanErrorCode.NOT_AUTHORIZED, "You are not in this clan");
 				}
+				SetClanId(clientId, null);
 				ClanEvent(clan, ChatMessageType.CLAN_LEAVE, PlayerName(clientId) + " left the clan");
 				return null;
 			});
@@ -116,6 +119,7 @@ namespace GameServer {
 					return error;
 				}
 				Members(clan).Remove(id);
+				SetClanId(id, null);
 				ClanEvent(clan, ChatMessageType.CLAN_KICK, PlayerName(id) + " was removed from the clan");
 				return null;
 			});
@@ -209,7 +213,16 @@ namespace GameServer {
 		void AddMember(IDictionary<string, object> clan, string id, ChatMessageType tag, string text) {
 			DropRequests(id);
 			Members(clan)[id] = Data.Obj("rank", "Member");
+			SetClanId(id, Data.Opt<string>(clan, "id"));
 			ClanEvent(clan, tag, PlayerName(id) + text);
+		}
+
+		// The player's clan in the player's state ("account.clanId"), which contact info reads.
+		void SetClanId(string id, string clanId) {
+			IDictionary<string, object> state = PlayerState(id);
+			if (state != null) {
+				Data.Set(state, "account.clanId", clanId);
+			}
 		}
 
 		// A player in a clan has no outstanding join requests.
@@ -264,8 +277,9 @@ namespace GameServer {
 			return Data.GetOSD(Data.GetOSD(Store, "chats", Data.Obj()), clanId, new List<object>());
 		}
 
+		// The display name in the player's state, as contact info shows it.
 		string PlayerName(string id) {
-			return Data.Opt(Player(id), "name", id);
+			return Data.Opt(PlayerState(id), "account.displayName", Data.Opt(Player(id), "name", id));
 		}
 
 		int MaxClanMembers {

@@ -101,11 +101,13 @@ namespace Kitty.Managers
 		}
 
 		/// <summary>
-		/// Sends a text to the clan with the sender's metadata (ids, rank text and colour).
+		/// Sends a text to the clan with the sender's metadata (ids, display name of state "account.displayName", rank
+		/// text and colour).
 		/// </summary>
 		public void SendMessage(string body)
 		{
-			var userData = new Dictionary<string, object> { { "client-id", GS.Api.ClientId }, { "social-id", GS.Api.SocialId ?? string.Empty } };
+			var userData = new Dictionary<string, object> { { "client-id", GS.Api.ClientId }, { "social-id", GS.Api.SocialId ?? string.Empty },
+				{ "display-name", Data.Opt<string>(KittyDataManager.State, "account.displayName") } };
 			ClanRoleDef role = ClanDataManager.GetClanRoleDef(GS.Api.ClanManager.currentClan, ServerIdentityManager.ClientIdentity);
 			if (role != null)
 			{

@@ -6,10 +6,13 @@ using Core.AssetManager;
 using gs;
 using gs.clan;
 using gs.data;
+using Kitty.DataModel;
+using Kitty.DataModel.Clans;
 using Kitty.Events;
 using Kitty.Managers;
 using Kitty.Social.Clans;
 using Kitty.Social.Contacts;
+using Kitty.Utils;
 using UnityEngine;
 
 namespace Kitty.Social
@@ -174,14 +177,16 @@ namespace Kitty.Social
         /// </summary>
         public void OnViewRequestsPressed()
         {
-            ClearRows();
             gs.clan.Clan clan = GS.Api.ClanManager.currentClan;
             content.SetContentState(clan.pending.Count > 0 ? ClanContentVH.CLAN_REQUEST : ClanContentVH.NO_CLAN_REQUEST);
-            foreach (KeyValuePair<string, object> request in clan.pending)
+            WithContactInfo(clan.pending.Keys, () =>
             {
-                ClanRequestItem row = AddRow<ClanRequestItem>(ClanRequestItem.ASSET_ID, requestList);
-                row.Init(this, ContactsManager.GetContactById(request.Key), Data.Opt(request.Value, "message", string.Empty));
-            }
+                foreach (KeyValuePair<string, object> request in clan.pending)
+                {
+                    ClanRequestItem row = AddRow<ClanRequestItem>(ClanRequestItem.ASSET_ID, requestList);
+                    row.Init(this, ContactsManager.GetContactById(request.Key), Data.Opt(request.Value, "message", string.Empty));
+                }
+            });
         }
 
         public void AnswerRequest(string userId, bool accept)
@@ -204,13 +209,27 @@ namespace Kitty.Social
         /// </summary>
         public void ShowMembers()
         {
-            ClearRows();
             gs.clan.Clan clan = viewedProxy.Clan;
-            foreach (string userId in clan.players.Keys)
+            WithContactInfo(clan.players.Keys, () =>
             {
-                ClanMemberItem row = AddRow<ClanMemberItem>(ClanMemberItem.ASSET_ID, memberList);
-                row.Init(this, ContactsManager.GetContactById(userId), clan, 0);
-            }
+                foreach (string userId in clan.players.Keys)
+                {
+                    ClanMemberItem row = AddRow<ClanMemberItem>(ClanMemberItem.ASSET_ID, memberList);
+                    row.Init(this, ContactsManager.GetContactById(userId), clan, 0);
+                }
+            });
+        }
+
+        // Fetches the users' contact info (name, level, clan), then clears the rows and draws new ones.
+        private void WithContactInfo(IEnumerable<string> userIds, Action draw)
+        {
+            ContactInfoRequest request = ContactsManager.CreateGetContactInfoRequest(userIds.Select(ContactsManager.GetContactById), false);
+            request.TaskCompleted += task =>
+            {
+                ClearRows();
+                draw();
+            };
+            request.StartTask();
         }
 
         private void ShowOwnClan()
@@ -221,6 +240,7 @@ namespace Kitty.Social
             {
                 content.SetContentState(ClanContentVH.MY_CLAN);
                 View(ClientClanManager.ClientClanProxy());
+                ClientClanManager.UpdateClanProxy(GS.Api.ClanManager.currentClan.id);
             }
             else
             {
@@ -286,10 +306,23 @@ namespace Kitty.Social
             }, error => ClanContentVH.ShowClanError(error));
         }
 
+        // Creating costs ClanSettings.CostToCreate of CurrencyToCreate, spent once the clan is made; short of it, nothing is sent.
         private void OnCreateSaved(ClanCreateEditUI form)
         {
+            ClanSettings settings = ClanDataManager.ClanSettings;
+            int missing = settings.CostToCreate - PlayerModel.Instance.CurrencyBalance(settings.CurrencyToCreate);
+            if (missing > 0)
+            {
+                ClanContentVH.ShowClanError(new APIError(LocalizationUtils.Get("hard-currency-required-for-purchase", new Dictionary<string, string>
+                    { { "{HARD_CURRENCY_AMOUNT}", missing.ToString() }, { "{HARD_CURRENCY}", LocalizationUtils.Get("hard-currency") } })));
+                return;
+            }
             GS.Api.ClanManager.create(form.ClanName, Data.Obj("description", form.Description, "displayImage", form.Badge, "joinPermission", form.Permission.ToString(),
-                "language", form.Language, "data", Data.Obj("minLevel", form.MinLevel)), reply => form.Hide(), error => ClanContentVH.ShowClanError(error));
+                "language", form.Language, "data", Data.Obj("minLevel", form.MinLevel)), reply =>
+                {
+                    PlayerModel.Instance.CurrencyConsume(settings.CurrencyToCreate, settings.CostToCreate, null).Apply();
+                    form.Hide();
+                }, error => ClanContentVH.ShowClanError(error));
         }
 
         private void OnEditSaved(ClanCreateEditUI form)

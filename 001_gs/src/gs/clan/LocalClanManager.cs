@@ -7,7 +7,8 @@ namespace gs.clan {
 	/// The clan service over the client's named ops "clan.&lt;call&gt;". Every reply that carries a clan
 	/// ({"clan": dict}) also decides the player's current clan: a clan listing the player among its
 	/// players becomes current (OnConnect when it is new), the current clan without the player is
-	/// dropped (OnDisconnect). Errors are {"error": ClanErrorCode, "msg"}.
+	/// dropped (OnDisconnect); a search reply ({"clans": [dict]}) that lists the current clan updates it the same way.
+	/// Errors are {"error": ClanErrorCode, "msg"}.
 	/// </summary>
 	public class LocalClanManager : ClanManager {
 		public event EventHandler<ClanManagerEventArgs> OnConnect;
@@ -89,6 +90,12 @@ namespace gs.clan {
 						SetClan(replyClan);
 					} else if (clan != null && clan.id == Data.Opt<string>(replyClan, "id")) {
 						SetClan(null);
+					}
+				}
+				// A search that lists the current clan brings it up to date, as the clan's own replies do.
+				foreach (object found in Data.Opt(reply, "clans", new List<object>())) {
+					if (clan != null && clan.id == Data.Opt<string>(found, "id")) {
+						SetClan(Data.Opt(found, "players", Data.Obj()).ContainsKey(userId) ? (IDictionary<string, object>)found : null);
 					}
 				}
 				if (success != null) {

@@ -45,7 +45,8 @@ namespace Kitty.Social.Clans
         }
 
         /// <summary>
-        /// Sets a clan the server sent on its proxy; the player's own clan stays the client's current clan object.
+        /// Sets a clan the server sent on its proxy; the player's own clan stays the client's current clan object,
+        /// which the gs client keeps up to date from clan replies and searches.
         /// </summary>
         public static ClanProxy SetClan(IDictionary<string, object> clan)
         {
