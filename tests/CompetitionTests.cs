@@ -140,6 +140,12 @@ namespace Kitty.Tests
 			Hub.TabContainer.SelectTab(1, true);
 			Assert.Equal(new[] { ("1", "Sly Foxes", "90"), ("2", "River Otters", "60"), ("3", "Night Owls", "0") }, Hub.ClanStandings.Rows.Where(r => r.gameObject.activeSelf)
 				.Select(r => (F<TextMeshPro>(r, "rankLabel").text, F<TextMeshPro>(r, "nameLabel").text, F<TextMeshPro>(r, "scoreLabel").text)));
+			// The header, a marker per reward checkpoint along the 600 wide bar, and the league's reward.
+			Assert.Equal("Standings", F<TextMeshPro>(F<StandingsHeaderVH>(Hub.ClanStandings, "header"), "headerTitle").text);
+			Assert.Equal(new[] { ("50", 30), ("500", 300), ("1000", 600) }, F<StandingsCheckpointVH[]>(Hub.ClanStandings, "checkpoints")
+				.Select(c => (F<TextMeshPro>(c, "pointsLabel").text, Mathf.RoundToInt(c.transform.localPosition.x))));
+			LeagueRewardVH[] rewards = F<LeagueRewardVH[]>(Hub.ClanStandings, "leagueRewards");
+			Assert.Equal(("5", "hard-currency-icon", false), (F<TextMeshPro>(rewards[0], "quantityLabel").text, F<UIAsyncTexture>(rewards[0], "itemIcon").TextureAssetId, rewards[1].gameObject.activeSelf));
 			Hub.TabContainer.SelectTab(4, true);
 			Game.RunUntil(() => Hub.ClanLeaderboard.Rows.Count == 3);
 			Assert.Equal(new[] { ("player-ada", "40"), ("player-bo", "20"), (Me, "0") }, Hub.ClanLeaderboard.Rows.Select(r => (r.Entry.playerContact.UserId, F<TextMeshPro>(r, "pointsLabel").text)));
@@ -216,7 +222,7 @@ namespace Kitty.Tests
 		public void AfterTheEndTheHubOpensOnTheStandingsWithTheFinalRanks()
 		{
 			Boot(ended: true);
-			Assert.Equal(1, Hub.TabContainer.CurrentTab);
+			Assert.Equal((1, "Final standings"), (Hub.TabContainer.CurrentTab, F<TextMeshPro>(F<StandingsHeaderVH>(Hub.ClanStandings, "header"), "headerTitle").text));
 			Assert.Equal(("#2", "comp-1"), (Data.Get<string>(GameServerBackend.Current.Clans["clan-otters"], "data.competitions.comp-1.finalization.displayRank"),
 				Data.Get<string>(GameServerBackend.Current.Clans["clan-otters"], "data.previousCompetition")));
 			Hub.TabContainer.SelectTab(0, true);

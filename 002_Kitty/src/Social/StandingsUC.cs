@@ -69,7 +69,7 @@ namespace Kitty.Social
         private void UpdateView(bool showLeagueResult)
         {
             CompetitionDataManager manager = CompetitionDataManager.Instance;
-            competitionVH.ClanStandings.UpdateView(manager.GroupStandings, showLeagueResult, manager.ClientClanRank);
+            competitionVH.ClanStandings.UpdateView(manager.GroupStandings, showLeagueResult, manager.ClientClanRank, manager.CompetitionEnded, manager.RewardGroupVOs, manager.LeagueRewards);
         }
     }
 }

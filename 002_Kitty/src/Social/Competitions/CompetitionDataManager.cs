@@ -82,6 +82,11 @@ namespace Kitty.Social.Competitions
         public long SkipCooldownCost { get; private set; }
 
         public RewardGroupVO[] RewardGroupVOs { get; private set; }
+
+        /// <summary>
+        /// What the player's league gives at the end (config "clancomp.leaguerewards.&lt;league&gt;": [{id, amount}]).
+        /// </summary>
+        public LootEntry[] LeagueRewards { get; private set; }
         public List<LeaderboardEntryVO> ClientClanLeaderboardVOs { get; private set; }
 
         /// <summary>
@@ -141,6 +146,7 @@ namespace Kitty.Social.Competitions
             State = new CompetitionPlayerState();
             StartedTask = null;
             RewardGroupVOs = new RewardGroupVO[0];
+            LeagueRewards = new LootEntry[0];
             ClientClanLeaderboardVOs = new List<LeaderboardEntryVO>();
             GroupStandings = new List<LeaderboardEntry>();
             if (GS.GetAPI() == null || GS.Api.pvp == null || GS.Api.ClanManager.currentClan == null)
@@ -204,6 +210,8 @@ namespace Kitty.Social.Competitions
                     Reward = new LootEntry { Id = Data.Get<string>(e, "reward.id"), Amount = Data.Get<int>(e, "reward.amount") }
                 }).ToArray()
             }).ToArray();
+            LeagueRewards = Data.Opt(Settings, "leaguerewards." + ClientLeagueId, new List<object>())
+                .Select(r => new LootEntry { Id = Data.Get<string>(r, "id"), Amount = Data.Get<int>(r, "amount") }).ToArray();
             object saved = Data.Opt<object>(GS.Api.State, "competition.player." + eventId);
             if (saved == null)
             {
