@@ -117,7 +117,7 @@ namespace Kitty.Tests
 		public void HudValuesOnEntry()
 		{
 			Game.Boot();
-			Assert.Equal("1|0 of 11|1000 of 5000|Max 5000|Max coins: 5000|50|0 of 50|" + ShopManager.GetBadgingContributionTotal(),
+			Assert.Equal("1|0 of 10|1000 of 5000|Max 5000|Max coins: 5000|50|0 of 50|" + ShopManager.GetBadgingContributionTotal(),
 				Labels(Level, Xp, Coins, "softCurrencyWidget/maxLabel", Cap, Gems, Goods, "shopButtonBadgeLabel"));
 		}
 
@@ -137,7 +137,7 @@ namespace Kitty.Tests
 				Frames(20);
 			});
 			Func<string, string> held = storage => InventoryManager.GetStorageInventoryCount(storage) + " of 50";
-			Assert.Equal("57|" + held("goods") + "|" + held("build-mat") + "|2|2 of 21", Labels(Gems, Goods, Mats, Level, Xp));
+			Assert.Equal("57|" + held("goods") + "|" + held("build-mat") + "|2|2 of 20", Labels(Gems, Goods, Mats, Level, Xp));
 			Assert.Equal(800, F<ProgressBarWidget>(CoinWidget, "progressBarWidget").DesiredValue);
 			Assert.Contains("HUDCurrencySpend", F<Animation>(CoinWidget, "currencyAnimation").PlayedClips);
 			Assert.True(log.Contains("Play sfx_collect_gems") && log.Contains("Play sfx_receive_xp") && !log.Contains("Play sfx_receive_coin"));
@@ -336,14 +336,18 @@ namespace Kitty.Tests
 		{
 			Game.Boot();
 			SoftCurrencyWidget old = CoinWidget;
-			Host.Send("WorldUI", "OnExitClicked");
+			string log = Output.Of(() => Host.Send("WorldUI", "OnExitClicked"));
 			Assert.IsType<LandingState>(KittyGameStateController.Instance.CurrentState);
 			Assert.Null(WorldViewerUI.Instance);
 			Assert.Null(AudioManager.CurrentMusic);
 			PlayerModel.Instance.CurrencyAdd("soft", 100, null).Apply();
 			Assert.Equal(1000, F<ProgressBarWidget>(old, "progressBarWidget").DesiredValue);
-			// Landing loads again and enters the world anew.
-			Game.RunUntil(() => Game.World != null && Current is IdleAction);
+			// Landing loads again and enters the world anew, twice; the ads start each time.
+			Func<bool> idle = () => Game.World != null && Current is IdleAction;
+			log += Output.Of(() => Game.RunUntil(idle));
+			log += Output.Of(() => { Host.Send("WorldUI", "OnExitClicked"); Game.RunUntil(idle); });
+			Assert.DoesNotContain("Exception", log);
+			Assert.Equal(2, log.Split("DefaultAdManager: Successfully initialized.").Length - 1);
 			Assert.NotSame(old, CoinWidget);
 			// The same player comes back, coins and all.
 			Assert.Equal(1100, PlayerModel.Instance.CurrencyBalance("soft"));

@@ -69,7 +69,8 @@ namespace Kitty.Ads
 
       if (eventsAdapter != null)
       {
-        GameObject.Destroy(eventsAdapter);
+        // At once, so a new manager made in the same frame can create its own adapter.
+        GameObject.DestroyImmediate(eventsAdapter);
         eventsAdapter = null;
       }
     }

@@ -36,7 +36,8 @@ namespace Kitty.DataModel
 		}
 
 		/// <summary>
-		/// The level whose range holds xp; XP at or above the cap is the max level.
+		/// The level whose range holds xp; XP at or above the cap is the max level. MaxXp is the level's last XP (the
+		/// cap at max level).
 		/// </summary>
 		public XPCurveEntry GetLevelEntry(long xp)
 		{
@@ -45,7 +46,7 @@ namespace Kitty.DataModel
 			{
 				level++;
 			}
-			return new XPCurveEntry { Level = level, MinXp = minXps[level - 1], MaxXp = minXps[level] };
+			return new XPCurveEntry { Level = level, MinXp = minXps[level - 1], MaxXp = level == MaxLevel ? MaxXp : minXps[level] - 1 };
 		}
 	}
 }

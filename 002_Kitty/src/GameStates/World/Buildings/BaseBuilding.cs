@@ -121,7 +121,8 @@ namespace Kitty.GameStates.World.Buildings
 		protected ITimer GetTimer()
 		{
 			string timerId = Data.Opt<string>(State, "timer");
-			return timerId == null ? null : WorldTimerManager.Provider.Get(timerId);
+			// Null once the world is left: the building still updates until its deferred destroy.
+			return timerId == null || WorldTimerManager.Provider == null ? null : WorldTimerManager.Provider.Get(timerId);
 		}
 
 		/// <summary>A new running timer of the given seconds, kept as the state's "timer".</summary>
