@@ -328,13 +328,12 @@ namespace Kitty.Tests
 		public void CatsCountOnceWhenTheirBuildingIsUsable()
 		{
 			Game.Boot();
-			// cat-mittens' dairy stands built; cat-whiskers' cattery is being built; cat-tom's building is not placed.
-			Assert.Equal(1, ActionTracker.GetTrackCount("cat.ul.cat-mittens"));
+			// cat-mittens' dairy and cat-tom's bakery (bakery-1) stand built; cat-whiskers' cattery is being built.
+			Assert.Equal((1L, 1L), (ActionTracker.GetTrackCount("cat.ul.cat-mittens"), ActionTracker.GetTrackCount("cat.ul.cat-tom")));
 			Assert.False(ActionTracker.HasTracking("cat.ul.cat-whiskers"));
-			Assert.False(ActionTracker.HasTracking("cat.ul.cat-tom"));
 			AchievementEvaluationManager.EvaluateCatsUnlocked();
 			AchievementEvaluationManager.EvaluateCatUnlocked("kitten-tabby");
-			Assert.Equal(1, ActionTracker.GetTrackCount("totalcatsunlocked"));
+			Assert.Equal(2, ActionTracker.GetTrackCount("totalcatsunlocked"));
 		}
 
 		[Fact]

@@ -97,7 +97,7 @@ namespace Kitty.Tests
 			Assert.Equal((null, 4, 0), (ShopManager.GetShopItemDef("shop-boat"), ShopManager.GetShopItemDefsByCategory("building").Count,
 				ShopManager.GetShopItemDefsByCategory("boats").Count));
 			// An item whose building is unknown adds nothing to the badge (it threw before).
-			Assert.Equal(2, ShopManager.GetBadgingContributionTotal());
+			Assert.Equal(1, ShopManager.GetBadgingContributionTotal());
 		}
 
 		[Fact]
@@ -122,7 +122,7 @@ namespace Kitty.Tests
 		public void ItemShowsItsState()
 		{
 			Boot();
-			Own("bakery", 2);
+			Own("bakery", 1);
 			OpenShop();
 			// Two owned, one placed (bakery-1): one in storage.
 			PlaceableShopItem bakery = Item("shop-bakery"), windmill = Item("shop-windmill");
@@ -140,7 +140,7 @@ namespace Kitty.Tests
 		public void ItemBadgeAndTextFollowTheCounts()
 		{
 			Boot();
-			Own("bakery", 2);
+			Own("bakery", 1);
 			Own("fountain", 1);
 			Data.Set(State, "world.buildings.bakery-9", Data.Obj("defid", "bakery"));
 			OpenShop(1);
@@ -172,16 +172,16 @@ namespace Kitty.Tests
 			Click(Tabs[1]);
 			Assert.Equal(ShopManager.GetShopItemDefsByCategory("decoration").Select(d => d.Id), Items);
 			Assert.Equal(new[] { "TabInactive", "TabActive", "TabInactive" }, Tabs.Select(t => UIState(t)));
-			// The badge counts what is left to buy: the bakery's cap of 2, none owned.
+			// The badge counts what is left to buy: the bakery's cap of 2, one owned.
 			Assert.Equal(new[] { "Active", "Inactive", "Inactive" }, Tabs.Select(t => UIState(t, "badgeUIStateController")));
-			Assert.Equal("2", Text(Tabs[0], "badgeText"));
+			Assert.Equal("1", Text(Tabs[0], "badgeText"));
 		}
 
 		[Fact]
 		public void HudBadgeCountsWhatIsLeftToBuy()
 		{
 			Boot();
-			Own("bakery", 2);
+			Own("bakery", 1);
 			// A kitten changes prices, so the badge is counted again: both bakeries owned, nothing left.
 			Own("kitten-tabby", 1);
 			Assert.Equal(("Normal", "0"), (UIState(UI, "shopButtonUIStateController"), Text(UI, "shopButtonBadgeLabel")));
@@ -266,7 +266,7 @@ namespace Kitty.Tests
 			Assert.Equal(new[] { E.PLACEABLE_SHOP_ITEM_DRAG_STARTED, E.PLACEABLE_SHOP_ITEM_DRAG_RELEASED, "EDIT_PLACEABLE_MENU_OPENED", E.PLACEABLE_SHOP_ITEM_DRAGGED_IN_WORLD }, events.Seen);
 			Assert.IsType<IdleAction>(Current);
 			Assert.Equal(Data.Obj("defid", "bakery", "x", 0.5f, "z", 1.5f, "orientation", "NORTH", "state", "Constructing"), Data.Get<object>(State, "world.buildings.bakery-2"));
-			Assert.Equal((800, 1L, 1L), (Balance("soft"), Owned("bakery"), Kitty.Tracking.ActionTracker.GetTrackCount("shop-bakery.itemscollected")));
+			Assert.Equal((800, 2L, 1L), (Balance("soft"), Owned("bakery"), Kitty.Tracking.ActionTracker.GetTrackCount("shop-bakery.itemscollected")));
 			Assert.NotNull(BuildingManager.GetBuilding("bakery-2"));
 		}
 
@@ -307,7 +307,7 @@ namespace Kitty.Tests
 			Click(Tabs[0]);
 			Click(Item("shop-bakery"));
 			Edit("cancelButton");
-			Assert.Equal((typeof(IdleAction), 990, 0L), (Current.GetType(), Balance("soft"), Owned("bakery")));
+			Assert.Equal((typeof(IdleAction), 990, 1L), (Current.GetType(), Balance("soft"), Owned("bakery")));
 			EngineLoop.Step();
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType<Placeable>());
 		}

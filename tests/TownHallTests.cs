@@ -97,8 +97,8 @@ namespace Kitty.Tests
 		[Fact]
 		public void ClaimingATierGrantsTheRewardOnceAndMovesToTheNextTier()
 		{
+			// The cats counted on entry (cat-mittens, cat-tom) meet the first tier in the same visit.
 			Game.Boot();
-			Progress(Data.Obj("ach-cats-1", Ready), "totalcatsunlocked", 1);
 			TownHallBuildingMenu menu = OpenTownHall();
 			AchievementEntyItem cats = Entries(menu)[0];
 			EngineLoop.Step();

@@ -43,8 +43,7 @@ namespace Kitty.Managers
 			}
 			
 			//check if the building is unlocked and useable
-			BaseBuilding building = BuildingManager.GetBuilding(character.CharacterDef.AssociatedBuildingId);
-			if (building == null || !BuildingManager.IsBuildingUnlockedAndUseable(building.Model.Id))
+			if (!BuildingManager.IsBuildingUnlockedAndUseable(character.CharacterDef.AssociatedBuildingId))
 			{
 				return;
 			}

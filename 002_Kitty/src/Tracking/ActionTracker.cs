@@ -34,11 +34,13 @@ namespace Kitty.Tracking
 		}
 
 		/// <summary>
-		/// Adds amount to the count at path; the count is created even when amount is 0.
+		/// Adds amount to the count at path; the count is created even when amount is 0. The quest checks run again,
+		/// as a count may meet a target.
 		/// </summary>
 		public static void Track(string path, long amount, bool persist)
 		{
 			Counts[path] = GetTrackCount(path) + amount;
+			KittyQuestManager.RunChecks();
 		}
 
 		private static IDictionary<string, object> Counts
