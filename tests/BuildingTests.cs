@@ -268,20 +268,6 @@ namespace Kitty.Tests
 		}
 
 		[Fact]
-		public void RepeatableBuildingPanelNamesTheBuildingAndCompletes()
-		{
-			Game.Boot();
-			int completed = 0;
-			WorldUI.Instance.ShowEditRepeatableBuildingUI(() => completed++, BuildingManager.GetBuildingDef("mill"));
-			Assert.Equal("Mill", Label(Active<EditRepeatableBuildingUI>(), "titleLabel"));
-			Send("EditRepeatableBuildingUI", "OnCloseButtonPressed");
-			Assert.Equal(1, completed);
-			WorldUI.Instance.HideEditRepeatableBuildingUI();
-			EngineLoop.Step(Host.FrameSeconds);
-			Assert.Empty(UnityEngine.Object.FindObjectsOfType<EditRepeatableBuildingUI>());
-		}
-
-		[Fact]
 		public void BuiltBuildingAlertsUntilUnwrapped()
 		{
 			Game.Boot();

@@ -75,6 +75,15 @@ namespace Kitty.Tests
 			UICamera.Notify(pressed, "OnPress", false);
 		}
 
+		// A tap on the world at a ground point.
+		static void Tap(Vector3 worldPoint)
+		{
+			Vector3 screen = WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(worldPoint);
+			EngineLoop.SetPointer(screen, true);
+			EngineLoop.SetPointer(screen, false);
+			EngineLoop.Run(2);
+		}
+
 		[Fact]
 		public void CatalogueLoadsAtTheStart()
 		{
@@ -106,12 +115,13 @@ namespace Kitty.Tests
 			Boot();
 			Events events = new Events(E.PLACEABLE_SHOP_OPENED, E.PLACEABLE_SHOP_CLOSED);
 			OpenShop();
-			Assert.IsType<AddPlaceableAction>(Current);
+			// The HUD buttons go while placing, so the shop button can't open a second shop over it.
+			Assert.Equal((typeof(AddPlaceableAction), false), (Current.GetType(), UI.PlaceableShopButtonEnabled));
 			Assert.Equal(new[] { "building", "decoration", "road" }, Tabs.Select(t => F<ShopCategoryDef>(t, "shopCategoryDef").Id));
 			Assert.Equal(new[] { "shop-bakery", "shop-windmill", "shop-tower" }, Items);
 			// The shop's close button sends cancel: the action ends, the shop is kept hidden and shown again.
 			UI.OnCancelPlaceableEdit();
-			Assert.Equal((typeof(IdleAction), false), (Current.GetType(), Shop.gameObject.activeSelf));
+			Assert.Equal((typeof(IdleAction), false, true), (Current.GetType(), Shop.gameObject.activeSelf, UI.PlaceableShopButtonEnabled));
 			PlaceableShop shop = Shop;
 			OpenShop();
 			Assert.Equal((shop, true, "itemTemplate(Clone)_placeable-bakery"), (Shop, Shop.gameObject.activeSelf, Item("shop-bakery").name));
@@ -297,10 +307,18 @@ namespace Kitty.Tests
 			Assert.Equal((990, 1L, 0), (Balance("soft"), Owned("road"), BuildingManager.GetPlacedBuildingCountByDefId("road")));
 			OpenShop();
 			Assert.Equal("1 in storage", Text(Item("shop-road"), "requirementText"));
-			// Taken from storage: nothing is charged.
+			// Taken from storage: nothing is charged. A road is owned without limit: the repeatable panel stays for
+			// another until its done button ends the placing.
 			Click(Item("shop-road"));
 			Edit("confirmButton");
 			Assert.Equal((990, 1L, 1), (Balance("soft"), Owned("road"), BuildingManager.GetPlacedBuildingCountByDefId("road")));
+			Tap(new Vector3(1.2f, 0f, 1.7f));
+			Edit("confirmButton");
+			EngineLoop.Step();
+			EditRepeatableBuildingUI repeat = UnityEngine.Object.FindObjectsOfType<EditRepeatableBuildingUI>().Single();
+			Assert.Equal(("Road", 2), (Text(repeat, "titleLabel"), BuildingManager.GetPlacedBuildingCountByDefId("road")));
+			repeat.OnCloseButtonPressed();
+			Assert.IsType<IdleAction>(Current);
 			// Once bought, roads are free.
 			OpenShop();
 			Assert.Equal("Free", Text(Item("shop-road"), "requirementText"));
@@ -323,14 +341,12 @@ namespace Kitty.Tests
 			DragOut("shop-tower", new Vector3(0.5f, 0f, 1.5f));
 			DragOut("shop-bakery", new Vector3(5f, 0f, 5f));
 			Assert.Equal((true, 2), (Shop.gameObject.activeSelf, events.Seen.Count));
-			// The clubhouse stands on cell (0, 0): confirm is off until the placeable is tapped onto a free cell.
+			// The clubhouse stands on cell (0, 0): a drop on it reaches the grid under it, and confirm is off until the
+			// placeable is tapped onto a free cell.
 			Click(Tabs[1]);
-			DragOut("shop-fountain", new Vector3(0.5f, 0f, 0.5f));
+			DragOut("shop-fountain", new Vector3(0.2f, 0f, 0.2f));
 			Assert.False(F<UIButton>(UI.EditPlaceableMenu, "confirmButton").isEnabled);
-			Vector3 free = WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(new Vector3(1.2f, 0f, 1.7f));
-			EngineLoop.SetPointer(free, true);
-			EngineLoop.SetPointer(free, false);
-			EngineLoop.Run(2);
+			Tap(new Vector3(1.2f, 0f, 1.7f));
 			Assert.Equal(new Vector3(1.5f, 0f, 1.5f), F<Placeable>(Current, "placeable").transform.localPosition);
 			Assert.True(F<UIButton>(UI.EditPlaceableMenu, "confirmButton").isEnabled);
 			// 5 gems asked, 2 held.

@@ -73,7 +73,7 @@ namespace Kitty.Managers
 		/// <summary>
 		/// Builds the world's grids from its state "grids": {id: {"width", "height", "cells"}}, cells
 		/// row by row, each saving into its entry. Each grid lies at the world's origin with a collider
-		/// over its cells for taps.
+		/// over its cells for taps, on the ground's layer, which the actions' cell rays keep to.
 		/// </summary>
 		public static void LoadView(World world)
 		{
@@ -92,6 +92,7 @@ namespace Kitty.Managers
 				BoxCollider collider = grid.gameObject.AddComponent<BoxCollider>();
 				collider.center = new Vector3(grid.Width * 0.5f, 0f, grid.Height * 0.5f);
 				collider.size = new Vector3(grid.Width, 0f, grid.Height);
+				grid.gameObject.layer = LayerMask.NameToLayer("ShadowReceiver");
 			}
 		}
 

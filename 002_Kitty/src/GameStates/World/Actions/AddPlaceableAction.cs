@@ -15,7 +15,8 @@ namespace Kitty.GameStates.World.Actions
 	/// <summary>
 	/// Opens the placeable shop. An item tapped there (placed at the screen centre) or dragged out of it (placed
 	/// where it is dropped on a grid) closes the shop, and the new placeable is edited with the edit panel: a tap
-	/// on a grid moves it, rotate turns it, store puts it in the inventory, confirm places it on a free cell.
+	/// on a grid moves it, rotate turns it, store puts it in the inventory, confirm places it on a free cell (one
+	/// owned without limit stays to place another, until the repeatable panel's done button ends the action).
 	/// Both charge the shop price unless one is taken from storage. Cancel and the back key drop it and end the action.
 	/// </summary>
 	public class AddPlaceableAction : BaseAction
@@ -28,6 +29,7 @@ namespace Kitty.GameStates.World.Actions
 		public override void OnEnter()
 		{
 			base.OnEnter();
+			Owner.Container.HideButtons();
 			Owner.Container.ShowPlaceableShop(stateData);
 			Owner.Container.PlaceableShop.ShopItemSelectedEvent += OnShopItemSelected;
 			Owner.Container.PlaceableShop.ShopItemDroppedEvent += OnShopItemDropped;
@@ -46,6 +48,7 @@ namespace Kitty.GameStates.World.Actions
 				Object.Destroy(placeable.gameObject);
 			}
 			Owner.Container.HideEditPlaceablePanel();
+			Owner.Container.HideEditRepeatableBuildingUI();
 			base.OnExit();
 		}
 
@@ -70,7 +73,16 @@ namespace Kitty.GameStates.World.Actions
 					if (placeable != null && validPosition && TryAcquire())
 					{
 						AddToWorld();
-						Complete();
+						if (shopItemVO.CanOwnInfinite)
+						{
+							// The placeable stays for another of it, until the repeatable panel is done.
+							Owner.Container.ShowEditRepeatableBuildingUI(Complete, shopItemVO.BuildingDef);
+							MoveTo(placeable.transform.localPosition);
+						}
+						else
+						{
+							Complete();
+						}
 					}
 					break;
 				case WorldState.CANCEL_PLACEABLE_EDIT_EVENT:

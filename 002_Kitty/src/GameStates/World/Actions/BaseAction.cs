@@ -14,7 +14,8 @@ namespace Kitty.GameStates.World.Actions
 		protected bool handlesWorldZoom;
 		protected bool handlesWorldDrag;
 		protected bool handlesBuildingSelection;
-		protected int gridLayerMask = Physics.DefaultRaycastLayers;
+		// The grids' layer (the ground's): a building's collider does not block a ray for a cell.
+		protected int gridLayerMask = LayerMask.GetMask("ShadowReceiver");
 
 		public BaseAction()
 		{
