@@ -75,6 +75,15 @@ namespace Kitty.Tests
 			UICamera.Notify(pressed, "OnPress", false);
 		}
 
+		// A tap on the world at a ground point.
+		static void Tap(Vector3 worldPoint)
+		{
+			Vector3 screen = WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(worldPoint);
+			EngineLoop.SetPointer(screen, true);
+			EngineLoop.SetPointer(screen, false);
+			EngineLoop.Run(2);
+		}
+
 		[Fact]
 		public void CatalogueLoadsAtTheStart()
 		{
@@ -97,7 +106,7 @@ namespace Kitty.Tests
 			Assert.Equal((null, 4, 0), (ShopManager.GetShopItemDef("shop-boat"), ShopManager.GetShopItemDefsByCategory("building").Count,
 				ShopManager.GetShopItemDefsByCategory("boats").Count));
 			// An item whose building is unknown adds nothing to the badge (it threw before).
-			Assert.Equal(2, ShopManager.GetBadgingContributionTotal());
+			Assert.Equal(1, ShopManager.GetBadgingContributionTotal());
 		}
 
 		[Fact]
@@ -106,12 +115,13 @@ namespace Kitty.Tests
 			Boot();
 			Events events = new Events(E.PLACEABLE_SHOP_OPENED, E.PLACEABLE_SHOP_CLOSED);
 			OpenShop();
-			Assert.IsType<AddPlaceableAction>(Current);
+			// The HUD buttons go while placing, so the shop button can't open a second shop over it.
+			Assert.Equal((typeof(AddPlaceableAction), false), (Current.GetType(), UI.PlaceableShopButtonEnabled));
 			Assert.Equal(new[] { "building", "decoration", "road" }, Tabs.Select(t => F<ShopCategoryDef>(t, "shopCategoryDef").Id));
 			Assert.Equal(new[] { "shop-bakery", "shop-windmill", "shop-tower" }, Items);
 			// The shop's close button sends cancel: the action ends, the shop is kept hidden and shown again.
 			UI.OnCancelPlaceableEdit();
-			Assert.Equal((typeof(IdleAction), false), (Current.GetType(), Shop.gameObject.activeSelf));
+			Assert.Equal((typeof(IdleAction), false, true), (Current.GetType(), Shop.gameObject.activeSelf, UI.PlaceableShopButtonEnabled));
 			PlaceableShop shop = Shop;
 			OpenShop();
 			Assert.Equal((shop, true, "itemTemplate(Clone)_placeable-bakery"), (Shop, Shop.gameObject.activeSelf, Item("shop-bakery").name));
@@ -122,7 +132,7 @@ namespace Kitty.Tests
 		public void ItemShowsItsState()
 		{
 			Boot();
-			Own("bakery", 2);
+			Own("bakery", 1);
 			OpenShop();
 			// Two owned, one placed (bakery-1): one in storage.
 			PlaceableShopItem bakery = Item("shop-bakery"), windmill = Item("shop-windmill");
@@ -140,7 +150,7 @@ namespace Kitty.Tests
 		public void ItemBadgeAndTextFollowTheCounts()
 		{
 			Boot();
-			Own("bakery", 2);
+			Own("bakery", 1);
 			Own("fountain", 1);
 			Data.Set(State, "world.buildings.bakery-9", Data.Obj("defid", "bakery"));
 			OpenShop(1);
@@ -172,16 +182,16 @@ namespace Kitty.Tests
 			Click(Tabs[1]);
 			Assert.Equal(ShopManager.GetShopItemDefsByCategory("decoration").Select(d => d.Id), Items);
 			Assert.Equal(new[] { "TabInactive", "TabActive", "TabInactive" }, Tabs.Select(t => UIState(t)));
-			// The badge counts what is left to buy: the bakery's cap of 2, none owned.
+			// The badge counts what is left to buy: the bakery's cap of 2, one owned.
 			Assert.Equal(new[] { "Active", "Inactive", "Inactive" }, Tabs.Select(t => UIState(t, "badgeUIStateController")));
-			Assert.Equal("2", Text(Tabs[0], "badgeText"));
+			Assert.Equal("1", Text(Tabs[0], "badgeText"));
 		}
 
 		[Fact]
 		public void HudBadgeCountsWhatIsLeftToBuy()
 		{
 			Boot();
-			Own("bakery", 2);
+			Own("bakery", 1);
 			// A kitten changes prices, so the badge is counted again: both bakeries owned, nothing left.
 			Own("kitten-tabby", 1);
 			Assert.Equal(("Normal", "0"), (UIState(UI, "shopButtonUIStateController"), Text(UI, "shopButtonBadgeLabel")));
@@ -266,7 +276,7 @@ namespace Kitty.Tests
 			Assert.Equal(new[] { E.PLACEABLE_SHOP_ITEM_DRAG_STARTED, E.PLACEABLE_SHOP_ITEM_DRAG_RELEASED, "EDIT_PLACEABLE_MENU_OPENED", E.PLACEABLE_SHOP_ITEM_DRAGGED_IN_WORLD }, events.Seen);
 			Assert.IsType<IdleAction>(Current);
 			Assert.Equal(Data.Obj("defid", "bakery", "x", 0.5f, "z", 1.5f, "orientation", "NORTH", "state", "Constructing"), Data.Get<object>(State, "world.buildings.bakery-2"));
-			Assert.Equal((800, 1L, 1L), (Balance("soft"), Owned("bakery"), Kitty.Tracking.ActionTracker.GetTrackCount("shop-bakery.itemscollected")));
+			Assert.Equal((800, 2L, 1L), (Balance("soft"), Owned("bakery"), Kitty.Tracking.ActionTracker.GetTrackCount("shop-bakery.itemscollected")));
 			Assert.NotNull(BuildingManager.GetBuilding("bakery-2"));
 		}
 
@@ -297,17 +307,25 @@ namespace Kitty.Tests
 			Assert.Equal((990, 1L, 0), (Balance("soft"), Owned("road"), BuildingManager.GetPlacedBuildingCountByDefId("road")));
 			OpenShop();
 			Assert.Equal("1 in storage", Text(Item("shop-road"), "requirementText"));
-			// Taken from storage: nothing is charged.
+			// Taken from storage: nothing is charged. A road is owned without limit: the repeatable panel stays for
+			// another until its done button ends the placing.
 			Click(Item("shop-road"));
 			Edit("confirmButton");
 			Assert.Equal((990, 1L, 1), (Balance("soft"), Owned("road"), BuildingManager.GetPlacedBuildingCountByDefId("road")));
+			Tap(new Vector3(1.2f, 0f, 1.7f));
+			Edit("confirmButton");
+			EngineLoop.Step();
+			EditRepeatableBuildingUI repeat = UnityEngine.Object.FindObjectsOfType<EditRepeatableBuildingUI>().Single();
+			Assert.Equal(("Road", 2), (Text(repeat, "titleLabel"), BuildingManager.GetPlacedBuildingCountByDefId("road")));
+			repeat.OnCloseButtonPressed();
+			Assert.IsType<IdleAction>(Current);
 			// Once bought, roads are free.
 			OpenShop();
 			Assert.Equal("Free", Text(Item("shop-road"), "requirementText"));
 			Click(Tabs[0]);
 			Click(Item("shop-bakery"));
 			Edit("cancelButton");
-			Assert.Equal((typeof(IdleAction), 990, 0L), (Current.GetType(), Balance("soft"), Owned("bakery")));
+			Assert.Equal((typeof(IdleAction), 990, 1L), (Current.GetType(), Balance("soft"), Owned("bakery")));
 			EngineLoop.Step();
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType<Placeable>());
 		}
@@ -323,14 +341,12 @@ namespace Kitty.Tests
 			DragOut("shop-tower", new Vector3(0.5f, 0f, 1.5f));
 			DragOut("shop-bakery", new Vector3(5f, 0f, 5f));
 			Assert.Equal((true, 2), (Shop.gameObject.activeSelf, events.Seen.Count));
-			// The clubhouse stands on cell (0, 0): confirm is off until the placeable is tapped onto a free cell.
+			// The clubhouse stands on cell (0, 0): a drop on it reaches the grid under it, and confirm is off until the
+			// placeable is tapped onto a free cell.
 			Click(Tabs[1]);
-			DragOut("shop-fountain", new Vector3(0.5f, 0f, 0.5f));
+			DragOut("shop-fountain", new Vector3(0.2f, 0f, 0.2f));
 			Assert.False(F<UIButton>(UI.EditPlaceableMenu, "confirmButton").isEnabled);
-			Vector3 free = WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(new Vector3(1.2f, 0f, 1.7f));
-			EngineLoop.SetPointer(free, true);
-			EngineLoop.SetPointer(free, false);
-			EngineLoop.Run(2);
+			Tap(new Vector3(1.2f, 0f, 1.7f));
 			Assert.Equal(new Vector3(1.5f, 0f, 1.5f), F<Placeable>(Current, "placeable").transform.localPosition);
 			Assert.True(F<UIButton>(UI.EditPlaceableMenu, "confirmButton").isEnabled);
 			// 5 gems asked, 2 held.
