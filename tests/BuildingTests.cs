@@ -111,16 +111,13 @@ namespace Kitty.Tests
 		}
 
 		[Fact]
-		public void DebrisIsClearedOnceWithAClearer()
+		public void DebrisIsClearedOnceWithThePlayersClearer()
 		{
 			Game.Boot();
 			using (Events events = new Events(EventTypes.DEBRIS_BUILDING_MENU_OPENED, EventTypes.DEBRIS_CLEARED_EVENT, EventTypes.DEBRIS_BUILDING_MENU_CLOSED))
 			{
 				Tap("Rocks");
 				Assert.Equal("Rocks", Label(Active<DebrisBuildingMenu>(), "titleLabel"));
-				Send("DebrisBuildingMenu", "OnClearButtonPressed");
-				Assert.NotNull(BuildingManager.GetBuilding("rocks"));
-				InventoryManager.AddLootInventoryItem("pickaxe", 1, null, null, null).Apply();
 				Send("DebrisBuildingMenu", "OnClearButtonPressed");
 				Send("DebrisBuildingMenu", "OnClearButtonPressed");
 				EngineLoop.Step(Host.FrameSeconds);
