@@ -138,8 +138,12 @@ namespace Kitty.Tests
 		{
 			Scene();
 			Enter();
-			GameObject net = Pick("net", ScreenOf(FreeFish()));
+			Vector3 aim = ScreenOf(FreeFish());
+			GameObject net = Pick("net", aim);
 			Assert.Equal("2", Part<TextMeshPro>("net").text);
+			// The cat leans with the aim: its hook blend follows the pointer across the pond's camera.
+			EngineLoop.Step();
+			Assert.Equal(aim.x / pond.FishingCamera.pixelWidth, Kitty.Characters.CharacterManager.GetCharacter("fishingcat").GetComponentInChildren<Animator>().Floats["blend"], 2);
 			Assert.All(Object.FindObjectsOfType<FishingToolElement>(), s => Assert.False(s.gameObject.GetComponentInChildren<SGNUIDragDropItem>(true).GetComponent<Collider>().enabled));
 			Assert.Equal(Color.green, net.GetComponent<UIWidget>().color);
 			net.SendMessage("OnDrag", new Vector2(Screen.width, 0f));
@@ -318,6 +322,14 @@ namespace Kitty.Tests
 			Enter().FishingView2D.OnFeedingMenuButtonClicked();
 			Assert.IsType<ManageFeedingBuildingAction>(Game.World.ActionStateMachine.CurrentState);
 			Assert.False(pond.FishingCamera.gameObject.activeSelf);
+			// The world camera looks at the feeding building; the fishing cat is back at its marker in the world, idle.
+			Vector3 feeding = WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(BuildingManager.FeedingBuilding.transform.position);
+			Assert.Equal("cattery", BuildingManager.FeedingBuilding.Model.Id);
+			Assert.Equal(Screen.width / 2f, feeding.x, 1);
+			Assert.Equal(Screen.height / 2f, feeding.y, 1);
+			Kitty.Characters.Character cat = Kitty.Characters.CharacterManager.GetCharacter("fishingcat");
+			Assert.Same(WorldManager.CurrentWorld.transform, cat.transform.parent);
+			Assert.Equal("idle", cat.GetComponentInChildren<Animation>().PlayedClips.Last());
 		}
 
 		[Fact]

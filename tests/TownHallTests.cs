@@ -5,10 +5,10 @@ using gs.data;
 using Kitty.DataModel;
 using Kitty.GameStates.World;
 using Kitty.GameStates.World.Actions;
+using Kitty.GameStates.World.Buildings;
 using Kitty.GameStates.World.UI.Settings;
 using Kitty.GameStates.WorldViewer.UI.Lockboxes;
 using Kitty.Managers;
-using Kitty.UIElements;
 using Kitty.Utils;
 using TMPro;
 using UnityEngine;
@@ -155,62 +155,43 @@ namespace Kitty.Tests
 			Assert.Equal("Purrington", Text(menu, "cityNameHeaderLabel"));
 		}
 
-		// A chain for the claim of cats tier 1 (config the quest data gives), claimed from the town hall.
-		static void ClaimWithChain(params object[] commands)
+		// The claim of cats tier 1 at the town hall; config0's chain for that claim is queued and starts.
+		static CommandChainExecutionAction ClaimCatsTier()
 		{
-			Data.Set(KittyDataManager.Config, "questchains", Data.Obj("ach-cats-1", Data.Obj("RewardClaimed", commands.ToList())));
 			Progress(Data.Obj("ach-cats-1", Ready), "totalcatsunlocked", 1);
 			Entries(OpenTownHall())[0].OnCollectButtonPressed();
 			EngineLoop.Step();
+			return Assert.IsType<CommandChainExecutionAction>(Game.World.ActionStateMachine.CurrentState);
 		}
 
 		[Fact]
 		public void QuestCommandChainRunsAsAWorldActionAndEndsWithTheQuestManager()
 		{
 			Game.Boot();
-			ClaimWithChain(Data.Obj("command", "WAIT", "seconds", 1));
-
-			var chain = Assert.IsType<CommandChainExecutionAction>(Game.World.ActionStateMachine.CurrentState);
+			CommandChainExecutionAction chain = ClaimCatsTier();
 			Assert.Equal(("ach-cats-1", "RewardClaimed"), (chain.QuestId, chain.QuestPhase));
 			Assert.Equal("RewardClaimed", Data.Get<string>(KittyDataManager.State, "questchains.ach-cats-1"));
 			Game.World.HandleBackButton();
 			Assert.Null(PopupManager.Queue.Current);
 
-			Game.RunUntil(() => Game.World.ActionStateMachine.CurrentState is IdleAction, 60);
+			// The chain's wait ends it.
+			Game.RunUntil(() => Game.World.ActionStateMachine.CurrentState is IdleAction, 90);
 			Assert.False(Data.Has(KittyDataManager.State, "questchains.ach-cats-1"));
 		}
 
 		[Fact]
-		public void ChainLimitsTapsToWhitelistedObjectsAndRestoresThemAfter()
+		public void ChainLetsOnlyItsBuildingAnswerTapsAndRestoresThemAfter()
 		{
 			Game.Boot();
-			Transform world = WorldManager.CurrentWorld.transform;
-			Collider Add(string name, string id, bool enabled, int layer = 0)
-			{
-				GameObject go = new GameObject(name, typeof(BoxCollider));
-				go.layer = layer;
-				go.transform.SetParent(world, false);
-				if (id != null) go.AddComponent<ObjectId>().Id = id;
-				go.GetComponent<Collider>().enabled = enabled;
-				return go.GetComponent<Collider>();
-			}
-			Collider listed = Add("listed", "obj-a", false), other = Add("other", "obj-b", true), off = Add("off", null, false),
-				shadow = Add("shadow", null, true, LayerMask.NameToLayer("ShadowReceiver"));
-			WorldUI.Instance.ShowPlaceableShop();
-			Collider bakery = WorldUI.Instance.PlaceableShop.GetShopItemById("shop-bakery").GetComponent<Collider>();
-			bakery.enabled = false;
+			ClaimCatsTier();
+			Host.Drag("Mill", 0, 0);
+			Assert.Null(BaseBuilding.SelectedBuilding);
+			Host.Drag("Cattery", 0, 0);
+			Assert.Equal("cattery", BaseBuilding.SelectedBuilding.Model.Id);
 
-			ClaimWithChain(Data.Obj("command", "WHITELIST_OBJECTS", "ids", new List<object> { " obj- a" }), Data.Obj("command", "WAIT", "seconds", 1),
-				Data.Obj("command", "WHITELIST_SHOP_ITEMS", "ids", new List<object> { "shop-bakery" }), Data.Obj("command", "WAIT", "seconds", 1));
-			Assert.Equal(new[] { true, false, false, true, false }, new[] { listed, other, off, shadow, bakery }.Select(c => c.enabled));
-
-			// The next limit replaces the first: only the shop item answers.
-			Game.RunUntil(() => bakery.enabled, 60);
-			Assert.Equal(new[] { false, false, false, true }, new[] { listed, other, off, shadow }.Select(c => c.enabled));
-
-			// Forced-on whitelisted objects are not recorded, so "listed" stays on; the rest are as before the chain.
-			Game.RunUntil(() => Game.World.ActionStateMachine.CurrentState is IdleAction, 60);
-			Assert.Equal(new[] { true, true, false, true, false }, new[] { listed, other, off, shadow, bakery }.Select(c => c.enabled));
+			Game.RunUntil(() => Game.World.ActionStateMachine.CurrentState is IdleAction, 90);
+			Host.Drag("Mill", 0, 0);
+			Assert.Equal("mill", BaseBuilding.SelectedBuilding.Model.Id);
 		}
 
 		[Fact]

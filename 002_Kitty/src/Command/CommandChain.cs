@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using Core;
 using gs.data;
 using Kitty.GameStates.World.Actions;
+using Kitty.GameStates.World.Buildings;
+using Kitty.Managers;
 
 namespace Kitty.Command
 {
@@ -87,17 +89,25 @@ namespace Kitty.Command
 	}
 
 	/// <summary>
-	/// "SKIP_INTRO" as a chain's first command: the world opens without its intro.
+	/// "SKIP_INTRO" as a chain's first command: the world opens without its intro, looking at the building its
+	/// "buildingid" names.
 	/// </summary>
 	public class SkipIntroCommand : ChainCommand
 	{
 		public const string NAME = "SKIP_INTRO";
 
 		/// <summary>
-		/// Places the world camera where the chain starts, before the world shows.
+		/// Places the world camera where the chain starts (centred on the command's building, when it names one that
+		/// stands in the world), before the world shows.
 		/// </summary>
 		public static void TryPrePositionCamera(PropertyContainer data)
 		{
+			object command = data.Get<List<object>>(CommandChainExecutionAction.CHAIN_DATA_KEY)[0];
+			BaseBuilding building = BuildingManager.GetBuilding(Data.Opt<string>(command, "buildingid"));
+			if (building != null)
+			{
+				CameraManager.CenterOn(building.transform.position);
+			}
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using Kitty.GameStates.World;
+using UnityEngine;
 
 namespace Kitty.Managers
 {
@@ -24,6 +25,17 @@ namespace Kitty.Managers
 			{
 				onSwitched();
 			}
+		}
+
+		/// <summary>
+		/// Pans the world camera (as a drag does: across its view, keeping its angle and distance) so the world point
+		/// is at the middle of the screen.
+		/// </summary>
+		public static void CenterOn(Vector3 worldPoint)
+		{
+			Transform camera = WorldCamera.ActiveInstance.transform;
+			Vector3 offset = worldPoint - camera.position;
+			camera.position += offset - camera.forward * Vector3.Dot(offset, camera.forward);
 		}
 	}
 }
