@@ -6,9 +6,11 @@ using Kitty.DataModel;
 using Kitty.GameStates.World;
 using Kitty.GameStates.World.Actions;
 using Kitty.GameStates.World.Buildings;
+using Kitty.GameStates.World.UI;
 using Kitty.GameStates.World.UI.Settings;
 using Kitty.GameStates.WorldViewer.UI.Lockboxes;
 using Kitty.Managers;
+using Kitty.UI.Items;
 using Kitty.Utils;
 using TMPro;
 using UnityEngine;
@@ -208,12 +210,16 @@ namespace Kitty.Tests
 		}
 
 		[Fact]
-		public void TheWorldChestIsCreatedInTheWorld()
+		public void TheWorldChestIsCreatedOnAFreeCell()
 		{
 			Game.Boot();
 			Lockbox chest = Object.FindObjectsOfType<Lockbox>().Single();
 			Assert.Equal("wooden-chest", chest.Def.Id);
 			Assert.Same(WorldManager.CurrentWorld.transform, chest.transform.parent);
+			// The ground grid's middle cell holds the mill, the next ones lie in a locked region or under the buildings
+			// at the origin: the chest stands on cell 1, and the state keeps it there.
+			Assert.Equal(new Vector3(1.5f, 0f, 0.5f), chest.transform.localPosition);
+			Assert.Equal(1, Data.Get<int>(KittyDataManager.State, "worldlockbox.cellindex"));
 
 			bool created = false;
 			LockboxManager.CreateLockbox("nope", box => created = true);
@@ -237,12 +243,24 @@ namespace Kitty.Tests
 			Assert.Equal(gems, PlayerModel.Instance.CurrencyBalance("premium"));
 			Host.Send("LockboxConfirmationPopup", "OnCloseButtonPressed");
 			Assert.Equal(new[] { false }, results);
+		}
 
-			LockboxConfirmationPopup.Display(20, "wooden-chest", results.Add);
-			Game.RunUntil(() => results.Count == 2 || Find<LockboxConfirmationPopup>() != null);
+		[Fact]
+		public void ATapOpensTheWorldChestForGemsAndItsLootReachesTheHud()
+		{
+			Game.Boot();
+			Lockbox chest = Find<Lockbox>();
+			Host.Drag("lockbox-common", 0, 0);
+			Game.RunUntil(() => Find<LockboxConfirmationPopup>() != null);
+			Assert.Equal("10 hard-currency-icon", Text(Find<LockboxConfirmationPopup>(), "costText"));
 			Host.Send("LockboxConfirmationPopup", "OnUnlockButtonPressed");
-			Assert.Equal(new[] { false, true }, results);
-			Assert.Equal(gems - 20, PlayerModel.Instance.CurrencyBalance("premium"));
+			Assert.Equal(40, PlayerModel.Instance.CurrencyBalance("premium"));
+			Assert.Equal("250", Text(Field<ItemIcon>(Find<LockboxRevealMenu>(), "lootIcon"), "quantityLabel"));
+
+			Host.Send("LockboxRevealMenu", "OnCloseButtonPressed");
+			Game.RunUntil(() => Host.Dump().Contains("UIRoot/WorldUI/softCurrencyWidget/progressBarWidget/valuesWidget/label: 1250 of 5000"), 30);
+			Assert.True(chest == null && Find<LockboxRevealMenu>() == null);
+			Assert.Null(Data.Get<string>(KittyDataManager.State, "worldlockbox.gridid"));
 		}
 	}
 }

@@ -5,7 +5,8 @@ using Kitty.Managers;
 namespace Kitty.DataModel
 {
 	/// <summary>
-	/// A chest (config "lockboxes.&lt;id&gt;"); its quality names the prefab.
+	/// A chest (config "lockboxes.&lt;id&gt;"); its quality names the prefab, "premiumcost" is the gems it opens for.
+	/// Its loot is the gacha box of its id.
 	/// </summary>
 	public class LockboxDef
 	{
@@ -13,10 +14,12 @@ namespace Kitty.DataModel
 		{
 			Id = id;
 			QualityId = Data.Get<string>(KittyDataManager.Config, "lockboxes." + id + ".qualityid");
+			PremiumCost = Data.Get<int>(KittyDataManager.Config, "lockboxes." + id + ".premiumcost");
 		}
 
 		public string Id { get; private set; }
 		public string QualityId { get; private set; }
+		public int PremiumCost { get; private set; }
 	}
 
 	/// <summary>
@@ -48,7 +51,8 @@ namespace Kitty.DataModel
 	}
 
 	/// <summary>
-	/// The world chest's saved state (state "worldlockbox").
+	/// The world chest's saved state (state "worldlockbox"): the grid ("gridid") and cell ("cellindex") the chest
+	/// stands on; no grid while no chest stands.
 	/// </summary>
 	public class WorldLockboxModel
 	{
@@ -60,9 +64,22 @@ namespace Kitty.DataModel
 
 		public IDictionary<string, object> State { get; private set; }
 		public WorldLockboxDef Def { get; private set; }
+		public string GridId { get; private set; }
+		public int CellIndex { get; private set; }
 
 		public void Init()
 		{
+			GridId = Data.Opt<string>(State, "gridid");
+			CellIndex = Data.Opt(State, "cellindex", -1);
+		}
+
+		/// <summary>The chest stands on that cell; a null grid and -1 once it is gone.</summary>
+		public void SetCell(string gridId, int cellIndex)
+		{
+			GridId = gridId;
+			CellIndex = cellIndex;
+			Data.Set(State, "gridid", gridId);
+			Data.Set(State, "cellindex", cellIndex);
 		}
 	}
 }

@@ -53,8 +53,8 @@ namespace Kitty.GameStates.World.Buildings
 		}
 
 		/// <summary>
-		/// A tap's ray: a kitten shows its description, a building is selected, anything else deselects. True when
-		/// the tap hit either.
+		/// A tap's ray: a kitten shows its description, a building is selected, a chest is offered for opening,
+		/// anything else deselects. True when the tap hit one of them.
 		/// </summary>
 		public static bool SelectAt(Ray ray)
 		{
@@ -62,6 +62,7 @@ namespace Kitty.GameStates.World.Buildings
 			Transform tapped = Physics.Raycast(ray, out hit) ? hit.transform : null;
 			Kitten kitten = tapped != null ? tapped.GetComponentInParent<Kitten>() : null;
 			BaseBuilding building = tapped != null ? tapped.GetComponentInParent<BaseBuilding>() : null;
+			Lockbox lockbox = tapped != null ? tapped.GetComponentInParent<Lockbox>() : null;
 			Select(building);
 			if (kitten != null)
 			{
@@ -71,7 +72,11 @@ namespace Kitty.GameStates.World.Buildings
 			{
 				WorldUI.Instance.HideKittenDescriptionMenu();
 			}
-			return kitten != null || building != null;
+			if (lockbox != null)
+			{
+				lockbox.OnTapped();
+			}
+			return kitten != null || building != null || lockbox != null;
 		}
 
 		/// <summary>
