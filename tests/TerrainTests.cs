@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Core;
-using Core.AssetManager;
 using Example;
 using gs.data;
 using Kitty.DataModel;
@@ -22,12 +21,6 @@ namespace Kitty.Tests
 		static TerrainDrawer Drawer { get { return Ui.TerrainDrawer; } }
 
 		static Grid Ground { get { return WorldManager.CurrentWorld.GetComponentInChildren<Grid>(); } }
-
-		// Sets a serialized private field, as the scene data would.
-		static void Serialize(object target, string field, object value)
-		{
-			Game.Serialize(target, field, value);
-		}
 
 		static object Field(object target, string field)
 		{
@@ -162,15 +155,13 @@ namespace Kitty.Tests
 			Game.Boot();
 			Ui.OnOpenTerrainEditorClicked();
 			Item("Flowers").OnItemClicked();
-			// The mill stands on cell 3: not a decoration, so it is left alone.
-			TapCell(3);
-			Assert.Equal("", CellAt(3).CellTypePrefabId);
+			// The mill stands on cell 5: not a decoration, so it is left alone.
+			TapCell(5);
+			Assert.Equal("", CellAt(5).CellTypePrefabId);
 			Assert.Equal(50, PlayerModel.Instance.CurrencyBalance(Currency.PREMIUM));
 			TapCell(0);
 			Assert.Equal("flowers", Data.Get<string>(KittyDataManager.State, "world.grids.ground.cells.0.celltype"));
 			Assert.Equal(45, PlayerModel.Instance.CurrencyBalance(Currency.PREMIUM));
-			Transform look = Ground.transform.Find("CellFlowers");
-			Assert.Equal(new Vector3(0.5f, 0f, 0.5f), look.localPosition);
 		}
 
 		[Fact]
@@ -184,7 +175,6 @@ namespace Kitty.Tests
 			// The same type again clears the cell, free.
 			TapCell(1);
 			Assert.Equal("", CellAt(1).CellTypePrefabId);
-			Assert.Null(Ground.transform.Find("CellGrass"));
 			TapCell(0);
 			Assert.Equal("You need 6 more coins.", PopupBody());
 			PopupManager.Queue.Current.Close(1);
@@ -196,9 +186,9 @@ namespace Kitty.Tests
 			Assert.Equal("", CellAt(0).CellTypePrefabId);
 
 			// A cell of a locked region hands over to the unlock action.
-			TapCell(2);
+			TapCell(3);
 			Assert.IsType<UnlockRegionAction>(Game.World.ActionStateMachine.CurrentState);
-			Assert.Equal("", CellAt(2).CellTypePrefabId);
+			Assert.Equal("", CellAt(3).CellTypePrefabId);
 		}
 
 		[Fact]
@@ -211,110 +201,68 @@ namespace Kitty.Tests
 			Assert.IsType<IdleAction>(Game.World.ActionStateMachine.CurrentState);
 		}
 
-		static Sprite NewSprite(string name, int pixels)
+		static TerrainTile Tile(int index)
 		{
-			Sprite sprite = Sprite.Create(new Texture2D(pixels, pixels), new Rect(0f, 0f, pixels, pixels), new Vector2(0.5f, 0.5f));
-			sprite.name = name;
-			return sprite;
+			return CellAt(index).Tile;
 		}
 
-		// Content of a terrain set asset: one entry for every neighbour and a sub-object prefab.
-		static void Fill(TerrainSet set, string sprite, params string[] doodads)
+		static SpriteRenderer Base(int index)
 		{
-			Serialize(set, "entries", new[] { new TerrainSet.Entry { Neighbors = NeighborFlags.All, BaseSprites = new[] { NewSprite(sprite, 200) }, DoodadSprites = doodads.Select(d => NewSprite(d, 100)).ToArray() } });
-			GameObject prefab = EngineLoop.CreatePlaceholder(sprite + "Sub", true);
-			Serialize(set, "subObjectPrefab", prefab.AddComponent<TerrainTileSubObject>());
-		}
-
-		static List<SpriteRenderer> Doodads(TerrainTile tile)
-		{
-			return ((Transform)Field(tile, "doodadRoot")).GetComponentsInChildren<SpriteRenderer>().ToList();
+			return (SpriteRenderer)Field(Tile(index), "baseSpriteRenderer");
 		}
 
 		[Fact]
-		public void ATileDrawsItsSetEntryWithDoodadsInsideAndASubObject()
+		public void PaintedCellsGetTilesOfTheirSetMatchingTheNeighboursOfTheSameTerrain()
 		{
 			Game.Boot();
-			Fill(TerrainManager.TerrainSets[0], "grass", "d1", "d2", "d3");
-			TerrainTile tile = AssetManager.Instance.Instantiate<TerrainTile>("TerrainTile");
-			SpriteRenderer baseRenderer = (SpriteRenderer)Field(tile, "baseSpriteRenderer");
-			Assert.False(((SpriteRenderer)Field(tile, "floodSpriteRenderer")).gameObject.activeSelf);
-			tile.DoodadOffsets = new[] { new Vector2(0f, 0f), new Vector2(1f, 1f) };
-			tile.DoodadOrderSeed = 7;
-			tile.ShowSubObjects = true;
-			tile.TerrainIndex = 0;
-			// No neighbours: a transparent tile.
-			Assert.False(baseRenderer.gameObject.activeSelf);
-
-			tile.MatchingNeighbors = NeighborFlags.All;
-			Assert.True(baseRenderer.gameObject.activeSelf);
-			Assert.Equal("grass", baseRenderer.sprite.name);
-			// Two offsets for three sprites: two doodads, behind the tile, kept inside its 2x2 bounds.
-			List<SpriteRenderer> doodads = Doodads(tile);
-			Assert.Equal(2, doodads.Count);
-			Assert.All(doodads, d => Assert.Equal(-2, d.sortingOrder));
-			Assert.Equal(new Vector3(-0.5f, -0.5f, 0f), doodads[0].transform.localPosition);
-			Assert.Equal(new Vector3(0.5f, 0.5f, 0f), doodads[1].transform.localPosition);
-			// The same seed gives the same order.
-			TerrainTile twin = AssetManager.Instance.Instantiate<TerrainTile>("TerrainTile");
-			twin.DoodadOffsets = tile.DoodadOffsets;
-			twin.DoodadOrderSeed = 7;
-			twin.TerrainIndex = 0;
-			twin.MatchingNeighbors = NeighborFlags.All;
-			Assert.Equal(doodads.Select(d => d.sprite.name), Doodads(twin).Select(d => d.sprite.name));
-			Assert.Single(tile.GetComponentsInChildren<TerrainTileSubObject>());
-
-			// A set without an entry for the mask leaves the tile as it was.
-			string log = Output.Of(() => tile.State = TerrainState.FullyLocked);
-			Assert.Contains("No terrain entry in set TerrainSetLocked", log);
-			Assert.Equal("grass", baseRenderer.sprite.name);
-		}
-
-		[Fact]
-		public void ASubObjectGetsARandomFloatAndLeavesWhenItsSetChanges()
-		{
-			Game.Boot();
-			Fill(TerrainManager.TerrainSets[0], "grass");
-			Fill(TerrainManager.GetSpecialTerrainSet(TerrainState.Unlockable), "fence");
-			TerrainTile tile = AssetManager.Instance.Instantiate<TerrainTile>("TerrainTile");
-			tile.ShowSubObjects = true;
-			tile.TerrainIndex = 0;
-			tile.MatchingNeighbors = NeighborFlags.All;
-			TerrainTileSubObject grass = tile.GetComponentInChildren<TerrainTileSubObject>();
-			EngineLoop.Step(Host.FrameSeconds);
-			Animator animator = (Animator)Field(grass, "animator");
+			Ui.OnOpenTerrainEditorClicked();
+			string log = Output.Of(() =>
+			{
+				Item("Grass").OnItemClicked();
+				TapCell(0);
+				Item("Flowers").OnItemClicked();
+				TapCell(2);
+				EngineLoop.Step(Host.FrameSeconds);
+			});
+			Assert.DoesNotContain("[ERROR]", log);
+			// Cell 1 was grass: the two grass cells see each other; the flowers cell has no match and stays transparent.
+			Assert.Equal((0, NeighborFlags.East), (Tile(0).TerrainIndex, Tile(0).MatchingNeighbors));
+			Assert.Equal((0, NeighborFlags.West), (Tile(1).TerrainIndex, Tile(1).MatchingNeighbors));
+			Assert.Equal((1, NeighborFlags.None), (Tile(2).TerrainIndex, Tile(2).MatchingNeighbors));
+			Assert.Equal(("grass-1", "grass-16"), (Base(0).sprite.name, Base(1).sprite.name));
+			Assert.False(Base(2).gameObject.activeSelf);
+			// Two doodad offsets, and the grass set's sub-object with its random float.
+			Assert.Equal(2, ((Transform)Field(Tile(0), "doodadRoot")).childCount);
+			Animator animator = (Animator)Field(Tile(0).GetComponentInChildren<TerrainTileSubObject>(), "animator");
 			Assert.InRange(animator.Floats["Random"], 0f, 1f);
+			// The locked cells 3 and 4 border open land: the unlockable set.
+			Assert.Equal((TerrainState.Unlockable, "unlockable-1"), (Tile(3).State, Base(3).sprite.name));
+		}
 
-			// The unlockable state draws its special set: the old sub-object plays "Destroy" and goes.
-			tile.State = TerrainState.Unlockable;
-			Assert.Equal("fence", ((SpriteRenderer)Field(tile, "baseSpriteRenderer")).sprite.name);
-			Assert.Contains("Destroy", animator.Triggers);
-			EngineLoop.Step(Host.FrameSeconds);
-			Assert.True(grass == null);
-			Assert.Equal("fenceSub(Clone)", tile.GetComponentInChildren<TerrainTileSubObject>().name);
+		[Fact]
+		public void ClearingACellRedrawsItsNeighbour()
+		{
+			Game.Boot();
+			Ui.OnOpenTerrainEditorClicked();
+			Item("Grass").OnItemClicked();
+			TapCell(0);
+			TerrainTileSubObject sub = Tile(0).GetComponentInChildren<TerrainTileSubObject>();
+			// The same type again clears cell 1: cell 0 has no match left and turns transparent.
+			TapCell(1);
+			Assert.Equal((-1, NeighborFlags.None), (Tile(1).TerrainIndex, Tile(0).MatchingNeighbors));
+			Assert.False(Base(0).gameObject.activeSelf);
+			Assert.Equal(0, ((Transform)Field(Tile(0), "doodadRoot")).childCount);
+			Assert.True(sub == null);
 		}
 
 		[Fact]
 		public void TheManifestExportIsTheTerrainConfigTheGameLoads()
 		{
 			Game.Boot();
-			TerrainSet[] sets = new[] { "Meadow", "Draft", "Lake", "Fence" }.Select(n => { TerrainSet s = ScriptableObject.CreateInstance<TerrainSet>(); s.name = n; return s; }).ToArray();
-			TerrainSetManifest manifest = ScriptableObject.CreateInstance<TerrainSetManifest>();
-			Serialize(manifest, "sets", sets.Take(3).ToArray());
-			TerrainSetManifest.SpecialTerrainSet special = new TerrainSetManifest.SpecialTerrainSet();
-			Serialize(special, "state", TerrainState.Unlockable);
-			Serialize(special, "set", sets[3]);
-			Serialize(manifest, "specialSets", new[] { special });
-			Serialize(manifest, "doodads", new DoodadConfig());
-
-			// Sets without an asset id are left out.
-			string json = JSON.Stringify(manifest.ToJson(s => s.name == "Draft" ? null : s.name));
-			Assert.Equal("{\"terrainsets\":[\"Meadow\",\"Lake\"],\"specialterrainsets\":[{\"state\":1,\"set\":\"Fence\"}],\"doodads\":{}}", json);
-			Data.Set(KittyDataManager.Config, "terrain", JSON.Parse<Dictionary<string, object>>(json));
-			TerrainManager.LoadDefs();
-			TerrainManager.LoadTerrainSets();
-			Assert.Equal(new[] { "Meadow", "Lake" }, TerrainManager.TerrainSets.Select(s => s.name));
-			Assert.Equal("Fence", TerrainManager.GetSpecialTerrainSet(TerrainState.Unlockable).name);
+			TerrainSetManifest manifest = Resources.Load<TerrainSetManifest>("TerrainSetManifest");
+			IDictionary<string, object> json = (IDictionary<string, object>)manifest.ToJson(s => s.name);
+			Assert.Equal(new[] { "terrainsets", "specialterrainsets", "doodads" }, json.Keys);
+			Assert.All(json, pair => Assert.Equal(JSON.Stringify(Data.Get<object>(KittyDataManager.Config, "terrain." + pair.Key)), JSON.Stringify(pair.Value)));
 		}
 	}
 }

@@ -56,12 +56,14 @@ namespace UnityEngine
 		static readonly string[] dataExtensions = { ".json", ".txt", ".csv", ".bytes" };
 
 		// TextAsset: <ResourcesRoot>/<path> plus a data extension, else null. A GameObject is a placeholder prefab;
-		// other asset types are blank objects.
-		public static T Load<T>(string path) where T : Object
+		// other asset types are blank objects, a ScriptableObject with the values of its prefab data.
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+
+		public static Object Load(string path, Type type)
 		{
-			if (cache.TryGetValue((path, typeof(T)), out Object found) && found != null) return (T)found;
+			if (cache.TryGetValue((path, type), out Object found) && found != null) return found;
 			Object asset = null;
-			if (typeof(T).IsAssignableFrom(typeof(TextAsset)))
+			if (type.IsAssignableFrom(typeof(TextAsset)))
 			{
 				foreach (string ext in dataExtensions)
 				{
@@ -69,12 +71,13 @@ namespace UnityEngine
 					if (File.Exists(file)) { asset = new TextAsset(File.ReadAllText(file)) { bytes = File.ReadAllBytes(file) }; break; }
 				}
 			}
-			else if (typeof(T) == typeof(GameObject)) asset = EngineLoop.CreatePlaceholder(Path.GetFileName(path), true);
-			else if (!typeof(T).IsAbstract && !typeof(Component).IsAssignableFrom(typeof(T))) asset = (Object)Activator.CreateInstance(typeof(T), true);
+			else if (type == typeof(GameObject)) asset = EngineLoop.CreatePlaceholder(Path.GetFileName(path), true);
+			else if (!type.IsAbstract && !typeof(Component).IsAssignableFrom(type)) asset = (Object)Activator.CreateInstance(type, true);
 			if (asset == null) return null;
 			asset.name = Path.GetFileName(path);
-			cache[(path, typeof(T))] = asset;
-			return (T)asset;
+			cache[(path, type)] = asset;
+			if (asset is ScriptableObject so) PrefabData.Apply(so);
+			return asset;
 		}
 	}
 

@@ -49,8 +49,8 @@ namespace Kitty.DataModel
 	}
 
 	/// <summary>
-	/// A cell look (config "celltypeprefabs[]"): Id is the value written to a cell; Category and
-	/// ShopId name the terrain item that paints it.
+	/// A cell look (config "celltypeprefabs[]"): Id is the value written to a cell; AssetId is the
+	/// terrain set its tiles draw with; Category and ShopId name the terrain item that paints it.
 	/// </summary>
 	public class CellTypePrefabDef
 	{

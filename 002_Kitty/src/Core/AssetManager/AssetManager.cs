@@ -231,8 +231,9 @@ namespace Core.AssetManager
         }
 
         /// <summary>
-        /// The asset without instantiating: the prefab (or its component T), the TextAsset, or a
-        /// blank object of type T (texture, sprite, material...) named after the id.
+        /// The asset without instantiating: the prefab (or its component T), the TextAsset, or the
+        /// asset of type T that Resources gives for the id (a blank texture, sprite, material...; a
+        /// ScriptableObject with its data).
         /// </summary>
         public T Get<T>(string assetId) where T : Object
         {
@@ -250,8 +251,7 @@ namespace Core.AssetManager
             Object blank;
             if (!blankAssets.TryGetValue(key, out blank))
             {
-                blank = (Object)Activator.CreateInstance(typeof(T), true);
-                blank.name = assetId;
+                blank = Resources.Load<T>(assetId);
                 blankAssets[key] = blank;
             }
             return (T)blank;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
-using Core.AssetManager;
 using gs.data;
-using Kitty.DataModel;
+using Kitty.GameStates.World.Terrain;
 using Kitty.Managers;
 using Kitty.Utils;
 using UnityEngine;
@@ -37,23 +36,22 @@ namespace Kitty.GameStates.World
 
 	/// <summary>
 	/// A grid cell over its saved entry in the world state: "celltype" (a cell type prefab id, ""
-	/// for none) and "placeable" (the id of what stands on it). Given its grid's transform, it shows
-	/// its cell type's asset at its centre.
+	/// for none) and "placeable" (the id of what stands on it). Given its grid, a change of its type
+	/// redraws its terrain tile and its neighbours'.
 	/// </summary>
 	public class Cell : ICell
 	{
 		private readonly IDictionary<string, object> state;
-		private readonly Transform grid;
-		private readonly Vector3 center;
-		private GameObject look;
+		private readonly Grid grid;
 
-		public Cell(IDictionary<string, object> state, Transform grid = null, Vector3 center = default(Vector3))
+		public Cell(IDictionary<string, object> state, Grid grid = null)
 		{
 			this.state = state;
 			this.grid = grid;
-			this.center = center;
-			ShowCellTypePrefab();
 		}
+
+		/// <summary>The tile that draws the cell's terrain.</summary>
+		public TerrainTile Tile { get; set; }
 
 		public string CellTypePrefabId
 		{
@@ -79,21 +77,10 @@ namespace Kitty.GameStates.World
 		public void UpdateCellTypePrefab(string cellTypePrefabId)
 		{
 			Data.Set(state, "celltype", cellTypePrefabId);
-			ShowCellTypePrefab();
-		}
-
-		private void ShowCellTypePrefab()
-		{
-			if (look != null)
+			if (grid != null)
 			{
-				Object.Destroy(look);
-			}
-			CellTypePrefabDef def = CellTypeManager.GetCellTypePrefabs().Find(d => d.Id == CellTypePrefabId);
-			look = grid == null || def == null ? null : AssetManager.Instance.Instantiate<GameObject>(def.AssetId);
-			if (look != null)
-			{
-				look.transform.SetParent(grid, false);
-				look.transform.localPosition = center;
+				int index = grid.Cells.IndexOf(this);
+				TerrainManager.RefreshTiles(grid, index % grid.Width, index / grid.Width);
 			}
 		}
 	}

@@ -42,14 +42,22 @@ namespace Kitty.GameStates.World.Terrain
 	}
 
 	/// <summary>
-	/// Doodad settings of the terrain set manifest.
+	/// Doodad settings of the terrain set manifest: where a tile places its doodads, as offsets of
+	/// 0..1 inside the tile.
 	/// </summary>
 	[Serializable]
 	public class DoodadConfig
 	{
+		public const string OFFSETS_KEY = "offsets";
+
+		[SerializeField]
+		private Vector2[] offsets = new Vector2[0];
+
 		public object ToJson()
 		{
-			return new Dictionary<string, object>();
+			Dictionary<string, object> jsonDict = new Dictionary<string, object>();
+			jsonDict.Add(OFFSETS_KEY, Array.ConvertAll(offsets, o => new Dictionary<string, object> { { "x", o.x }, { "y", o.y } }));
+			return jsonDict;
 		}
 	}
 }

@@ -161,6 +161,8 @@ namespace Kitty.GameStates.World.Terrain
             {
                 // Just pass back out the transparent tile.
                 baseSpriteRenderer.gameObject.SetActive(false);
+                RefreshDoodads(null, null);
+                RefreshSubObjects(null);
                 return;
             }
             
@@ -191,7 +193,8 @@ namespace Kitty.GameStates.World.Terrain
             // Doodad count is the shorter of sprites and offsets, e.g. 5 sprites and 3 offsets
             // place 3.
             int numDoodads = (
-                terrainEntry.DoodadSprites != null 
+                terrainEntry != null
+                && terrainEntry.DoodadSprites != null 
                 && doodadOffsets != null 
                 && doodadRoot != null
             ) ? Math.Min(terrainEntry.DoodadSprites.Length, doodadOffsets.Length) : 0;
@@ -254,7 +257,7 @@ namespace Kitty.GameStates.World.Terrain
         {
             // Keeps an existing sub-object when the set is unchanged, so its animation is not
             // restarted.
-            if (showSubObjects && subObjects.ContainsKey(terrainSet))
+            if (showSubObjects && terrainSet != null && subObjects.ContainsKey(terrainSet))
             {
                 // shortcut to avoid destroying and recreating sub object
                 return;
@@ -268,7 +271,7 @@ namespace Kitty.GameStates.World.Terrain
             }
             subObjects.Clear();
             
-            if (showSubObjects)
+            if (showSubObjects && terrainSet != null)
             {
                 // Sets with no sub-object return null and the tile simply shows none.
                 var tileSubObject = terrainSet.InstantiateSubObject();
