@@ -172,6 +172,19 @@ namespace Kitty.Tests
 		}
 
 		[Fact]
+		public void ToolsAimInTheGameViewThatThePondCameraFits()
+		{
+			Scene();
+			Enter();
+			// The game view (1024 x 640, centred) leaves a band at the screen's foot: the paddle dropped there is not used.
+			Use("paddle", new Vector3(Water.x, 32f, 0f));
+			Assert.Equal(3, Owned("paddle"));
+			CatchableView fish = FreeFish();
+			Use("net", ScreenOf(fish));
+			Assert.True(fish == null);
+		}
+
+		[Fact]
 		public void ARockBlocksTheNetUntilDynamiteClearsIt()
 		{
 			Scene();

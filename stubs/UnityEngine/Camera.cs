@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Camera projection maths (orthographic and perspective) and Screen.
+// Stand-in for the Unity engine: Camera projection maths (orthographic and perspective, in the viewport rect) and Screen.
 using System;
 
 namespace UnityEngine
@@ -11,9 +11,12 @@ namespace UnityEngine
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
+		// The viewport, normalised to the screen; screen points are in pixels of the whole screen.
+		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
+		public float aspect { get { return pixelRect.width / pixelRect.height; } }
+		public int pixelWidth { get { return (int)pixelRect.width; } }
+		public int pixelHeight { get { return (int)pixelRect.height; } }
 
 		// The first enabled camera of an active object named "MainCamera" or "Main Camera", else the first enabled camera.
 		public static Camera main
@@ -46,7 +49,8 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(transform.rotation) * (position - transform.position);
 			Vector2 half = Half;
 			float k = orthographic || v.z == 0f ? 1f : v.z;
-			return new Vector3((v.x / (half.x * k) * 0.5f + 0.5f) * pixelWidth, (v.y / (half.y * k) * 0.5f + 0.5f) * pixelHeight, v.z);
+			Rect r = pixelRect;
+			return new Vector3(r.x + (v.x / (half.x * k) * 0.5f + 0.5f) * r.width, r.y + (v.y / (half.y * k) * 0.5f + 0.5f) * r.height, v.z);
 		}
 
 		// z of the screen point is the distance in front of the camera.
@@ -54,7 +58,8 @@ namespace UnityEngine
 		{
 			Vector2 half = Half;
 			float k = orthographic ? 1f : position.z;
-			Vector3 v = new Vector3((position.x / pixelWidth * 2f - 1f) * half.x * k, (position.y / pixelHeight * 2f - 1f) * half.y * k, position.z);
+			Vector3 viewport = ScreenToViewportPoint(position);
+			Vector3 v = new Vector3((viewport.x * 2f - 1f) * half.x * k, (viewport.y * 2f - 1f) * half.y * k, position.z);
 			return transform.position + transform.rotation * v;
 		}
 
@@ -67,7 +72,8 @@ namespace UnityEngine
 
 		public Vector3 ScreenToViewportPoint(Vector3 position)
 		{
-			return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
+			Rect r = pixelRect;
+			return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z);
 		}
 	}
 
