@@ -48,6 +48,7 @@ namespace Kitty.Managers
 		public static void UnlockRegion(string regionId)
 		{
 			Data.Set(KittyDataManager.State, REGIONS_STATE_KEY + regionId, true);
+			TerrainManager.RefreshView(WorldManager.CurrentWorld);
 		}
 	}
 }

@@ -116,7 +116,18 @@ namespace Kitty.Managers
 				BoxCollider collider = grid.gameObject.AddComponent<BoxCollider>();
 				collider.center = new Vector3(grid.Width * 0.5f, 0f, grid.Height * 0.5f);
 				collider.size = new Vector3(grid.Width, 0f, grid.Height);
-				for (int i = 0; i < cells.Count; i++)
+			}
+			RefreshView(world);
+		}
+
+		/// <summary>
+		/// Redraws every tile of the world's grids, as when a region's state changed.
+		/// </summary>
+		public static void RefreshView(World world)
+		{
+			foreach (Grid grid in world.GetComponentsInChildren<Grid>())
+			{
+				for (int i = 0; i < grid.Cells.Count; i++)
 				{
 					RefreshTile(grid, i % grid.Width, i / grid.Width);
 				}
