@@ -88,7 +88,7 @@ namespace Kitty.Managers
 		/// <summary>
 		/// Builds the world's grids from its state "grids": {id: {"width", "height", "cells"}}, cells
 		/// row by row, each saving into its entry. Each grid lies at the world's origin with a collider
-		/// over its cells for taps, and a TerrainTile lying on each cell (named Tile&lt;index&gt;).
+		/// over its cells for taps.
 		/// </summary>
 		public static void LoadView(World world)
 		{
