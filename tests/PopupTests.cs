@@ -40,12 +40,10 @@ namespace Kitty.Tests
 		public void XpOfAnAchievementLevelsUpAndTheRewardsReachTheHud()
 		{
 			Game.Boot();
-			// Back in the world, the one cat unlocked from the start makes the cats tier ready to collect.
-			Host.Send("WorldUI", "OnExitClicked");
-			Game.RunUntil(() => Game.World != null && Game.World.ActionStateMachine.CurrentState is IdleAction);
+			// The one cat unlocked from the start makes the cats tier ready to collect; its quest chain runs first.
 			Host.Drag("TownHall", 0, 0);
 			Object.FindObjectsOfType<AchievementEntyItem>().Single(e => F<TextMeshPro>(e, "title").text == "Cat Collector").OnCollectButtonPressed();
-			EngineLoop.Run(30, Host.FrameSeconds);
+			Game.RunUntil(() => View<LevelUpPopup>() != null, 120);
 			Assert.Equal(new[] { "levelLabel: Level 2", "rewardIcons0/quantityLabel: 100", "rewardIcons1/quantityLabel: 5" }, Shown("UIRoot/levelup/"));
 
 			View<LevelUpPopup>().OnButtonPressed();

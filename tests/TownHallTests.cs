@@ -10,6 +10,7 @@ using Kitty.GameStates.World.UI;
 using Kitty.GameStates.World.UI.Settings;
 using Kitty.GameStates.WorldViewer.UI.Lockboxes;
 using Kitty.Managers;
+using Kitty.UI.Popup;
 using Kitty.UI.Items;
 using Kitty.Utils;
 using TMPro;
@@ -191,7 +192,10 @@ namespace Kitty.Tests
 			Host.Drag("Cattery", 0, 0);
 			Assert.Equal("cattery", BaseBuilding.SelectedBuilding.Model.Id);
 
-			Game.RunUntil(() => Game.World.ActionStateMachine.CurrentState is IdleAction, 90);
+			// After the chain the tier's XP levels the player up; the level-up popup's button hands back to the world.
+			Game.RunUntil(() => Object.FindObjectsOfType<LevelUpPopup>().Length > 0, 90);
+			Object.FindObjectsOfType<LevelUpPopup>()[0].OnButtonPressed();
+			Game.RunUntil(() => Game.World.ActionStateMachine.CurrentState is IdleAction);
 			Host.Drag("Mill", 0, 0);
 			Assert.Equal("mill", BaseBuilding.SelectedBuilding.Model.Id);
 		}
