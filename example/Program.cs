@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Kitty.GameStates.World;
 using Kitty.GameStates.World.Fishing;
 using TMPro;
 using UnityEngine;
@@ -34,13 +35,19 @@ namespace Example
 	{
 		public const float FrameSeconds = 1f / 30f;
 
-		// The scene: the NGUI camera, the fishing pond's root with its camera above the water, and the object
-		// holding the game's start component.
+		// The scene: the NGUI camera, the world camera looking straight down on the town (the ground grid's cells
+		// 0..2 and the row of buildings at z 12, x -8..10 in view, the screen's centre over the free cell (1, 0)),
+		// the fishing pond's root with its camera above the water, and the object holding the game's start component.
 		public static GameObject Boot()
 		{
 			Camera ui = new GameObject("UICamera", typeof(Camera), typeof(UICamera)).GetComponent<Camera>();
 			ui.orthographic = true;
 			ui.orthographicSize = Screen.height / 2f;
+			Camera world = new GameObject("Main Camera", typeof(Camera), typeof(WorldCamera)).GetComponent<Camera>();
+			world.orthographic = true;
+			world.orthographicSize = 14f;
+			world.transform.position = new Vector3(1.5f, 20f, 0.5f);
+			world.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 			Transform pondCamera = EngineLoop.CreatePlaceholder("FishingView3D", false).GetComponent<FishingRoot>().FishingCamera.transform;
 			pondCamera.position = new Vector3(0f, 20f, 0f);
 			pondCamera.rotation = Quaternion.Euler(90f, 0f, 0f);
@@ -65,10 +72,13 @@ namespace Example
 					Console.WriteLine("> " + Send(words[1], words[2], words.Skip(3).ToArray()));
 					break;
 				case "tap":
-					Drag(words[1], 0, 0);
+					Drag(words[1], 0, 0, words.Length > 2 ? int.Parse(words[2]) : 5);
 					break;
 				case "drag":
 					Drag(words[1], float.Parse(words[2]), float.Parse(words[3]));
+					break;
+				case "type":
+					Type(words[1], string.Join(" ", words.Skip(2)));
 					break;
 				case "key":
 					EngineLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
@@ -106,12 +116,15 @@ namespace Example
 			return type.IsEnum ? Enum.Parse(type, text) : System.Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
-		// A touch at the screen point of the named object, moved by dx, dy over a few frames.
-		public static void Drag(string name, float dx, float dy)
+		// A touch at the screen point of the named object, moved by dx, dy over a few frames (steps).
+		public static void Drag(string name, float dx, float dy, int steps = 5)
 		{
-			GameObject target = FindByName(name);
-			Vector3 start = Camera.main.WorldToScreenPoint(target.transform.position);
-			const int steps = 5;
+			Drag(FindByName(name), dx, dy, steps);
+		}
+
+		public static void Drag(GameObject target, float dx, float dy, int steps = 5)
+		{
+			Vector3 start = ScreenPoint(target);
 			for (int i = 0; i <= steps; i++)
 			{
 				EngineLoop.SetPointer(new Vector2(start.x + dx * i / steps, start.y + dy * i / steps), true);
@@ -121,9 +134,28 @@ namespace Example
 			EngineLoop.Step(FrameSeconds);
 		}
 
+		// The named input field is tapped (NGUI selects it) and the text typed on the keyboard.
+		public static void Type(string name, string text)
+		{
+			Drag(name, 0, 0);
+			EngineLoop.TypeText(text);
+			EngineLoop.Step(FrameSeconds);
+		}
+
+		// Where the object is on the screen: through the UI camera for a UI object (NGUI's widgets and what holds
+		// them), else through the camera that shows the world.
+		public static Vector3 ScreenPoint(GameObject target)
+		{
+			bool ui = target.GetComponentInParent<UIRect>() != null || target.GetComponentsInChildren<UIWidget>().Length > 0;
+			return (ui ? UICamera.mainCamera : Camera.main).WorldToScreenPoint(target.transform.position);
+		}
+
+		// An object by name or path; name#k is the k-th (from 1) of that name, in the order dump lists them.
 		public static GameObject FindByName(string name)
 		{
-			return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).First(g => g.name == name || Path(g.transform) == name);
+			string[] parts = name.Split('#');
+			return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+				.Where(g => g.name == parts[0] || Path(g.transform) == parts[0]).ElementAt(parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0);
 		}
 
 		// The path and text of every active label.

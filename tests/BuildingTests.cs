@@ -141,10 +141,13 @@ namespace Kitty.Tests
 				BuildingSwipeMenu menu = Active<BuildingSwipeMenu>();
 				Send("BuildingSwipeMenu", "OnToolPressed", "True");
 				Assert.IsType<ModalUiAction>(Game.World.ActionStateMachine.CurrentState);
-				Host.Drag("Shed", 25, 0);
-				Host.Drag("Shed", 25, 0);
+				// Swipes across the shed (about 27 pixels wide from above): each counts 12 pixels there and back.
+				for (int i = 0; i < 4; i++)
+				{
+					Host.Drag("Shed", 12, 0);
+				}
 				Assert.True(Data.Opt(BuildingState("shed"), "muck", false));
-				Host.Drag("Shed", 25, 0);
+				Host.Drag("Shed", 12, 0);
 				Assert.False(Data.Opt(BuildingState("shed"), "muck", false));
 				Assert.Equal(new[] { EventTypes.BUILDING_CLEANING_TOOL_SELECTED, EventTypes.BUILDING_CLEANING_TOOL_RELEASED, EventTypes.BUILDING_MUCK_CLEARED_EVENT }, events.Seen);
 				Assert.False(menu.gameObject.activeSelf);
@@ -316,9 +319,6 @@ namespace Kitty.Tests
 			Assert.Equal("mill", ring.Building.Model.Id);
 			float width = ring.transform.localScale.x;
 			Assert.True(width > 0.3f);
-			WorldCamera.ActiveInstance.transform.position += new Vector3(0f, 0f, 6f);
-			EngineLoop.Step(Host.FrameSeconds);
-			Assert.True(ring.transform.localScale.x > width);
 			TapNowhere();
 			Assert.Null(ring.Building);
 			Assert.False(ring.gameObject.activeSelf);

@@ -131,21 +131,43 @@ public class UIGrid : MonoBehaviour
 	}
 }
 
+// NGUI's event system for the pointer (mouse button 0 or the one touch). Each frame the first UICamera finds the
+// object under the pointer (hoveredObject) and sends NGUI's messages: OnSelect and OnPress(true) on the press,
+// OnDragStart to the pressed object once the pointer moved past the drag threshold, then OnDrag(delta) to
+// currentTouch.pressed (read again each time: a handler may hand the touch to another object), and on release
+// OnDragEnd, OnDrop (to the object under the pointer), OnPress(false) and, when it was no drag, OnClick.
+// Which objects take input: NGUI hits the objects that carry a collider, put on the objects whose scripts handle
+// its messages; placeholders have none, so an object takes input when one of its components handles one of these
+// messages, unless it carries a collider that is off (a collider switched off stops its input, as in NGUI). Its
+// hit area is the screen rect of the visible widgets on it and below it (as NGUI sizes a widget's collider); the
+// top one by depth wins (its panel's depth first, then the widget's own depth, else the lowest of the widgets
+// below it, as NGUI's raycast depth), equal depths go to the one made last (drawn last).
 public class UICamera : MonoBehaviour
 {
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
+		public Vector2 delta;
 		public Vector2 totalDelta;
 		public GameObject pressed;
 		public GameObject current;
+		public bool dragStarted;
 	}
 
+	static readonly string[] messages = { "OnPress", "OnClick", "OnDragStart", "OnDrag", "OnDragEnd", "OnDrop", "OnSelect" };
+	static readonly Dictionary<Type, bool> handles = new Dictionary<Type, bool>();
 	static List<UICamera> list = new List<UICamera>();
 
+	public static float mouseDragThreshold = 4f;
 	public static Camera currentCamera;
 	public static GameObject selectedObject;
+	public static GameObject hoveredObject;
 	public static MouseOrTouch currentTouch = new MouseOrTouch();
+
+	// A touch (or the pointer, when none is down) that is on a widget: the world leaves it alone.
+	public static bool isOverUI { get { return touching ? currentTouch.pressed != null : hoveredObject != null; } }
+
+	static bool touching;
 
 	// The camera of the first live UICamera component.
 	public static Camera mainCamera
@@ -158,7 +180,105 @@ public class UICamera : MonoBehaviour
 	}
 
 	void Awake() { list.Add(this); }
-	void OnDestroy() { list.Remove(this); }
+
+	void OnDestroy()
+	{
+		list.Remove(this);
+		if (list.Count == 0) { touching = false; hoveredObject = selectedObject = null; currentTouch = new MouseOrTouch(); }
+	}
+
+	void Update()
+	{
+		list.RemoveAll(c => c == null);
+		if (list[0] != this) return;
+		bool down = Input.GetMouseButton(0), began = Input.GetMouseButtonDown(0), ended = Input.GetMouseButtonUp(0);
+		if (!down && !ended && !touching) return;
+		Vector2 pos = Input.mousePosition;
+		currentCamera = GetComponent<Camera>();
+		hoveredObject = Raycast(currentCamera, pos);
+		if (began)
+		{
+			touching = true;
+			currentTouch = new MouseOrTouch { pos = pos, pressed = hoveredObject, current = hoveredObject };
+			if (selectedObject != hoveredObject)
+			{
+				Notify(selectedObject, "OnSelect", false);
+				selectedObject = hoveredObject;
+				Notify(selectedObject, "OnSelect", true);
+			}
+			Notify(currentTouch.pressed, "OnPress", true);
+			return;
+		}
+		if (!touching) return;
+		MouseOrTouch touch = currentTouch;
+		touch.delta = pos - touch.pos;
+		touch.pos = pos;
+		touch.current = hoveredObject;
+		touch.totalDelta += touch.delta;
+		if (touch.pressed != null && !touch.dragStarted && touch.totalDelta.magnitude > mouseDragThreshold)
+		{
+			touch.dragStarted = true;
+			touch.delta = touch.totalDelta;
+			Notify(touch.pressed, "OnDragStart", null);
+		}
+		if (touch.dragStarted && touch.delta != Vector2.zero) Notify(touch.pressed, "OnDrag", touch.delta);
+		if (!ended && down) return;
+		touching = false;
+		if (touch.dragStarted)
+		{
+			Notify(touch.pressed, "OnDragEnd", null);
+			Notify(hoveredObject, "OnDrop", touch.pressed);
+		}
+		Notify(touch.pressed, "OnPress", false);
+		if (!touch.dragStarted && touch.pressed != null && touch.pressed == hoveredObject) Notify(touch.pressed, "OnClick", null);
+	}
+
+	// The object that takes input under the screen point, or null.
+	static GameObject Raycast(Camera cam, Vector2 screen)
+	{
+		GameObject best = null;
+		int bestDepth = int.MinValue;
+		HashSet<GameObject> seen = new HashSet<GameObject>();
+		foreach (MonoBehaviour m in EngineLoop.Live())
+		{
+			GameObject g = m.gameObject;
+			if (!TakesInput(m) || !seen.Add(g)) continue;
+			Collider col = g.Own(typeof(Collider)) as Collider;
+			if (col != null && !col.enabled) continue;
+			UIWidget own = g.Own(typeof(UIWidget)) as UIWidget;
+			if (own != null && !own.isVisible) continue;
+			int depth = int.MaxValue;
+			bool hit = false;
+			foreach (UIWidget w in g.GetComponentsInChildren<UIWidget>())
+			{
+				if (!w.isVisible) continue;
+				depth = Math.Min(depth, w.depth);
+				if (!hit) hit = Contains(cam, w.worldCorners, screen);
+			}
+			if (own != null) depth = own.depth;
+			UIPanel panel = g.GetComponentInParent<UIPanel>();
+			depth += panel != null ? panel.depth * 1000 : 0;
+			if (hit && depth >= bestDepth) { best = g; bestDepth = depth; }
+		}
+		return best;
+	}
+
+	static bool Contains(Camera cam, Vector3[] corners, Vector2 screen)
+	{
+		Vector3 a = cam.WorldToScreenPoint(corners[0]), b = cam.WorldToScreenPoint(corners[2]);
+		return screen.x >= Math.Min(a.x, b.x) && screen.x <= Math.Max(a.x, b.x) && screen.y >= Math.Min(a.y, b.y) && screen.y <= Math.Max(a.y, b.y);
+	}
+
+	static bool TakesInput(MonoBehaviour m)
+	{
+		Type t = m.GetType();
+		if (!handles.TryGetValue(t, out bool found))
+		{
+			foreach (string name in messages) found |= EngineLoop.FindMethod(t, name) != null;
+			handles[t] = found;
+		}
+		return found;
+	}
 
 	public static void Notify(GameObject go, string funcName, object obj)
 	{

@@ -82,6 +82,9 @@ namespace UnityEngine
 		// The key is down for one frame (the next Step).
 		public static void PressKey(KeyCode key) { Input.keys.Enqueue(key); }
 
+		// The text is typed in one frame (the next Step): Input.inputString holds it then.
+		public static void TypeText(string text) { Input.typed.Enqueue(text); }
+
 		// Sends OnApplicationPause(paused) to the MonoBehaviours of active objects.
 		public static void Pause(bool paused) { foreach (MonoBehaviour m in Live()) if (m.awoken && !m.destroyed) Send(m, "OnApplicationPause", paused); }
 
@@ -500,7 +503,7 @@ namespace UnityEngine
 	}
 
 	// Fed by EngineLoop.SetPointer: one queued pointer state is taken per frame; phases follow from the previous frame.
-	// EngineLoop.PressKey queues a key that is down for one frame.
+	// EngineLoop.PressKey queues a key that is down for one frame, EngineLoop.TypeText the text typed in one frame.
 	public static class Input
 	{
 		internal static readonly Queue<(Vector2, bool)> feed = new Queue<(Vector2, bool)>();
@@ -509,6 +512,10 @@ namespace UnityEngine
 		static Touch[] current = new Touch[0];
 		internal static readonly Queue<KeyCode> keys = new Queue<KeyCode>();
 		static KeyCode? keyDown;
+		internal static readonly Queue<string> typed = new Queue<string>();
+
+		// The characters typed this frame ('\b' is backspace).
+		public static string inputString { get; private set; } = "";
 
 		public static Vector3 mousePosition { get { return pos; } }
 		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
@@ -525,6 +532,7 @@ namespace UnityEngine
 			wasDown = down;
 			lastPos = pos;
 			keyDown = keys.Count > 0 ? keys.Dequeue() : (KeyCode?)null;
+			inputString = typed.Count > 0 ? typed.Dequeue() : "";
 			if (feed.Count > 0) (pos, down) = feed.Dequeue();
 			if (!down && !wasDown) { current = new Touch[0]; return; }
 			TouchPhase phase = !wasDown ? TouchPhase.Began : !down ? TouchPhase.Ended : pos != lastPos ? TouchPhase.Moved : TouchPhase.Stationary;
@@ -536,6 +544,8 @@ namespace UnityEngine
 			feed.Clear();
 			keys.Clear();
 			keyDown = null;
+			typed.Clear();
+			inputString = "";
 			pos = lastPos = Vector2.zero;
 			down = wasDown = false;
 			current = new Touch[0];

@@ -33,6 +33,7 @@ namespace Core
 
 		private bool pressed;
 		private bool dragging;
+		private bool onUI;
 		private Vector2 pressPosition;
 		private Vector2 lastPosition;
 
@@ -77,10 +78,12 @@ namespace Core
 				{
 					pressed = true;
 					dragging = false;
+					// A touch that lands on a widget is the UI's, not the world's.
+					onUI = UICamera.isOverUI;
 					pressPosition = position;
 					CurrentTouchId = ActiveTouchCount > 0 ? Input.touches[0].fingerId : -1 - button;
 				}
-				else if (!dragging && (position - pressPosition).magnitude >= DragThreshold)
+				else if (!dragging && !onUI && (position - pressPosition).magnitude >= DragThreshold)
 				{
 					dragging = true;
 					Raise(InputEvents.DragBegin, position, position - pressPosition);
@@ -94,7 +97,10 @@ namespace Core
 			else if (pressed)
 			{
 				pressed = false;
-				Raise(dragging ? InputEvents.DragEnd : InputEvents.Tap, lastPosition, Vector2.zero);
+				if (!onUI)
+				{
+					Raise(dragging ? InputEvents.DragEnd : InputEvents.Tap, lastPosition, Vector2.zero);
+				}
 			}
 
 			float scroll = Input.mouseScrollDelta.y;

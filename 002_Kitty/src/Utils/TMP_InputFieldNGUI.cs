@@ -5,7 +5,8 @@ namespace Kitty.Utils
 {
 	/// <summary>
 	/// A text input drawn with a TextMeshPro label; the default text shows while the input is
-	/// empty.
+	/// empty. While selected (NGUI selects it on a press) it takes the typed text; the first key
+	/// after the selection replaces the whole text, as NGUI selects all of it on focus.
 	/// </summary>
 	public class TMP_InputFieldNGUI : MonoBehaviour
 	{
@@ -13,6 +14,8 @@ namespace Kitty.Utils
 		[SerializeField] private string defaultText = "";
 
 		private string value = "";
+		private bool selected;
+		private bool allSelected;
 
 		public string text
 		{
@@ -35,6 +38,34 @@ namespace Kitty.Utils
 		public void ResetTextField()
 		{
 			textLabel.text = IsDefaultText ? defaultText : value;
+		}
+
+		void OnSelect(bool isSelected)
+		{
+			selected = allSelected = isSelected;
+		}
+
+		void Update()
+		{
+			string typed = Input.inputString;
+			if (!selected || typed.Length == 0)
+			{
+				return;
+			}
+			string edited = allSelected ? "" : value;
+			allSelected = false;
+			foreach (char c in typed)
+			{
+				if (c == '\b')
+				{
+					edited = edited.Length > 0 ? edited.Substring(0, edited.Length - 1) : edited;
+				}
+				else if (c != '\n' && c != '\r')
+				{
+					edited += c;
+				}
+			}
+			text = edited;
 		}
 
 		public void ClampToCharLimit(int limit)

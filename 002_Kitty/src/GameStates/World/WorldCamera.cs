@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Kitty.GameStates.World
 {
 	/// <summary>
-	/// The camera that looks at the world; made on first use when the scene has none.
+	/// The camera that looks at the world: the scene's.
 	/// </summary>
 	public class WorldCamera : MonoBehaviour
 	{
@@ -13,14 +13,7 @@ namespace Kitty.GameStates.World
 
 		public static WorldCamera ActiveInstance
 		{
-			get
-			{
-				if (activeInstance == null)
-				{
-					new GameObject("Main Camera", typeof(Camera)).AddComponent<WorldCamera>();
-				}
-				return activeInstance;
-			}
+			get { return activeInstance; }
 		}
 
 		public Camera Camera
