@@ -137,7 +137,12 @@ namespace Example
 		// The named input field is tapped (NGUI selects it) and the text typed on the keyboard.
 		public static void Type(string name, string text)
 		{
-			Drag(name, 0, 0);
+			Type(FindByName(name), text);
+		}
+
+		public static void Type(GameObject field, string text)
+		{
+			Drag(field, 0, 0);
 			EngineLoop.TypeText(text);
 			EngineLoop.Step(FrameSeconds);
 		}

@@ -46,7 +46,7 @@ namespace Kitty.Tests
 			Content.OnFindClanPressed();
 			Frames();
 			Game.RunUntil(() => Rows<ClanSearchItem>().Length > 0);
-			Rows<ClanSearchItem>().Single(r => r.ClanProxy.ClanId == clanId).OnClicked();
+			Game.Tap(Rows<ClanSearchItem>().Single(r => r.ClanProxy.ClanId == clanId));
 			Frames();
 		}
 

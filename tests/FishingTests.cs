@@ -70,25 +70,33 @@ namespace Kitty.Tests
 			return pond.FishingCamera.WorldToScreenPoint(target.transform.position);
 		}
 
-		// What NGUI sends for a drag from the slot to a screen point; the dragged copy, or null when none is carried.
+		// The player picks the tool up from its slot and carries it over a screen point, still holding it; the
+		// dragged copy, or null when none is carried.
 		static GameObject Pick(string tool, Vector3 screen)
 		{
-			UICamera.currentCamera = ui;
-			Part<SGNUIDragDropItem>(tool).SendMessage("OnDragStart");
+			Vector3 from = Example.Host.ScreenPoint(Part<SGNUIDragDropItem>(tool).gameObject) + new Vector3(0f, 10f, 0f);
+			Game.Pointer(from - new Vector3(0f, 10f, 0f), true);
+			Game.Pointer(from, true);
 			GameObject copy = UICamera.currentTouch.pressed;
 			EngineLoop.Step();
 			if (copy == null)
 			{
+				Game.Pointer(from, false);
 				return null;
 			}
-			Vector3 to = copy.transform.parent.InverseTransformPoint(ui.ScreenToWorldPoint(screen));
-			copy.SendMessage("OnDrag", (Vector2)(to - copy.transform.localPosition));
+			Game.Pointer(from + screen - ui.WorldToScreenPoint(copy.transform.position), true);
 			return copy;
+		}
+
+		static void Move(Vector3 by, bool down = true)
+		{
+			Game.Pointer(Input.mousePosition + by, down);
 		}
 
 		static void Use(string tool, Vector3 screen, int frames = 30)
 		{
-			Pick(tool, screen).SendMessage("OnDragEnd");
+			Pick(tool, screen);
+			Move(Vector3.zero, false);
 			EngineLoop.Run(frames);
 		}
 
@@ -100,8 +108,7 @@ namespace Kitty.Tests
 
 		static object Tooltip(Component owner, string key)
 		{
-			owner.gameObject.GetComponentInChildren<TooltipReceiver>(true).SendMessage("OnPress", true);
-			EngineLoop.Run(20);
+			Game.Tap(owner.gameObject.GetComponentInChildren<TooltipReceiver>(true), 20);
 			return TooltipManager.CurrentTooltipData[key];
 		}
 
@@ -142,7 +149,7 @@ namespace Kitty.Tests
 			Assert.Equal("2", Part<TextMeshPro>("net").text);
 			Assert.All(Object.FindObjectsOfType<FishingToolElement>(), s => Assert.False(s.gameObject.GetComponentInChildren<SGNUIDragDropItem>(true).GetComponent<Collider>().enabled));
 			Assert.Equal(Color.green, net.GetComponent<UIWidget>().color);
-			net.SendMessage("OnDrag", new Vector2(Screen.width, 0f));
+			Move(new Vector3(Screen.width, 0f, 0f));
 			Assert.Equal(Color.white, net.GetComponent<UIWidget>().color);
 		}
 
@@ -181,8 +188,7 @@ namespace Kitty.Tests
 			string guid = rock.Guid;
 			GameObject net = Pick("net", ScreenOf(rock));
 			Assert.Equal(Color.red, net.GetComponent<UIWidget>().color);
-			net.SendMessage("OnDragEnd");
-			EngineLoop.Step();
+			Move(Vector3.zero, false);
 			Assert.Equal(3, Owned("net"));
 			Use("dynamite", ScreenOf(rock));
 			Assert.Equal(2, Owned("dynamite"));

@@ -53,6 +53,20 @@ namespace Kitty.Tests
 			}
 		}
 
+		/// <summary>What the host does on an object: a touch held for frames, a drag by dx, dy pixels, text typed into it.</summary>
+		public static void Tap(Component target, int frames = 5) { Host.Drag(target.gameObject, 0, 0, frames); }
+
+		public static void Drag(Component target, float dx, float dy) { Host.Drag(target.gameObject, dx, dy); }
+
+		public static void Type(Component field, string text) { Host.Type(field.gameObject, text); }
+
+		/// <summary>The pointer down or up at a screen point for one frame.</summary>
+		public static void Pointer(Vector2 at, bool down)
+		{
+			EngineLoop.SetPointer(at, down);
+			EngineLoop.Step(Host.FrameSeconds);
+		}
+
 		/// <summary>A component's field, found up its class chain: the prefab's serialized data a test reads.</summary>
 		public static T Field<T>(object target, string name)
 		{

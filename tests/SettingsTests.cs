@@ -29,7 +29,7 @@ namespace Kitty.Tests
 		// The HUD settings button is tapped.
 		static SettingsMenu OpenSettings()
 		{
-			UICamera.Notify(Ui.SettingsRegion.gameObject, "OnClick", null);
+			Game.Tap(Ui.SettingsRegion);
 			return Find<SettingsMenu>();
 		}
 
@@ -57,7 +57,7 @@ namespace Kitty.Tests
 			UIToggle toggle = (UIToggle)Field(menu, "confirmPremiumCurrencySpendUIToggle");
 			Assert.True(toggle.value);
 			// The player taps it.
-			UICamera.Notify(toggle.gameObject, "OnClick", null);
+			Game.Tap(toggle);
 			Assert.False(PlayerModel.Instance.ConfirmGemSpend);
 			Assert.False(Data.Get<bool>(KittyDataManager.State, "account.confirmgemspend"));
 

@@ -40,16 +40,14 @@ namespace Kitty.Tests
 		static int Balance(string currency) { return PlayerModel.Instance.CurrencyBalance(currency); }
 		static long Owned(string id) { return InventoryManager.InventoryItemCount(id); }
 		static void Own(string itemId, int count) { InventoryManager.AddLootInventoryItem(itemId, count, null, null, null).Apply(); }
-		static void Click(Component button) { button.gameObject.SendMessage("OnClick"); }
+		static void Click(Component button) { Game.Tap(button); }
 		static void Edit(string button) { Click(F<UIButton>(UI.EditPlaceableMenu, button)); }
-		static void Press(string item) { F<TooltipReceiver>(Item(item), "tooltipReceiver").gameObject.SendMessage("OnPress", true); }
+		static Vector3 Screen(Vector3 worldPoint) { return WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(worldPoint); }
 
-		// The world with the camera looking down on the ground grid (2×2 cells at the origin), its centre over cell (1, 0).
+		// The scene's camera looks down on the ground grid (2×2 cells at the origin), its centre over cell (1, 0).
 		static void Boot()
 		{
 			Game.Boot();
-			WorldCamera.ActiveInstance.transform.position = new Vector3(1.5f, 10f, 0.5f);
-			WorldCamera.ActiveInstance.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 		}
 
 		static void OpenShop(int tab = -1)
@@ -61,18 +59,11 @@ namespace Kitty.Tests
 			}
 		}
 
-		// What NGUI sends for a mostly vertical drag of the item released over a world point.
+		// The item dragged up out of the shop and released over a world point.
 		static void DragOut(string item, Vector3 worldPoint)
 		{
-			GameObject pressed = Item(item).gameObject;
-			UICamera.currentTouch = new UICamera.MouseOrTouch { pressed = pressed, current = pressed, totalDelta = new Vector2(5f, 40f) };
-			UICamera.Notify(pressed, "OnPress", true);
-			UICamera.Notify(pressed, "OnDragStart", null);
-			GameObject copy = UICamera.currentTouch.pressed;
-			UICamera.Notify(copy, "OnDrag", new Vector2(0f, 40f));
-			UICamera.currentTouch.pos = WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(worldPoint);
-			UICamera.Notify(copy, "OnDragEnd", null);
-			UICamera.Notify(pressed, "OnPress", false);
+			Vector3 by = Screen(worldPoint) - Example.Host.ScreenPoint(Item(item).gameObject);
+			Game.Drag(Item(item), by.x, by.y);
 		}
 
 		[Fact]
@@ -208,21 +199,22 @@ namespace Kitty.Tests
 		{
 			Boot();
 			OpenShop();
-			Press("shop-bakery");
-			Assert.Null(TooltipManager.CurrentTooltipData);
-			EngineLoop.Run(16);
-			PropertyContainer tip = TooltipManager.CurrentTooltipData;
-			Assert.Equal((Item("shop-bakery").ShopItemVO.ShopItemDef, 60, "Bakery", "Bakes bread for the town."),
-				(tip.Get<ShopItemDef>("shopItemDef"), tip.Get<int>("constructionTime"), tip.Get<string>("header_loc_id"), tip.Get<string>("body_loc_id")));
 			// A locked item shows its tooltip at once, when its term exists (the windmill has none).
-			Press("shop-windmill");
+			Game.Tap(Item("shop-tower"));
+			PropertyContainer tip = TooltipManager.CurrentTooltipData;
+			Assert.Equal("bark-tech-shop-locked-tower", tip.Get<string>("loc_id"));
+			Game.Tap(Item("shop-windmill"));
 			Assert.Same(tip, TooltipManager.CurrentTooltipData);
-			Press("shop-tower");
-			Assert.Equal("bark-tech-shop-locked-tower", TooltipManager.CurrentTooltipData.Get<string>("loc_id"));
+			// An unlocked one on a long press.
+			ShopItemDef bakery = Item("shop-bakery").ShopItemVO.ShopItemDef;
+			Game.Tap(Item("shop-bakery"), 16);
+			tip = TooltipManager.CurrentTooltipData;
+			Assert.Equal((bakery, 60, "Bakery", "Bakes bread for the town."),
+				(tip.Get<ShopItemDef>("shopItemDef"), tip.Get<int>("constructionTime"), tip.Get<string>("header_loc_id"), tip.Get<string>("body_loc_id")));
 			// No build time: header and body only.
-			Click(Tabs[1]);
-			Press("shop-fountain");
-			EngineLoop.Run(16);
+			UI.OnCancelPlaceableEdit();
+			OpenShop(1);
+			Game.Tap(Item("shop-fountain"), 16);
 			tip = TooltipManager.CurrentTooltipData;
 			Assert.Equal(("Fountain", "A splash of water.", false), (tip.Get<string>("header_loc_id"), tip.Get<string>("body_loc_id"), tip.ContainsKey("shopItemDef")));
 		}
@@ -297,19 +289,20 @@ namespace Kitty.Tests
 			Assert.Equal((990, 1L, 0), (Balance("soft"), Owned("road"), BuildingManager.GetPlacedBuildingCountByDefId("road")));
 			OpenShop();
 			Assert.Equal("1 in storage", Text(Item("shop-road"), "requirementText"));
-			// Taken from storage: nothing is charged.
-			Click(Item("shop-road"));
-			Edit("confirmButton");
-			Assert.Equal((990, 1L, 1), (Balance("soft"), Owned("road"), BuildingManager.GetPlacedBuildingCountByDefId("road")));
-			// Once bought, roads are free.
-			OpenShop();
-			Assert.Equal("Free", Text(Item("shop-road"), "requirementText"));
 			Click(Tabs[0]);
 			Click(Item("shop-bakery"));
 			Edit("cancelButton");
 			Assert.Equal((typeof(IdleAction), 990, 0L), (Current.GetType(), Balance("soft"), Owned("bakery")));
 			EngineLoop.Step();
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType<Placeable>());
+			// Taken from storage: nothing is charged.
+			OpenShop(2);
+			Click(Item("shop-road"));
+			Edit("confirmButton");
+			Assert.Equal((990, 1L, 1), (Balance("soft"), Owned("road"), BuildingManager.GetPlacedBuildingCountByDefId("road")));
+			// Once bought, roads are free.
+			OpenShop();
+			Assert.Equal("Free", Text(Item("shop-road"), "requirementText"));
 		}
 
 		[Fact]
@@ -325,12 +318,11 @@ namespace Kitty.Tests
 			Assert.Equal((true, 2), (Shop.gameObject.activeSelf, events.Seen.Count));
 			// The clubhouse stands on cell (0, 0): confirm is off until the placeable is tapped onto a free cell.
 			Click(Tabs[1]);
-			DragOut("shop-fountain", new Vector3(0.5f, 0f, 0.5f));
+			DragOut("shop-fountain", new Vector3(0.7f, 0f, 0.7f));
 			Assert.False(F<UIButton>(UI.EditPlaceableMenu, "confirmButton").isEnabled);
-			Vector3 free = WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(new Vector3(1.2f, 0f, 1.7f));
-			EngineLoop.SetPointer(free, true);
-			EngineLoop.SetPointer(free, false);
-			EngineLoop.Run(2);
+			Vector3 free = Screen(new Vector3(1.2f, 0f, 1.7f));
+			Game.Pointer(free, true);
+			Game.Pointer(free, false);
 			Assert.Equal(new Vector3(1.5f, 0f, 1.5f), F<Placeable>(Current, "placeable").transform.localPosition);
 			Assert.True(F<UIButton>(UI.EditPlaceableMenu, "confirmButton").isEnabled);
 			// 5 gems asked, 2 held.

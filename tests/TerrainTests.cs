@@ -54,17 +54,12 @@ namespace Kitty.Tests
 			PlayerModel.Instance.CurrencyConsume(currency, PlayerModel.Instance.CurrencyBalance(currency) - left).Apply();
 		}
 
-		// The world camera looks straight down on the ground grid and the player taps a cell's centre.
+		// The player taps a cell's centre, seen by the scene's world camera.
 		static void TapCell(int index)
 		{
-			Camera camera = WorldCamera.ActiveInstance.Camera;
-			camera.transform.position = new Vector3(1f, 10f, 1f);
-			camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-			Vector3 screen = camera.WorldToScreenPoint(Ground.transform.TransformPoint(new Vector3(index % Ground.Width + 0.5f, 0f, index / Ground.Width + 0.5f)));
-			EngineLoop.SetPointer(screen, true);
-			EngineLoop.Step(Host.FrameSeconds);
-			EngineLoop.SetPointer(screen, false);
-			EngineLoop.Step(Host.FrameSeconds);
+			Vector3 screen = WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(Ground.transform.TransformPoint(new Vector3(index % Ground.Width + 0.5f, 0f, index / Ground.Width + 0.5f)));
+			Game.Pointer(screen, true);
+			Game.Pointer(screen, false);
 		}
 
 		static Cell CellAt(int index)
@@ -134,10 +129,10 @@ namespace Kitty.Tests
 			Assert.Equal(new[] { "Ground", "Water" }, tabs.Select(t => Child<UILabel>(t, "Label").text));
 
 			Ui.OnOpenTerrainEditorClicked();
-			tabs[1].SendMessage("OnClick");
+			Game.Tap(tabs[1]);
 			Assert.Equal(new[] { "None", "Pond" }, Items().Select(i => Child<UILabel>(i, "Name").text));
 			// The tabs are one group: back to the first, the second goes off.
-			tabs[0].SendMessage("OnClick");
+			Game.Tap(tabs[0]);
 			Assert.Equal(new[] { "None", "Grass", "Flowers", "Stone" }, Items().Select(i => Child<UILabel>(i, "Name").text));
 			Assert.False(tabs[1].value);
 		}
@@ -147,12 +142,12 @@ namespace Kitty.Tests
 		{
 			Game.Boot();
 			Ui.OnOpenTerrainEditorClicked();
-			Item("Stone").OnItemClicked();
+			Game.Tap(Item("Stone"));
 			Assert.Equal("Reach level 5 to use this terrain.", PopupBody());
 			Assert.True(Items().All(i => i.GetComponent<UIButton>().isEnabled));
 
 			// The picked item is disabled against a second pick.
-			Item("Grass").OnItemClicked();
+			Game.Tap(Item("Grass"));
 			Assert.Equal(new[] { true, false, true, true }, Items().Select(i => i.GetComponent<UIButton>().isEnabled));
 		}
 
@@ -161,7 +156,7 @@ namespace Kitty.Tests
 		{
 			Game.Boot();
 			Ui.OnOpenTerrainEditorClicked();
-			Item("Flowers").OnItemClicked();
+			Game.Tap(Item("Flowers"));
 			// The mill stands on cell 3: not a decoration, so it is left alone.
 			TapCell(3);
 			Assert.Equal("", CellAt(3).CellTypePrefabId);
@@ -180,7 +175,7 @@ namespace Kitty.Tests
 			Spend(Currency.SOFT, 4);
 			Spend(Currency.PREMIUM, 3);
 			Ui.OnOpenTerrainEditorClicked();
-			Item("Grass").OnItemClicked();
+			Game.Tap(Item("Grass"));
 			// The same type again clears the cell, free.
 			TapCell(1);
 			Assert.Equal("", CellAt(1).CellTypePrefabId);
@@ -188,7 +183,7 @@ namespace Kitty.Tests
 			TapCell(0);
 			Assert.Equal("You need 6 more coins.", PopupBody());
 			PopupManager.Queue.Current.Close(1);
-			Item("Flowers").OnItemClicked();
+			Game.Tap(Item("Flowers"));
 			TapCell(0);
 			Assert.Equal("You need 2 more gems.", PopupBody());
 			Assert.Equal(4, PlayerModel.Instance.CurrencyBalance(Currency.SOFT));

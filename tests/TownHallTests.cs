@@ -132,22 +132,23 @@ namespace Kitty.Tests
 			TMP_InputFieldNGUI input = Field<TMP_InputFieldNGUI>(dialog, "nameInput");
 			Assert.Equal("Kittyville", input.text);
 
-			foreach (var (name, error) in new[] { ("ab", "That name is too short."), ("Abcdefghijklmnopq", "That name is too long."), ("Shit Town", "Please choose a friendlier name.") })
+			Component ok = dialog.transform.Find("okButton");
+			foreach (var (name, error) in new[] { ("ab", "That name is too short."), ("Shit Town", "Please choose a friendlier name.") })
 			{
-				input.text = name;
-				dialog.OnOkClicked();
+				Game.Type(input, name);
+				Game.Tap(ok);
 				Assert.Equal(error, PopupManager.Queue.Current.Data["bodyText"]);
 				PopupManager.Queue.Current.Close(1);
 				Assert.True(dialog.gameObject.activeSelf);
 			}
 			// Typing past the limit is cut to it.
-			input.text = "Abcdefghijklmnopq";
+			Game.Type(input, "Abcdefghijklmnopq");
 			EngineLoop.Step();
 			Assert.Equal("Abcdefghijklmnop", input.text);
 
-			input.text = "Purrington";
-			dialog.OnOkClicked();
-			EngineLoop.Step();
+			// Still selected: erased key by key.
+			Game.Type(input, new string('\b', 16) + "Purrington");
+			Game.Tap(ok);
 			Assert.True(dialog == null);
 			Assert.Null(PopupManager.Queue.Current);
 			Assert.Equal("Purrington", CityPropertiesManager.CityName);

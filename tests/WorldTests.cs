@@ -149,6 +149,15 @@ namespace Kitty.Tests
 		}
 
 		[Fact]
+		public void CoinWidgetTellsOfCoinsOnALongPress()
+		{
+			Game.Boot();
+			Game.Tap(CoinWidget, 16);
+			PropertyContainer tip = TooltipManager.CurrentTooltipData;
+			Assert.Equal(("soft-currency", "soft-currency-tooltip-body"), (tip.Get<string>("header_loc_id"), tip.Get<string>("body_loc_id")));
+		}
+
+		[Fact]
 		public void AddHundredCoins()
 		{
 			Game.Boot();

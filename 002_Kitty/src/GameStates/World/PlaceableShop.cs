@@ -131,6 +131,8 @@ namespace Kitty.GameStates.World
 			{
 				item.UnlockedItemClickedEvent -= OnShopItemClicked;
 				item.Dispose();
+				// Destroy is deferred: unparented, the old items are not laid out with the new ones.
+				item.transform.SetParent(null);
 				Destroy(item.gameObject);
 			}
 			items.Clear();
