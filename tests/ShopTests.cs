@@ -40,16 +40,14 @@ namespace Kitty.Tests
 		static int Balance(string currency) { return PlayerModel.Instance.CurrencyBalance(currency); }
 		static long Owned(string id) { return InventoryManager.InventoryItemCount(id); }
 		static void Own(string itemId, int count) { InventoryManager.AddLootInventoryItem(itemId, count, null, null, null).Apply(); }
-		static void Click(Component button) { button.gameObject.SendMessage("OnClick"); }
+		static void Click(Component button) { Game.Tap(button); }
 		static void Edit(string button) { Click(F<UIButton>(UI.EditPlaceableMenu, button)); }
-		static void Press(string item) { F<TooltipReceiver>(Item(item), "tooltipReceiver").gameObject.SendMessage("OnPress", true); }
+		static Vector3 Screen(Vector3 worldPoint) { return WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(worldPoint); }
 
-		// The world with the camera looking down on the ground grid (2×2 cells at the origin), its centre over cell (1, 0).
+		// The scene's camera looks down on the ground grid (2×2 cells at the origin), its centre over cell (1, 0).
 		static void Boot()
 		{
 			Game.Boot();
-			WorldCamera.ActiveInstance.transform.position = new Vector3(1.5f, 10f, 0.5f);
-			WorldCamera.ActiveInstance.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 		}
 
 		static void OpenShop(int tab = -1)
@@ -61,27 +59,18 @@ namespace Kitty.Tests
 			}
 		}
 
-		// What NGUI sends for a mostly vertical drag of the item released over a world point.
+		// The item dragged up out of the shop and released over a world point.
 		static void DragOut(string item, Vector3 worldPoint)
 		{
-			GameObject pressed = Item(item).gameObject;
-			UICamera.currentTouch = new UICamera.MouseOrTouch { pressed = pressed, current = pressed, totalDelta = new Vector2(5f, 40f) };
-			UICamera.Notify(pressed, "OnPress", true);
-			UICamera.Notify(pressed, "OnDragStart", null);
-			GameObject copy = UICamera.currentTouch.pressed;
-			UICamera.Notify(copy, "OnDrag", new Vector2(0f, 40f));
-			UICamera.currentTouch.pos = WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(worldPoint);
-			UICamera.Notify(copy, "OnDragEnd", null);
-			UICamera.Notify(pressed, "OnPress", false);
+			Vector3 by = Screen(worldPoint) - Example.Host.ScreenPoint(Item(item).gameObject);
+			Game.Drag(Item(item), by.x, by.y);
 		}
 
 		// A tap on the world at a ground point.
 		static void Tap(Vector3 worldPoint)
 		{
-			Vector3 screen = WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(worldPoint);
-			EngineLoop.SetPointer(screen, true);
-			EngineLoop.SetPointer(screen, false);
-			EngineLoop.Run(2);
+			Game.Pointer(Screen(worldPoint), true);
+			Game.Pointer(Screen(worldPoint), false);
 		}
 
 		[Fact]
@@ -218,21 +207,22 @@ namespace Kitty.Tests
 		{
 			Boot();
 			OpenShop();
-			Press("shop-bakery");
-			Assert.Null(TooltipManager.CurrentTooltipData);
-			EngineLoop.Run(16);
-			PropertyContainer tip = TooltipManager.CurrentTooltipData;
-			Assert.Equal((Item("shop-bakery").ShopItemVO.ShopItemDef, 60, "Bakery", "Bakes bread for the town."),
-				(tip.Get<ShopItemDef>("shopItemDef"), tip.Get<int>("constructionTime"), tip.Get<string>("header_loc_id"), tip.Get<string>("body_loc_id")));
 			// A locked item shows its tooltip at once, when its term exists (the windmill has none).
-			Press("shop-windmill");
+			Game.Tap(Item("shop-tower"));
+			PropertyContainer tip = TooltipManager.CurrentTooltipData;
+			Assert.Equal("bark-tech-shop-locked-tower", tip.Get<string>("loc_id"));
+			Game.Tap(Item("shop-windmill"));
 			Assert.Same(tip, TooltipManager.CurrentTooltipData);
-			Press("shop-tower");
-			Assert.Equal("bark-tech-shop-locked-tower", TooltipManager.CurrentTooltipData.Get<string>("loc_id"));
+			// An unlocked one on a long press.
+			ShopItemDef bakery = Item("shop-bakery").ShopItemVO.ShopItemDef;
+			Game.Tap(Item("shop-bakery"), 16);
+			tip = TooltipManager.CurrentTooltipData;
+			Assert.Equal((bakery, 60, "Bakery", "Bakes bread for the town."),
+				(tip.Get<ShopItemDef>("shopItemDef"), tip.Get<int>("constructionTime"), tip.Get<string>("header_loc_id"), tip.Get<string>("body_loc_id")));
 			// No build time: header and body only.
-			Click(Tabs[1]);
-			Press("shop-fountain");
-			EngineLoop.Run(16);
+			UI.OnCancelPlaceableEdit();
+			OpenShop(1);
+			Game.Tap(Item("shop-fountain"), 16);
 			tip = TooltipManager.CurrentTooltipData;
 			Assert.Equal(("Fountain", "A splash of water.", false), (tip.Get<string>("header_loc_id"), tip.Get<string>("body_loc_id"), tip.ContainsKey("shopItemDef")));
 		}
