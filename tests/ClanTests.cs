@@ -84,13 +84,14 @@ namespace Kitty.Tests
 			return (Text(card, "playerNameText"), Text(card, "clanRankLabel"));
 		}
 
+		// The clan error popup's body, as shown; its OK button closes it.
 		static string PopupBody()
 		{
-			Game.RunUntil(() => PopupManager.Queue.Current != null);
-			Assert.Equal("Clan Error", PopupManager.Queue.Current.Data["titleText"]);
-			string body = (string)PopupManager.Queue.Current.Data["bodyText"];
-			PopupManager.Queue.Current.Close(0);
-			return body;
+			Game.RunUntil(() => Game.Shown("UIRoot/generic/").Length > 0);
+			string[] shown = Game.Shown("UIRoot/generic/");
+			Game.TapPopupButton("button1");
+			Assert.Equal(new[] { "button1/label: OK", "titleLabel: Clan Error" }, shown.Take(2));
+			return shown[2].Substring("bodyLabel: ".Length);
 		}
 
 		[Fact]

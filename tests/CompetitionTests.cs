@@ -95,8 +95,8 @@ namespace Kitty.Tests
 			Boot();
 			Choose(1);
 			F<TaskProgressVH>(Hub.TaskContent, "basicTaskProgress").OnTrashPressed();
-			Assert.Equal("Drop this task?", PopupManager.Queue.Current.Data["titleText"]);
-			PopupManager.Queue.Current.Close(1);
+			Assert.Equal(new[] { "Drop this task?" }, Game.Shown("UIRoot/generic/titleLabel: "));
+			Game.TapPopupButton("button1");
 			Assert.Equal((null, "Cooldown"), (Comp.StartedTask, TaskState));
 			int premium = PlayerModel.Instance.CurrencyBalance("premium");
 			PlayerModel.Instance.CurrencyConsume("premium", premium).Apply();
@@ -191,8 +191,8 @@ namespace Kitty.Tests
 		{
 			Boot(3);
 			Assert.Equal((0, "TasksComplete"), (Comp.ClientTasksRemaining, TaskState));
-			Assert.Equal("Bonus task!", PopupManager.Queue.Current.Data["titleText"]);
-			PopupManager.Queue.Current.Close(1);
+			Assert.Equal(new[] { "Bonus task!" }, Game.Shown("UIRoot/generic/titleLabel: "));
+			Game.TapPopupButton("button1");
 			Assert.Equal(("bonus-bread", "BonusTurnInTask"), (Comp.StartedTask.DefId, TaskState));
 			InventoryManager.AddLootInventoryItem("bread", 4, null, null, null).Apply();
 			foreach (TaskCrateVH crate in F<TaskCrateVH[]>(F<TaskProgressVH>(Hub.TaskContent, "bonusTaskProgress"), "taskCrates"))
@@ -209,11 +209,13 @@ namespace Kitty.Tests
 		{
 			Boot();
 			Task[] choices = Comp.GetTaskChoices();
-			Hub.TaskContent.TaskPreviewTooltipReceiver.ShowTooltipEvent(Hub.gameObject);
-			Assert.Same(choices, TooltipManager.CurrentTooltipData.Get<Task[]>("task-choices"));
+			Vector2 at = Game.Hold(Hub.TaskContent.TaskPreviewTooltipReceiver);
+			Assert.Equal(new[] { "taskRenderers0/taskDesc: Deliver 4 bread", "taskRenderers1/taskDesc: Deliver 4 bread" },
+				Game.Shown("UIRoot/WorldUI/NextTasksTooltip/").Where(l => l.Contains("taskDesc")));
+			Game.Pointer(at, false);
 			Hub.TaskContent.OnGetNewTaskPressed();
-			Assert.Equal("New tasks?", PopupManager.Queue.Current.Data["titleText"]);
-			PopupManager.Queue.Current.Close(1);
+			Assert.Equal(new[] { "New tasks?" }, Game.Shown("UIRoot/generic/titleLabel: "));
+			Game.TapPopupButton("button1");
 			Assert.Equal("SelectTask", TaskState);
 			Assert.NotEqual(choices.Select(t => t.Id), Comp.GetTaskChoices().Select(t => t.Id));
 		}

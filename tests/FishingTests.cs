@@ -106,10 +106,13 @@ namespace Kitty.Tests
 			return pond.GetAllCatchableViews(true).First(c => c.Guid != "a2");
 		}
 
-		static object Tooltip(Component owner, string key)
+		// The labels of the tooltip shown while the player holds the owner's tooltip target.
+		static string[] Tooltip(Component owner)
 		{
-			Game.Tap(owner.gameObject.GetComponentInChildren<TooltipReceiver>(true), 20);
-			return TooltipManager.CurrentTooltipData[key];
+			Vector2 at = Game.Hold(owner.gameObject.GetComponentInChildren<TooltipReceiver>(true));
+			string[] shown = Game.Shown("UIRoot/WorldUI/HeaderBodyTooltip/");
+			Game.Pointer(at, false);
+			return shown;
 		}
 
 		[Fact]
@@ -268,7 +271,7 @@ namespace Kitty.Tests
 			Assert.Equal(ScreenOf(fish).x, ui.WorldToScreenPoint(marker.transform.position).x, 3);
 			Assert.Equal(new[] { "1:1fish", "1:manybonus", "1:manyfish" }, new[] { "fish-salmon", "fish-goldfish", "fish-minnow" }.Select(id => marker.GetFishTypeState(ItemManager.GetItemDef<FishItemDef>(id))));
 
-			Assert.Equal(LocalizationUtils.Get(fish.CatchableVO.FishId + "-tooltip"), Tooltip(marker, "body_loc_id"));
+			Assert.Equal("bodyLabel: " + LocalizationUtils.Get(fish.CatchableVO.FishId + "-tooltip"), Tooltip(marker)[1]);
 
 			Use("net", ScreenOf(fish));
 			Assert.Equal("UI_Anim_FishMarker_Outro", clips.PlayedClips.Last());
@@ -289,9 +292,8 @@ namespace Kitty.Tests
 			EngineLoop.Run(30);
 			Assert.Equal("1", Part<TextMeshPro>("hook").text);
 			Assert.False(Part<UIButton>("hook").gameObject.activeSelf);
-			Assert.Equal("Net", Tooltip(Slot("net"), "header_loc_id"));
-			Assert.Equal("Catches the fish in its circle.", Tooltip(Slot("net"), "body_loc_id"));
-			Assert.Equal("Unlocks at level 2", Tooltip(Slot("dynamite"), "body_loc_id"));
+			Assert.Equal(new[] { "headerLabel: Net", "bodyLabel: Catches the fish in its circle." }, Tooltip(Slot("net")));
+			Assert.Equal(new[] { "headerLabel: Dynamite", "bodyLabel: Unlocks at level 2" }, Tooltip(Slot("dynamite")));
 		}
 
 		[Fact]
@@ -313,13 +315,8 @@ namespace Kitty.Tests
 		{
 			Scene();
 			FishingAction action = Enter();
-			while (PopupManager.Queue.Current != null)
-			{
-				PopupManager.Queue.Current.Close(0);
-			}
 			action.FishingView2D.OnHowToFishButtonPressed();
-			Assert.Equal("How to Fish", PopupManager.Queue.Current.Data["titleText"]);
-			Assert.Equal("Drag a tool onto the pond to use it.", PopupManager.Queue.Current.Data["bodyText"]);
+			Assert.Equal(new[] { "button1/label: OK", "titleLabel: How to Fish", "bodyLabel: Drag a tool onto the pond to use it." }, Game.Shown("UIRoot/generic/"));
 		}
 
 		[Fact]
@@ -327,14 +324,10 @@ namespace Kitty.Tests
 		{
 			Scene();
 			Enter();
-			while (PopupManager.Queue.Current != null)
-			{
-				PopupManager.Queue.Current.Close(0);
-			}
 			EngineLoop.PressKey(KeyCode.Escape);
 			EngineLoop.Step();
 			Assert.IsType<IdleAction>(Game.World.ActionStateMachine.CurrentState);
-			Assert.Null(PopupManager.Queue.Current);
+			Assert.Empty(Game.Shown("UIRoot/generic/"));
 			Assert.False(pond.FishingCamera.gameObject.activeSelf);
 			Assert.Empty(Object.FindObjectsOfType<FishingUI>());
 			Assert.Empty(Object.FindObjectsOfType<CatchableView>());

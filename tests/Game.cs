@@ -1,10 +1,12 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using Example;
 using Kitty.GameStates;
 using Kitty.GameStates.World;
 using Kitty.GameStates.World.Actions;
 using Kitty.Managers;
+using Kitty.UI.Popup;
 using UnityEngine;
 using Xunit;
 
@@ -66,6 +68,27 @@ namespace Kitty.Tests
 		{
 			EngineLoop.SetPointer(at, down);
 			EngineLoop.Step(Host.FrameSeconds);
+		}
+
+		/// <summary>The pointer held down on the object for frames (past a long press); the point, for the release.</summary>
+		public static Vector2 Hold(Component target, int frames = 16)
+		{
+			Vector2 at = Host.ScreenPoint(target.gameObject);
+			Pointer(at, true);
+			EngineLoop.Run(frames, Host.FrameSeconds);
+			return at;
+		}
+
+		/// <summary>Taps the button of that name on the popup shown ("button1", "button2"; the level-up's "button").</summary>
+		public static void TapPopupButton(string button)
+		{
+			Tap(UnityEngine.Object.FindObjectsOfType<BasePopup>().Single().transform.Find(button));
+		}
+
+		/// <summary>What a dump shows under the path: "rest of the path: text" per active label.</summary>
+		public static string[] Shown(string path)
+		{
+			return Host.Dump().Where(l => l.StartsWith(path)).Select(l => l.Substring(path.Length)).ToArray();
 		}
 
 		/// <summary>A component's field, found up its class chain: the prefab's serialized data a test reads.</summary>

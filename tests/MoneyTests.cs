@@ -39,7 +39,7 @@ namespace Kitty.Tests
 		static int Soft { get { return PlayerModel.Instance.CurrencyBalance("soft"); } }
 		static List<KeyValuePair<string, IDictionary<string, object>>> Tracked { get { return ((LocalAnalytics)GS.Api.Analytics).Events; } }
 		static bool WasTracked(string value) { return Tracked.Any(e => e.Value != null && e.Value.Values.Contains(value)); }
-		static object PopupBody { get { return PopupManager.Queue.Current.Data["bodyText"]; } }
+		static string PopupBody { get { return Game.Shown("UIRoot/generic/bodyLabel: ").SingleOrDefault(); } }
 		static T[] All<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
 		static void Video(bool available) { IronSourceStandIn.SetRewardedVideoAvailable(available); }
 		static void Config(string path, object value) { Data.Set(KittyDataManager.Config, path, value); }
@@ -194,7 +194,7 @@ namespace Kitty.Tests
 			Assert.Empty(All<StarterPackPopup>());
 			Assert.Equal(new[] { "dismiss" }, clicks);
 			Assert.Equal("The store is not available right now.", PopupBody);
-			PopupManager.Queue.Current.Close(1);
+			Game.TapPopupButton("button1");
 			foreach (string id in new[] { "gems-small", "gems-large", "starterpack" }) Config("iap." + id + ".active", false);
 			IAPManager.Instance.LoadDefs();
 			Host.Send("WorldUI", "OnAddHardCurrencyClicked");
@@ -288,13 +288,13 @@ namespace Kitty.Tests
 			EngineLoop.Run(3);
 			Assert.Equal("The video could not be played.", PopupBody);
 			Assert.False(Data.Has(KittyDataManager.State, "ads.placements.hud.wts"));
-			PopupManager.Queue.Current.Close(1);
+			Game.TapPopupButton("button1");
 			EngineLoop.Run(1);
 			Assert.Empty(All<RewardedVideoUI>());
 			launcher.Launch();
 			EngineLoop.Run(3);
 			Assert.Equal("No videos to watch right now. Try again later.", PopupBody);
-			PopupManager.Queue.Current.Close(1);
+			Game.TapPopupButton("button1");
 			EngineLoop.Run(1);
 			Assert.Empty(All<RewardedVideoUI>());
 		}

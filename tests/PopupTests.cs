@@ -1,10 +1,7 @@
 using System.Linq;
 using Example;
-using gs;
 using Kitty.DataModel;
 using Kitty.GameStates.World;
-using Kitty.GameStates.World.Actions;
-using Kitty.Social;
 using Kitty.UI.Popup;
 using Kitty.UI.Tooltips;
 using TMPro;
@@ -19,20 +16,14 @@ namespace Kitty.Tests
 		static T F<T>(object target, string field) { return Game.Field<T>(target, field); }
 		static T View<T>() where T : Object { return Object.FindObjectsOfType<T>().FirstOrDefault(); }
 
-		// What a dump shows under the path: "rest of the path: text" per active label.
-		static string[] Shown(string path)
-		{
-			return Host.Dump().Where(l => l.StartsWith(path)).Select(l => l.Substring(path.Length)).ToArray();
-		}
-
 		[Fact]
 		public void TheBackKeyAsksToQuitAndYesQuits()
 		{
 			Game.Boot();
 			EngineLoop.PressKey(KeyCode.Escape);
 			EngineLoop.Step(Host.FrameSeconds);
-			Assert.Equal(new[] { "button1/label: Yes", "button2/label: No", "titleLabel: Quit", "bodyLabel: Do you want to quit the game?" }, Shown("UIRoot/generic/"));
-			View<GenericPopup>().OnButton1Pressed();
+			Assert.Equal(new[] { "button1/label: Yes", "button2/label: No", "titleLabel: Quit", "bodyLabel: Do you want to quit the game?" }, Game.Shown("UIRoot/generic/"));
+			Game.TapPopupButton("button1");
 			Assert.True(EngineLoop.QuitRequested);
 		}
 
@@ -44,47 +35,25 @@ namespace Kitty.Tests
 			Host.Drag("TownHall", 0, 0);
 			Object.FindObjectsOfType<AchievementEntyItem>().Single(e => F<TextMeshPro>(e, "title").text == "Cat Collector").OnCollectButtonPressed();
 			Game.RunUntil(() => View<LevelUpPopup>() != null, 120);
-			Assert.Equal(new[] { "levelLabel: Level 2", "rewardIcons0/quantityLabel: 100", "rewardIcons1/quantityLabel: 5" }, Shown("UIRoot/levelup/"));
+			Assert.Equal(new[] { "levelLabel: Level 2", "rewardIcons0/quantityLabel: 100", "rewardIcons1/quantityLabel: 5" }, Game.Shown("UIRoot/levelup/"));
 
-			View<LevelUpPopup>().OnButtonPressed();
+			Game.TapPopupButton("button");
 			EngineLoop.Run(60, Host.FrameSeconds);
-			Assert.Empty(Shown("UIRoot/levelup/"));
+			Assert.Empty(Game.Shown("UIRoot/levelup/"));
 			Assert.Equal(new[] { "1100 of 5000", "2", "55" }, new[] { "softCurrencyWidget/progressBarWidget/valuesWidget/label", "levelProgressWidget/levelLabel",
-				"hardCurrencyWidget/fixedTimeTweeningTextWidget/label" }.Select(w => Shown("UIRoot/WorldUI/" + w + ": ").Single()));
+				"hardCurrencyWidget/fixedTimeTweeningTextWidget/label" }.Select(w => Game.Shown("UIRoot/WorldUI/" + w + ": ").Single()));
 			Host.Drag("Mill", 0, 0);
-			Assert.Equal(new[] { "Mill" }, Shown("UIRoot/WorldUI/productionbuildingmenu/titleLabel: "));
-		}
-
-		[Fact]
-		public void JoiningAPrivateClanShowsTheServersRefusal()
-		{
-			Game.Boot();
-			Game.RunUntil(() => !GS.Api.ClanManager.syncing);
-			Host.Send("WorldUI", "OnGuildButtonClicked");
-			ClanVH hub = F<ClanVH>(UI, "clanVH");
-			hub.Content.OnFindClanPressed();
-			Game.RunUntil(() => hub.GetComponentsInChildren<ClanSearchItem>().Length > 0);
-			hub.GetComponentsInChildren<ClanSearchItem>().Single(r => r.ClanProxy.ClanId == "clan-owls").OnClicked();
-			hub.Content.OnRequestToJoinPressed();
-			F<ClanJoinRequest>(hub, "joinRequest").OnSendPressed();
-			Game.RunUntil(() => View<GenericPopup>() != null);
-			Assert.Equal(new[] { "button1/label: OK", "titleLabel: Clan Error", "bodyLabel: This clan takes no new members" }, Shown("UIRoot/generic/"));
-			View<GenericPopup>().OnButton1Pressed();
-			EngineLoop.Step(Host.FrameSeconds);
-			Assert.Null(View<GenericPopup>());
+			Assert.Equal(new[] { "Mill" }, Game.Shown("UIRoot/WorldUI/productionbuildingmenu/titleLabel: "));
 		}
 
 		[Fact]
 		public void PressingTheCoinsShowsTheirTooltipUntilReleased()
 		{
 			Game.Boot();
-			GameObject coins = F<TooltipReceiver>(F<SoftCurrencyWidget>(UI, "softCurrencyWidget"), "tooltipReceiver").gameObject;
-			coins.SendMessage("OnPress", true);
-			EngineLoop.Run(16, Host.FrameSeconds);
-			Assert.Equal(new[] { "headerLabel: coins", "bodyLabel: Coins buy buildings and decorations." }, Shown("UIRoot/WorldUI/HeaderBodyTooltip/"));
-			coins.SendMessage("OnPress", false);
-			EngineLoop.Step(Host.FrameSeconds);
-			Assert.Empty(Shown("UIRoot/WorldUI/HeaderBodyTooltip/"));
+			Vector2 at = Game.Hold(F<TooltipReceiver>(F<SoftCurrencyWidget>(UI, "softCurrencyWidget"), "tooltipReceiver"));
+			Assert.Equal(new[] { "headerLabel: coins", "bodyLabel: Coins buy buildings and decorations." }, Game.Shown("UIRoot/WorldUI/HeaderBodyTooltip/"));
+			Game.Pointer(at, false);
+			Assert.Empty(Game.Shown("UIRoot/WorldUI/HeaderBodyTooltip/"));
 		}
 
 		[Fact]
@@ -94,11 +63,11 @@ namespace Kitty.Tests
 			PlayerModel.Instance.CurrencyConsume("soft", 600).Apply();
 			UI.OnOpenShopClicked();
 			UI.PlaceableShop.GetShopItemById("shop-windmill").OnUnlockButtonClicked();
-			Assert.Equal(new[] { "button1/label: Buy for 10 gems", "button2/label: No", "titleLabel: Oh no!", "bodyLabel: You need 100 more coins." }, Shown("UIRoot/generic/"));
-			View<GenericPopup>().OnButton1Pressed();
+			Assert.Equal(new[] { "button1/label: Buy for 10 gems", "button2/label: No", "titleLabel: Oh no!", "bodyLabel: You need 100 more coins." }, Game.Shown("UIRoot/generic/"));
+			Game.TapPopupButton("button1");
 			EngineLoop.Run(60, Host.FrameSeconds);
 			Assert.Equal(new[] { "0 of 5000", "40" }, new[] { "softCurrencyWidget/progressBarWidget/valuesWidget/label", "hardCurrencyWidget/fixedTimeTweeningTextWidget/label" }
-				.Select(w => Shown("UIRoot/WorldUI/" + w + ": ").Single()));
+				.Select(w => Game.Shown("UIRoot/WorldUI/" + w + ": ").Single()));
 			Assert.True(UI.PlaceableShop.GetShopItemById("shop-windmill").ShopItemVO.Purchased);
 		}
 	}

@@ -9,7 +9,6 @@ using Kitty.GameStates.World;
 using Kitty.GameStates.World.Actions;
 using Kitty.Managers;
 using Kitty.UI.State;
-using Kitty.UI.Tooltips;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -208,23 +207,23 @@ namespace Kitty.Tests
 			Boot();
 			OpenShop();
 			// A locked item shows its tooltip at once, when its term exists (the windmill has none).
-			Game.Tap(Item("shop-tower"));
-			PropertyContainer tip = TooltipManager.CurrentTooltipData;
-			Assert.Equal("bark-tech-shop-locked-tower", tip.Get<string>("loc_id"));
-			Game.Tap(Item("shop-windmill"));
-			Assert.Same(tip, TooltipManager.CurrentTooltipData);
+			Vector2 at = Game.Hold(Item("shop-tower"), 1);
+			Assert.Equal(new[] { "bodyLabel: The tower opens at level 5." }, Game.Shown("UIRoot/WorldUI/BodyTooltip/"));
+			Game.Pointer(at, false);
+			at = Game.Hold(Item("shop-windmill"), 1);
+			Assert.Empty(Game.Shown("UIRoot/WorldUI/BodyTooltip/"));
+			Game.Pointer(at, false);
 			// An unlocked one on a long press.
-			ShopItemDef bakery = Item("shop-bakery").ShopItemVO.ShopItemDef;
-			Game.Tap(Item("shop-bakery"), 16);
-			tip = TooltipManager.CurrentTooltipData;
-			Assert.Equal((bakery, 60, "Bakery", "Bakes bread for the town."),
-				(tip.Get<ShopItemDef>("shopItemDef"), tip.Get<int>("constructionTime"), tip.Get<string>("header_loc_id"), tip.Get<string>("body_loc_id")));
+			at = Game.Hold(Item("shop-bakery"));
+			Assert.Equal(new[] { "constructionTimeLabel: 00:01:00", "headerLabel: Bakery", "bodyLabel: Bakes bread for the town." }, Game.Shown("UIRoot/WorldUI/BuildingShopItemTooltip/"));
+			Game.Pointer(at, false);
 			// No build time: header and body only.
 			UI.OnCancelPlaceableEdit();
 			OpenShop(1);
-			Game.Tap(Item("shop-fountain"), 16);
-			tip = TooltipManager.CurrentTooltipData;
-			Assert.Equal(("Fountain", "A splash of water.", false), (tip.Get<string>("header_loc_id"), tip.Get<string>("body_loc_id"), tip.ContainsKey("shopItemDef")));
+			at = Game.Hold(Item("shop-fountain"));
+			Assert.Equal(new[] { "headerLabel: Fountain", "bodyLabel: A splash of water." }, Game.Shown("UIRoot/WorldUI/HeaderBodyTooltip/"));
+			Game.Pointer(at, false);
+			Assert.Empty(Game.Shown("UIRoot/WorldUI/HeaderBodyTooltip/"));
 		}
 
 		[Fact]

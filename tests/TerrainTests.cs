@@ -62,7 +62,7 @@ namespace Kitty.Tests
 
 		static string PopupBody()
 		{
-			return PopupManager.Queue.Current == null ? null : PopupManager.Queue.Current.Data.Get<string>(PopupDataKeys.BodyText);
+			return Game.Shown("UIRoot/generic/bodyLabel: ").SingleOrDefault();
 		}
 
 		[Fact]
@@ -137,6 +137,7 @@ namespace Kitty.Tests
 			Ui.OnOpenTerrainEditorClicked();
 			Game.Tap(Item("Stone"));
 			Assert.Equal("Reach level 5 to use this terrain.", PopupBody());
+			Game.TapPopupButton("button1");
 			Assert.True(Items().All(i => i.GetComponent<UIButton>().isEnabled));
 
 			// The picked item is disabled against a second pick.
@@ -172,10 +173,11 @@ namespace Kitty.Tests
 			Assert.Equal("", CellAt(1).CellTypePrefabId);
 			TapCell(0);
 			Assert.Equal("You need 6 more coins.", PopupBody());
-			PopupManager.Queue.Current.Close(1);
+			Game.TapPopupButton("button1");
 			Game.Tap(Item("Flowers"));
 			TapCell(0);
 			Assert.Equal("You need 2 more gems.", PopupBody());
+			Game.TapPopupButton("button1");
 			Assert.Equal(4, PlayerModel.Instance.CurrencyBalance(Currency.SOFT));
 			Assert.Equal(3, PlayerModel.Instance.CurrencyBalance(Currency.PREMIUM));
 			Assert.Equal("", CellAt(0).CellTypePrefabId);

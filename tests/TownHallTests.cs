@@ -140,8 +140,8 @@ namespace Kitty.Tests
 			{
 				Game.Type(input, name);
 				Game.Tap(ok);
-				Assert.Equal(error, PopupManager.Queue.Current.Data["bodyText"]);
-				PopupManager.Queue.Current.Close(1);
+				Assert.Equal(new[] { error }, Game.Shown("UIRoot/generic/bodyLabel: "));
+				Game.TapPopupButton("button1");
 				Assert.True(dialog.gameObject.activeSelf);
 			}
 			// Typing past the limit is cut to it.
@@ -153,7 +153,7 @@ namespace Kitty.Tests
 			Game.Type(input, new string('\b', 16) + "Purrington");
 			Game.Tap(ok);
 			Assert.True(dialog == null);
-			Assert.Null(PopupManager.Queue.Current);
+			Assert.Empty(Game.Shown("UIRoot/generic/"));
 			Assert.Equal("Purrington", CityPropertiesManager.CityName);
 			Assert.Equal("Purrington", Data.Get<string>(KittyDataManager.State, "city.name"));
 			Assert.Equal("Purrington", Text(menu, "cityNameHeaderLabel"));
@@ -176,7 +176,7 @@ namespace Kitty.Tests
 			Assert.Equal(("ach-cats-1", "RewardClaimed"), (chain.QuestId, chain.QuestPhase));
 			Assert.Equal("RewardClaimed", Data.Get<string>(KittyDataManager.State, "questchains.ach-cats-1"));
 			Game.World.HandleBackButton();
-			Assert.Null(PopupManager.Queue.Current);
+			Assert.Empty(Game.Shown("UIRoot/generic/"));
 
 			// The chain's wait ends it.
 			Game.RunUntil(() => Game.World.ActionStateMachine.CurrentState is IdleAction, 90);
@@ -195,7 +195,7 @@ namespace Kitty.Tests
 
 			// After the chain the tier's XP levels the player up; the level-up popup's button hands back to the world.
 			Game.RunUntil(() => Object.FindObjectsOfType<LevelUpPopup>().Length > 0, 90);
-			Object.FindObjectsOfType<LevelUpPopup>()[0].OnButtonPressed();
+			Game.TapPopupButton("button");
 			Game.RunUntil(() => Game.World.ActionStateMachine.CurrentState is IdleAction);
 			Host.Drag("Mill", 0, 0);
 			Assert.Equal("mill", BaseBuilding.SelectedBuilding.Model.Id);

@@ -149,15 +149,6 @@ namespace Kitty.Tests
 		}
 
 		[Fact]
-		public void CoinWidgetTellsOfCoinsOnALongPress()
-		{
-			Game.Boot();
-			Game.Tap(CoinWidget, 16);
-			PropertyContainer tip = TooltipManager.CurrentTooltipData;
-			Assert.Equal(("soft-currency", "soft-currency-tooltip-body"), (tip.Get<string>("header_loc_id"), tip.Get<string>("body_loc_id")));
-		}
-
-		[Fact]
 		public void AddHundredCoins()
 		{
 			Game.Boot();
@@ -280,14 +271,11 @@ namespace Kitty.Tests
 			Assert.Equal(2, Game.World.QueuedActions.Count);
 			Frames(1);
 			Assert.IsType<ShowFireAndForgetPopupAction>(Current);
-			QueuedPopup popup = PopupManager.Queue.Current;
-			Assert.Equal("levelup", popup.ViewId);
-			Assert.Equal(2L, popup.Data.Get<long>("level"));
-			Assert.Equal(2, popup.Data.Get<ClaimedLootModel[]>("claimedRewards").Length);
-			popup.Close(1);
+			Assert.Equal(new[] { "levelLabel: Level 2", "rewardIcons0/quantityLabel: 100", "rewardIcons1/quantityLabel: 5" }, Game.Shown("UIRoot/levelup/"));
+			Game.TapPopupButton("button");
 			Frames(20);
-			Assert.Equal(3L, PopupManager.Queue.Current.Data.Get<long>("level"));
-			PopupManager.Queue.Current.Close(1);
+			Assert.Equal("levelLabel: Level 3", Game.Shown("UIRoot/levelup/")[0]);
+			Game.TapPopupButton("button");
 			Frames(20);
 			Assert.Equal(new[] { 1200, 60 }, new[] { "soft", "premium" }.Select(c => PlayerModel.Instance.CurrencyBalance(c)));
 			Assert.IsType<IdleAction>(Current);
@@ -323,21 +311,6 @@ namespace Kitty.Tests
 			debug.DebugCameraUI.OnExitClicked();
 			Assert.IsType<IdleAction>(Current);
 			Assert.True(UI.LevelProgressRegion.IsActive && WorldCamera.ActiveInstance.gameObject.activeSelf && !debug.gameObject.activeSelf);
-		}
-
-		[Fact]
-		public void BackButtonAsksToQuit()
-		{
-			Game.Boot();
-			EngineLoop.PressKey(KeyCode.Escape);
-			Frames(1);
-			QueuedPopup popup = PopupManager.Queue.Current;
-			Assert.Equal("generic", popup.ViewId);
-			Assert.Equal(new object[] { 2, "Quit", "Do you want to quit the game?", "Yes", "No" },
-				new[] { "numButtons", "titleText", "bodyText", "button1Text", "button2Text" }.Select(k => popup.Data[k]));
-			Assert.False(EngineLoop.QuitRequested);
-			popup.Close(1);
-			Assert.True(EngineLoop.QuitRequested);
 		}
 
 		[Fact]

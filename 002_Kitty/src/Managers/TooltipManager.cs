@@ -39,9 +39,6 @@ namespace Kitty.Managers
 		private static bool running;
 		private static BaseTooltip current;
 
-		/// <summary>The data of the tooltip shown, or null.</summary>
-		public static PropertyContainer CurrentTooltipData { get; private set; }
-
 		public static void Init()
 		{
 			running = true;
@@ -69,7 +66,6 @@ namespace Kitty.Managers
 			}
 			view.transform.position = Beside(target, side, view.transform);
 			current = view;
-			CurrentTooltipData = data;
 		}
 
 		public static void HideTooltip()
@@ -79,7 +75,6 @@ namespace Kitty.Managers
 				Object.Destroy(current.gameObject);
 			}
 			current = null;
-			CurrentTooltipData = null;
 		}
 
 		// The position that puts the tooltip's widgets edge to edge with the target's widgets on that side.
