@@ -55,6 +55,8 @@ namespace Example
 			return new GameObject("Main", typeof(Kitty.KittyMain));
 		}
 
+		static Vector2 pressedAt;
+
 		// Runs one script command; false on quit.
 		public static bool Run(string line)
 		{
@@ -76,6 +78,13 @@ namespace Example
 					break;
 				case "drag":
 					Drag(words[1], float.Parse(words[2]), float.Parse(words[3]));
+					break;
+				case "press":
+				case "release":
+					// The touch stays down over the frames that follow, until release.
+					pressedAt = words[0] == "press" ? (Vector2)ScreenPoint(FindByName(words[1])) : pressedAt;
+					EngineLoop.SetPointer(pressedAt, words[0] == "press");
+					EngineLoop.Step(FrameSeconds);
 					break;
 				case "type":
 					Type(words[1], string.Join(" ", words.Skip(2)));

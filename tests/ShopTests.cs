@@ -243,6 +243,8 @@ namespace Kitty.Tests
 			PlayerModel.Instance.CurrencyConsume("soft", 600).Apply();
 			OpenShop();
 			Item("shop-windmill").OnUnlockButtonClicked();
+			// The offer of the missing coins for gems is declined.
+			Game.TapPopupButton("button2");
 			Click(Tabs[1]);
 			// 80 gems asked, 50 held.
 			Item("shop-statue").OnUnlockButtonClicked();
