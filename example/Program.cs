@@ -22,9 +22,16 @@ namespace Example
 			string line;
 			while ((line = input.ReadLine()) != null)
 			{
-				if (!Host.Run(line) || EngineLoop.QuitRequested)
+				try
 				{
-					break;
+					if (!Host.Run(line) || EngineLoop.QuitRequested)
+					{
+						break;
+					}
+				}
+				catch (ArgumentException e)
+				{
+					Console.WriteLine(line + ": " + e.Message);
 				}
 			}
 			return 0;
@@ -168,8 +175,13 @@ namespace Example
 		public static GameObject FindByName(string name)
 		{
 			string[] parts = name.Split('#');
-			return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-				.Where(g => g.name == parts[0] || Path(g.transform) == parts[0]).ElementAt(parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0);
+			GameObject found = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+				.Where(g => g.name == parts[0] || Path(g.transform) == parts[0]).ElementAtOrDefault(parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0);
+			if (found == null)
+			{
+				throw new ArgumentException("no active object named " + name);
+			}
+			return found;
 		}
 
 		// The path and text of every active label.

@@ -57,7 +57,7 @@ namespace Kitty.Tests
 			Find(clanId);
 			Content.OnRequestToJoinPressed();
 			ClanJoinRequest form = F<ClanJoinRequest>(Hub, "joinRequest");
-			F<TMP_InputFieldNGUI>(form, "requestMessage").text = message;
+			Game.Type(F<TMP_InputFieldNGUI>(form, "requestMessage"), message);
 			form.OnSendPressed();
 			Frames();
 		}
@@ -66,7 +66,7 @@ namespace Kitty.Tests
 		{
 			Content.OnCreateClanPressed();
 			ClanCreateEditUI form = F<ClanCreateEditUI>(Hub, "createEditUI");
-			F<TMP_InputFieldNGUI>(form, "nameInput").text = name;
+			Game.Type(F<TMP_InputFieldNGUI>(form, "nameInput"), name);
 			form.OnSavePressed();
 		}
 
@@ -160,11 +160,11 @@ namespace Kitty.Tests
 			Content.ReparentSearchListButton(moved.transform);
 			Content.ReturnSearchListButton();
 			Assert.Equal(home, button.localPosition);
-			Content.SearchTermLabel.text = "FOX";
+			Game.Type(Content.SearchTermLabel, "FOX");
 			Content.OnSearchPressed();
 			Game.RunUntil(() => Rows<ClanSearchItem>().Length == 1);
 			Assert.False(Content.RecommenedGuildLabelGO.activeSelf);
-			Content.SearchTermLabel.text = "zzz";
+			Game.Type(Content.SearchTermLabel, "zzz");
 			Content.OnSearchPressed();
 			Game.RunUntil(() => Content.NoResultsLabelGO.activeSelf);
 			Content.OnClearPressed();
@@ -198,7 +198,7 @@ namespace Kitty.Tests
 			TMP_InputFieldNGUI input = F<TMP_InputFieldNGUI>(form, "requestMessage");
 			Frames(1);
 			Assert.Equal("0 of 100", Text(form, "characterLimitLabel"));
-			input.text = new string('a', 120);
+			Game.Type(input, new string('a', 120));
 			Frames(1);
 			Assert.Equal(("100 of 100", 100), (Text(form, "characterLimitLabel"), input.text.Length));
 			form.OnClosePressed();
@@ -227,8 +227,8 @@ namespace Kitty.Tests
 			Content.OnEditPressed();
 			ClanCreateEditUI form = F<ClanCreateEditUI>(Hub, "createEditUI");
 			Assert.Equal("Cat Club", F<TMP_InputFieldNGUI>(form, "nameInput").text);
-			F<TMP_InputFieldNGUI>(form, "nameInput").text = "Dog Club";
-			F<TMP_InputFieldNGUI>(form, "minLevelInput").text = "15";
+			Game.Type(F<TMP_InputFieldNGUI>(form, "nameInput"), "Dog Club");
+			Game.Type(F<TMP_InputFieldNGUI>(form, "minLevelInput"), "15");
 			form.OnBadgePressed();
 			form.OnPermissionPressed();
 			form.OnSavePressed();
@@ -305,7 +305,7 @@ namespace Kitty.Tests
 			Assert.Equal(("Leader", "Welcome, neighbours!"), (Text(menu.Entries[0], "rankLabel"), Text(menu.Entries[0], "messageLabel")));
 			Assert.True(menu.Entries[0].IsUnreadMessage);
 			Assert.False(Hud("chatNotificationGO").activeSelf);
-			F<TMP_InputFieldNGUI>(menu, "messageInput").text = "Hi all";
+			Game.Type(F<TMP_InputFieldNGUI>(menu, "messageInput"), "Hi all");
 			menu.OnSendPressed();
 			Game.RunUntil(() => menu.Entries.Count == 3);
 			Assert.Equal(("Kitty Keeper", "Hi all", "Member", "now"), (menu.Entries[2].NameLabel.text, Text(menu.Entries[2], "messageLabel"), Text(menu.Entries[2], "rankLabel"), Text(menu.Entries[2], "timeLabel")));

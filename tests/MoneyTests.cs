@@ -249,7 +249,7 @@ namespace Kitty.Tests
 		{
 			Game.Boot();
 			GameObject button = HudButton();
-			Host.Send("RewardedVideoOfferLauncher", "Launch");
+			Game.Tap(button.transform);
 			Assert.False(button.activeSelf);
 			Game.RunUntil(() => All<RewardedVideoUI>().Length > 0, 5);
 			RewardedVideoUI ui = All<RewardedVideoUI>()[0];
@@ -257,7 +257,7 @@ namespace Kitty.Tests
 			Assert.True(WasTracked("hud-IronSource"));
 			Assert.Equal("Initial", ScreenState);
 			Assert.Contains(Host.Dump(), l => l.EndsWith("/previewRewardItemIcons0/quantityLabel: 50"));
-			ui.OnMainButtonClicked();
+			Game.Tap(ui.transform.Find("mainButton"));
 			EngineLoop.Run(3);
 			Assert.Equal("ClaimAndWatchAnother", ScreenState);
 			Assert.Contains(Host.Dump(), l => l.EndsWith("/rewardedItemIcon/quantityLabel: 50"));
@@ -265,11 +265,11 @@ namespace Kitty.Tests
 			Assert.Empty(KittyServices.Ads.PendingRewards);
 			Assert.Equal(1050, Soft);
 			// Each watched ad's loot is claimed at once; the second watch reaches the quota.
-			ui.OnMainButtonClicked();
+			Game.Tap(ui.transform.Find("mainButton"));
 			EngineLoop.Run(3);
 			Assert.Equal(1100, Soft);
 			Assert.Equal("SmallClaim", ScreenState);
-			ui.OnCloseButtonPressed();
+			Game.Tap(ui.transform.Find("closeButton"));
 			EngineLoop.Run(60);
 			Assert.Empty(All<RewardedVideoUI>());
 			Assert.Contains("UIRoot/WorldUI/softCurrencyWidget/progressBarWidget/valuesWidget/label: 1100 of 5000", Host.Dump());
@@ -281,10 +281,10 @@ namespace Kitty.Tests
 		{
 			Game.Boot();
 			RewardedVideoOfferLauncher launcher = HudButton().GetComponent<RewardedVideoOfferLauncher>();
-			launcher.Launch();
+			Game.Tap(launcher);
 			Game.RunUntil(() => All<RewardedVideoUI>().Length > 0, 5);
 			Video(false);
-			All<RewardedVideoUI>()[0].OnMainButtonClicked();
+			Game.Tap(All<RewardedVideoUI>()[0].transform.Find("mainButton"));
 			EngineLoop.Run(3);
 			Assert.Equal("The video could not be played.", PopupBody);
 			Assert.False(Data.Has(KittyDataManager.State, "ads.placements.hud.wts"));

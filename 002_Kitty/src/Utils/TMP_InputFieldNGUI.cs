@@ -45,6 +45,16 @@ namespace Kitty.Utils
 			selected = allSelected = isSelected;
 		}
 
+		// A hidden input loses the focus: a press when it shows again selects it anew.
+		void OnDisable()
+		{
+			if (selected)
+			{
+				UICamera.selectedObject = null;
+			}
+			selected = false;
+		}
+
 		void Update()
 		{
 			string typed = Input.inputString;
