@@ -156,13 +156,12 @@ namespace Kitty.Tests
 		public void StorageMenuShowsItsContentsAndIsRebuiltAfterClosing()
 		{
 			Game.Boot();
-			InventoryManager.AddLootInventoryItem("bread", 3, null, null, null).Apply();
 			InventoryManager.AddLootInventoryItem("planks", 2, null, null, null).Apply();
 			Tap("Barn");
 			StorageBuildingMenu menu = WorldUI.Instance.StorageBuildingMenu;
 			Assert.Equal("Barn", Label(menu, "titleLabel"));
-			Assert.Equal("3 of 50", Label(menu, "fillLabel"));
-			Assert.Equal("Bread x3", Label(menu, "contentsLabel"));
+			Assert.Equal("8 of 50", Label(menu, "fillLabel"));
+			Assert.Equal("Bread x8", Label(menu, "contentsLabel"));
 			Send("StorageBuildingMenu", "OnCloseButtonPressed");
 			EngineLoop.Step(Host.FrameSeconds);
 			Assert.True(menu == null);

@@ -77,13 +77,12 @@ namespace Kitty.Tests
 		public void AChosenTaskIsWorkedTurnedInAndScored()
 		{
 			Boot();
-			InventoryManager.AddLootInventoryItem("bread", 5, null, null, null).Apply();
 			Task task = Comp.GetTaskChoices()[0];
 			Choose(0);
 			Assert.Equal((task, "TurnInTask"), (Comp.StartedTask, TaskState));
 			FillCrates();
 			Game.RunUntil(() => Comp.StartedTask == null && TaskState == "Cooldown");
-			Assert.Equal(1L, InventoryManager.InventoryItemCount("bread"));
+			Assert.Equal(4L, InventoryManager.InventoryItemCount("bread"));
 			Assert.Equal((70, 2), (Comp.ClientClanScore, Comp.ClientTasksRemaining));
 			Assert.Equal(10L, Convert.ToInt64(Data.Get<object>(GameServerBackend.Current.Store, "competitions.comp-1.clans.clan-otters.members." + Me)));
 			Assert.Equal(70L, Data.Get<long>(GameServerBackend.Current.Clans["clan-otters"], "data.competitions.comp-1.score"));

@@ -117,7 +117,7 @@ namespace Kitty.Tests
 		public void HudValuesOnEntry()
 		{
 			Game.Boot();
-			Assert.Equal("1|0 of 10|1000 of 5000|Max 5000|Max coins: 5000|50|0 of 50|" + ShopManager.GetBadgingContributionTotal(),
+			Assert.Equal("1|0 of 10|1000 of 5000|Max 5000|Max coins: 5000|50|8 of 50|" + ShopManager.GetBadgingContributionTotal(),
 				Labels(Level, Xp, Coins, "softCurrencyWidget/maxLabel", Cap, Gems, Goods, "shopButtonBadgeLabel"));
 		}
 
