@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Example;
 using GameServer;
 using gs;
@@ -44,17 +43,17 @@ namespace Kitty.Tests
 
 		static void Choose(int choice)
 		{
-			F<SelectableTaskVH[]>(Hub.TaskContent, "selectableTasks")[choice].OnChoosePressed();
+			Game.Tap(F<SelectableTaskVH[]>(Hub.TaskContent, "selectableTasks")[choice]);
 			Game.RunUntil(() => Comp.StartedTask != null);
 		}
 
-		// Fills each crate of the started task from the tooltip's load button.
-		static void FillCrates()
+		// Taps each crate (or the first few) of the started task's view, then the tooltip's load button.
+		static void FillCrates(string view = "basicTaskProgress", int crates = 2)
 		{
-			foreach (TaskCrateVH crate in F<TaskCrateVH[]>(F<TaskProgressVH>(Hub.TaskContent, "basicTaskProgress"), "taskCrates"))
+			foreach (TaskCrateVH crate in F<TaskCrateVH[]>(F<TaskProgressVH>(Hub.TaskContent, view), "taskCrates").Take(crates))
 			{
-				typeof(TaskCrateVH).GetMethod("OnPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(crate, null);
-				Hub.Tooltip.OnLoadPressed();
+				Game.Tap(crate);
+				Game.Tap(F<UIButton>(Hub.Tooltip, "fillButton"));
 			}
 		}
 
@@ -116,9 +115,7 @@ namespace Kitty.Tests
 			InventoryManager.AddLootInventoryItem("bread", 5, null, null, null).Apply();
 			string id = Comp.GetTaskChoices()[0].Id;
 			Choose(0);
-			TaskCrateVH crate = F<TaskCrateVH[]>(F<TaskProgressVH>(Hub.TaskContent, "basicTaskProgress"), "taskCrates")[0];
-			typeof(TaskCrateVH).GetMethod("OnPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(crate, null);
-			Hub.Tooltip.OnLoadPressed();
+			FillCrates(crates: 1);
 			Comp.Reset();
 			Game.RunUntil(() => Comp.IsLoaded);
 			Assert.Equal((id, Me, null, 2f), (Comp.StartedTask.Id, Comp.StartedTask.BucketStates[0].FilledBy, Comp.StartedTask.BucketStates[1].FilledBy, Comp.TaskProgress));
@@ -194,11 +191,7 @@ namespace Kitty.Tests
 			Game.TapPopupButton("button1");
 			Assert.Equal(("bonus-bread", "BonusTurnInTask"), (Comp.StartedTask.DefId, TaskState));
 			InventoryManager.AddLootInventoryItem("bread", 4, null, null, null).Apply();
-			foreach (TaskCrateVH crate in F<TaskCrateVH[]>(F<TaskProgressVH>(Hub.TaskContent, "bonusTaskProgress"), "taskCrates"))
-			{
-				typeof(TaskCrateVH).GetMethod("OnPressed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(crate, null);
-				Hub.Tooltip.OnLoadPressed();
-			}
+			FillCrates("bonusTaskProgress");
 			Game.RunUntil(() => Comp.BonusTaskComplete && Comp.ClientClanScore == 110);
 			Assert.Equal("TasksComplete", TaskState);
 		}
