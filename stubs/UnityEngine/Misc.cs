@@ -198,6 +198,8 @@ namespace UnityEngine
 		readonly Dictionary<string, AnimationClip> blank = new Dictionary<string, AnimationClip>();
 		public readonly List<string> PlayedClips = new List<string>();
 		AnimationClip playing;
+		// The playing clip's events in time order.
+		readonly List<AnimationEvent> due = new List<AnimationEvent>();
 		double start;
 		int fired, startFrame;
 
@@ -214,6 +216,9 @@ namespace UnityEngine
 			start = Time.t;
 			startFrame = Time.frameCount;
 			fired = 0;
+			due.Clear();
+			due.AddRange(playing.events);
+			due.Sort((a, b) => a.time.CompareTo(b.time));
 			EngineLoop.animations.Add(this);
 			return true;
 		}
@@ -232,8 +237,6 @@ namespace UnityEngine
 			if (Time.frameCount == startFrame) return true;
 			AnimationClip c = playing;
 			double elapsed = Time.t - start;
-			List<AnimationEvent> due = new List<AnimationEvent>(c.events);
-			due.Sort((a, b) => a.time.CompareTo(b.time));
 			while (fired < due.Count && due[fired].time <= elapsed && playing == c)
 				gameObject.SendMessage(due[fired].functionName, due[fired++].stringParameter);
 			if (playing == c && elapsed >= c.length) playing = null;
