@@ -49,15 +49,20 @@ public class EventDelegate
 
 public class UIButton : MonoBehaviour
 {
+	// The button whose delegates are running (NGUI's UIButton.current).
+	public static UIButton current;
+
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
 	bool interactable = true;
 	public bool isEnabled { get { return enabled && interactable; } set { interactable = value; } }
 
-	// NGUI click message: runs the delegates when the button is enabled.
+	// NGUI click message: runs the delegates when the button is enabled (current is the button meanwhile).
 	void OnClick()
 	{
+		current = this;
 		if (isEnabled) EventDelegate.Execute(onClick);
+		current = null;
 	}
 }
 

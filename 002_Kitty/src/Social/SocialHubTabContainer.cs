@@ -33,6 +33,14 @@ namespace Kitty.Social
         }
 
         /// <summary>
+        /// A tab's button: selects that tab (the pressed button's place in tabs) and notifies.
+        /// </summary>
+        public void OnTabPressed()
+        {
+            SelectTab(System.Array.IndexOf(tabs, UIButton.current.transform), true);
+        }
+
+        /// <summary>
         /// World position of the tab's button; the strip's own position when the tab has none.
         /// </summary>
         public Vector3 TabPosition(int tab)
