@@ -33,6 +33,7 @@ namespace Kitty.Tests
 		static T[] Rows<T>() where T : Component { return Hub.GetComponentsInChildren<T>(); }
 		static GameObject Hud(string field) { return F<GameObject>(Game.World.Container.SocialRegion, field); }
 		static void Frames(int n = 3) { EngineLoop.Run(n, Host.FrameSeconds); }
+		static void TapOn(Component on, string path) { Game.Tap(on.transform.Find(path)); }
 
 		// Enters the world and opens the hub.
 		static void Boot()
@@ -45,7 +46,7 @@ namespace Kitty.Tests
 		// Finds the clan in the unfiltered list and taps its row.
 		static void Find(string clanId)
 		{
-			Content.OnFindClanPressed();
+			TapOn(Content, "findClanButton");
 			Frames();
 			Game.RunUntil(() => Rows<ClanSearchItem>().Length > 0);
 			Game.Tap(Rows<ClanSearchItem>().Single(r => r.ClanProxy.ClanId == clanId));
@@ -55,19 +56,21 @@ namespace Kitty.Tests
 		static void Join(string clanId, string message = "")
 		{
 			Find(clanId);
-			Content.OnRequestToJoinPressed();
+			TapOn(Content, "joinClanButton");
 			ClanJoinRequest form = F<ClanJoinRequest>(Hub, "joinRequest");
 			Game.Type(F<TMP_InputFieldNGUI>(form, "requestMessage"), message);
-			form.OnSendPressed();
+			TapOn(form, "sendButton");
 			Frames();
 		}
 
 		static void Save(string name)
 		{
-			Content.OnCreateClanPressed();
+			TapOn(Content, "createClanButton");
 			ClanCreateEditUI form = F<ClanCreateEditUI>(Hub, "createEditUI");
 			Game.Type(F<TMP_InputFieldNGUI>(form, "nameInput"), name);
-			form.OnSavePressed();
+			Game.Type(F<TMP_InputFieldNGUI>(form, "descriptionInput"), "We like naps");
+			Game.Type(F<TMP_InputFieldNGUI>(form, "minLevelInput"), "3");
+			TapOn(form, "saveButton");
 		}
 
 		// Creates a clan with the 50 gems that the start's 50 lack of its price of 100.
@@ -100,7 +103,7 @@ namespace Kitty.Tests
 			Boot();
 			Assert.Equal("NoClan", State);
 			Assert.Equal("100 " + ItemManager.GetIconAssetKey("premium"), Text(Content, "createClanButtonText"));
-			Hub.OnClosePressed();
+			TapOn(Hub, "closeButton");
 			Assert.Null(F<ClanVH>(Game.World.Container, "clanVH"));
 		}
 
@@ -131,6 +134,7 @@ namespace Kitty.Tests
 			Create("Cat Club");
 			Assert.Equal(0, PlayerModel.Instance.CurrencyBalance("premium"));
 			Assert.Equal("Leader", Data.Get<string>(StoreClan(Mine.id), "players." + Me + ".rank"));
+			Assert.Equal(("We like naps", 3L), (Data.Get<string>(StoreClan(Mine.id), "description"), Convert.ToInt64(Data.Get<object>(StoreClan(Mine.id), "data.minLevel"))));
 			Assert.Equal("Cat Club", Text(Content, "clanNameLabel"));
 			Assert.True(F<UIButton>(Content, "editClanButton").gameObject.activeSelf);
 			Assert.True(Hud("chatButton").activeSelf);
@@ -145,12 +149,12 @@ namespace Kitty.Tests
 				GameServerBackend.Current.Clans["clan-x" + i] = Data.Obj("id", "clan-x" + i, "displayName", "Extra " + i, "language", "en", "players", Data.Obj());
 			}
 			Transform button = F<UIWidget>(Content, "searchListButtonParent").transform;
-			Content.OnFindClanPressed();
+			TapOn(Content, "findClanButton");
 			Game.RunUntil(() => Rows<ClanSearchItem>().Length == 10);
 			Assert.Equal(new[] { "clan-otters", "clan-foxes" }, Rows<ClanSearchItem>().Take(2).Select(r => r.ClanProxy.ClanId));
 			Assert.True(Content.RecommenedGuildLabelGO.activeSelf);
 			Assert.Equal(F<UIGrid>(Hub, "searchList").transform, button.parent);
-			Content.OnGetMorePressed();
+			Game.Tap(button);
 			Game.RunUntil(() => Rows<ClanSearchItem>().Length == 11);
 			Assert.Equal(Content.transform, button.parent);
 			// A round trip under a moved parent keeps the button's local position.
@@ -161,13 +165,13 @@ namespace Kitty.Tests
 			Content.ReturnSearchListButton();
 			Assert.Equal(home, button.localPosition);
 			Game.Type(Content.SearchTermLabel, "FOX");
-			Content.OnSearchPressed();
+			TapOn(Content, "searchButton");
 			Game.RunUntil(() => Rows<ClanSearchItem>().Length == 1);
 			Assert.False(Content.RecommenedGuildLabelGO.activeSelf);
 			Game.Type(Content.SearchTermLabel, "zzz");
-			Content.OnSearchPressed();
+			TapOn(Content, "searchButton");
 			Game.RunUntil(() => Content.NoResultsLabelGO.activeSelf);
-			Content.OnClearPressed();
+			TapOn(Content, "clearButton");
 			Game.RunUntil(() => Rows<ClanSearchItem>().Length == 10);
 		}
 
@@ -201,7 +205,7 @@ namespace Kitty.Tests
 			Game.Type(input, new string('a', 120));
 			Frames(1);
 			Assert.Equal(("100 of 100", 100), (Text(form, "characterLimitLabel"), input.text.Length));
-			form.OnClosePressed();
+			TapOn(form, "closeFormButton");
 			Assert.False(form.gameObject.activeSelf);
 		}
 
@@ -211,7 +215,7 @@ namespace Kitty.Tests
 			Boot();
 			Join("clan-otters");
 			Game.RunUntil(() => Hud("chatButton").activeSelf);
-			Content.OnLeavePressed();
+			TapOn(Content, "leaveClanButton");
 			Game.RunUntil(() => State == "NoClan");
 			Assert.Null(Mine);
 			Assert.False(Data.Has(StoreClan("clan-otters"), "players." + Me));
@@ -224,14 +228,14 @@ namespace Kitty.Tests
 		{
 			Boot();
 			Create("Cat Club");
-			Content.OnEditPressed();
+			TapOn(Content, "editClanButton");
 			ClanCreateEditUI form = F<ClanCreateEditUI>(Hub, "createEditUI");
 			Assert.Equal("Cat Club", F<TMP_InputFieldNGUI>(form, "nameInput").text);
 			Game.Type(F<TMP_InputFieldNGUI>(form, "nameInput"), "Dog Club");
 			Game.Type(F<TMP_InputFieldNGUI>(form, "minLevelInput"), "15");
-			form.OnBadgePressed();
-			form.OnPermissionPressed();
-			form.OnSavePressed();
+			TapOn(form, "badgeRenderer");
+			TapOn(form, "permissionButton");
+			TapOn(form, "saveButton");
 			Game.RunUntil(() => Text(Content, "clanMinLevelLabel") == "Min. level: 15");
 			Assert.Equal("Dog Club", Text(Content, "clanNameLabel"));
 			Assert.Equal(("Protected", form.Badge), (Data.Get<string>(StoreClan(Mine.id), "joinPermission"), Data.Get<string>(StoreClan(Mine.id), "displayImage")));
@@ -245,34 +249,36 @@ namespace Kitty.Tests
 			Create("Cat Club");
 			StoreClan(Mine.id)["pending"] = Data.Obj("player-cy", Data.Obj("message", "hi"));
 			// The hub, opened again, brings the player's clan up to date.
-			Hub.OnClosePressed();
+			TapOn(Hub, "closeButton");
 			Host.Send("WorldUI", "OnGuildButtonClicked");
 			Game.RunUntil(() => Mine.pending.Count == 1);
 			Hub.OnViewRequestsPressed();
 			Game.RunUntil(() => Rows<ClanRequestItem>().Length == 1);
 			Assert.Equal(("ClanRequest", "hi", "Cy"), (State, Text(Rows<ClanRequestItem>().Single(), "messageLabel"), Card(Rows<ClanRequestItem>().Single()).Item1));
-			Rows<ClanRequestItem>().Single().OnAcceptPressed();
+			TapOn(Rows<ClanRequestItem>().Single(), "acceptButton");
 			Game.RunUntil(() => State == "NoClanRequest");
-			Content.OnViewMembersPressed();
+			TapOn(Content, "viewMembersButton");
 			Game.RunUntil(() => Rows<ClanMemberItem>().Length == 2);
 			Assert.Equal(new[] { ("Kitty Keeper", "Leader"), ("Cy", "Member") }, Rows<ClanMemberItem>().Select(Card));
 			ClanMemberItem cy = Rows<ClanMemberItem>().Single(r => r.Contact.UserId == "player-cy");
 			ClanMemberItem self = Rows<ClanMemberItem>().Single(r => r.Contact.UserId == Me);
 			Assert.Equal((true, true), (F<GameObject>(cy, "manageButtonGO").activeSelf, F<GameObject>(cy, "visitButtonGO").activeSelf));
 			Assert.Equal((false, false), (F<GameObject>(self, "manageButtonGO").activeSelf, F<GameObject>(self, "visitButtonGO").activeSelf));
-			cy.OnManageUser();
-			F<ClanPromotionUI>(Hub, "promotionUI").OnPromotePressed();
-			Game.RunUntil(() => Data.Get<string>(StoreClan(Mine.id), "players.player-cy.rank") == "Admin");
-			F<ClanPromotionUI>(Hub, "promotionUI").OnKickPressed();
+			TapOn(cy, "manageButtonGO");
+			TapOn(F<ClanPromotionUI>(Hub, "promotionUI"), "promoteButton");
+			// The list is drawn again: the new row manages Cy as Admin.
+			Game.RunUntil(() => Rows<ClanMemberItem>().Any(r => r != cy && Card(r) == ("Cy", "Admin")));
+			TapOn(Rows<ClanMemberItem>().Single(r => r != cy && r.Contact.UserId == "player-cy"), "manageButtonGO");
+			TapOn(F<ClanPromotionUI>(Hub, "promotionUI"), "kickButton");
 			Game.RunUntil(() => Rows<ClanMemberItem>().Length == 1);
 			Assert.False(Data.Has(StoreClan(Mine.id), "players.player-cy"));
 			// Another clan's members can be visited but not managed.
 			Find("clan-otters");
-			Content.OnViewMembersPressed();
+			TapOn(Content, "viewMembersButton");
 			Game.RunUntil(() => Rows<ClanMemberItem>().Length == 2);
 			ClanMemberItem ada = Rows<ClanMemberItem>().Single(r => r.Contact.UserId == "player-ada");
 			Assert.Equal((false, true), (F<GameObject>(ada, "manageButtonGO").activeSelf, F<GameObject>(ada, "visitButtonGO").activeSelf));
-			ada.OnVisitPresssed();
+			TapOn(ada, "visitButtonGO");
 			Game.RunUntil(() => KittyGameStateController.Instance.CurrentState is VisitState);
 		}
 
@@ -297,7 +303,7 @@ namespace Kitty.Tests
 			Game.RunUntil(() => KittyChatManager.Instance.Messages.Count == 2);
 			Game.RunUntil(() => Hud("chatButton").activeSelf);
 			Assert.Equal("2", Text(Game.World.Container.SocialRegion, "chatNotificationLabel"));
-			Hub.OnClosePressed();
+			TapOn(Hub, "closeButton");
 			Host.Send("WorldUI", "OnChatButtonClicked");
 			ClanChatMenu menu = F<ClanChatMenu>(Game.World.Container, "clanChatMenu");
 			Assert.IsType<ClanChatAction>(Game.World.ActionStateMachine.CurrentState);
@@ -306,12 +312,12 @@ namespace Kitty.Tests
 			Assert.True(menu.Entries[0].IsUnreadMessage);
 			Assert.False(Hud("chatNotificationGO").activeSelf);
 			Game.Type(F<TMP_InputFieldNGUI>(menu, "messageInput"), "Hi all");
-			menu.OnSendPressed();
+			TapOn(menu, "sendButton");
 			Game.RunUntil(() => menu.Entries.Count == 3);
 			Assert.Equal(("Kitty Keeper", "Hi all", "Member", "now"), (menu.Entries[2].NameLabel.text, Text(menu.Entries[2], "messageLabel"), Text(menu.Entries[2], "rankLabel"), Text(menu.Entries[2], "timeLabel")));
 			GameServerBackend.Current.AppendChat("clan-otters", "TEXT", "Ada", "Still there?", null, Data.Obj("client-id", "player-ada"));
 			Game.RunUntil(() => menu.Entries.Count == 4, 200);
-			menu.OnClosePressed();
+			TapOn(menu, "closeButton");
 			Game.RunUntil(() => Game.World.ActionStateMachine.CurrentState is IdleAction);
 			GameServerBackend.Current.AppendChat("clan-otters", "TEXT", "Ada", "Hello?", null, Data.Obj("client-id", "player-ada"));
 			Game.RunUntil(() => Hud("chatNotificationGO").activeSelf, 200);

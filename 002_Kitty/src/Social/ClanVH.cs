@@ -362,6 +362,8 @@ namespace Kitty.Social
                 {
                     ((ClanMemberItem)row).Dispose();
                 }
+                // Destroy is deferred: unparented, the old rows are not laid out with the new ones.
+                row.transform.SetParent(null);
                 Destroy(row.gameObject);
             }
             rows.Clear();
