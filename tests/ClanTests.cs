@@ -197,7 +197,7 @@ namespace Kitty.Tests
 		{
 			Boot();
 			Find("clan-foxes");
-			Content.OnRequestToJoinPressed();
+			TapOn(Content, "joinClanButton");
 			ClanJoinRequest form = F<ClanJoinRequest>(Hub, "joinRequest");
 			TMP_InputFieldNGUI input = F<TMP_InputFieldNGUI>(form, "requestMessage");
 			Frames(1);
@@ -252,7 +252,7 @@ namespace Kitty.Tests
 			TapOn(Hub, "closeButton");
 			Host.Send("WorldUI", "OnGuildButtonClicked");
 			Game.RunUntil(() => Mine.pending.Count == 1);
-			Hub.OnViewRequestsPressed();
+			TapOn(Hub, "viewRequestsButton");
 			Game.RunUntil(() => Rows<ClanRequestItem>().Length == 1);
 			Assert.Equal(("ClanRequest", "hi", "Cy"), (State, Text(Rows<ClanRequestItem>().Single(), "messageLabel"), Card(Rows<ClanRequestItem>().Single()).Item1));
 			TapOn(Rows<ClanRequestItem>().Single(), "acceptButton");

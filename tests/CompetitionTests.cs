@@ -24,6 +24,8 @@ namespace Kitty.Tests
 		static CompetitionVH Hub { get { return F<CompetitionVH>(Game.World.Container, "competitionHub"); } }
 		static string TaskState { get { return Hub.TaskContent.stateController.CurrentStateName; } }
 		static void Frames(int n = 3) { EngineLoop.Run(n, Host.FrameSeconds); }
+		static void TapOn(Component on, string path) { Game.Tap(on.transform.Find(path)); }
+		static void Tab(int i) { Game.Tap(F<Transform[]>(Hub.TabContainer, "tabs")[i]); }
 
 		// Enters the world as a member of the clan, then taps the HUD's competition element.
 		static void Boot(int tasksDone = 0, bool ended = false)
@@ -67,7 +69,10 @@ namespace Kitty.Tests
 			Assert.Equal(("clan-otters", 60, "league1"), (GS.Api.ClanManager.currentClan.id, Comp.ClientClanScore, Comp.ClientLeagueId));
 			Frames(1);
 			Assert.Equal("60", F<TextMeshPro>(Hub, "scoreLabel").text);
-			Hub.Hide();
+			// A tap that misses the hub's buttons stays on the hub; its close button closes it.
+			TapOn(Hub, "backdrop");
+			Assert.Null(PopupManager.Queue.Current);
+			TapOn(Hub, "closeButton");
 			Frames(1);
 			Assert.Null(F<CompetitionVH>(Game.World.Container, "competitionHub"));
 		}
@@ -92,17 +97,17 @@ namespace Kitty.Tests
 		{
 			Boot();
 			Choose(1);
-			F<TaskProgressVH>(Hub.TaskContent, "basicTaskProgress").OnTrashPressed();
+			TapOn(Hub.TaskContent, "basicTaskProgress/trashButton");
 			Assert.Equal(new[] { "Drop this task?" }, Game.Shown("UIRoot/generic/titleLabel: "));
 			Game.TapPopupButton("button1");
 			Assert.Equal((null, "Cooldown"), (Comp.StartedTask, TaskState));
 			int premium = PlayerModel.Instance.CurrencyBalance("premium");
 			PlayerModel.Instance.CurrencyConsume("premium", premium).Apply();
 			PlayerModel.Instance.CurrencyAdd("premium", 4, null).Apply();
-			Hub.TaskContent.OnGetTaskNowPressed();
+			TapOn(Hub.TaskContent, "getTaskNowButton");
 			Assert.Equal((4, "Cooldown"), (PlayerModel.Instance.CurrencyBalance("premium"), TaskState));
 			PlayerModel.Instance.CurrencyAdd("premium", 3, null).Apply();
-			Hub.TaskContent.OnGetTaskNowPressed();
+			TapOn(Hub.TaskContent, "getTaskNowButton");
 			Assert.Equal((2, "SelectTask"), (PlayerModel.Instance.CurrencyBalance("premium"), TaskState));
 		}
 
@@ -124,8 +129,8 @@ namespace Kitty.Tests
 			Game.RunUntil(() => Comp.IsLoaded);
 			Assert.True(Comp.PlayerOnTaskCooldown && Comp.StartedTask == null);
 			PlayerModel.Instance.CurrencyAdd("premium", 10, null).Apply();
-			Hub.TabContainer.SelectTab(0, true);
-			Hub.TaskContent.OnGetTaskNowPressed();
+			Tab(0);
+			TapOn(Hub.TaskContent, "getTaskNowButton");
 			Assert.True(Data.Get<long>(GS.Api.State, "competition.cooldown") <= DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
 		}
 
@@ -133,7 +138,7 @@ namespace Kitty.Tests
 		public void TheStandingsAndTheOwnClubsBoardRankByPoints()
 		{
 			Boot();
-			Hub.TabContainer.SelectTab(1, true);
+			Tab(1);
 			Assert.Equal(new[] { ("1", "Sly Foxes", "90"), ("2", "River Otters", "60"), ("3", "Night Owls", "0") }, Hub.ClanStandings.Rows.Where(r => r.gameObject.activeSelf)
 				.Select(r => (F<TextMeshPro>(r, "rankLabel").text, F<TextMeshPro>(r, "nameLabel").text, F<TextMeshPro>(r, "scoreLabel").text)));
 			// The header, a marker per reward checkpoint along the 600 wide bar, and the league's reward.
@@ -142,7 +147,7 @@ namespace Kitty.Tests
 				.Select(c => (F<TextMeshPro>(c, "pointsLabel").text, Mathf.RoundToInt(c.transform.localPosition.x))));
 			LeagueRewardVH[] rewards = F<LeagueRewardVH[]>(Hub.ClanStandings, "leagueRewards");
 			Assert.Equal(("5", "hard-currency-icon", false), (F<TextMeshPro>(rewards[0], "quantityLabel").text, F<UIAsyncTexture>(rewards[0], "itemIcon").TextureAssetId, rewards[1].gameObject.activeSelf));
-			Hub.TabContainer.SelectTab(4, true);
+			Tab(4);
 			Game.RunUntil(() => Hub.ClanLeaderboard.Rows.Count == 3);
 			Assert.Equal(new[] { ("player-ada", "40"), ("player-bo", "20"), (Me, "0") }, Hub.ClanLeaderboard.Rows.Select(r => (r.Entry.playerContact.UserId, F<TextMeshPro>(r, "pointsLabel").text)));
 			Assert.Equal("Bronze League", F<TextMeshPro>(Hub.ClanLeaderboard, "leagueLabel").text);
@@ -152,16 +157,18 @@ namespace Kitty.Tests
 		public void TheGlobalLeaderboardOpensAnotherClansPage()
 		{
 			Boot();
-			Hub.TabContainer.SelectTab(2, true);
-			Hub.LeagueContent.OnGlobalLeaderboardPressed();
+			Tab(2);
+			TapOn(Hub.LeagueContent, "leaderboardButton");
 			Game.RunUntil(() => Hub.GlobalLeaderboard.gameObject.activeSelf);
 			List<GlobalLeaderboardEntry> rows = F<List<GlobalLeaderboardEntry>>(Hub.GlobalLeaderboard, "entries");
 			Assert.Equal(new[] { "Sly Foxes", "River Otters", "Night Owls" }, rows.Where(r => r.gameObject.activeSelf).Select(r => F<TextMeshPro>(r, "nameLabel").text));
 			rows[0].OnView();
 			ClanVH page = F<ClanVH>(F<ICompetitionUC[]>(Hub, "uiControllers")[2], "clanInfo");
 			Game.RunUntil(() => page.ViewedProxy != null && page.ViewedProxy.ClanId == "clan-foxes" && F<TextMeshPro>(page.Content, "clanNameLabel").text == "Sly Foxes");
-			page.OnClosePressed();
-			Hub.GlobalLeaderboard.OnDismiss();
+			TapOn(page, "closeButton");
+			Assert.False(page.gameObject.activeSelf);
+			TapOn(Hub.GlobalLeaderboard, "dismissButton");
+			Assert.False(Hub.GlobalLeaderboard.gameObject.activeSelf);
 			rows[1].OnView();
 			// Closing the hub with the page open takes the page's object away and leaves no tab listener behind.
 			Hub.Hide();
@@ -178,7 +185,7 @@ namespace Kitty.Tests
 			Choose(0);
 			Assert.Equal(TimeSpan.FromMinutes(30), Comp.StartedTask.Def.Duration);
 			Comp.StartedTask.StartedTs = DateTime.UtcNow.AddMinutes(-31);
-			Hub.TabContainer.SelectTab(0, true);
+			Tab(0);
 			Assert.Equal((null, "Cooldown"), (Comp.StartedTask, TaskState));
 		}
 
@@ -205,7 +212,7 @@ namespace Kitty.Tests
 			Assert.Equal(new[] { "taskRenderers0/taskDesc: Deliver 4 bread", "taskRenderers1/taskDesc: Deliver 4 bread" },
 				Game.Shown("UIRoot/WorldUI/NextTasksTooltip/").Where(l => l.Contains("taskDesc")));
 			Game.Pointer(at, false);
-			Hub.TaskContent.OnGetNewTaskPressed();
+			TapOn(Hub.TaskContent, "getNewTaskButton");
 			Assert.Equal(new[] { "New tasks?" }, Game.Shown("UIRoot/generic/titleLabel: "));
 			Game.TapPopupButton("button1");
 			Assert.Equal("SelectTask", TaskState);
@@ -219,10 +226,10 @@ namespace Kitty.Tests
 			Assert.Equal((1, "Final standings"), (Hub.TabContainer.CurrentTab, F<TextMeshPro>(F<StandingsHeaderVH>(Hub.ClanStandings, "header"), "headerTitle").text));
 			Assert.Equal(("#2", "comp-1"), (Data.Get<string>(GameServerBackend.Current.Clans["clan-otters"], "data.competitions.comp-1.finalization.displayRank"),
 				Data.Get<string>(GameServerBackend.Current.Clans["clan-otters"], "data.previousCompetition")));
-			Hub.TabContainer.SelectTab(0, true);
+			Tab(0);
 			Assert.Equal("CompetitionEnded", TaskState);
 			// The ended tasks tab keeps the player on it.
-			Hub.TabContainer.SelectTab(2, true);
+			Tab(2);
 			Assert.Equal(0, Hub.TabContainer.CurrentTab);
 		}
 
@@ -255,21 +262,21 @@ namespace Kitty.Tests
 			Assert.True(hud.NoticeGO.activeSelf);
 			Assert.Equal((1, true, "#2"), (Hub.TabContainer.CurrentTab, F<GameObject>(Hub.ClanStandings, "leagueResultGO").activeSelf, F<TextMeshPro>(Hub.ClanStandings, "leagueResultRankLabel").text));
 			int premium = PlayerModel.Instance.CurrencyBalance("premium");
-			Hub.ClanStandings.OnClaimLeagueBonusPressed();
+			TapOn(Hub.ClanStandings, "leagueResultGO/claimLeagueBonusButton");
 			Game.RunUntil(() => Hub.TabContainer.CurrentTab == 3);
 			Assert.Equal(premium + 5, PlayerModel.Instance.CurrencyBalance("premium"));
 			premium += 5;
 			// Without a choice for the reached group the claim is ignored.
-			Hub.RewardContent.OnClaimPressed();
+			TapOn(Hub.RewardContent, "claimButton");
 			Frames();
 			Assert.False(Comp.State.CollectedCheckpointRewards);
-			F<List<CompetitionRewardEntry>>(F<List<CompetitionRewardGroup>>(Hub.RewardContent, "rewardGroups")[0], "entries")[1].OnPressed();
-			Hub.Tooltip.OnChooseButtonPressed();
+			Game.Tap(F<List<CompetitionRewardEntry>>(F<List<CompetitionRewardGroup>>(Hub.RewardContent, "rewardGroups")[0], "entries")[1]);
+			TapOn(Hub.Tooltip, "chooseButton");
 			Assert.Equal("l1-b", Comp.RewardGroupVOs[0].SelectedEntry.Guid);
-			Hub.RewardContent.OnClaimPressed();
+			TapOn(Hub.RewardContent, "claimButton");
 			Game.RunUntil(() => Comp.State.CollectedCheckpointRewards);
 			Assert.Equal((premium + 2, 0), (PlayerModel.Instance.CurrencyBalance("premium"), Hub.TabContainer.CurrentTab));
-			Hub.Hide();
+			TapOn(Hub, "closeButton");
 			Assert.False(hud.NoticeGO.activeSelf);
 		}
 
@@ -277,11 +284,11 @@ namespace Kitty.Tests
 		public void TheLeagueTabListsTheLeaguesWithTheClansOwn()
 		{
 			Boot();
-			Hub.TabContainer.SelectTab(2, true);
+			Tab(2);
 			LeagueInfoVH[] slots = F<LeagueInfoVH[]>(Hub.LeagueContent, "leagueInfo");
 			Assert.Equal(new[] { ("league1", "Bronze League"), ("league2", "Silver League") }, slots.Select(s => (s.LeagueId, F<TextMeshPro>(s, "leagueNameLabel").text)));
 			Assert.Equal("icon_GuildBadge01,icon_GuildBadge04,", F<Kitty.Social.Clans.ClanBadgeRenderer>(slots[0], "badgeRenderer").SeralizeCurrentBadge());
-			slots[1].OnMoreInfoPressed();
+			TapOn(slots[1], "leagueInfoButton");
 			Assert.Equal("4 tasks, 3 checkpoints", F<TextMeshPro>(Hub.Tooltip, "bodyLabel").text);
 		}
 	}

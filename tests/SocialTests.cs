@@ -17,7 +17,6 @@ using Kitty.Social.Clans;
 using Kitty.Social.Contacts;
 using Kitty.Social.UI;
 using Kitty.Tracking;
-using Kitty.UI.Popup;
 using Kitty.Utils;
 using TMPro;
 using UnityEngine;
