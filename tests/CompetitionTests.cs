@@ -26,14 +26,14 @@ namespace Kitty.Tests
 		static void Frames(int n = 3) { EngineLoop.Run(n, Host.FrameSeconds); }
 
 		// Enters the world as a member of the clan, then taps the HUD's competition element.
-		static void Boot(int tasksDone = 0, bool ended = false)
+		static void Boot(int tasksDone = 0, double endsInSeconds = 0)
 		{
 			Game.Boot();
 			Data.Set(GameServerBackend.Current.Clans["clan-otters"], "players." + Me, Data.Obj("rank", "Member"));
 			Data.Set(GS.Api.State, "competition.tasks.comp-1", tasksDone);
-			if (ended)
+			if (endsInSeconds != 0)
 			{
-				Data.Set(GameServerBackend.Current.Competitions["comp-1"], "end", DateTimeOffset.UtcNow.AddHours(-1).ToUnixTimeMilliseconds());
+				Data.Set(GameServerBackend.Current.Competitions["comp-1"], "end", DateTimeOffset.UtcNow.AddSeconds(endsInSeconds).ToUnixTimeMilliseconds());
 			}
 			GS.Api.ClanManager.syncUser();
 			Game.RunUntil(() => Comp.IsLoaded);
@@ -202,7 +202,7 @@ namespace Kitty.Tests
 			Boot();
 			Task[] choices = Comp.GetTaskChoices();
 			Vector2 at = Game.Hold(Hub.TaskContent.TaskPreviewTooltipReceiver);
-			Assert.Equal(new[] { "taskRenderers0/taskDesc: Deliver 4 bread", "taskRenderers1/taskDesc: Deliver 4 bread" },
+			Assert.Equal(new[] { "taskRenderers0/taskDesc: Deliver 4 bread", "taskRenderers1/taskDesc: Deliver 4 wheat" },
 				Game.Shown("UIRoot/WorldUI/NextTasksTooltip/").Where(l => l.Contains("taskDesc")));
 			Game.Pointer(at, false);
 			Hub.TaskContent.OnGetNewTaskPressed();
@@ -213,9 +213,12 @@ namespace Kitty.Tests
 		}
 
 		[Fact]
-		public void AfterTheEndTheHubOpensOnTheStandingsWithTheFinalRanks()
+		public void AtTheEndInPlayTheHubTurnsToTheStandingsWithTheFinalRanks()
 		{
-			Boot(ended: true);
+			Boot(endsInSeconds: 1);
+			Assert.Equal((0, false), (Hub.TabContainer.CurrentTab, Comp.ClientRewardsReady));
+			Game.RunUntil(() => Hub.TabContainer.CurrentTab == 1, 3000);
+			Assert.True(F<GameObject>(Hub.ClanStandings, "leagueResultGO").activeSelf);
 			Assert.Equal((1, "Final standings"), (Hub.TabContainer.CurrentTab, F<TextMeshPro>(F<StandingsHeaderVH>(Hub.ClanStandings, "header"), "headerTitle").text));
 			Assert.Equal(("#2", "comp-1"), (Data.Get<string>(GameServerBackend.Current.Clans["clan-otters"], "data.competitions.comp-1.finalization.displayRank"),
 				Data.Get<string>(GameServerBackend.Current.Clans["clan-otters"], "data.previousCompetition")));
@@ -250,7 +253,7 @@ namespace Kitty.Tests
 		[Fact]
 		public void TheLeagueResultAndTheChosenRewardsAreClaimedAfterTheEnd()
 		{
-			Boot(ended: true);
+			Boot(endsInSeconds: -3600);
 			CompetitionNotificationUI hud = F<CompetitionNotificationUI>(Game.World.Container.SocialRegion, "compNotifUI");
 			Assert.True(hud.NoticeGO.activeSelf);
 			Assert.Equal((1, true, "#2"), (Hub.TabContainer.CurrentTab, F<GameObject>(Hub.ClanStandings, "leagueResultGO").activeSelf, F<TextMeshPro>(Hub.ClanStandings, "leagueResultRankLabel").text));

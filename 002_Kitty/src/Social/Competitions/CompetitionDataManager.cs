@@ -243,7 +243,17 @@ namespace Kitty.Social.Competitions
                 string loadedEvent = eventId;
                 DelayedCallController.DelayCall((float)seconds, () =>
                 {
-                    if (IsLoaded && eventId == loadedEvent)
+                    // The delay counts game time and the server's end is on the clock, so the clock is read again.
+                    if (DateTime.UtcNow < time)
+                    {
+                        DispatchAt(time, eventType);
+                    }
+                    else if (IsLoaded && eventId == loadedEvent && eventType == "CLAN_COMP_COMPETITION_ENDED")
+                    {
+                        // The ended group holds the final standings and the rewards, so it is read before the end is told.
+                        GS.Api.pvp.getGroup(eventId, group => { OnGroup(group); GlobalEventDispatcher.DispatchEvent(eventType); }, error => GlobalEventDispatcher.DispatchEvent(eventType));
+                    }
+                    else if (IsLoaded && eventId == loadedEvent)
                     {
                         GlobalEventDispatcher.DispatchEvent(eventType);
                     }
@@ -257,8 +267,9 @@ namespace Kitty.Social.Competitions
         private void NewChoices()
         {
             List<TaskDef> defs = ClanDataManager.TaskDefs.Where(d => d.Difficulty != TaskDifficulty.Bonus).ToList();
+            int first = taskCount;
             State.TaskChoices = Enumerable.Range(0, Math.Min(Data.Opt(Settings, "taskchoices", 3), defs.Count))
-                .Select(i => NewTask(defs[(taskCount + i) % defs.Count])).ToArray();
+                .Select(i => NewTask(defs[(first + i) % defs.Count])).ToArray();
             Save();
         }
 
