@@ -29,6 +29,7 @@ namespace Kitty.Tests
 		static ClanVH Hub { get { return F<ClanVH>(Game.World.Container, "clanVH"); } }
 		static ClanContentVH Content { get { return Hub.Content; } }
 		static string State { get { return Content.GetContentState(); } }
+		const string Panel = "UIRoot/WorldUI/ClanVH/ClanTabContents/";
 		static gs.clan.Clan Mine { get { return GS.Api.ClanManager.currentClan; } }
 		static T[] Rows<T>() where T : Component { return Hub.GetComponentsInChildren<T>(); }
 		static GameObject Hud(string field) { return F<GameObject>(Game.World.Container.SocialRegion, field); }
@@ -99,7 +100,8 @@ namespace Kitty.Tests
 		{
 			Boot();
 			Assert.Equal("NoClan", State);
-			Assert.Equal("100 " + ItemManager.GetIconAssetKey("premium"), Text(Content, "createClanButtonText"));
+			// Only the no-clan view's labels show.
+			Assert.Equal(new[] { "createClanButtonText: 100 " + ItemManager.GetIconAssetKey("premium") }, Game.Shown(Panel));
 			Hub.OnClosePressed();
 			Assert.Null(F<ClanVH>(Game.World.Container, "clanVH"));
 		}
@@ -111,8 +113,9 @@ namespace Kitty.Tests
 			StoreClan("clan-foxes")["data"] = Data.Obj("minLevel", 10, "previousCompetition", "comp-gone");
 			Find("clan-otters");
 			Assert.Equal("ClanInfo", State);
-			Assert.Equal(new[] { "River Otters", "#clan-otters\nFriendly bakers", "2 of 20 members", "Language: English", "Min. level: None", "Join", "Bronze League", "120", "2nd" },
-				new[] { "clanNameLabel", "clanDescLabel", "clanMemberCountLabel", "clanLanguageLabel", "clanMinLevelLabel", "joinClanButtonText", "currentLeagueLabel", "previousPointsLabel", "previousPlaceLabel" }.Select(l => Text(Content, l)));
+			// The clan's details only, nothing of the search view.
+			Assert.Equal(new[] { "clanNameLabel: River Otters", "clanDescLabel: #clan-otters\nFriendly bakers", "clanMemberCountLabel: 2 of 20 members", "clanLanguageLabel: Language: English",
+				"clanMinLevelLabel: Min. level: None", "currentLeagueLabel: Bronze League", "previousPlaceLabel: 2nd", "previousPointsLabel: 120", "joinClanButtonText: Join" }, Game.Shown(Panel));
 			Assert.Equal("icon_LeagueBronze", F<UIAsyncTexture>(Content, "leagueTexture").TextureAssetId);
 			// No league, and a previous competition the clan has no entry for.
 			Find("clan-foxes");

@@ -81,6 +81,9 @@ namespace Kitty.Tests
 			Assert.Equal((task, "TurnInTask"), (Comp.StartedTask, TaskState));
 			FillCrates();
 			Game.RunUntil(() => Comp.StartedTask == null && TaskState == "Cooldown");
+			// The cooldown shows its labels only: the tasks left, the timer and the price of a task now.
+			Assert.Equal(new[] { "tasksRemainingLabel", "newTaskTimerLabel", "getTaskNowLabel" },
+				Game.Shown("UIRoot/WorldUI/SocialCompetitionContainer/contentTarget/SocialCompetition_TasksPanel/").Select(l => l.Split(':')[0]));
 			Assert.Equal(4L, InventoryManager.InventoryItemCount("bread"));
 			Assert.Equal((70, 2), (Comp.ClientClanScore, Comp.ClientTasksRemaining));
 			Assert.Equal(10L, Convert.ToInt64(Data.Get<object>(GameServerBackend.Current.Store, "competitions.comp-1.clans.clan-otters.members." + Me)));

@@ -287,6 +287,8 @@ namespace Kitty.Tests
 			Assert.Equal("3", Part<TextMeshPro>("net").text);
 			Assert.False(Part<TextMeshPro>("hook").gameObject.activeSelf);
 			Assert.True(Part<UIButton>("hook").gameObject.activeSelf);
+			// The locked dynamite shows neither a count nor the buy button.
+			Assert.Equal((false, false), (Part<TextMeshPro>("dynamite").gameObject.activeSelf, Part<UIButton>("dynamite").gameObject.activeSelf));
 			Assert.Null(Pick("hook", Water));
 			Object.FindObjectsOfType<FishingShopMenu>().Single().OnBuyButtonPressed();
 			EngineLoop.Run(30);

@@ -255,8 +255,8 @@ namespace Kitty.Tests
 			RewardedVideoUI ui = All<RewardedVideoUI>()[0];
 			Assert.Same(WorldUI.Instance.transform, ui.transform.parent);
 			Assert.True(WasTracked("hud-IronSource"));
-			Assert.Equal("Initial", ScreenState);
-			Assert.Contains(Host.Dump(), l => l.EndsWith("/previewRewardItemIcons0/quantityLabel: 50"));
+			// The first screen shows the preview of the reward, nothing claimed yet.
+			Assert.Equal(new[] { "previewRewardItemIcons0/quantityLabel: 50" }, Game.Shown("UIRoot/WorldUI/RewardedVideo/").Where(l => l.Contains("quantityLabel")));
 			Game.Tap(ui.transform.Find("mainButton"));
 			EngineLoop.Run(3);
 			Assert.Equal("ClaimAndWatchAnother", ScreenState);
@@ -268,7 +268,8 @@ namespace Kitty.Tests
 			Game.Tap(ui.transform.Find("mainButton"));
 			EngineLoop.Run(3);
 			Assert.Equal(1100, Soft);
-			Assert.Equal("SmallClaim", ScreenState);
+			// The quota is reached: the claimed reward shows, no next one.
+			Assert.Equal(new[] { "rewardedItemIcon/quantityLabel: 50" }, Game.Shown("UIRoot/WorldUI/RewardedVideo/").Where(l => l.Contains("quantityLabel")));
 			Game.Tap(ui.transform.Find("closeButton"));
 			EngineLoop.Run(60);
 			Assert.Empty(All<RewardedVideoUI>());

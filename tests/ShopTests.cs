@@ -36,6 +36,7 @@ namespace Kitty.Tests
 		static string UIState(object view, string controller = "uiStateController") { return F<UIStateController>(view, controller).CurrentStateName; }
 		static bool Shown(PlaceableShopItem item) { return F<TextMeshPro>(item, "badgeText").gameObject.activeSelf; }
 		static PlaceableShopItem Item(string id) { return Shop.GetShopItemById(id); }
+		static string ItemPath(string placeable) { return "UIRoot/WorldUI/PlaceableShop/PlaceableShop/itemGrid/itemTemplate(Clone)_placeable-" + placeable + "/"; }
 		static int Balance(string currency) { return PlayerModel.Instance.CurrencyBalance(currency); }
 		static long Owned(string id) { return InventoryManager.InventoryItemCount(id); }
 		static void Own(string itemId, int count) { InventoryManager.AddLootInventoryItem(itemId, count, null, null, null).Apply(); }
@@ -170,9 +171,8 @@ namespace Kitty.Tests
 			Click(Tabs[1]);
 			Assert.Equal(ShopManager.GetShopItemDefsByCategory("decoration").Select(d => d.Id), Items);
 			Assert.Equal(new[] { "TabInactive", "TabActive", "TabInactive" }, Tabs.Select(t => UIState(t)));
-			// The badge counts what is left to buy: the bakery's cap of 2, one owned.
-			Assert.Equal(new[] { "Active", "Inactive", "Inactive" }, Tabs.Select(t => UIState(t, "badgeUIStateController")));
-			Assert.Equal("1", Text(Tabs[0], "badgeText"));
+			// The badge counts what is left to buy: the bakery's cap of 2, one owned; the other tabs show none.
+			Assert.Equal(new[] { "tabTemplate(Clone)/badgeText: 1" }, Game.Shown("UIRoot/WorldUI/PlaceableShop/PlaceableShop/tabGrid/"));
 		}
 
 		[Fact]
@@ -182,11 +182,11 @@ namespace Kitty.Tests
 			Own("bakery", 1);
 			// A kitten changes prices, so the badge is counted again: both bakeries owned, nothing left.
 			Own("kitten-tabby", 1);
-			Assert.Equal(("Normal", "0"), (UIState(UI, "shopButtonUIStateController"), Text(UI, "shopButtonBadgeLabel")));
+			Assert.Empty(Game.Shown("UIRoot/WorldUI/shopButtonBadgeLabel"));
 			// Level 2 unlocks the flower bed (cap 3).
 			PlayerModel.Instance.XpAdd(10).Apply();
 			Own("kitten-tabby", 1);
-			Assert.Equal(("NewItems", "3"), (UIState(UI, "shopButtonUIStateController"), Text(UI, "shopButtonBadgeLabel")));
+			Assert.Equal(new[] { "3" }, Game.Shown("UIRoot/WorldUI/shopButtonBadgeLabel: "));
 		}
 
 		[Fact]
@@ -227,13 +227,21 @@ namespace Kitty.Tests
 		}
 
 		[Fact]
-		public void PurchaseUnlocksAnItem()
+		public void OnlyTheShownUnlockButtonUnlocksForItsPrice()
 		{
 			Boot();
 			OpenShop();
-			Item("shop-windmill").OnUnlockButtonClicked();
+			// The tower (level 5) shows no unlock button and its label: a tap where the button would be charges nothing.
+			Assert.Equal(new[] { "requirementText: Requires level 5", "itemNameLabel: Tower" }, Game.Shown(ItemPath("tower")));
+			Click(Item("shop-tower").transform.Find("unlockButton"));
+			Assert.Equal((1000, false), (Balance("soft"), Data.Has(State, "shop")));
+			Assert.Contains("purchaseToUnlockLabel: Unlock: 500 soft-currency-icon", Game.Shown(ItemPath("windmill")));
+			Click(Item("shop-windmill").transform.Find("unlockButton"));
 			Assert.Equal((500, true), (Balance("soft"), Data.Get<bool>(State, "shop.shop-windmill.purchased")));
-			Assert.Equal(("Active", "Drag to place"), (UIState(Item("shop-windmill")), Text(Item("shop-windmill"), "requirementText")));
+			Assert.Equal(new[] { "badgeText: 0 of 1", "requirementText: Drag to place", "itemNameLabel: Windmill" }, Game.Shown(ItemPath("windmill")));
+			// Neither has the bakery (unlocked): the tap reaches the item, which is picked up to be placed, unpaid.
+			Click(Item("shop-bakery").transform.Find("unlockButton"));
+			Assert.Equal((500, typeof(AddPlaceableAction)), (Balance("soft"), Current.GetType()));
 		}
 
 		[Fact]

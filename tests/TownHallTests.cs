@@ -71,7 +71,9 @@ namespace Kitty.Tests
 			Assert.False(Field<GameObject>(menu, "achievementTemplateObject").activeSelf);
 			List<AchievementEntyItem> entries = Entries(menu);
 			Assert.Equal(new[] { AchievementEntyItem.State.ReadyToCollect, AchievementEntyItem.State.Complete }, entries.Select(e => e.state));
-			Assert.Equal("Catch 100 fish", Text(entries[1], "description"));
+			// The complete entry shows its title and description only; the ready one also its progress and reward.
+			Assert.Equal(new[] { "meterCount: 1 of 1", "reward: 10", "rewardIcon/quantityLabel: ", "title: Cat Collector", "description: Unlock 1 cats", "title: Master Angler", "description: Catch 100 fish" },
+				Game.Shown("UIRoot/WorldUI/townhallbuildingmenu/scrollListContentsTransform/achievementTemplateObject(Clone)/"));
 		}
 
 		[Fact]
