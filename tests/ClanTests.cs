@@ -29,6 +29,7 @@ namespace Kitty.Tests
 		static ClanVH Hub { get { return F<ClanVH>(Game.World.Container, "clanVH"); } }
 		static ClanContentVH Content { get { return Hub.Content; } }
 		static string State { get { return Content.GetContentState(); } }
+		const string Panel = "UIRoot/WorldUI/ClanVH/ClanTabContents/";
 		static gs.clan.Clan Mine { get { return GS.Api.ClanManager.currentClan; } }
 		static T[] Rows<T>() where T : Component { return Hub.GetComponentsInChildren<T>(); }
 		static GameObject Hud(string field) { return F<GameObject>(Game.World.Container.SocialRegion, field); }
@@ -43,9 +44,20 @@ namespace Kitty.Tests
 			Host.Send("WorldUI", "OnGuildButtonClicked");
 		}
 
+		// Back to the no-clan view, as a player does: the hub closed and opened again.
+		static void Home()
+		{
+			TapOn(Hub, "closeButton");
+			Host.Send("WorldUI", "OnGuildButtonClicked");
+		}
+
 		// Finds the clan in the unfiltered list and taps its row.
 		static void Find(string clanId)
 		{
+			if (State != "NoClan")
+			{
+				Home();
+			}
 			TapOn(Content, "findClanButton");
 			Frames();
 			Game.RunUntil(() => Rows<ClanSearchItem>().Length > 0);
@@ -65,6 +77,10 @@ namespace Kitty.Tests
 
 		static void Save(string name)
 		{
+			if (State != "NoClan")
+			{
+				Home();
+			}
 			TapOn(Content, "createClanButton");
 			ClanCreateEditUI form = F<ClanCreateEditUI>(Hub, "createEditUI");
 			Game.Type(F<TMP_InputFieldNGUI>(form, "nameInput"), name);
@@ -102,7 +118,8 @@ namespace Kitty.Tests
 		{
 			Boot();
 			Assert.Equal("NoClan", State);
-			Assert.Equal("100 " + ItemManager.GetIconAssetKey("premium"), Text(Content, "createClanButtonText"));
+			// Only the no-clan view's labels show.
+			Assert.Equal(new[] { "createClanButtonText: 100 " + ItemManager.GetIconAssetKey("premium") }, Game.Shown(Panel));
 			TapOn(Hub, "closeButton");
 			Assert.Null(F<ClanVH>(Game.World.Container, "clanVH"));
 		}
@@ -114,8 +131,9 @@ namespace Kitty.Tests
 			StoreClan("clan-foxes")["data"] = Data.Obj("minLevel", 10, "previousCompetition", "comp-gone");
 			Find("clan-otters");
 			Assert.Equal("ClanInfo", State);
-			Assert.Equal(new[] { "River Otters", "#clan-otters\nFriendly bakers", "2 of 20 members", "Language: English", "Min. level: None", "Join", "Bronze League", "120", "2nd" },
-				new[] { "clanNameLabel", "clanDescLabel", "clanMemberCountLabel", "clanLanguageLabel", "clanMinLevelLabel", "joinClanButtonText", "currentLeagueLabel", "previousPointsLabel", "previousPlaceLabel" }.Select(l => Text(Content, l)));
+			// The clan's details only, nothing of the search view.
+			Assert.Equal(new[] { "clanNameLabel: River Otters", "clanDescLabel: #clan-otters\nFriendly bakers", "clanMemberCountLabel: 2 of 20 members", "clanLanguageLabel: Language: English",
+				"clanMinLevelLabel: Min. level: None", "currentLeagueLabel: Bronze League", "previousPlaceLabel: 2nd", "previousPointsLabel: 120", "joinClanButtonText: Join" }, Game.Shown(Panel));
 			Assert.Equal("icon_LeagueBronze", F<UIAsyncTexture>(Content, "leagueTexture").TextureAssetId);
 			// No league, and a previous competition the clan has no entry for.
 			Find("clan-foxes");
@@ -243,14 +261,13 @@ namespace Kitty.Tests
 		}
 
 		[Fact]
-		public void MembersAreListedManagedByRankAndVisited()
+		public void MembersAreListedAndManagedByRank()
 		{
 			Boot();
 			Create("Cat Club");
 			StoreClan(Mine.id)["pending"] = Data.Obj("player-cy", Data.Obj("message", "hi"));
 			// The hub, opened again, brings the player's clan up to date.
-			TapOn(Hub, "closeButton");
-			Host.Send("WorldUI", "OnGuildButtonClicked");
+			Home();
 			Game.RunUntil(() => Mine.pending.Count == 1);
 			TapOn(Hub, "viewRequestsButton");
 			Game.RunUntil(() => Rows<ClanRequestItem>().Length == 1);
@@ -272,7 +289,12 @@ namespace Kitty.Tests
 			TapOn(F<ClanPromotionUI>(Hub, "promotionUI"), "kickButton");
 			Game.RunUntil(() => Rows<ClanMemberItem>().Length == 1);
 			Assert.False(Data.Has(StoreClan(Mine.id), "players.player-cy"));
-			// Another clan's members can be visited but not managed.
+		}
+
+		[Fact]
+		public void AnotherClansMembersAreVisitedNotManaged()
+		{
+			Boot();
 			Find("clan-otters");
 			TapOn(Content, "viewMembersButton");
 			Game.RunUntil(() => Rows<ClanMemberItem>().Length == 2);
