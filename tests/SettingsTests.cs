@@ -33,10 +33,15 @@ namespace Kitty.Tests
 			return Find<SettingsMenu>();
 		}
 
+		static void TapButton(Component menu, string button)
+		{
+			Game.Tap(menu.transform.Find(button));
+		}
+
 		// The settings menu's language button opens the selector: its entries.
 		static LanguageSelectorEntry[] OpenLanguages()
 		{
-			Host.Send("SettingsMenu", "OnLanguageButtonClicked");
+			TapButton(Find<SettingsMenu>(), "languageButton");
 			return ((UILayout)Field(Find<LanguageSelectorMenu>(), "languageEntryLayoutGroup")).GetComponentsInChildren<LanguageSelectorEntry>();
 		}
 
@@ -48,9 +53,12 @@ namespace Kitty.Tests
 			Assert.True(menu.gameObject.activeInHierarchy);
 			Assert.Equal("English", ((UILabel)Field(menu, "languageLabel")).text);
 			Assert.Equal("UI_Language_English", ((UIAsyncTexture)Field(menu, "languageIcon")).TextureAssetId);
+			// The menu covers the world: a tap on the chest under it does nothing.
+			Host.Drag("lockbox-common", 0, 0);
+			EngineLoop.Run(5);
+			Assert.Null(Find<Kitty.GameStates.WorldViewer.UI.Lockboxes.LockboxConfirmationPopup>());
 
-			menu.OnCloseButtonPressed();
-			EngineLoop.Step(Host.FrameSeconds);
+			TapButton(menu, "closeButton");
 			Assert.Null(Find<SettingsMenu>());
 		}
 
@@ -59,7 +67,7 @@ namespace Kitty.Tests
 		{
 			Game.Boot();
 			OpenSettings();
-			Host.Send("SettingsMenu", "OnAdditionalSettingsButtonClicked");
+			TapButton(Find<SettingsMenu>(), "moreSettingsButton");
 			AdditionalSettingsMenu menu = Find<AdditionalSettingsMenu>();
 			UIToggle toggle = (UIToggle)Field(menu, "confirmPremiumCurrencySpendUIToggle");
 			Assert.True(toggle.value);
@@ -68,8 +76,7 @@ namespace Kitty.Tests
 			Assert.False(PlayerModel.Instance.ConfirmGemSpend);
 			Assert.False(Data.Get<bool>(KittyDataManager.State, "account.confirmgemspend"));
 
-			menu.OnCloseButtonPressed();
-			EngineLoop.Step(Host.FrameSeconds);
+			TapButton(menu, "closeButton");
 			Assert.Null(Find<AdditionalSettingsMenu>());
 		}
 
@@ -87,18 +94,17 @@ namespace Kitty.Tests
 				Assert.False(((Component)Field(menu, "languageEntryTemplate")).gameObject.activeSelf);
 
 				// The current language changes nothing.
-				entries[0].OnSetLanguageButtonClicked();
+				Game.Tap(entries[0]);
 				Assert.NotNull(Find<LanguageSelectorMenu>());
 
-				entries[1].OnSetLanguageButtonClicked();
-				EngineLoop.Step(Host.FrameSeconds);
+				Game.Tap(entries[1]);
 				Assert.Null(Find<LanguageSelectorMenu>());
 				Assert.Equal("es", KittyLocalizationManager.Instance.CurrentLanguageCode);
 				Assert.Equal("Español", ((UILabel)Field(settings, "languageLabel")).text);
 				Assert.Equal("UI_Language_Spanish", ((UIAsyncTexture)Field(settings, "languageIcon")).TextureAssetId);
 				Assert.Equal("Ninguno", LocalizationUtils.Get("none"));
 				// German, which the language data doesn't hold, leaves the language as it is.
-				OpenLanguages()[3].OnSetLanguageButtonClicked();
+				Game.Tap(OpenLanguages()[3]);
 				Assert.Equal("es", KittyLocalizationManager.Instance.CurrentLanguageCode);
 				Assert.Equal("Español", ((UILabel)Field(settings, "languageLabel")).text);
 

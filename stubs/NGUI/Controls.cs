@@ -8,10 +8,29 @@ public class EventDelegate
 {
 	public delegate void Callback();
 
+	// A wired argument: the field or property of that name on obj (obj itself when no field is named).
+	[Serializable]
+	public class Parameter
+	{
+		public UnityEngine.Object obj;
+		public string field;
+
+		public object value
+		{
+			get
+			{
+				if (obj == null || string.IsNullOrEmpty(@field)) return obj;
+				System.Reflection.PropertyInfo p = obj.GetType().GetProperty(@field);
+				return p != null ? p.GetValue(obj, null) : obj.GetType().GetField(@field).GetValue(obj);
+			}
+		}
+	}
+
 	Callback callback;
-	// The serialized form a prefab wires: a method of a component, by name.
+	// The serialized form a prefab wires: a method of a component, by name, with its arguments.
 	[SerializeField] MonoBehaviour mTarget;
 	[SerializeField] string mMethodName;
+	[SerializeField] Parameter[] mParameters = new Parameter[0];
 
 	public EventDelegate() { }
 	public EventDelegate(Callback callback) { this.callback = callback; }
@@ -23,7 +42,8 @@ public class EventDelegate
 	{
 		if (callback != null) callback();
 		else if (mTarget != null && mTarget.gameObject.activeInHierarchy)
-			mTarget.GetType().GetMethod(mMethodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(mTarget, null);
+			Array.Find(mTarget.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic),
+				m => m.Name == mMethodName && m.GetParameters().Length == mParameters.Length).Invoke(mTarget, Array.ConvertAll(mParameters, p => p.value));
 	}
 
 	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
