@@ -20,7 +20,7 @@ using Xunit;
 namespace Kitty.Tests
 {
 	/// <summary>
-	/// Area C: a tap on a building in the world opens its menu; the menus' buttons are what Host.Send calls.
+	/// Area C: a tap on a building in the world opens its menu, whose buttons are tapped.
 	/// </summary>
 	public class BuildingTests
 	{
@@ -63,6 +63,9 @@ namespace Kitty.Tests
 		static IDictionary<string, object> BuildingState(string id) { return Data.Opt<IDictionary<string, object>>(KittyDataManager.State, "world.buildings." + id); }
 
 		static void Send(string type, string method, params string[] args) { Host.Send(type, method, args); }
+
+		// A tap on the named button of the active menu of type T.
+		static void Tap<T>(string button) where T : Component { Game.Tap(Active<T>().transform.Find(button)); }
 
 		[Fact]
 		public void ProductionMenuOpensOnTapAndRefusesWhileClosing()
@@ -118,8 +121,8 @@ namespace Kitty.Tests
 			{
 				Tap("Rocks");
 				Assert.Equal("Rocks", Label(Active<DebrisBuildingMenu>(), "titleLabel"));
-				Send("DebrisBuildingMenu", "OnClearButtonPressed");
-				Send("DebrisBuildingMenu", "OnClearButtonPressed");
+				Tap<DebrisBuildingMenu>("clearButton");
+				Tap<DebrisBuildingMenu>("clearButton");
 				EngineLoop.Step(Host.FrameSeconds);
 				Assert.Equal(new[] { EventTypes.DEBRIS_BUILDING_MENU_OPENED, EventTypes.DEBRIS_BUILDING_MENU_CLOSED, EventTypes.DEBRIS_CLEARED_EVENT }, events.Seen);
 				Assert.Equal(0, InventoryManager.InventoryItemCount("pickaxe"));
@@ -136,15 +139,18 @@ namespace Kitty.Tests
 			{
 				Tap("Shed");
 				BuildingSwipeMenu menu = Active<BuildingSwipeMenu>();
-				Send("BuildingSwipeMenu", "OnToolPressed", "True");
+				Game.Hold(menu.transform.Find("tool"), 1);
 				Assert.IsType<ModalUiAction>(Game.World.ActionStateMachine.CurrentState);
-				// Swipes across the shed (about 27 pixels wide from above): each counts 12 pixels there and back.
-				for (int i = 0; i < 4; i++)
+				// The held tool is rubbed on the shed (about 27 pixels wide from above): 20 pixels onto it, then 12 a move.
+				Vector2 shed = Host.ScreenPoint(BuildingManager.GetBuilding("shed").gameObject);
+				Game.Pointer(shed - new Vector2(20f, 0f), true);
+				for (int i = 0; i < 7; i++)
 				{
-					Host.Drag("Shed", 12, 0);
+					Game.Pointer(shed + new Vector2(i % 2 * 12f, 0f), true);
 				}
 				Assert.True(Data.Opt(BuildingState("shed"), "muck", false));
-				Host.Drag("Shed", 12, 0);
+				Game.Pointer(shed + new Vector2(12f, 0f), true);
+				Game.Pointer(shed, false);
 				Assert.False(Data.Opt(BuildingState("shed"), "muck", false));
 				Assert.Equal(new[] { EventTypes.BUILDING_CLEANING_TOOL_SELECTED, EventTypes.BUILDING_CLEANING_TOOL_RELEASED, EventTypes.BUILDING_MUCK_CLEARED_EVENT }, events.Seen);
 				Assert.False(menu.gameObject.activeSelf);
@@ -162,8 +168,7 @@ namespace Kitty.Tests
 			Assert.Equal("Barn", Label(menu, "titleLabel"));
 			Assert.Equal("8 of 50", Label(menu, "fillLabel"));
 			Assert.Equal("Bread x8", Label(menu, "contentsLabel"));
-			Send("StorageBuildingMenu", "OnCloseButtonPressed");
-			EngineLoop.Step(Host.FrameSeconds);
+			Tap<StorageBuildingMenu>("closeButton");
 			Assert.True(menu == null);
 			Assert.Null(WorldUI.Instance.StorageBuildingMenu);
 			Tap("Barn");
@@ -178,11 +183,11 @@ namespace Kitty.Tests
 			{
 				Tap("FarmPlot");
 				Assert.Equal("10", Label(Active<FarmBuildingRushHarvestMenu>(), "costLabel"));
-				Send("FarmBuildingRushHarvestMenu", "OnCancelButtonPressed");
+				Tap<FarmBuildingRushHarvestMenu>("cancelButton");
 				Assert.Null(BaseBuilding.SelectedBuilding);
 				EngineLoop.Run(10, Host.FrameSeconds);
 				Tap("FarmPlot");
-				Send("FarmBuildingRushHarvestMenu", "OnRushButtonPressed");
+				Tap<FarmBuildingRushHarvestMenu>("rushButton");
 				Assert.Equal(40, Premium);
 				Assert.True(Data.Opt(BuildingState("farmplot"), "grown", false));
 				Assert.Equal(new[] { EventTypes.FILLED_FARM_PLOT_SELECTED, "FARM_MENU_CLOSING", "FARM_MENU_CLOSED", EventTypes.FILLED_FARM_PLOT_SELECTED,
@@ -202,7 +207,7 @@ namespace Kitty.Tests
 				InstantCompleteTimerWidget widget = Active<InstantCompleteTimerWidget>();
 				Assert.Equal("Cattery", Label(widget, "titleLabel"));
 				Assert.Equal("10", Label(widget, "costLabel"));
-				Send("InstantCompleteTimerWidget", "OnInstantCompleteButtonPressed");
+				Tap<InstantCompleteTimerWidget>("instantCompleteButton");
 				Assert.Equal(40, Premium);
 				Assert.True(Data.Opt(BuildingState("cattery"), "ready", false));
 				Assert.True(widget.MenuDisabling);
@@ -217,8 +222,7 @@ namespace Kitty.Tests
 			Tap("OrderBoard");
 			Assert.NotNull(WorldUI.Instance.TimedOrdersBuildingmenu);
 			Assert.Equal("orderboard", BaseBuilding.SelectedBuilding.Model.Id);
-			Send("TimedOrdersWorldMenu", "OnCloseButtonPressed");
-			EngineLoop.Step(Host.FrameSeconds);
+			Tap<TimedOrdersWorldMenu>("closeButton");
 			Assert.Null(WorldUI.Instance.TimedOrdersBuildingmenu);
 			Assert.Null(Active<TimedOrdersWorldMenu>());
 			Assert.Null(BaseBuilding.SelectedBuilding);
@@ -232,8 +236,7 @@ namespace Kitty.Tests
 			WorldUI.Instance.ShowFishingShopMenu("fishingtool-hook", () => closed++);
 			FishingShopMenu menu = Active<FishingShopMenu>();
 			Assert.Equal("Hook", Label(menu, "titleLabel"));
-			Send("FishingShopMenu", "OnBuyButtonPressed");
-			EngineLoop.Step(Host.FrameSeconds);
+			Tap<FishingShopMenu>("buyButton");
 			Assert.Equal(45, Premium);
 			Assert.Equal(1, InventoryManager.InventoryItemCount("fishingtool-hook"));
 			Assert.Equal(1, closed);
@@ -246,8 +249,7 @@ namespace Kitty.Tests
 			Game.Boot();
 			Game.World.ActionStateMachine.HandleChangeAction(new UnlockRegionAction(), new PropertyContainer { { UnlockRegionAction.REGION_ID_KEY, "north" } });
 			Assert.Equal("100", Label(Active<RegionUnlockMenu>(), "costLabel"));
-			Send("RegionUnlockMenu", "OnUnlockButtonPressed");
-			EngineLoop.Step(Host.FrameSeconds);
+			Tap<RegionUnlockMenu>("unlockButton");
 			Assert.Equal(900, PlayerModel.Instance.CurrencyBalance(Currency.SOFT));
 			Assert.True(RegionManager.IsRegionUnlocked("north"));
 			Assert.Null(Active<RegionUnlockMenu>());
@@ -343,14 +345,14 @@ namespace Kitty.Tests
 			Game.Boot();
 			PlayerModel.Instance.CurrencyConsume(Currency.PREMIUM, Premium).Apply();
 			Tap("Cattery");
-			Send("InstantCompleteTimerWidget", "OnInstantCompleteButtonPressed");
+			Tap<InstantCompleteTimerWidget>("instantCompleteButton");
 			Assert.False(Data.Opt(BuildingState("cattery"), "ready", false));
 			Tap("FarmPlot");
-			Send("FarmBuildingRushHarvestMenu", "OnRushButtonPressed");
+			Tap<FarmBuildingRushHarvestMenu>("rushButton");
 			Assert.False(Data.Opt(BuildingState("farmplot"), "grown", false));
 			Assert.Equal("farmplot", BaseBuilding.SelectedBuilding.Model.Id);
 			WorldUI.Instance.ShowFishingShopMenu("fishingtool-hook", null);
-			Send("FishingShopMenu", "OnBuyButtonPressed");
+			Tap<FishingShopMenu>("buyButton");
 			Assert.Equal(0, InventoryManager.InventoryItemCount("fishingtool-hook"));
 			Assert.NotNull(Active<FishingShopMenu>());
 		}

@@ -33,7 +33,8 @@ namespace Kitty.Tests
 			Game.Boot();
 			// The one cat unlocked from the start makes the cats tier ready to collect; its quest chain runs first.
 			Host.Drag("TownHall", 0, 0);
-			Object.FindObjectsOfType<AchievementEntyItem>().Single(e => F<TextMeshPro>(e, "title").text == "Cat Collector").OnCollectButtonPressed();
+			Game.Tap(F<UIButton>(Object.FindObjectsOfType<AchievementEntyItem>().Single(e => F<TextMeshPro>(e, "title").text == "Cat Collector"), "claimButton"));
+			Game.Tap(Object.FindObjectsOfType<TownHallBuildingMenu>().Single().transform.Find("closeButton"));
 			Game.RunUntil(() => View<LevelUpPopup>() != null, 120);
 			Assert.Equal(new[] { "levelLabel: Level 2", "rewardIcons0/quantityLabel: 100", "rewardIcons1/quantityLabel: 5" }, Game.Shown("UIRoot/levelup/"));
 

@@ -108,8 +108,8 @@ namespace Kitty.Tests
 			Assert.Contains("UI_AchieveStar_In", Field<Animation>(cats, "star1Controller").PlayedClips);
 			int gems = PlayerModel.Instance.CurrencyBalance("premium");
 
-			cats.OnCollectButtonPressed();
-			cats.OnCollectButtonPressed();
+			Game.Tap(Field<UIButton>(cats, "claimButton"));
+			Game.Tap(Field<UIButton>(cats, "claimButton"));
 			Assert.Equal(Claimed, KittyQuestManager.GetQuestState("ach-cats-1"));
 			Assert.Equal("1/6 complete", Text(menu, "achievementsCountLabel"));
 			Assert.False(Field<UIButton>(cats, "claimButton").enabled);
@@ -130,7 +130,7 @@ namespace Kitty.Tests
 		{
 			Game.Boot();
 			TownHallBuildingMenu menu = OpenTownHall();
-			menu.OnEditNameButtonPressed();
+			Game.Tap(menu.transform.Find("editNameButton"));
 			ChangeCityNameUI dialog = Find<ChangeCityNameUI>();
 			TMP_InputFieldNGUI input = Field<TMP_InputFieldNGUI>(dialog, "nameInput");
 			Assert.Equal("Kittyville", input.text);
@@ -159,12 +159,13 @@ namespace Kitty.Tests
 			Assert.Equal("Purrington", Text(menu, "cityNameHeaderLabel"));
 		}
 
-		// The claim of cats tier 1 at the town hall; config0's chain for that claim is queued and starts.
+		// The claim of cats tier 1 at the town hall, which is then closed; config0's chain for that claim is queued and starts.
 		static CommandChainExecutionAction ClaimCatsTier()
 		{
 			Progress(Data.Obj("ach-cats-1", Ready), "totalcatsunlocked", 1);
-			Entries(OpenTownHall())[0].OnCollectButtonPressed();
-			EngineLoop.Step();
+			TownHallBuildingMenu menu = OpenTownHall();
+			Game.Tap(Field<UIButton>(Entries(menu)[0], "claimButton"));
+			Game.Tap(menu.transform.Find("closeButton"));
 			return Assert.IsType<CommandChainExecutionAction>(Game.World.ActionStateMachine.CurrentState);
 		}
 
@@ -243,26 +244,30 @@ namespace Kitty.Tests
 			LockboxConfirmationPopup popup = Find<LockboxConfirmationPopup>();
 			Assert.Equal((gems + 1) + " hard-currency-icon", Text(popup, "costText"));
 
-			Host.Send("LockboxConfirmationPopup", "OnUnlockButtonPressed");
+			Game.Tap(popup.transform.Find("unlockButton"));
 			Assert.True(popup.gameObject.activeSelf);
 			Assert.Equal(gems, PlayerModel.Instance.CurrencyBalance("premium"));
-			Host.Send("LockboxConfirmationPopup", "OnCloseButtonPressed");
+			Game.Tap(popup.transform.Find("closeButton"));
 			Assert.Equal(new[] { false }, results);
 		}
 
 		[Fact]
-		public void ATapOpensTheWorldChestForGemsAndItsLootReachesTheHud()
+		public void ATapOpensTheWorldChestForGemsOnceAndItsLootReachesTheHud()
 		{
 			Game.Boot();
 			Lockbox chest = Find<Lockbox>();
 			Host.Drag("lockbox-common", 0, 0);
 			Game.RunUntil(() => Find<LockboxConfirmationPopup>() != null);
-			Assert.Equal("10 hard-currency-icon", Text(Find<LockboxConfirmationPopup>(), "costText"));
-			Host.Send("LockboxConfirmationPopup", "OnUnlockButtonPressed");
+			// The popup covers the chest: a second tap on it reaches the popup.
+			Host.Drag("lockbox-common", 0, 0);
+			EngineLoop.Run(5);
+			LockboxConfirmationPopup popup = Object.FindObjectsOfType<LockboxConfirmationPopup>().Single();
+			Assert.Equal("10 hard-currency-icon", Text(popup, "costText"));
+			Game.Tap(popup.transform.Find("unlockButton"));
 			Assert.Equal(40, PlayerModel.Instance.CurrencyBalance("premium"));
 			Assert.Equal("250", Text(Field<ItemIcon>(Find<LockboxRevealMenu>(), "lootIcon"), "quantityLabel"));
 
-			Host.Send("LockboxRevealMenu", "OnCloseButtonPressed");
+			Game.Tap(Find<LockboxRevealMenu>().transform.Find("closeButton"));
 			Game.RunUntil(() => Host.Dump().Contains("UIRoot/WorldUI/softCurrencyWidget/progressBarWidget/valuesWidget/label: 1250 of 5000"), 30);
 			Assert.True(chest == null && Find<LockboxRevealMenu>() == null);
 			Assert.Null(Data.Get<string>(KittyDataManager.State, "worldlockbox.gridid"));
