@@ -34,15 +34,19 @@ namespace Kitty.Tests
 			pond = GameObject.Find(FishingAction.FISHING_VIEW_3D_NAME).GetComponent<FishingRoot>();
 		}
 
-		// The HUD's fishing button; one frame more starts the pond's effects.
-		static FishingAction Enter()
+		// The HUD's fishing button; one frame more starts the pond's effects. The first visit's video is closed by its button.
+		static FishingAction Enter(bool closeVideo = true)
 		{
-			WorldUI.Instance.OnFishingButtonClicked();
+			Game.Tap(WorldUI.Instance.transform.Find("fishingButton"));
 			FishingAction action = (FishingAction)Game.World.ActionStateMachine.CurrentState;
 			Game.RunUntil(() => action.FishingView2D != null);
 			EngineLoop.Step();
+			FTUEVideoModal video = Object.FindObjectsOfType<FTUEVideoModal>().SingleOrDefault();
+			if (closeVideo && video != null) Game.Tap(video.transform.Find("closeButton"));
 			return action;
 		}
+
+		static void Tap(FishingAction action, string button) { Game.Tap(action.FishingView2D.transform.Find(button)); }
 
 		static FishingToolElement Slot(string tool)
 		{
@@ -203,6 +207,8 @@ namespace Kitty.Tests
 		{
 			Scene();
 			PlayerModel.Instance.XpAdd(10).Apply();
+			EngineLoop.Step();
+			Game.TapPopupButton("button");
 			Enter();
 			ObstacleView rock = Object.FindObjectsOfType<ObstacleView>().First(o => o.ChunkIndex == 0);
 			string guid = rock.Guid;
@@ -288,7 +294,7 @@ namespace Kitty.Tests
 			Assert.False(Part<TextMeshPro>("hook").gameObject.activeSelf);
 			Assert.True(Part<UIButton>("hook").gameObject.activeSelf);
 			Assert.Null(Pick("hook", Water));
-			Object.FindObjectsOfType<FishingShopMenu>().Single().OnBuyButtonPressed();
+			Game.Tap(Object.FindObjectsOfType<FishingShopMenu>().Single().transform.Find("buyButton"));
 			EngineLoop.Run(30);
 			Assert.Equal("1", Part<TextMeshPro>("hook").text);
 			Assert.False(Part<UIButton>("hook").gameObject.activeSelf);
@@ -300,13 +306,12 @@ namespace Kitty.Tests
 		public void TheVideoPlaysOnTheFirstVisitOnly()
 		{
 			Scene();
-			FishingAction action = Enter();
-			Object.FindObjectsOfType<FTUEVideoModal>().Single().OnClosePressed();
-			EngineLoop.Step();
+			FishingAction action = Enter(false);
+			Game.Tap(Object.FindObjectsOfType<FTUEVideoModal>().Single().transform.Find("closeButton"));
 			Assert.Empty(Object.FindObjectsOfType<FTUEVideoModal>());
 			Assert.Equal(1, ActionTracker.GetTrackCount("ftue-video-played.Fishing"));
-			action.FishingView2D.OnExitPressed();
-			Enter();
+			Tap(action, "exitButton");
+			Enter(false);
 			Assert.Empty(Object.FindObjectsOfType<FTUEVideoModal>());
 		}
 
@@ -315,7 +320,7 @@ namespace Kitty.Tests
 		{
 			Scene();
 			FishingAction action = Enter();
-			action.FishingView2D.OnHowToFishButtonPressed();
+			Tap(action, "howToFishButton");
 			Assert.Equal(new[] { "button1/label: OK", "titleLabel: How to Fish", "bodyLabel: Drag a tool onto the pond to use it." }, Game.Shown("UIRoot/generic/"));
 		}
 
@@ -331,7 +336,7 @@ namespace Kitty.Tests
 			Assert.False(pond.FishingCamera.gameObject.activeSelf);
 			Assert.Empty(Object.FindObjectsOfType<FishingUI>());
 			Assert.Empty(Object.FindObjectsOfType<CatchableView>());
-			Enter().FishingView2D.OnFeedingMenuButtonClicked();
+			Tap(Enter(), "feedingMenuButton");
 			Assert.IsType<ManageFeedingBuildingAction>(Game.World.ActionStateMachine.CurrentState);
 			Assert.False(pond.FishingCamera.gameObject.activeSelf);
 			// The world camera looks at the feeding building; the fishing cat is back at its marker in the world, idle.

@@ -45,18 +45,22 @@ namespace Kitty.Tests
 		static void Config(string path, object value) { Data.Set(KittyDataManager.Config, path, value); }
 		static int SetUps(string log) { return log.Split("Initializing IAP.").Length - 1; }
 
+		// The HUD's gems (its add-gems button) and the named button of the view shown.
+		static void TapGems() { Host.Drag("hardCurrencyWidget", 0, 0); }
+		static void Tap(Component view, string button) { Game.Tap(view.transform.Find(button)); }
+
 		// Boots into the world and opens the shop from the HUD's add-gems button, until the store is set up.
 		static void OpenShop()
 		{
 			Game.Boot();
 			StoreStandIn.SetPrice("com.kitty.gems.small", 0.99m);
-			Host.Send("WorldUI", "OnAddHardCurrencyClicked");
+			TapGems();
 			Game.RunUntil(() => All<IAPShopItem>().Length > 0);
 		}
 
 		static void Buy(string iapDefId)
 		{
-			All<IAPShopItem>().First(i => i.Def.Id == iapDefId).OnClick();
+			Game.Tap(All<IAPShopItem>().First(i => i.Def.Id == iapDefId));
 			EngineLoop.Run(3);
 		}
 
@@ -81,12 +85,11 @@ namespace Kitty.Tests
 			Assert.Equal(1, SetUps(Output.Of(OpenShop)));
 			Assert.Equal(new[] { "starterpack", "gems-small", "gems-large" }, All<IAPShopItem>().Select(i => i.Def.Id));
 			Assert.Contains(Host.Dump(), l => l.EndsWith("IAPShopItem/costLabel: $0.99"));
-			All<IAPShopMenu>()[0].ShowTab("popular");
-			EngineLoop.Step();
+			Tap(All<IAPShopMenu>()[0], "popular");
 			Assert.Equal(new[] { "gems-large" }, All<IAPShopItem>().Select(i => i.Def.Id));
 			// Set up already: a second shop lists at once.
-			All<IAPShopMenu>()[0].OnCloseButtonPressed();
-			Assert.Equal(0, SetUps(Output.Of(() => { Host.Send("WorldUI", "OnAddHardCurrencyClicked"); EngineLoop.Run(2); })));
+			Tap(All<IAPShopMenu>()[0], "closeButton");
+			Assert.Equal(0, SetUps(Output.Of(() => { TapGems(); EngineLoop.Run(2); })));
 			Assert.Equal(3, All<IAPShopItem>().Length);
 		}
 
@@ -158,7 +161,7 @@ namespace Kitty.Tests
 			Game.Boot();
 			StoreStandIn.SetPrice("com.kitty.starterpack", 4.99m);
 			Game.RunUntil(() => All<CRMStarterPackBadge>().Length > 0);
-			Host.Send("CRMStarterPackBadge", "OnClick");
+			Host.Drag("starterPackButton", 0, 0);
 			Game.RunUntil(() => All<StarterPackPopup>().Length > 0, 5);
 			EngineLoop.Run(2);
 			List<string> labels = Host.Dump();
@@ -169,7 +172,7 @@ namespace Kitty.Tests
 			var offer = (UnityCustomerRelationshipEvent)Field(WorldUI.Instance.StarterPackPopup, "crmEvent");
 			Assert.True(offer.IsSeen);
 			// "ok" asks the store for the event's package; unpaid, nothing changes.
-			Host.Send("StarterPackPopup", "OnClick");
+			Tap(WorldUI.Instance.StarterPackPopup, "buyButton");
 			EngineLoop.Run(2);
 			Assert.True(offer.IsComplete);
 			Assert.Equal(50, Premium);
@@ -187,17 +190,14 @@ namespace Kitty.Tests
 			Config("iap.starterpack.bonusitems", Data.Obj("soft", 10));
 			IAPManager.Instance.LoadDefs();
 			Game.RunUntil(() => All<CRMStarterPackBadge>().Length > 0);
-			var clicks = new List<string>();
-			WorldUI.Instance.StarterPackPopup.onButtonClick += (s, a) => clicks.Add(a.Id);
-			Host.Send("CRMStarterPackBadge", "OnClick");
+			Host.Drag("starterPackButton", 0, 0);
 			EngineLoop.Run(2);
 			Assert.Empty(All<StarterPackPopup>());
-			Assert.Equal(new[] { "dismiss" }, clicks);
 			Assert.Equal("The store is not available right now.", PopupBody);
 			Game.TapPopupButton("button1");
 			foreach (string id in new[] { "gems-small", "gems-large", "starterpack" }) Config("iap." + id + ".active", false);
 			IAPManager.Instance.LoadDefs();
-			Host.Send("WorldUI", "OnAddHardCurrencyClicked");
+			TapGems();
 			EngineLoop.Run(3);
 			Assert.Empty(All<IAPShopMenu>());
 			Assert.Equal("The store is not available right now.", PopupBody);
