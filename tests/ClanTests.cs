@@ -39,7 +39,7 @@ namespace Kitty.Tests
 		{
 			Game.Boot();
 			Game.RunUntil(() => !GS.Api.ClanManager.syncing);
-			Host.Send("WorldUI", "OnGuildButtonClicked");
+			Host.Drag("clanButton", 0, 0);
 		}
 
 		// Finds the clan in the unfiltered list and taps its row.
@@ -246,7 +246,7 @@ namespace Kitty.Tests
 			StoreClan(Mine.id)["pending"] = Data.Obj("player-cy", Data.Obj("message", "hi"));
 			// The hub, opened again, brings the player's clan up to date.
 			Hub.OnClosePressed();
-			Host.Send("WorldUI", "OnGuildButtonClicked");
+			Host.Drag("clanButton", 0, 0);
 			Game.RunUntil(() => Mine.pending.Count == 1);
 			Hub.OnViewRequestsPressed();
 			Game.RunUntil(() => Rows<ClanRequestItem>().Length == 1);
@@ -298,7 +298,7 @@ namespace Kitty.Tests
 			Game.RunUntil(() => Hud("chatButton").activeSelf);
 			Assert.Equal("2", Text(Game.World.Container.SocialRegion, "chatNotificationLabel"));
 			Hub.OnClosePressed();
-			Host.Send("WorldUI", "OnChatButtonClicked");
+			Host.Drag("chatButton", 0, 0);
 			ClanChatMenu menu = F<ClanChatMenu>(Game.World.Container, "clanChatMenu");
 			Assert.IsType<ClanChatAction>(Game.World.ActionStateMachine.CurrentState);
 			Assert.Equal(new[] { "Ada", "" }, menu.Entries.Select(e => e.NameLabel.text));

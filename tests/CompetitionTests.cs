@@ -37,7 +37,7 @@ namespace Kitty.Tests
 			}
 			GS.Api.ClanManager.syncUser();
 			Game.RunUntil(() => Comp.IsLoaded);
-			Host.Send("CompetitionNotificationUI", "OnPressed");
+			Host.Drag("compNotifUI", 0, 0);
 			Frames(1);
 		}
 
@@ -167,7 +167,7 @@ namespace Kitty.Tests
 			Hub.Hide();
 			Frames(1);
 			Assert.True(page.gameObject == null);
-			Host.Send("CompetitionNotificationUI", "OnPressed");
+			Host.Drag("compNotifUI", 0, 0);
 			Assert.Equal("SelectTask", TaskState);
 		}
 

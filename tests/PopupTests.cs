@@ -62,7 +62,7 @@ namespace Kitty.Tests
 		{
 			Game.Boot();
 			PlayerModel.Instance.CurrencyConsume("soft", 600).Apply();
-			UI.OnOpenShopClicked();
+			Host.Drag("shopButton", 0, 0);
 			Game.Tap(UI.PlaceableShop.GetShopItemById("shop-windmill").transform.Find("unlockButton"));
 			Assert.Equal(new[] { "button1/label: Buy for 10 gems", "button2/label: No", "titleLabel: Oh no!", "bodyLabel: You need 100 more coins." }, Game.Shown("UIRoot/generic/"));
 			Game.TapPopupButton("button1");

@@ -51,7 +51,7 @@ namespace Kitty.Tests
 
 		static void OpenShop(int tab = -1)
 		{
-			UI.OnOpenShopClicked();
+			Example.Host.Drag("shopButton", 0, 0);
 			if (tab >= 0)
 			{
 				Click(Tabs[tab]);
@@ -308,7 +308,7 @@ namespace Kitty.Tests
 			EngineLoop.Step();
 			EditRepeatableBuildingUI repeat = UnityEngine.Object.FindObjectsOfType<EditRepeatableBuildingUI>().Single();
 			Assert.Equal(("Road", 2), (Text(repeat, "titleLabel"), BuildingManager.GetPlacedBuildingCountByDefId("road")));
-			repeat.OnCloseButtonPressed();
+			Game.Tap(repeat.transform.Find("closeButton"));
 			Assert.IsType<IdleAction>(Current);
 			// Once bought, roads are free.
 			OpenShop();

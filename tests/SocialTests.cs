@@ -57,7 +57,7 @@ namespace Kitty.Tests
 		// Opens the hub and waits for its cards.
 		static SocialFriendItem[] OpenHub(int cards)
 		{
-			Host.Send("WorldUI", "OnSocialButtonClicked");
+			Host.Drag("socialHubButton", 0, 0);
 			SocialVH hub = Game.World.Container.SocialVH;
 			Game.RunUntil(() => hub.GetComponentsInChildren<SocialFriendItem>().Length == cards);
 			return hub.GetComponentsInChildren<SocialFriendItem>();

@@ -69,7 +69,7 @@ namespace Kitty.Tests
 		public void OpeningTheEditorHidesTheButtonsAndListsTheCategoryItems()
 		{
 			Game.Boot();
-			Ui.OnOpenTerrainEditorClicked();
+			Host.Drag("terrainButton", 0, 0);
 			Assert.IsType<EditTerrainAction>(Game.World.ActionStateMachine.CurrentState);
 			Assert.True(Drawer.gameObject.activeSelf);
 			Assert.False(Ui.SettingsRegion.IsActive);
@@ -82,7 +82,7 @@ namespace Kitty.Tests
 		{
 			Game.Boot();
 			Spend(Currency.PREMIUM, 3);
-			Ui.OnOpenTerrainEditorClicked();
+			Host.Drag("terrainButton", 0, 0);
 			TerrainDrawerItem none = Item("None"), grass = Item("Grass"), flowers = Item("Flowers"), stone = Item("Stone");
 			Assert.Equal("NoneIcon", Child<UITexture>(none, "Icon").mainTexture.name);
 			Assert.False(Child<UISprite>(none, "Lock").enabled);
@@ -107,7 +107,7 @@ namespace Kitty.Tests
 		public void TheGridSortsTheNoneItemFirstThenByDisplayIndex()
 		{
 			Game.Boot();
-			Ui.OnOpenTerrainEditorClicked();
+			Host.Drag("terrainButton", 0, 0);
 			// The grid sorts its children, in the order they were added, with the drawer's sort.
 			List<Transform> order = Items().Select(i => i.transform).ToList();
 			order.Sort(((UIGrid)Field(Drawer, "grid")).onCustomSort);
@@ -121,7 +121,7 @@ namespace Kitty.Tests
 			List<UIToggle> tabs = ((Transform)Field(Drawer, "tabContainer")).GetComponentsInChildren<UIToggle>(true).ToList();
 			Assert.Equal(new[] { "Ground", "Water" }, tabs.Select(t => Child<UILabel>(t, "Label").text));
 
-			Ui.OnOpenTerrainEditorClicked();
+			Host.Drag("terrainButton", 0, 0);
 			Game.Tap(tabs[1]);
 			Assert.Equal(new[] { "None", "Pond" }, Items().Select(i => Child<UILabel>(i, "Name").text));
 			// The tabs are one group: back to the first, the second goes off.
@@ -134,7 +134,7 @@ namespace Kitty.Tests
 		public void PickingALockedItemShowsTheLevelPopupElseDisablesThePickedOne()
 		{
 			Game.Boot();
-			Ui.OnOpenTerrainEditorClicked();
+			Host.Drag("terrainButton", 0, 0);
 			Game.Tap(Item("Stone"));
 			Assert.Equal("Reach level 5 to use this terrain.", PopupBody());
 			Game.TapPopupButton("button1");
@@ -149,7 +149,7 @@ namespace Kitty.Tests
 		public void PaintingACellChargesTheItemAndSavesTheCellType()
 		{
 			Game.Boot();
-			Ui.OnOpenTerrainEditorClicked();
+			Host.Drag("terrainButton", 0, 0);
 			Game.Tap(Item("Flowers"));
 			// The mill stands on cell 5: not a decoration, so it is left alone.
 			TapCell(5);
@@ -166,7 +166,7 @@ namespace Kitty.Tests
 			Game.Boot();
 			Spend(Currency.SOFT, 4);
 			Spend(Currency.PREMIUM, 3);
-			Ui.OnOpenTerrainEditorClicked();
+			Host.Drag("terrainButton", 0, 0);
 			Game.Tap(Item("Grass"));
 			// The same type again clears the cell, free.
 			TapCell(1);
@@ -192,8 +192,8 @@ namespace Kitty.Tests
 		public void ClosingTheEditorClosesTheDrawerAndEndsTheAction()
 		{
 			Game.Boot();
-			Ui.OnOpenTerrainEditorClicked();
-			Ui.OnCloseTerrainEditorClicked();
+			Host.Drag("terrainButton", 0, 0);
+			Host.Drag("UIRoot/WorldUI/terrainDrawer/closeButton", 0, 0);
 			Assert.False(Drawer.gameObject.activeSelf);
 			Assert.IsType<IdleAction>(Game.World.ActionStateMachine.CurrentState);
 		}
@@ -212,7 +212,7 @@ namespace Kitty.Tests
 		public void PaintedCellsGetTilesOfTheirSetMatchingTheNeighboursOfTheSameTerrain()
 		{
 			Game.Boot();
-			Ui.OnOpenTerrainEditorClicked();
+			Host.Drag("terrainButton", 0, 0);
 			string log = Output.Of(() =>
 			{
 				Item("Grass").OnItemClicked();
@@ -240,7 +240,7 @@ namespace Kitty.Tests
 		public void ClearingACellRedrawsItsNeighbour()
 		{
 			Game.Boot();
-			Ui.OnOpenTerrainEditorClicked();
+			Host.Drag("terrainButton", 0, 0);
 			Item("Grass").OnItemClicked();
 			TapCell(0);
 			TerrainTileSubObject sub = Tile(0).GetComponentInChildren<TerrainTileSubObject>();

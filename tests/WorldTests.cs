@@ -152,7 +152,7 @@ namespace Kitty.Tests
 		public void AddHundredCoins()
 		{
 			Game.Boot();
-			string log = Output.Of(() => Host.Send("WorldUI", "OnAddSoftCurrencyClicked"));
+			string log = Output.Of(() => Host.Drag("addSoftCurrencyButton", 0, 0));
 			Assert.Equal(1100, PlayerModel.Instance.CurrencyBalance("soft"));
 			Frames(30);
 			Assert.Equal("1100 of 5000", Labels(Coins));
@@ -195,9 +195,11 @@ namespace Kitty.Tests
 			Assert.Equal("3", Labels("socialRegion/socialNotificationLabel"));
 			SocialNotificationCenter.Instance.SetNotificationCount(SocialNotificationType.SocialHub, 0);
 			Assert.False(F<GameObject>(region, "socialNotificationGO").activeSelf);
+			Globals("social-hub-unlock-level", 1);
+			UI.ShowButtons();
 			using (Events events = new Events("SOCIAL_HUB_BTN_PRESSED"))
 			{
-				Host.Send("WorldUI", "OnSocialButtonClicked");
+				Host.Drag("socialHubButton", 0, 0);
 				Assert.Single(events.Seen);
 			}
 		}
@@ -241,7 +243,7 @@ namespace Kitty.Tests
 				Assert.IsType<IdleAction>(Current);
 				Assert.Equal(4, events.Seen.Count);
 			}
-			UI.OnOpenShopClicked();
+			Host.Drag("shopButton", 0, 0);
 			Assert.IsType<AddPlaceableAction>(Current);
 		}
 
@@ -318,7 +320,7 @@ namespace Kitty.Tests
 		{
 			Game.Boot();
 			SoftCurrencyWidget old = CoinWidget;
-			string log = Output.Of(() => Host.Send("WorldUI", "OnExitClicked"));
+			string log = Output.Of(() => Host.Drag("exitButton", 0, 0));
 			Assert.IsType<LandingState>(KittyGameStateController.Instance.CurrentState);
 			Assert.Null(WorldViewerUI.Instance);
 			Assert.Null(AudioManager.CurrentMusic);
@@ -327,7 +329,7 @@ namespace Kitty.Tests
 			// Landing loads again and enters the world anew, twice; the ads start each time.
 			Func<bool> idle = () => Game.World != null && Current is IdleAction;
 			log += Output.Of(() => Game.RunUntil(idle));
-			log += Output.Of(() => { Host.Send("WorldUI", "OnExitClicked"); Game.RunUntil(idle); });
+			log += Output.Of(() => { Host.Drag("exitButton", 0, 0); Game.RunUntil(idle); });
 			Assert.DoesNotContain("Exception", log);
 			Assert.Equal(2, log.Split("DefaultAdManager: Successfully initialized.").Length - 1);
 			Assert.NotSame(old, CoinWidget);
