@@ -139,7 +139,7 @@ namespace Kitty.Tests
 			{
 				Tap("Shed");
 				BuildingSwipeMenu menu = Active<BuildingSwipeMenu>();
-				Game.Hold(menu.transform.Find("tool"), 1);
+				Game.Hold(menu, 1);
 				Assert.IsType<ModalUiAction>(Game.World.ActionStateMachine.CurrentState);
 				// The held tool is rubbed on the shed (about 27 pixels wide from above): 20 pixels onto it, then 12 a move.
 				Vector2 shed = Host.ScreenPoint(BuildingManager.GetBuilding("shed").gameObject);

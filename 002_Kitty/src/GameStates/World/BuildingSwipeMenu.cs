@@ -44,7 +44,7 @@ namespace Kitty.GameStates.World
 			GlobalEventDispatcher.DispatchEvent(pressed ? EventTypes.BUILDING_CLEANING_TOOL_SELECTED : EventTypes.BUILDING_CLEANING_TOOL_RELEASED, building);
 		}
 
-		// NGUI's press on the menu's tool (its widget): held down, the tool is selected.
+		// NGUI's press on the menu (the tool's widget): held down, the tool is selected.
 		void OnPress(bool pressed)
 		{
 			OnToolPressed(pressed);
