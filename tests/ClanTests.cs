@@ -41,14 +41,14 @@ namespace Kitty.Tests
 		{
 			Game.Boot();
 			Game.RunUntil(() => !GS.Api.ClanManager.syncing);
-			Host.Send("WorldUI", "OnGuildButtonClicked");
+			Host.Drag("clanButton", 0, 0);
 		}
 
 		// Back to the no-clan view, as a player does: the hub closed and opened again.
 		static void Home()
 		{
 			TapOn(Hub, "closeButton");
-			Host.Send("WorldUI", "OnGuildButtonClicked");
+			Host.Drag("clanButton", 0, 0);
 		}
 
 		// Finds the clan in the unfiltered list and taps its row.
@@ -326,7 +326,7 @@ namespace Kitty.Tests
 			Game.RunUntil(() => Hud("chatButton").activeSelf);
 			Assert.Equal("2", Text(Game.World.Container.SocialRegion, "chatNotificationLabel"));
 			TapOn(Hub, "closeButton");
-			Host.Send("WorldUI", "OnChatButtonClicked");
+			Host.Drag("chatButton", 0, 0);
 			ClanChatMenu menu = F<ClanChatMenu>(Game.World.Container, "clanChatMenu");
 			Assert.IsType<ClanChatAction>(Game.World.ActionStateMachine.CurrentState);
 			Assert.Equal(new[] { "Ada", "" }, menu.Entries.Select(e => e.NameLabel.text));
