@@ -68,7 +68,7 @@ namespace Kitty.Tests
 		static void Join(string clanId, string message = "")
 		{
 			Find(clanId);
-			TapOn(Content, "joinClanButton");
+			Game.Tap(F<UIButton>(Content, "joinClanButton"));
 			ClanJoinRequest form = F<ClanJoinRequest>(Hub, "joinRequest");
 			Game.Type(F<TMP_InputFieldNGUI>(form, "requestMessage"), message);
 			TapOn(form, "sendButton");
@@ -215,7 +215,7 @@ namespace Kitty.Tests
 		{
 			Boot();
 			Find("clan-foxes");
-			TapOn(Content, "joinClanButton");
+			Game.Tap(F<UIButton>(Content, "joinClanButton"));
 			ClanJoinRequest form = F<ClanJoinRequest>(Hub, "joinRequest");
 			TMP_InputFieldNGUI input = F<TMP_InputFieldNGUI>(form, "requestMessage");
 			Frames(1);
