@@ -138,8 +138,13 @@ namespace Kitty.Tests
 				BuildingSwipeMenu menu = Active<BuildingSwipeMenu>();
 				Send("BuildingSwipeMenu", "OnToolPressed", "True");
 				Assert.IsType<ModalUiAction>(Game.World.ActionStateMachine.CurrentState);
-				// Swipes across the shed (about 27 pixels wide from above): each counts 12 pixels there and back.
-				for (int i = 0; i < 4; i++)
+				// The shed is about 27 pixels wide from above. Three rubs from its middle out to the right count the 8
+				// pixels each moved over it, not the jump back to where the next one is pressed; then 12 pixels a rub.
+				for (int i = 0; i < 3; i++)
+				{
+					Host.Drag("Shed", 40, 0);
+				}
+				for (int i = 0; i < 6; i++)
 				{
 					Host.Drag("Shed", 12, 0);
 				}

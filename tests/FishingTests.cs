@@ -168,7 +168,8 @@ namespace Kitty.Tests
 			CatchableView fish = FreeFish();
 			string guid = fish.Guid;
 			Use("net", ScreenOf(fish));
-			Assert.Equal(2, Owned("net"));
+			// No tooltip comes of the slot's press once the tool was dragged off it.
+			Assert.Equal((2, 0), (Owned("net"), Game.Shown("UIRoot/WorldUI/HeaderBodyTooltip/").Length));
 			Assert.Contains(guid, Model.Chunks.SelectMany(c => c.CaughtCatchables));
 			Assert.Equal(3, ItemManager.GetItemDefs<FishItemDef>().Sum(f => InventoryManager.InventoryItemCount(f.Id)));
 			Assert.Equal(3, ActionTracker.GetTrackCount("num-fish-caught"));

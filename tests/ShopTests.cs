@@ -43,7 +43,7 @@ namespace Kitty.Tests
 		static void Edit(string button) { Click(F<UIButton>(UI.EditPlaceableMenu, button)); }
 		static Vector3 Screen(Vector3 worldPoint) { return WorldCamera.ActiveInstance.Camera.WorldToScreenPoint(worldPoint); }
 
-		// The scene's camera looks down on the ground grid (2×2 cells at the origin), its centre over cell (1, 0).
+		// The scene's camera looks down on the ground grid (x -12..15, z 0..15), its centre over cell (1, 0).
 		static void Boot()
 		{
 			Game.Boot();
@@ -260,15 +260,24 @@ namespace Kitty.Tests
 			Boot();
 			Events events = new Events(E.PLACEABLE_SHOP_ITEM_DRAG_STARTED, E.PLACEABLE_SHOP_ITEM_DRAG_RELEASED, E.PLACEABLE_SHOP_ITEM_DRAGGED_IN_WORLD, "EDIT_PLACEABLE_MENU_OPENED");
 			OpenShop();
-			DragOut("shop-bakery", new Vector3(0.5f, 0f, 1.5f));
+			// Held past its long press (its tooltip shows), then dragged straight up onto the free cell (-10, 0).
+			Vector2 at = Game.Hold(Item("shop-bakery"));
+			Game.Pointer(at + new Vector2(0f, 300f), true);
+			Game.Pointer(at + new Vector2(0f, 300f), false);
 			Assert.Equal((false, true), (Shop.gameObject.activeSelf, UI.EditPlaceableMenu.gameObject.activeSelf));
-			Assert.Equal(new Vector3(0.5f, 0f, 1.5f), F<Placeable>(Current, "placeable").transform.localPosition);
+			Assert.Equal(new Vector3(-9.5f, 0f, 0.5f), F<Placeable>(Current, "placeable").transform.localPosition);
 			Edit("confirmButton");
 			Assert.Equal(new[] { E.PLACEABLE_SHOP_ITEM_DRAG_STARTED, E.PLACEABLE_SHOP_ITEM_DRAG_RELEASED, "EDIT_PLACEABLE_MENU_OPENED", E.PLACEABLE_SHOP_ITEM_DRAGGED_IN_WORLD }, events.Seen);
 			Assert.IsType<IdleAction>(Current);
-			Assert.Equal(Data.Obj("defid", "bakery", "x", 0.5f, "z", 1.5f, "orientation", "NORTH", "state", "Constructing"), Data.Get<object>(State, "world.buildings.bakery-2"));
+			Assert.Equal(Data.Obj("defid", "bakery", "x", -9.5f, "z", 0.5f, "orientation", "NORTH", "state", "Constructing"), Data.Get<object>(State, "world.buildings.bakery-2"));
 			Assert.Equal((800, 2L, 1L), (Balance("soft"), Owned("bakery"), Kitty.Tracking.ActionTracker.GetTrackCount("shop-bakery.itemscollected")));
 			Assert.NotNull(BuildingManager.GetBuilding("bakery-2"));
+			// Its cell holds it, so grass is not painted under it and nothing is paid; the tooltip went with the drag.
+			UI.OnOpenTerrainEditorClicked();
+			Click(UI.TerrainDrawer.GetComponentsInChildren<TerrainDrawerItem>().First(i => i.TerrainItemDef?.Id == "grass"));
+			Tap(new Vector3(-9.5f, 0f, 0.5f));
+			Assert.Equal(("bakery-2", null, 800), (Data.Get<string>(State, "world.grids.ground.cells.2.placeable"), Data.Opt<string>(State, "world.grids.ground.cells.2.celltype"), Balance("soft")));
+			Assert.Empty(Game.Shown("UIRoot/WorldUI/BuildingShopItemTooltip/"));
 		}
 
 		[Fact]
@@ -322,6 +331,43 @@ namespace Kitty.Tests
 		}
 
 		[Fact]
+		public void ALongPressEditsAPlacedBuilding()
+		{
+			Boot();
+			// bakery-1 stands on cell (-10, 12). Held half a second, the edit panel's select bar is half full; at a
+			// second the bakery is edited.
+			Transform bakery = BuildingManager.GetBuilding("bakery-1").transform;
+			Vector2 at = Game.Hold(bakery, 15);
+			UIProgressBar bar = F<UIProgressBar>(UI.EditPlaceableMenu, "selectProgressBar");
+			Assert.Equal((true, 0.5f), (bar.gameObject.activeInHierarchy, (float)System.Math.Round(bar.value, 2)));
+			EngineLoop.Run(15, Example.Host.FrameSeconds);
+			Game.Pointer(at, false);
+			Assert.Equal((typeof(AddPlaceableAction), false, true), (Current.GetType(), bar.gameObject.activeSelf, UI.EditPlaceableMenu.gameObject.activeSelf));
+			// Dragged two cells down and turned: confirm keeps the new cell and orientation.
+			Game.Drag(bakery, 0f, -55f);
+			Edit("rotateButton");
+			Edit("confirmButton");
+			Assert.Equal((typeof(IdleAction), -9.5f, 10.5f, "EAST"), (Current.GetType(), Data.Get<float>(State, "world.buildings.bakery-1.x"),
+				Data.Get<float>(State, "world.buildings.bakery-1.z"), Data.Get<string>(State, "world.buildings.bakery-1.orientation")));
+			Assert.Equal((null, "bakery-1"), (Data.Get<string>(State, "world.grids.ground.cells.326.placeable"), Data.Get<string>(State, "world.grids.ground.cells.272.placeable")));
+			// Edited again and dragged: cancel puts it back where it stood.
+			EngineLoop.Step();
+			bakery = BuildingManager.GetBuilding("bakery-1").transform;
+			Game.Tap(bakery, 31);
+			Game.Drag(bakery, 55f, 0f);
+			Vector3 dragged = bakery.localPosition;
+			Edit("cancelButton");
+			EngineLoop.Step();
+			bakery = BuildingManager.GetBuilding("bakery-1").transform;
+			Assert.Equal((new Vector3(-7.5f, 0f, 10.5f), new Vector3(-9.5f, 0f, 10.5f), Quaternion.Euler(0f, 90f, 0f)), (dragged, bakery.localPosition, bakery.localRotation));
+			// Stored: it leaves the world and its cell, into storage.
+			Game.Tap(BuildingManager.GetBuilding("bakery-1"), 31);
+			Edit("storeButton");
+			OpenShop();
+			Assert.Equal((false, null, "1 in storage"), (Data.Has(State, "world.buildings.bakery-1"), Data.Get<string>(State, "world.grids.ground.cells.272.placeable"), Text(Item("shop-bakery"), "requirementText")));
+		}
+
+		[Fact]
 		public void PlacingNeedsAFreeCellAnAvailableItemAndThePrice()
 		{
 			Boot();
@@ -330,12 +376,12 @@ namespace Kitty.Tests
 			OpenShop();
 			// The tower is locked; off the grids nothing is placed either. The shop stays open.
 			DragOut("shop-tower", new Vector3(0.5f, 0f, 1.5f));
-			DragOut("shop-bakery", new Vector3(5f, 0f, 5f));
+			DragOut("shop-bakery", new Vector3(-15f, 0f, 5f));
 			Assert.Equal((true, 2), (Shop.gameObject.activeSelf, events.Seen.Count));
-			// The clubhouse stands on cell (0, 0): a drop on it reaches the grid under it, and confirm is off until the
+			// The mill stands on cell (-8, 12): a drop on it reaches the grid under it, and confirm is off until the
 			// placeable is tapped onto a free cell.
 			Click(Tabs[1]);
-			DragOut("shop-fountain", new Vector3(0.2f, 0f, 0.2f));
+			DragOut("shop-fountain", new Vector3(-7.3f, 0f, 12.7f));
 			Assert.False(F<UIButton>(UI.EditPlaceableMenu, "confirmButton").isEnabled);
 			Tap(new Vector3(1.2f, 0f, 1.7f));
 			Assert.Equal(new Vector3(1.5f, 0f, 1.5f), F<Placeable>(Current, "placeable").transform.localPosition);

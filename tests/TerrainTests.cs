@@ -151,12 +151,12 @@ namespace Kitty.Tests
 			Game.Boot();
 			Ui.OnOpenTerrainEditorClicked();
 			Game.Tap(Item("Flowers"));
-			// The mill stands on cell 5: not a decoration, so it is left alone.
-			TapCell(5);
-			Assert.Equal("", CellAt(5).CellTypePrefabId);
+			// The mill stands on cell 328 (x -8, z 12): not a decoration, so it is left alone.
+			TapCell(328);
+			Assert.Equal("", CellAt(328).CellTypePrefabId);
 			Assert.Equal(50, PlayerModel.Instance.CurrencyBalance(Currency.PREMIUM));
-			TapCell(0);
-			Assert.Equal("flowers", Data.Get<string>(KittyDataManager.State, "world.grids.ground.cells.0.celltype"));
+			TapCell(12);
+			Assert.Equal("flowers", Data.Get<string>(KittyDataManager.State, "world.grids.ground.cells.12.celltype"));
 			Assert.Equal(45, PlayerModel.Instance.CurrencyBalance(Currency.PREMIUM));
 		}
 
@@ -169,23 +169,23 @@ namespace Kitty.Tests
 			Ui.OnOpenTerrainEditorClicked();
 			Game.Tap(Item("Grass"));
 			// The same type again clears the cell, free.
-			TapCell(1);
-			Assert.Equal("", CellAt(1).CellTypePrefabId);
-			TapCell(0);
+			TapCell(13);
+			Assert.Equal("", CellAt(13).CellTypePrefabId);
+			TapCell(12);
 			Assert.Equal("You need 6 more coins.", PopupBody());
 			Game.TapPopupButton("button1");
 			Game.Tap(Item("Flowers"));
-			TapCell(0);
+			TapCell(12);
 			Assert.Equal("You need 2 more gems.", PopupBody());
 			Game.TapPopupButton("button1");
 			Assert.Equal(4, PlayerModel.Instance.CurrencyBalance(Currency.SOFT));
 			Assert.Equal(3, PlayerModel.Instance.CurrencyBalance(Currency.PREMIUM));
-			Assert.Equal("", CellAt(0).CellTypePrefabId);
+			Assert.Equal("", CellAt(12).CellTypePrefabId);
 
 			// A cell of a locked region hands over to the unlock action.
-			TapCell(3);
+			TapCell(363);
 			Assert.IsType<UnlockRegionAction>(Game.World.ActionStateMachine.CurrentState);
-			Assert.Equal("", CellAt(3).CellTypePrefabId);
+			Assert.Equal("", CellAt(363).CellTypePrefabId);
 		}
 
 		[Fact]
@@ -216,24 +216,24 @@ namespace Kitty.Tests
 			string log = Output.Of(() =>
 			{
 				Item("Grass").OnItemClicked();
-				TapCell(0);
+				TapCell(12);
 				Item("Flowers").OnItemClicked();
-				TapCell(2);
+				TapCell(14);
 				EngineLoop.Step(Host.FrameSeconds);
 			});
 			Assert.DoesNotContain("[ERROR]", log);
-			// Cell 1 was grass: the two grass cells see each other; the flowers cell has no match and stays transparent.
-			Assert.Equal((0, NeighborFlags.East), (Tile(0).TerrainIndex, Tile(0).MatchingNeighbors));
-			Assert.Equal((0, NeighborFlags.West), (Tile(1).TerrainIndex, Tile(1).MatchingNeighbors));
-			Assert.Equal((1, NeighborFlags.None), (Tile(2).TerrainIndex, Tile(2).MatchingNeighbors));
-			Assert.Equal(("grass-1", "grass-16"), (Base(0).sprite.name, Base(1).sprite.name));
-			Assert.False(Base(2).gameObject.activeSelf);
+			// Cell 13 (x 1, z 0) was grass: the two grass cells see each other; the flowers cell has no match and stays transparent.
+			Assert.Equal((0, NeighborFlags.East), (Tile(12).TerrainIndex, Tile(12).MatchingNeighbors));
+			Assert.Equal((0, NeighborFlags.West), (Tile(13).TerrainIndex, Tile(13).MatchingNeighbors));
+			Assert.Equal((1, NeighborFlags.None), (Tile(14).TerrainIndex, Tile(14).MatchingNeighbors));
+			Assert.Equal(("grass-1", "grass-16"), (Base(12).sprite.name, Base(13).sprite.name));
+			Assert.False(Base(14).gameObject.activeSelf);
 			// Two doodad offsets, and the grass set's sub-object with its random float.
-			Assert.Equal(2, ((Transform)Field(Tile(0), "doodadRoot")).childCount);
-			Animator animator = (Animator)Field(Tile(0).GetComponentInChildren<TerrainTileSubObject>(), "animator");
+			Assert.Equal(2, ((Transform)Field(Tile(12), "doodadRoot")).childCount);
+			Animator animator = (Animator)Field(Tile(12).GetComponentInChildren<TerrainTileSubObject>(), "animator");
 			Assert.InRange(animator.Floats["Random"], 0f, 1f);
-			// The locked cells 3 and 4 border open land: the unlockable set.
-			Assert.Equal((TerrainState.Unlockable, "unlockable-1"), (Tile(3).State, Base(3).sprite.name));
+			// The locked north rows border open land: the unlockable set, matching the locked cells beside it.
+			Assert.Equal((TerrainState.Unlockable, "unlockable-17"), (Tile(363).State, Base(363).sprite.name));
 		}
 
 		[Fact]
@@ -242,13 +242,13 @@ namespace Kitty.Tests
 			Game.Boot();
 			Ui.OnOpenTerrainEditorClicked();
 			Item("Grass").OnItemClicked();
-			TapCell(0);
-			TerrainTileSubObject sub = Tile(0).GetComponentInChildren<TerrainTileSubObject>();
-			// The same type again clears cell 1: cell 0 has no match left and turns transparent.
-			TapCell(1);
-			Assert.Equal((-1, NeighborFlags.None), (Tile(1).TerrainIndex, Tile(0).MatchingNeighbors));
-			Assert.False(Base(0).gameObject.activeSelf);
-			Assert.Equal(0, ((Transform)Field(Tile(0), "doodadRoot")).childCount);
+			TapCell(12);
+			TerrainTileSubObject sub = Tile(12).GetComponentInChildren<TerrainTileSubObject>();
+			// The same type again clears cell 13: cell 12 has no match left and turns transparent.
+			TapCell(13);
+			Assert.Equal((-1, NeighborFlags.None), (Tile(13).TerrainIndex, Tile(12).MatchingNeighbors));
+			Assert.False(Base(12).gameObject.activeSelf);
+			Assert.Equal(0, ((Transform)Field(Tile(12), "doodadRoot")).childCount);
 			Assert.True(sub == null);
 		}
 

@@ -221,10 +221,9 @@ namespace Kitty.Tests
 			Lockbox chest = Object.FindObjectsOfType<Lockbox>().Single();
 			Assert.Equal("wooden-chest", chest.Def.Id);
 			Assert.Same(WorldManager.CurrentWorld.transform, chest.transform.parent);
-			// The ground grid's middle cell holds the mill, the next ones lie in a locked region or under the buildings
-			// at the origin: the chest stands on cell 1, and the state keeps it there.
-			Assert.Equal(new Vector3(1.5f, 0f, 0.5f), chest.transform.localPosition);
-			Assert.Equal(1, Data.Get<int>(KittyDataManager.State, "worldlockbox.cellindex"));
+			// The ground grid's middle cell (x 1, z 7) is free: the chest stands on it, and the state keeps it there.
+			Assert.Equal(new Vector3(1.5f, 0f, 7.5f), chest.transform.localPosition);
+			Assert.Equal(202, Data.Get<int>(KittyDataManager.State, "worldlockbox.cellindex"));
 
 			bool created = false;
 			LockboxManager.CreateLockbox("nope", box => created = true);

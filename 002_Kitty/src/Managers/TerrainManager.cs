@@ -86,8 +86,8 @@ namespace Kitty.Managers
 		}
 
 		/// <summary>
-		/// Builds the world's grids from its state "grids": {id: {"width", "height", "cells"}}, cells
-		/// row by row, each saving into its entry. Each grid lies at the world's origin with a collider
+		/// Builds the world's grids from its state "grids": {id: {"x", "z", "width", "height", "cells"}}, cells
+		/// row by row, each saving into its entry. Each grid lies with its first cell at x/z of the world with a collider
 		/// over its cells for taps, on the ground's layer, which the actions' cell rays keep to.
 		/// </summary>
 		public static void LoadView(World world)
@@ -96,6 +96,7 @@ namespace Kitty.Managers
 			{
 				Grid grid = new GameObject(pair.Key).AddComponent<Grid>();
 				grid.transform.SetParent(world.transform, false);
+				grid.transform.localPosition = new Vector3(Data.Opt(pair.Value, "x", 0f), 0f, Data.Opt(pair.Value, "z", 0f));
 				grid.Id = pair.Key;
 				grid.Width = Data.Get<int>(pair.Value, "width");
 				grid.Height = Data.Get<int>(pair.Value, "height");

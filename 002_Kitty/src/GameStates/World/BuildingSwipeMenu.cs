@@ -51,6 +51,8 @@ namespace Kitty.GameStates.World
 				return;
 			}
 			Vector3 pointerPosition = Input.mousePosition;
+			// A new touch counts from where it is pressed.
+			lastPointerPosition = Input.GetMouseButtonDown(0) ? pointerPosition : lastPointerPosition;
 			RaycastHit hit;
 			if (Input.GetMouseButton(0) && Physics.Raycast(WorldCamera.ActiveInstance.Camera.ScreenPointToRay(pointerPosition), out hit)
 				&& hit.transform.GetComponentInParent<BaseBuilding>() == building)

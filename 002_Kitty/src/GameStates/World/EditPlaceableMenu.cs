@@ -43,10 +43,11 @@ namespace Kitty.GameStates.World
 		}
 
 		/// <summary>
-		/// Shows the bar while value is above 0.
+		/// Shows the bar while value is above 0, with the panel (which stays while editing).
 		/// </summary>
 		public void UpdateSelectProgressBar(Transform placeableTransform, float value)
 		{
+			gameObject.SetActive(value > 0f || this.placeableTransform != null);
 			selectProgressBar.gameObject.SetActive(value > 0f);
 			selectProgressBar.value = value;
 		}

@@ -61,6 +61,7 @@ namespace Kitty.GameStates.World
 		public string PlaceableId
 		{
 			get { return Data.Opt<string>(state, "placeable"); }
+			set { Data.Set(state, "placeable", value); }
 		}
 
 		/// <summary>The id of the region of land the cell belongs to ("region"), or null.</summary>

@@ -43,6 +43,19 @@ namespace Kitty.UI.Tooltips
 			}
 		}
 
+		/// <summary>
+		/// The touch became a drag (perhaps handed to a dragged copy): no tooltip comes of it, and one shown goes when
+		/// HideOnDragOut.
+		/// </summary>
+		void OnDragStart()
+		{
+			pressedSeconds = -1f;
+			if (HideOnDragOut)
+			{
+				TooltipManager.HideTooltip();
+			}
+		}
+
 		void Update()
 		{
 			if (pressedSeconds < 0f)

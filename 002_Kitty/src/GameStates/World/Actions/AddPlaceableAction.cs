@@ -6,6 +6,7 @@ using Kitty.Analytics;
 using Kitty.DataModel;
 using Kitty.DataModel.Buildings;
 using Kitty.Events;
+using Kitty.GameStates.World.Buildings;
 using Kitty.Managers;
 using Kitty.Utils;
 using UnityEngine;
@@ -18,9 +19,14 @@ namespace Kitty.GameStates.World.Actions
 	/// on a grid moves it, rotate turns it, store puts it in the inventory, confirm places it on a free cell (one
 	/// owned without limit stays to place another, until the repeatable panel's done button ends the action).
 	/// Both charge the shop price unless one is taken from storage. Cancel and the back key drop it and end the action.
+	/// Given a placed building (PLACED_BUILDING_KEY) it edits that one instead, with no shop: a tap or a drag moves it,
+	/// confirm keeps its new cell and orientation, store takes it off the world, cancel puts it back where it stood.
 	/// </summary>
 	public class AddPlaceableAction : BaseAction
 	{
+		public const string PLACED_BUILDING_KEY = "placed_building";
+
+		private BaseBuilding placed;
 		private ShopItemVO shopItemVO;
 		private Placeable placeable;
 		private PlaceableUtils.Orientation orientation = PlaceableUtils.DEFAULT_ORIENTATION;
@@ -30,6 +36,15 @@ namespace Kitty.GameStates.World.Actions
 		{
 			base.OnEnter();
 			Owner.Container.HideButtons();
+			object building;
+			if (stateData != null && stateData.TryGetValue(PLACED_BUILDING_KEY, out building))
+			{
+				placed = (BaseBuilding)building;
+				placeable = PlaceableManager.GetPlaceable(placed.Model.Id);
+				orientation = Data.Opt(Buildings, placed.Model.Id + ".orientation", PlaceableUtils.DEFAULT_ORIENTATION);
+				MoveTo(placeable.transform.localPosition);
+				return;
+			}
 			Owner.Container.ShowPlaceableShop(stateData);
 			Owner.Container.PlaceableShop.ShopItemSelectedEvent += OnShopItemSelected;
 			Owner.Container.PlaceableShop.ShopItemDroppedEvent += OnShopItemDropped;
@@ -37,9 +52,17 @@ namespace Kitty.GameStates.World.Actions
 
 		public override void OnExit()
 		{
-			Owner.Container.PlaceableShop.ShopItemSelectedEvent -= OnShopItemSelected;
-			Owner.Container.PlaceableShop.ShopItemDroppedEvent -= OnShopItemDropped;
-			if (placeable == null)
+			if (placed == null)
+			{
+				Owner.Container.PlaceableShop.ShopItemSelectedEvent -= OnShopItemSelected;
+				Owner.Container.PlaceableShop.ShopItemDroppedEvent -= OnShopItemDropped;
+			}
+			if (placed != null)
+			{
+				// The building stands as the state holds it: moved once confirmed, gone once stored, else where it stood.
+				BuildingManager.LoadView(WorldManager.CurrentWorld);
+			}
+			else if (placeable == null)
 			{
 				Owner.Container.ClosePlaceableShop();
 			}
@@ -64,13 +87,29 @@ namespace Kitty.GameStates.World.Actions
 					}
 					break;
 				case WorldState.STORE_PLACEABLE_EVENT:
-					if (placeable != null && TryAcquire())
+					if (placed != null)
+					{
+						CellAt(StoodAt()).PlaceableId = null;
+						Data.Del(Buildings, placed.Model.Id);
+						Complete();
+					}
+					else if (placeable != null && TryAcquire())
 					{
 						Complete();
 					}
 					break;
 				case WorldState.CONFIRM_PLACEABLE_EDIT_EVENT:
-					if (placeable != null && validPosition && TryAcquire())
+					if (placed != null && validPosition)
+					{
+						Vector3 cell = placeable.transform.localPosition;
+						CellAt(StoodAt()).PlaceableId = null;
+						CellAt(cell).PlaceableId = placed.Model.Id;
+						Data.Set(Buildings, placed.Model.Id + ".x", cell.x);
+						Data.Set(Buildings, placed.Model.Id + ".z", cell.z);
+						Data.Set(Buildings, placed.Model.Id + ".orientation", orientation.ToString());
+						Complete();
+					}
+					else if (placeable != null && validPosition && TryAcquire())
 					{
 						AddToWorld();
 						if (shopItemVO.CanOwnInfinite)
@@ -86,7 +125,7 @@ namespace Kitty.GameStates.World.Actions
 					}
 					break;
 				case WorldState.CANCEL_PLACEABLE_EDIT_EVENT:
-					if (placeable != null)
+					if (placeable != null && placed == null)
 					{
 						GlobalEventDispatcher.DispatchEvent(EventTypes.PLACEABLE_SHOP_ITEM_CANCELED, null);
 					}
@@ -99,6 +138,14 @@ namespace Kitty.GameStates.World.Actions
 		{
 			Complete();
 			return true;
+		}
+
+		/// <summary>
+		/// A drag carries the placeable along, as taps on the cells it crosses would.
+		/// </summary>
+		public override void OnInputEvent(InputEvents inputEvent, InputManager.InputEventInfo eventInfo)
+		{
+			base.OnInputEvent(inputEvent == InputEvents.MouseScroll ? inputEvent : InputEvents.Tap, eventInfo);
 		}
 
 		/// <summary>
@@ -169,20 +216,36 @@ namespace Kitty.GameStates.World.Actions
 		}
 
 		/// <summary>
-		/// The position is valid on a cell where no building of the world stands.
+		/// The position is valid on a cell that holds no placeable (but the edited building itself).
 		/// </summary>
 		private void MoveTo(Vector3 cell)
 		{
 			placeable.transform.localPosition = cell;
-			validPosition = true;
-			foreach (object building in Buildings.Values)
+			Cell at = CellAt(cell);
+			validPosition = at != null && (!at.HasPlaceable() || placed != null && at.PlaceableId == placed.Model.Id);
+			Owner.Container.ShowEditPlaceablePanel(placeable.transform, validPosition);
+		}
+
+		/// <summary>
+		/// The cell of the world's grids under a point of the world, or null.
+		/// </summary>
+		private static Cell CellAt(Vector3 position)
+		{
+			foreach (Grid grid in WorldManager.CurrentWorld.GetComponentsInChildren<Grid>())
 			{
-				if (Mathf.FloorToInt(Data.Opt(building, "x", 0f)) == Mathf.FloorToInt(cell.x) && Mathf.FloorToInt(Data.Opt(building, "z", 0f)) == Mathf.FloorToInt(cell.z))
+				Cell cell = grid.GetCellAtWorldPosition(WorldManager.CurrentWorld.transform.TransformPoint(position)) as Cell;
+				if (cell != null)
 				{
-					validPosition = false;
+					return cell;
 				}
 			}
-			Owner.Container.ShowEditPlaceablePanel(placeable.transform, validPosition);
+			return null;
+		}
+
+		/// <summary>Where the edited building stands in the state.</summary>
+		private Vector3 StoodAt()
+		{
+			return new Vector3(Data.Opt(Buildings, placed.Model.Id + ".x", 0f), 0f, Data.Opt(Buildings, placed.Model.Id + ".z", 0f));
 		}
 
 		/// <summary>
@@ -235,6 +298,7 @@ namespace Kitty.GameStates.World.Actions
 				building["state"] = BaseBuildingModel.BuildingStates.Constructing.ToString();
 			}
 			Data.Set(KittyDataManager.State, "world.buildings." + id, building);
+			CellAt(cell).PlaceableId = id;
 			BuildingManager.LoadView(WorldManager.CurrentWorld);
 		}
 

@@ -14,7 +14,7 @@ namespace Kitty.GameStates.World.Buildings
 {
 	/// <summary>
 	/// A building standing in the world; BuildingManager sets its model. Its state (the world's "buildings.&lt;id&gt;") holds
-	/// "x"/"z" (its place), "state" (Constructing while built), "timer" (its construction timer), "ready" (built,
+	/// "x"/"z" (its place), "orientation", "state" (Constructing while built), "timer" (its construction timer), "ready" (built,
 	/// waiting to be unwrapped) and "muck" (covered in muck). A tap selects it: it shows its menu (the timer widget
 	/// while built, the swipe menu while mucky) until another selection or a tap elsewhere deselects it.
 	/// </summary>
@@ -147,6 +147,7 @@ namespace Kitty.GameStates.World.Buildings
 		protected virtual void Start()
 		{
 			transform.localPosition = new Vector3(Data.Opt(State, "x", 0f), 0f, Data.Opt(State, "z", 0f));
+			transform.localRotation = Quaternion.Euler(0f, 90f * (int)Data.Opt(State, "orientation", Utils.PlaceableUtils.DEFAULT_ORIENTATION), 0f);
 			if (Model.BuildingState == BaseBuildingModel.BuildingStates.Constructing && !Data.Opt(State, "ready", false) && GetTimer() == null)
 			{
 				StartTimer(Def.BuildTimeRequirement);
