@@ -42,8 +42,8 @@ namespace Example
 	{
 		public const float FrameSeconds = 1f / 30f;
 
-		// The scene: the NGUI camera, the world camera looking straight down on the town (the ground grid's cells
-		// 0..2 and the row of buildings at z 12, x -8..10 in view, the screen's centre over the free cell (1, 0)),
+		// The scene: the NGUI camera, the world camera looking straight down on the town (the ground grid and the
+		// row of buildings on it at z 12, x -10..12 in view, the screen's centre over the free cell (1, 0)),
 		// the fishing pond's root with its camera above the water, and the object holding the game's start component.
 		public static GameObject Boot()
 		{
