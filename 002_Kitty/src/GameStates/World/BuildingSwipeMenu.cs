@@ -44,6 +44,12 @@ namespace Kitty.GameStates.World
 			GlobalEventDispatcher.DispatchEvent(pressed ? EventTypes.BUILDING_CLEANING_TOOL_SELECTED : EventTypes.BUILDING_CLEANING_TOOL_RELEASED, building);
 		}
 
+		// NGUI's press on the menu (the tool's widget): held down, the tool is selected.
+		void OnPress(bool pressed)
+		{
+			OnToolPressed(pressed);
+		}
+
 		void Update()
 		{
 			if (!toolSelected)
@@ -51,8 +57,6 @@ namespace Kitty.GameStates.World
 				return;
 			}
 			Vector3 pointerPosition = Input.mousePosition;
-			// A new touch counts from where it is pressed.
-			lastPointerPosition = Input.GetMouseButtonDown(0) ? pointerPosition : lastPointerPosition;
 			RaycastHit hit;
 			if (Input.GetMouseButton(0) && Physics.Raycast(WorldCamera.ActiveInstance.Camera.ScreenPointToRay(pointerPosition), out hit)
 				&& hit.transform.GetComponentInParent<BaseBuilding>() == building)
