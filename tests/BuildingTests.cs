@@ -141,10 +141,11 @@ namespace Kitty.Tests
 				BuildingSwipeMenu menu = Active<BuildingSwipeMenu>();
 				Game.Hold(menu, 1);
 				Assert.IsType<ModalUiAction>(Game.World.ActionStateMachine.CurrentState);
-				// The held tool is rubbed on the shed (about 27 pixels wide from above): 20 pixels onto it, then 12 a move.
+				// The held tool is rubbed on the shed (about 27 pixels wide from above): the 20 pixels onto it count
+				// nothing, then 12 a move.
 				Vector2 shed = Host.ScreenPoint(BuildingManager.GetBuilding("shed").gameObject);
 				Game.Pointer(shed - new Vector2(20f, 0f), true);
-				for (int i = 0; i < 7; i++)
+				for (int i = 0; i < 9; i++)
 				{
 					Game.Pointer(shed + new Vector2(i % 2 * 12f, 0f), true);
 				}

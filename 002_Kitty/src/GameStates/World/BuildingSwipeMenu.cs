@@ -21,6 +21,7 @@ namespace Kitty.GameStates.World
 		private bool toolSelected;
 		private float swipedDistance;
 		private Vector3 lastPointerPosition;
+		private bool lastOverBuilding;
 
 		public void EnableMenu(BaseBuilding building, Transform placeableTransform, Action buildingMuckClearedCallback)
 		{
@@ -58,11 +59,14 @@ namespace Kitty.GameStates.World
 			}
 			Vector3 pointerPosition = Input.mousePosition;
 			RaycastHit hit;
-			if (Input.GetMouseButton(0) && Physics.Raycast(WorldCamera.ActiveInstance.Camera.ScreenPointToRay(pointerPosition), out hit)
-				&& hit.transform.GetComponentInParent<BaseBuilding>() == building)
+			bool overBuilding = Input.GetMouseButton(0) && Physics.Raycast(WorldCamera.ActiveInstance.Camera.ScreenPointToRay(pointerPosition), out hit)
+				&& hit.transform.GetComponentInParent<BaseBuilding>() == building;
+			// Only a move from over the building counts: the way onto it, from the press elsewhere, is not rubbed.
+			if (overBuilding && lastOverBuilding)
 			{
 				swipedDistance += (pointerPosition - lastPointerPosition).magnitude;
 			}
+			lastOverBuilding = overBuilding;
 			lastPointerPosition = pointerPosition;
 			if (swipedDistance >= swipeDistanceToClear)
 			{
