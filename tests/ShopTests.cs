@@ -281,7 +281,7 @@ namespace Kitty.Tests
 			Assert.Equal((800, 2L, 1L), (Balance("soft"), Owned("bakery"), Kitty.Tracking.ActionTracker.GetTrackCount("shop-bakery.itemscollected")));
 			Assert.NotNull(BuildingManager.GetBuilding("bakery-2"));
 			// Its cell holds it, so grass is not painted under it and nothing is paid; the tooltip went with the drag.
-			UI.OnOpenTerrainEditorClicked();
+			Example.Host.Drag("terrainButton", 0, 0);
 			Click(UI.TerrainDrawer.GetComponentsInChildren<TerrainDrawerItem>().First(i => i.TerrainItemDef?.Id == "grass"));
 			Tap(new Vector3(-9.5f, 0f, 0.5f));
 			Assert.Equal(("bakery-2", null, 800), (Data.Get<string>(State, "world.grids.ground.cells.2.placeable"), Data.Opt<string>(State, "world.grids.ground.cells.2.celltype"), Balance("soft")));
