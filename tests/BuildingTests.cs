@@ -248,7 +248,9 @@ namespace Kitty.Tests
 		public void LockedRegionIsUnlockedForCoins()
 		{
 			Game.Boot();
-			Game.World.ActionStateMachine.HandleChangeAction(new UnlockRegionAction(), new PropertyContainer { { UnlockRegionAction.REGION_ID_KEY, "north" } });
+			// In the terrain editor, a tap on a cell of the locked north rows.
+			Host.Drag("terrainButton", 0, 0);
+			Host.Drag("Tile365", 0, 0);
 			Assert.Equal("100", Label(Active<RegionUnlockMenu>(), "costLabel"));
 			Tap<RegionUnlockMenu>("unlockButton");
 			Assert.Equal(900, PlayerModel.Instance.CurrencyBalance(Currency.SOFT));
