@@ -89,10 +89,9 @@ namespace Kitty.Tests
 			TapOn(form, "saveButton");
 		}
 
-		// Creates a clan with the 50 gems that the start's 50 lack of its price of 100.
+		// Creates a clan with the start's 50 gems, its price.
 		static void Create(string name)
 		{
-			PlayerModel.Instance.CurrencyAdd("premium", 50, null).Apply();
 			Save(name);
 			Game.RunUntil(() => State == "MyClan");
 		}
@@ -119,7 +118,7 @@ namespace Kitty.Tests
 			Boot();
 			Assert.Equal("NoClan", State);
 			// Only the no-clan view's labels show.
-			Assert.Equal(new[] { "createClanButtonText: 100 " + ItemManager.GetIconAssetKey("premium") }, Game.Shown(Panel));
+			Assert.Equal(new[] { "createClanButtonText: 50 " + ItemManager.GetIconAssetKey("premium") }, Game.Shown(Panel));
 			TapOn(Hub, "closeButton");
 			Assert.Null(F<ClanVH>(Game.World.Container, "clanVH"));
 		}
@@ -146,9 +145,11 @@ namespace Kitty.Tests
 		public void CreatingAClanCostsItsPriceAndMakesThePlayerItsLeader()
 		{
 			Boot();
+			PlayerModel.Instance.CurrencyConsume("premium", 10).Apply();
 			Save("Cat Club");
-			Assert.Equal("You need 50 more gems.", PopupBody());
+			Assert.Equal("You need 10 more gems.", PopupBody());
 			Assert.Null(Mine);
+			PlayerModel.Instance.CurrencyAdd("premium", 10, null).Apply();
 			Create("Cat Club");
 			Assert.Equal(0, PlayerModel.Instance.CurrencyBalance("premium"));
 			Assert.Equal("Leader", Data.Get<string>(StoreClan(Mine.id), "players." + Me + ".rank"));
