@@ -43,6 +43,10 @@ namespace Kitty.Social
         [SerializeField]
         private UIGrid requestList;
 
+        // Shown while the player is in a clan: its join requests.
+        [SerializeField]
+        private GameObject viewRequestsButton;
+
         private ClanContentVH content;
         private ClanCreateEditUI createEditUI;
         private ClanPromotionUI promotionUI;
@@ -236,6 +240,7 @@ namespace Kitty.Social
         {
             ClearRows();
             content.ReturnSearchListButton();
+            viewRequestsButton.SetActive(GS.Api.ClanManager.currentClan != null);
             if (GS.Api.ClanManager.currentClan != null)
             {
                 content.SetContentState(ClanContentVH.MY_CLAN);
