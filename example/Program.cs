@@ -168,7 +168,12 @@ namespace Example
 		public static Vector3 ScreenPoint(GameObject target)
 		{
 			bool ui = target.GetComponentInParent<UIRect>() != null || target.GetComponentsInChildren<UIWidget>().Length > 0;
-			return (ui ? UICamera.mainCamera : Camera.main).WorldToScreenPoint(target.transform.position);
+			Vector3 point = (ui ? UICamera.mainCamera : Camera.main).WorldToScreenPoint(target.transform.position);
+			if (point.x < 0f || point.y < 0f || point.x > Screen.width || point.y > Screen.height)
+			{
+				throw new ArgumentException(target.name + " is off the screen (" + point.x + ", " + point.y + ")");
+			}
+			return point;
 		}
 
 		// An object by name or path; name#k is the k-th (from 1) of that name, in the order dump lists them.

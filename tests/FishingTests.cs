@@ -135,6 +135,9 @@ namespace Kitty.Tests
 			Assert.Equal(5, Object.FindObjectsOfType<FishingToolElement>().Length);
 			Assert.False(Part<SGNUIDragDropItem>("dynamite").interactable);
 			Assert.True(Part<SGNUIDragDropItem>("net").interactable);
+			// The pond covers the HUD: a tap on the shop button under it stays in fishing.
+			Example.Host.Drag("shopButton", 0, 0);
+			Assert.Same(action, Game.World.ActionStateMachine.CurrentState);
 			Assert.Same(action, Game.World.ActionStateMachine.CurrentState);
 		}
 

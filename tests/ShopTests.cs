@@ -50,8 +50,10 @@ namespace Kitty.Tests
 			Game.Boot();
 		}
 
+		// The HUD's shop button, once the HUD has slid back in.
 		static void OpenShop(int tab = -1)
 		{
+			EngineLoop.Run(10);
 			Example.Host.Drag("shopButton", 0, 0);
 			if (tab >= 0)
 			{
@@ -281,6 +283,7 @@ namespace Kitty.Tests
 			Assert.Equal((800, 2L, 1L), (Balance("soft"), Owned("bakery"), Kitty.Tracking.ActionTracker.GetTrackCount("shop-bakery.itemscollected")));
 			Assert.NotNull(BuildingManager.GetBuilding("bakery-2"));
 			// Its cell holds it, so grass is not painted under it and nothing is paid; the tooltip went with the drag.
+			EngineLoop.Run(10);
 			Example.Host.Drag("terrainButton", 0, 0);
 			Click(UI.TerrainDrawer.GetComponentsInChildren<TerrainDrawerItem>().First(i => i.TerrainItemDef?.Id == "grass"));
 			Tap(new Vector3(-9.5f, 0f, 0.5f));

@@ -179,7 +179,16 @@ namespace UnityEngine
 		// Set by the prefab data (read-only in Unity).
 		public float length { get; internal set; }
 		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
-		public void SampleAnimation(GameObject go, float time) { }
+		// The clip's curve of its object's localPosition: keys spread evenly from 0 to its length (none: it moves nothing).
+		public Vector3[] localPosition { get; set; } = new Vector3[0];
+
+		public void SampleAnimation(GameObject go, float time)
+		{
+			if (localPosition.Length == 0) return;
+			float at = (length > 0f ? Mathf.Clamp01(time / length) : 1f) * (localPosition.Length - 1);
+			int key = Mathf.Min((int)at, Mathf.Max(localPosition.Length - 2, 0));
+			go.transform.localPosition = localPosition.Length == 1 ? localPosition[0] : localPosition[key] + (localPosition[key + 1] - localPosition[key]) * (at - key);
+		}
 	}
 
 	public sealed class AnimationEvent
@@ -237,6 +246,7 @@ namespace UnityEngine
 			if (Time.frameCount == startFrame) return true;
 			AnimationClip c = playing;
 			double elapsed = Time.t - start;
+			c.SampleAnimation(gameObject, (float)elapsed);
 			while (fired < due.Count && due[fired].time <= elapsed && playing == c)
 				gameObject.SendMessage(due[fired].functionName, due[fired++].stringParameter);
 			if (playing == c && elapsed >= c.length) playing = null;
