@@ -141,6 +141,7 @@ namespace Kitty.Social.Competitions
         /// </summary>
         public void Reset()
         {
+            loads++;
             IsLoaded = false;
             IsLoading = false;
             State = new CompetitionPlayerState();
@@ -173,6 +174,8 @@ namespace Kitty.Social.Competitions
 
         private string eventId;
         private int taskCount;
+        // Counts the loads, so the timers of an earlier load send nothing.
+        private int loads;
 
         private object Settings
         {
@@ -234,26 +237,30 @@ namespace Kitty.Social.Competitions
             DispatchAt(CompetitionEndTime, "CLAN_COMP_COMPETITION_ENDED");
         }
 
-        // The event is sent when the time passes (once, while the game runs).
+        // The event is sent when the time passes (once, while the game runs), unless the manager has loaded again since.
         private void DispatchAt(DateTime time, string eventType)
         {
             double seconds = (time - DateTime.UtcNow).TotalSeconds;
             if (seconds > 0 && seconds < int.MaxValue)
             {
-                string loadedEvent = eventId;
+                int load = loads;
                 DelayedCallController.DelayCall((float)seconds, () =>
                 {
+                    if (!IsLoaded || loads != load)
+                    {
+                        return;
+                    }
                     // The delay counts game time and the server's end is on the clock, so the clock is read again.
                     if (DateTime.UtcNow < time)
                     {
                         DispatchAt(time, eventType);
                     }
-                    else if (IsLoaded && eventId == loadedEvent && eventType == "CLAN_COMP_COMPETITION_ENDED")
+                    else if (eventType == "CLAN_COMP_COMPETITION_ENDED")
                     {
                         // The ended group holds the final standings and the rewards, so it is read before the end is told.
                         GS.Api.pvp.getGroup(eventId, group => { OnGroup(group); GlobalEventDispatcher.DispatchEvent(eventType); }, error => GlobalEventDispatcher.DispatchEvent(eventType));
                     }
-                    else if (IsLoaded && eventId == loadedEvent)
+                    else
                     {
                         GlobalEventDispatcher.DispatchEvent(eventType);
                     }

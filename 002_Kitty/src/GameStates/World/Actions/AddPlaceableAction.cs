@@ -52,23 +52,23 @@ namespace Kitty.GameStates.World.Actions
 
 		public override void OnExit()
 		{
-			if (placed == null)
-			{
-				Owner.Container.PlaceableShop.ShopItemSelectedEvent -= OnShopItemSelected;
-				Owner.Container.PlaceableShop.ShopItemDroppedEvent -= OnShopItemDropped;
-			}
 			if (placed != null)
 			{
 				// The building stands as the state holds it: moved once confirmed, gone once stored, else where it stood.
 				BuildingManager.LoadView(WorldManager.CurrentWorld);
 			}
-			else if (placeable == null)
-			{
-				Owner.Container.ClosePlaceableShop();
-			}
 			else
 			{
-				Object.Destroy(placeable.gameObject);
+				Owner.Container.PlaceableShop.ShopItemSelectedEvent -= OnShopItemSelected;
+				Owner.Container.PlaceableShop.ShopItemDroppedEvent -= OnShopItemDropped;
+				if (placeable == null)
+				{
+					Owner.Container.ClosePlaceableShop();
+				}
+				else
+				{
+					Object.Destroy(placeable.gameObject);
+				}
 			}
 			Owner.Container.HideEditPlaceablePanel();
 			Owner.Container.HideEditRepeatableBuildingUI();
