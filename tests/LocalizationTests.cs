@@ -46,7 +46,7 @@ namespace Kitty.Tests
 				Assert.Equal("Spanish", languages.CurrentLanguageName);
 				Assert.Equal("Inglés", LocalizationUtils.Get("english"));
 				Assert.Equal("Francés", languages.GetLocalizedLanguageName("fr"));
-				Assert.Equal("German", languages.GetLocalizedLanguageName("de"));
+				Assert.Equal("Alemán", languages.GetLocalizedLanguageName("de"));
 				Assert.Equal("UI_Language_Spanish", languages.CurrentLanguageIconAssetId);
 				// The cached time units follow the language.
 				languages.CurrentLanguageCode = "fr";

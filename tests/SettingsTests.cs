@@ -103,10 +103,10 @@ namespace Kitty.Tests
 				Assert.Equal("Español", ((UILabel)Field(settings, "languageLabel")).text);
 				Assert.Equal("UI_Language_Spanish", ((UIAsyncTexture)Field(settings, "languageIcon")).TextureAssetId);
 				Assert.Equal("Ninguno", LocalizationUtils.Get("none"));
-				// German, which the language data doesn't hold, leaves the language as it is.
 				Game.Tap(OpenLanguages()[3]);
-				Assert.Equal("es", KittyLocalizationManager.Instance.CurrentLanguageCode);
-				Assert.Equal("Español", ((UILabel)Field(settings, "languageLabel")).text);
+				Assert.Equal("de", KittyLocalizationManager.Instance.CurrentLanguageCode);
+				Assert.Equal("Deutsch", ((UILabel)Field(settings, "languageLabel")).text);
+				Assert.Equal("Keine", LocalizationUtils.Get("none"));
 
 				// A new start with the saved choice.
 				string saved = PlayerPrefs.GetString("I2 Language");
@@ -115,7 +115,7 @@ namespace Kitty.Tests
 				PlayerPrefs.SetString("I2 Language", saved);
 				Host.Boot();
 				Game.RunUntil(() => Game.World != null && Game.World.ActionStateMachine.CurrentState is IdleAction);
-				Assert.Equal("es", KittyLocalizationManager.Instance.CurrentLanguageCode);
+				Assert.Equal("de", KittyLocalizationManager.Instance.CurrentLanguageCode);
 			}
 			finally
 			{
