@@ -68,6 +68,8 @@ namespace Kitty.Tests
 			Game.Drag(Item(item), by.x, by.y);
 		}
 
+		static void CloseShop() { Click(F<UIButton>(Shop, "closeButton")); }
+
 		// A tap on the world at a ground point.
 		static void Tap(Vector3 worldPoint)
 		{
@@ -111,7 +113,7 @@ namespace Kitty.Tests
 			Assert.Equal(new[] { "building", "decoration", "road" }, Tabs.Select(t => F<ShopCategoryDef>(t, "shopCategoryDef").Id));
 			Assert.Equal(new[] { "shop-bakery", "shop-windmill", "shop-tower" }, Items);
 			// The shop's close button sends cancel: the action ends, the shop is kept hidden and shown again.
-			UI.OnCancelPlaceableEdit();
+			CloseShop();
 			Assert.Equal((typeof(IdleAction), false, true), (Current.GetType(), Shop.gameObject.activeSelf, UI.PlaceableShopButtonEnabled));
 			PlaceableShop shop = Shop;
 			OpenShop();
@@ -153,13 +155,13 @@ namespace Kitty.Tests
 			Assert.Equal(("Inactive", "Max owned", false), (UIState(bakery), Text(bakery, "requirementText"), Shown(bakery)));
 			// The same view, shown again after one was stored: nothing left to buy, so the badge is back, faded.
 			Data.Del(State, "world.buildings.bakery-9");
-			UI.OnCancelPlaceableEdit();
+			CloseShop();
 			OpenShop();
 			Assert.Equal(("Active", "1 of 2", "1 in storage", true), (UIState(bakery), Text(bakery, "badgeText"), Text(bakery, "requirementText"), Shown(bakery)));
 			Assert.Equal((Color.red, 0.003922f), (F<TextMeshPro>(bakery, "badgeText").color, F<UI2DSprite>(bakery, "badgeBackgroundSprite").alpha));
 			// One sold off: one left to buy, the badge takes its own colours again and the price is back.
 			Own("bakery", -1);
-			UI.OnCancelPlaceableEdit();
+			CloseShop();
 			OpenShop();
 			Assert.Equal(("1 of 2", "200 soft-currency-icon", Color.white, 1f), (Text(bakery, "badgeText"), Text(bakery, "requirementText"),
 				F<TextMeshPro>(bakery, "badgeText").color, F<UI2DSprite>(bakery, "badgeBackgroundSprite").alpha));
@@ -218,9 +220,10 @@ namespace Kitty.Tests
 			// An unlocked one on a long press.
 			at = Game.Hold(Item("shop-bakery"));
 			Assert.Equal(new[] { "constructionTimeLabel: 00:01:00", "headerLabel: Bakery", "bodyLabel: Bakes bread for the town." }, Game.Shown("UIRoot/WorldUI/BuildingShopItemTooltip/"));
+			// Its release picks it up to be placed; cancelled.
 			Game.Pointer(at, false);
+			Edit("cancelButton");
 			// No build time: header and body only.
-			UI.OnCancelPlaceableEdit();
 			OpenShop(1);
 			at = Game.Hold(Item("shop-fountain"));
 			Assert.Equal(new[] { "headerLabel: Fountain", "bodyLabel: A splash of water." }, Game.Shown("UIRoot/WorldUI/HeaderBodyTooltip/"));
@@ -394,6 +397,12 @@ namespace Kitty.Tests
 			Click(Tabs[1]);
 			DragOut("shop-fountain", new Vector3(-7.3f, 0f, 12.7f));
 			Assert.False(F<UIButton>(UI.EditPlaceableMenu, "confirmButton").isEnabled);
+			// A cell of the locked north region is not the player's until the region is unlocked.
+			Tap(new Vector3(2.5f, 0f, 13.5f));
+			Assert.False(F<UIButton>(UI.EditPlaceableMenu, "confirmButton").isEnabled);
+			RegionManager.UnlockRegion("north");
+			Tap(new Vector3(2.5f, 0f, 13.5f));
+			Assert.True(F<UIButton>(UI.EditPlaceableMenu, "confirmButton").isEnabled);
 			Tap(new Vector3(1.2f, 0f, 1.7f));
 			Assert.Equal(new Vector3(1.5f, 0f, 1.5f), F<Placeable>(Current, "placeable").transform.localPosition);
 			Assert.True(F<UIButton>(UI.EditPlaceableMenu, "confirmButton").isEnabled);

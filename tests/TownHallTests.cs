@@ -111,7 +111,6 @@ namespace Kitty.Tests
 			int gems = PlayerModel.Instance.CurrencyBalance("premium");
 
 			Game.Tap(Field<UIButton>(cats, "claimButton"));
-			Game.Tap(Field<UIButton>(cats, "claimButton"));
 			Assert.Equal(Claimed, KittyQuestManager.GetQuestState("ach-cats-1"));
 			Assert.Equal("1/6 complete", Text(menu, "achievementsCountLabel"));
 			Assert.False(Field<UIButton>(cats, "claimButton").enabled);
@@ -193,6 +192,9 @@ namespace Kitty.Tests
 			ClaimCatsTier();
 			Host.Drag("Mill", 0, 0);
 			Assert.Null(BaseBuilding.SelectedBuilding);
+			// The HUD's buttons are held back too.
+			Host.Drag("shopButton", 0, 0);
+			Assert.Null(Game.World.Container.PlaceableShop);
 			Host.Drag("Cattery", 0, 0);
 			Assert.Equal("cattery", BaseBuilding.SelectedBuilding.Model.Id);
 
@@ -202,6 +204,9 @@ namespace Kitty.Tests
 			Game.RunUntil(() => Game.World.ActionStateMachine.CurrentState is IdleAction);
 			Host.Drag("Mill", 0, 0);
 			Assert.Equal("mill", BaseBuilding.SelectedBuilding.Model.Id);
+			// The shop opens, and the Mill's menu goes with its selection.
+			Host.Drag("shopButton", 0, 0);
+			Assert.Equal((true, null), (Game.World.Container.PlaceableShop.gameObject.activeSelf, BaseBuilding.SelectedBuilding));
 		}
 
 		[Fact]

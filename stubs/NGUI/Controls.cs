@@ -161,10 +161,8 @@ public class UIGrid : MonoBehaviour
 // OnDragStart to the pressed object once the pointer moved past the drag threshold, then OnDrag(delta) to
 // currentTouch.pressed (read again each time: a handler may hand the touch to another object), and on release
 // OnDragEnd, OnDrop (to the object under the pointer), OnPress(false) and, when it was no drag, OnClick.
-// Which objects take input: NGUI hits the objects that carry a collider, put on the objects whose scripts handle
-// its messages; placeholders have none, so an object takes input when one of its components handles one of these
-// messages, unless it carries a collider that is off (a collider switched off stops its input, as in NGUI). Its
-// hit area is the screen rect of the visible widgets on it and below it (as NGUI sizes a widget's collider); the
+// Which objects take input: NGUI hits the objects that carry an enabled collider, put on the objects whose scripts
+// handle its messages (a prefab's object gets one with such a script). Its hit area is the screen rect of the visible widgets on it and below it (as NGUI sizes a widget's collider); the
 // top one by depth wins (its panel's depth first, then the widget's own depth, else the lowest of the widgets
 // below it, as NGUI's raycast depth), equal depths go to the one made last (drawn last).
 public class UICamera : MonoBehaviour
@@ -269,7 +267,7 @@ public class UICamera : MonoBehaviour
 			GameObject g = m.gameObject;
 			if (!TakesInput(m) || !seen.Add(g)) continue;
 			Collider col = g.Own(typeof(Collider)) as Collider;
-			if (col != null && !col.enabled) continue;
+			if (col == null || !col.enabled) continue;
 			UIWidget own = g.Own(typeof(UIWidget)) as UIWidget;
 			if (own != null && !own.isVisible) continue;
 			int depth = int.MaxValue;
@@ -294,7 +292,7 @@ public class UICamera : MonoBehaviour
 		return screen.x >= Math.Min(a.x, b.x) && screen.x <= Math.Max(a.x, b.x) && screen.y >= Math.Min(a.y, b.y) && screen.y <= Math.Max(a.y, b.y);
 	}
 
-	static bool TakesInput(MonoBehaviour m)
+	internal static bool TakesInput(MonoBehaviour m)
 	{
 		Type t = m.GetType();
 		if (!handles.TryGetValue(t, out bool found))

@@ -201,6 +201,10 @@ namespace UnityEngine
 			c.go = g;
 			g.comps.Add(c);
 			if (g.placeholder) { PrefabData.Apply(c); Fill(c); }
+			// A prefab's object that takes NGUI's touches carries a collider, as NGUI's tools give each button one (the UI
+			// camera reads the widgets' rects, so the box has no size of its own and the world's rays pass it by).
+			if (g.placeholder && c is MonoBehaviour t && UICamera.TakesInput(t) && g.Own(typeof(Collider)) == null)
+				((BoxCollider)AddComponent(g, typeof(BoxCollider))).size = Vector3.zero;
 			if (c is MonoBehaviour m && g.activeInHierarchy) Wake(m);
 			return c;
 		}

@@ -20,6 +20,7 @@ namespace Kitty.GameStates.World
 		[SerializeField] private UIGrid tabGrid;
 		[SerializeField] private PlaceableShopItem itemTemplate;
 		[SerializeField] private UIGrid itemGrid;
+		[SerializeField] private UIButton closeButton;
 
 		public event Action<PlaceableShopItem> ShopItemSelectedEvent;
 		public event Action<PlaceableShopItem, Vector2> ShopItemDroppedEvent;
@@ -43,6 +44,8 @@ namespace Kitty.GameStates.World
 				tabCategoryIds.Add(categoryId);
 			}
 			tabGrid.Reposition();
+			// The close button cancels the placing, which closes the shop.
+			EventDelegate.Set(closeButton.onClick, WorldUI.Instance.OnCancelPlaceableEdit);
 			// A purchase to unlock changes the item's state.
 			PlayerModel.Instance.CurrencyChangedEvent += OnCurrencyChanged;
 			if (tabs.Count > 0)

@@ -35,6 +35,7 @@ namespace Kitty.GameStates.World.Actions
 		public override void OnEnter()
 		{
 			base.OnEnter();
+			BaseBuilding.Select(null);
 			Owner.Container.HideButtons();
 			object building;
 			if (stateData != null && stateData.TryGetValue(PLACED_BUILDING_KEY, out building))
@@ -216,13 +217,14 @@ namespace Kitty.GameStates.World.Actions
 		}
 
 		/// <summary>
-		/// The position is valid on a cell that holds no placeable (but the edited building itself).
+		/// The position is valid on a cell of an unlocked region that holds no placeable (but the edited building itself).
 		/// </summary>
 		private void MoveTo(Vector3 cell)
 		{
 			placeable.transform.localPosition = cell;
 			Cell at = CellAt(cell);
-			validPosition = at != null && (!at.HasPlaceable() || placed != null && at.PlaceableId == placed.Model.Id);
+			validPosition = at != null && RegionManager.IsRegionUnlocked(RegionManager.GetRegionFromCell(at))
+				&& (!at.HasPlaceable() || placed != null && at.PlaceableId == placed.Model.Id);
 			Owner.Container.ShowEditPlaceablePanel(placeable.transform, validPosition);
 		}
 

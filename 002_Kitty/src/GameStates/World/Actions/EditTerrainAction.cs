@@ -43,6 +43,7 @@ namespace Kitty.GameStates.World.Actions
             base.OnEnter();
             handlesWorldZoom = true;
             handlesWorldDrag = true;
+            BaseBuilding.Select(null);
             Owner.Container.HideButtons();
             Owner.Container.TerrainDrawer.ItemSelectedEvent += OnTerrainItemSelected;
             Owner.Container.TerrainDrawer.Open();

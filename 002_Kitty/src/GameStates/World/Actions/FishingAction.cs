@@ -1,6 +1,7 @@
 using System.Linq;
 using Core;
 using Core.AssetManager;
+using Kitty.GameStates.World.Buildings;
 using Kitty.GameStates.World.Fishing;
 using Kitty.Managers;
 using UnityEngine;
@@ -29,6 +30,7 @@ namespace Kitty.GameStates.World.Actions
 		public override void OnEnter()
 		{
 			base.OnEnter();
+			BaseBuilding.Select(null);
 			handlesInput = false;
 			loadProxy = AssetManager.Instance.LoadAssetsAsync(FishingController.GetAllAssets(KittyDataManager.Config).ToList(), OnAssetsLoaded, (AssetLoadError error) => Complete());
 		}
