@@ -334,6 +334,7 @@ namespace Kitty.Tests
 			Assert.Equal(("Leader", "Welcome, neighbours!"), (Text(menu.Entries[0], "rankLabel"), Text(menu.Entries[0], "messageLabel")));
 			Assert.True(menu.Entries[0].IsUnreadMessage);
 			Assert.False(Hud("chatNotificationGO").activeSelf);
+			Assert.DoesNotContain(Host.Dump(), l => l.Contains("chatNotificationLabel"));
 			Game.Type(F<TMP_InputFieldNGUI>(menu, "messageInput"), "Hi all");
 			TapOn(menu, "sendButton");
 			Game.RunUntil(() => menu.Entries.Count == 3);

@@ -142,6 +142,8 @@ namespace Kitty.Tests
 		{
 			Boot();
 			Tab(1);
+			// No result while the competition runs.
+			Assert.DoesNotContain(Host.Dump(), l => l.Contains("leagueResult"));
 			Assert.Equal(new[] { ("1", "Sly Foxes", "90"), ("2", "River Otters", "60"), ("3", "Night Owls", "0") }, Hub.ClanStandings.Rows.Where(r => r.gameObject.activeSelf)
 				.Select(r => (F<TextMeshPro>(r, "rankLabel").text, F<TextMeshPro>(r, "nameLabel").text, F<TextMeshPro>(r, "scoreLabel").text)));
 			// The header, a marker per reward checkpoint along the 600 wide bar, and the league's reward.
@@ -165,14 +167,19 @@ namespace Kitty.Tests
 			Game.RunUntil(() => Hub.GlobalLeaderboard.gameObject.activeSelf);
 			List<GlobalLeaderboardEntry> rows = F<List<GlobalLeaderboardEntry>>(Hub.GlobalLeaderboard, "entries");
 			Assert.Equal(new[] { "Sly Foxes", "River Otters", "Night Owls" }, rows.Where(r => r.gameObject.activeSelf).Select(r => F<TextMeshPro>(r, "nameLabel").text));
-			rows[0].OnView();
+			// The popup's backdrop holds taps back from the hub's tabs under it.
+			Tab(1);
+			Assert.Equal(2, Hub.TabContainer.CurrentTab);
+			Game.Tap(rows[0]);
 			ClanVH page = F<ClanVH>(F<ICompetitionUC[]>(Hub, "uiControllers")[2], "clanInfo");
 			Game.RunUntil(() => page.ViewedProxy != null && page.ViewedProxy.ClanId == "clan-foxes" && F<TextMeshPro>(page.Content, "clanNameLabel").text == "Sly Foxes");
 			TapOn(page, "closeButton");
 			Assert.False(page.gameObject.activeSelf);
 			TapOn(Hub.GlobalLeaderboard, "dismissButton");
 			Assert.False(Hub.GlobalLeaderboard.gameObject.activeSelf);
-			rows[1].OnView();
+			TapOn(Hub.LeagueContent, "leaderboardButton");
+			Game.RunUntil(() => Hub.GlobalLeaderboard.gameObject.activeSelf);
+			Game.Tap(rows[1]);
 			// Closing the hub with the page open takes the page's object away and leaves no tab listener behind.
 			Hub.Hide();
 			Frames(1);
@@ -210,7 +217,6 @@ namespace Kitty.Tests
 		public void TheNextTasksArePreviewedAndNewChoicesReplaceThem()
 		{
 			Boot();
-			Task[] choices = Comp.GetTaskChoices();
 			Vector2 at = Game.Hold(Hub.TaskContent.TaskPreviewTooltipReceiver);
 			Assert.Equal(new[] { "taskRenderers0/taskDesc: Deliver 4 bread", "taskRenderers1/taskDesc: Deliver 4 wheat" },
 				Game.Shown("UIRoot/WorldUI/NextTasksTooltip/").Where(l => l.Contains("taskDesc")));
@@ -219,7 +225,8 @@ namespace Kitty.Tests
 			Assert.Equal(new[] { "New tasks?" }, Game.Shown("UIRoot/generic/titleLabel: "));
 			Game.TapPopupButton("button1");
 			Assert.Equal("SelectTask", TaskState);
-			Assert.NotEqual(choices.Select(t => t.Id), Comp.GetTaskChoices().Select(t => t.Id));
+			// The set goes on through the regular tasks.
+			Assert.Equal(new[] { "deliver-planks", "deliver-bread" }, Comp.GetTaskChoices().Select(t => t.DefId));
 		}
 
 		[Fact]
@@ -234,9 +241,10 @@ namespace Kitty.Tests
 				Data.Get<string>(GameServerBackend.Current.Clans["clan-otters"], "data.previousCompetition")));
 			Tab(0);
 			Assert.Equal("CompetitionEnded", TaskState);
-			// The ended tasks tab keeps the player on it.
+			// The ended tasks tab keeps the player on it, to wait for the next competition.
 			Tab(2);
 			Assert.Equal(0, Hub.TabContainer.CurrentTab);
+			Assert.Contains(Host.Dump(), l => l.EndsWith(": Wait for the next competition"));
 		}
 
 		[Fact]

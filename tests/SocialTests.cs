@@ -305,7 +305,7 @@ namespace Kitty.Tests
 			Seconds(90);
 			Assert.True(SocialHelpManager.UserHasRequestCompleted("timed-order", "order-4", "slot-1"));
 			Assert.False(SocialHelpManager.UserHasRequestPending("timed-order", "order-4", "slot-1"));
-			Assert.Equal("1", Label("WorldUI/socialRegion/socialNotificationLabel"));
+			Assert.Equal("1", Label("WorldUI/socialRegion/socialNotificationGO/socialNotificationLabel"));
 			int deleted = 0;
 			SocialHelpManager.RequestDeletedEvent += () => deleted++;
 			string log = Output.Of(() =>

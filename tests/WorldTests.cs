@@ -192,9 +192,10 @@ namespace Kitty.Tests
 			Assert.Equal("False,True,False", string.Join(",", new[] { "socialHubButton", "clanButton", "chatButton" }.Select(b => F<GameObject>(region, b).activeSelf)));
 			SocialNotificationCenter.Instance.SetNotificationCount(SocialNotificationType.SocialHub, 3);
 			Assert.True(F<GameObject>(region, "socialNotificationGO").activeSelf);
-			Assert.Equal("3", Labels("socialRegion/socialNotificationLabel"));
+			Assert.Equal("3", Labels("socialRegion/socialNotificationGO/socialNotificationLabel"));
 			SocialNotificationCenter.Instance.SetNotificationCount(SocialNotificationType.SocialHub, 0);
-			Assert.False(F<GameObject>(region, "socialNotificationGO").activeSelf);
+			// The count goes with its badge.
+			Assert.DoesNotContain(Host.Dump(), l => l.Contains("socialNotificationLabel"));
 			Globals("social-hub-unlock-level", 1);
 			UI.ShowButtons();
 			using (Events events = new Events("SOCIAL_HUB_BTN_PRESSED"))

@@ -107,6 +107,8 @@ namespace Kitty.Social
         {
             this.onComplete = OnComplete;
             this.onVisitPlayer = onVisitPlayer;
+            // The hub stacks above the panels shown (the competition's leaderboard under a viewed clan's page).
+            PanelManager.AddPanel(GetComponent<UIPanel>());
             gameObject.SetActive(true);
             content.Show();
             GS.Api.ClanManager.OnConnect -= OnClanConnectionChanged;
@@ -126,6 +128,7 @@ namespace Kitty.Social
 
         public void Hide()
         {
+            PanelManager.RemovePanel(GetComponent<UIPanel>());
             gameObject.SetActive(false);
             Action callback = onComplete;
             onComplete = null;

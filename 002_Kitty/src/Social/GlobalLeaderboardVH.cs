@@ -55,6 +55,7 @@ namespace Kitty.Social {
                 LeaderboardEntry entry = (i >= leaderboard.Entries.Length) ? null : leaderboard.Entries[i];
                 entries[i].UpdateView(i, entry);
             }
+            layout.Reposition();
         }
 
         public void Hide(){

@@ -146,6 +146,7 @@ namespace Kitty.Social.Competitions
             IsLoading = false;
             State = new CompetitionPlayerState();
             StartedTask = null;
+            taskCount = 0;
             RewardGroupVOs = new RewardGroupVO[0];
             LeagueRewards = new LootEntry[0];
             ClientClanLeaderboardVOs = new List<LeaderboardEntryVO>();
@@ -199,7 +200,7 @@ namespace Kitty.Social.Competitions
             ClientTasksRemaining = ClanDataManager.LeagueDefs[ClientLeagueId].TaskCount - Data.Opt(GS.Api.State, "competition.tasks." + eventId, 0);
             BonusTaskComplete = Data.Opt(GS.Api.State, "competition.bonus." + eventId, false);
             SkipCooldownCost = Data.Opt(Settings, "skipcooldowncost", 0L);
-            CompetitionReady = true;
+            CompetitionReady = CompetitionEndTime > DateTime.UtcNow;
             // Config "clancomp.rewardgroups.<league>": [{requiredscore, unlocked, unlockedleagueid, entries: [{guid,
             // displaynameid, descriptionid, reward: {id, amount}}]}], reachable groups first.
             RewardGroupVOs = Data.Opt(Settings, "rewardgroups." + ClientLeagueId, new List<object>()).Select(g => new RewardGroupVO
