@@ -123,7 +123,10 @@ namespace Kitty.Tests
 		public void EnteringBuildsThePondAndTheToolSlots()
 		{
 			Scene();
+			// The farm's menu goes with its selection.
+			Example.Host.Drag("FarmPlot", 0, 0);
 			FishingAction action = Enter();
+			Assert.Null(Kitty.GameStates.World.Buildings.BaseBuilding.SelectedBuilding);
 			FishingModel model = Model;
 			Assert.True(model.Chunks.Count * 10f - model.ChunkDist >= FishingController.MIN_CHUNKS_SIZE);
 			Assert.True((model.Chunks.Count - 1) * 10f - model.ChunkDist < FishingController.MIN_CHUNKS_SIZE);

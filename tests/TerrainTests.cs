@@ -69,9 +69,10 @@ namespace Kitty.Tests
 		public void OpeningTheEditorHidesTheButtonsAndListsTheCategoryItems()
 		{
 			Game.Boot();
+			Host.Drag("Mill", 0, 0);
 			Host.Drag("terrainButton", 0, 0);
 			Assert.IsType<EditTerrainAction>(Game.World.ActionStateMachine.CurrentState);
-			Assert.True(Drawer.gameObject.activeSelf);
+			Assert.Equal((true, null), (Drawer.gameObject.activeSelf, Kitty.GameStates.World.Buildings.BaseBuilding.SelectedBuilding));
 			Assert.False(Ui.SettingsRegion.IsActive);
 			// The none item first; "sand" has no cell type prefab and is left out.
 			Assert.Equal(new[] { "None", "Grass", "Flowers", "Stone" }, Items().Select(i => Child<UILabel>(i, "Name").text));
