@@ -56,7 +56,6 @@ namespace Kitty.Social.Competitions
         public DateTime CompetitionStartTime { get; private set; }
         public DateTime CompetitionEndTime { get; private set; }
         public DateTime NextCompetitionStartTime { get; private set; }
-        public bool CompetitionReady { get; private set; }
 
         public bool CompetitionStarted
         {
@@ -66,6 +65,12 @@ namespace Kitty.Social.Competitions
         public bool CompetitionEnded
         {
             get { return IsLoaded && CompetitionEndTime <= DateTime.UtcNow; }
+        }
+
+        // A competition can be entered (a task chosen) from its load until its end.
+        public bool CompetitionReady
+        {
+            get { return IsLoaded && !CompetitionEnded; }
         }
 
         public CompetitionPlayerState State { get; private set; }
@@ -200,7 +205,6 @@ namespace Kitty.Social.Competitions
             ClientTasksRemaining = ClanDataManager.LeagueDefs[ClientLeagueId].TaskCount - Data.Opt(GS.Api.State, "competition.tasks." + eventId, 0);
             BonusTaskComplete = Data.Opt(GS.Api.State, "competition.bonus." + eventId, false);
             SkipCooldownCost = Data.Opt(Settings, "skipcooldowncost", 0L);
-            CompetitionReady = CompetitionEndTime > DateTime.UtcNow;
             // Config "clancomp.rewardgroups.<league>": [{requiredscore, unlocked, unlockedleagueid, entries: [{guid,
             // displaynameid, descriptionid, reward: {id, amount}}]}], reachable groups first.
             RewardGroupVOs = Data.Opt(Settings, "rewardgroups." + ClientLeagueId, new List<object>()).Select(g => new RewardGroupVO
