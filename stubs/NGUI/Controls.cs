@@ -162,9 +162,10 @@ public class UIGrid : MonoBehaviour
 // currentTouch.pressed (read again each time: a handler may hand the touch to another object), and on release
 // OnDragEnd, OnDrop (to the object under the pointer), OnPress(false) and, when it was no drag, OnClick.
 // Which objects take input: NGUI hits the objects that carry an enabled collider, put on the objects whose scripts
-// handle its messages (a prefab's object gets one with such a script). Its hit area is the screen rect of the visible widgets on it and below it (as NGUI sizes a widget's collider); the
-// top one by depth wins (its panel's depth first, then the widget's own depth, else the lowest of the widgets
-// below it, as NGUI's raycast depth), equal depths go to the one made last (drawn last).
+// handle its messages (a prefab's object gets one with such a script). Its hit area is the screen rect of the visible
+// widgets on it and below it (as NGUI sizes a widget's collider); the top one by depth wins (its panel's depth first,
+// then the widget's own depth, else the lowest of the widgets below it, as NGUI's raycast depth), equal depths go to
+// the one made last (drawn last).
 public class UICamera : MonoBehaviour
 {
 	public class MouseOrTouch
