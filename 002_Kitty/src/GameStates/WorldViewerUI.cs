@@ -145,6 +145,7 @@ namespace Kitty.GameStates
 					if (!AssetManager.Instance.TryInstantiate("CharacterDialog", out characterDialogObject))
 					{
 						logger.Error("Could not instantiate object with asset id '{0}'", "CharacterDialog");
+						AssetManager.Instance.UnloadAssets(syncAssetLoadResult.AssetLoadProxy.LoadId);
 						return null;
 					}
 
@@ -152,6 +153,8 @@ namespace Kitty.GameStates
 					if (characterDialog == null)
 					{
 						logger.Error("Could not find CharacterDialog component on instantiated object with asset id '{0}'", "CharacterDialog");
+						Destroy(characterDialogObject);
+						AssetManager.Instance.UnloadAssets(syncAssetLoadResult.AssetLoadProxy.LoadId);
 						return null;
 					}
 

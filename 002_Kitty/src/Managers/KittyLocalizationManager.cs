@@ -159,7 +159,7 @@ namespace Kitty.Managers
 			if (englishMatReference == null)
 			{
 				Debug.LogError("English material reference for a TMP object is null. Check the Preset Material reference in the containing prefab.");
-				return currentLanguageFontData.FontAsset.material;
+				return currentLanguageFontData == null ? null : currentLanguageFontData.FontAsset.material;
 			}
 
 			if (currentLanguageFontData == null)

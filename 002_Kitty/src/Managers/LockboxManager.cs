@@ -74,9 +74,13 @@ namespace Kitty.Managers
 				return;
 			}
 
-			// An unknown QualityId returns null from GetLockboxQualityDef, so reading
-			// PrefabAssetId here throws instead of logging.
-			string prefabAssetId = GetLockboxQualityDef(lockboxDef.QualityId).PrefabAssetId;
+			LockboxQualityDef qualityDef = GetLockboxQualityDef(lockboxDef.QualityId);
+			if (qualityDef == null)
+			{
+				logger.Warn("Could not find LockboxQualityDef with id '{0}'!", lockboxDef.QualityId);
+				return;
+			}
+			string prefabAssetId = qualityDef.PrefabAssetId;
 
       // The callback is invoked only after the prefab finishes loading, so lockBoxCreatedAction
       // runs later, not before this method returns.

@@ -92,6 +92,9 @@ namespace Kitty.Social
                 }
             }
 
+            // Layout and scroll are reset after groups change so positions reflect the new count;
+            // the cyclist's place and the background width are read after Reposition.
+            uiLayout.Reposition();
             cyclistUC.ChangeState(cyclistIndex != -1 ? ON : OFF);
             if (cyclistIndex > -1)
             {
@@ -102,9 +105,6 @@ namespace Kitty.Social
                 cyclistUC.transform.localPosition = newPosition;
             }
 
-            // Layout and scroll are reset after groups change so positions reflect the new count;
-            // the background width is read after Reposition.
-            uiLayout.Reposition();
             scrollView.ResetPosition();
             scoreLabel.text = currentScore.ToString();
             backgroundWidget.width = uiLayout.GetComponent<UIWidget>().width;

@@ -321,6 +321,11 @@ namespace Kitty.GameStates.World
 				settingsMenu.Dispose();
 				settingsMenu = null;
 			}
+			if (settingsRegion != null)
+			{
+				settingsRegion.Dispose();
+				settingsRegion = null;
+			}
 			if (socialRegion != null)
 			{
 				socialRegion.Dispose();
@@ -962,7 +967,8 @@ namespace Kitty.GameStates.World
 			// re-requested alert does not produce an orphan UI object.
 			inWorldAlertLoadProxy = AssetManager.Instance.LoadAssetAsync("InWorldAlert", (loadProxy) =>
 			{
-				if (loadProxy == null || loadProxy != inWorldAlertLoadProxy)
+				AssetLoadProxy recordedProxy;
+				if (loadProxy == null || !followTargetToAssetLoadingProxyMap.TryGetValue(followTarget, out recordedProxy) || recordedProxy != inWorldAlertLoadProxy)
 				{
 					return;
 				}
@@ -990,11 +996,11 @@ namespace Kitty.GameStates.World
 
 			AssetLoadProxy assetLoadProxy = followTargetToAssetLoadingProxyMap[followTarget];
 
-			// If the load has not finished yet there is no alert to destroy, and this returns
-			// without removing the target's entry, so the alert still appears when the load
-			// completes.
+			// If the load has not finished yet there is no alert to destroy; the target's entry is
+			// removed, so the alert is not built when the load completes.
 			if (assetLoadProxyToInWorldAlertMap.ContainsKey(assetLoadProxy) == false)
 			{
+				followTargetToAssetLoadingProxyMap.Remove(followTarget);
 				return;
 			}
 
@@ -1288,9 +1294,7 @@ namespace Kitty.GameStates.World
 		}
 
 		/// <summary>
-		/// This menu is loaded through TryLoadMenu, but HideTownHallMenu does not call
-		/// TryUnloadProxy; its load stays recorded until the next AddLoadProxy for this id or
-		/// Dispose.
+		/// This menu is loaded through TryLoadMenu; HideTownHallMenu releases the load.
 		/// </summary>
 		public void ShowTownHallMenu(Action onComplete)
 		{
@@ -1312,6 +1316,7 @@ namespace Kitty.GameStates.World
 				townHallBuildingMenu.Dispose();
 				Destroy(townHallBuildingMenu.gameObject);
 				townHallBuildingMenu = null;
+				TryUnloadProxy("townhallbuildingmenu");
 			}
 		}
 

@@ -63,6 +63,10 @@ namespace Kitty.GameStates.World.Fishing
 		public virtual void Dispose()
 		{
 			defaultColors = null;
+			foreach (ChunkObjectView obstruction in obstructions)
+			{
+				obstruction.ObjectRemovedEvent -= RemoveObstacle;
+			}
 			obstructions.Clear();
 			removeObject = null;
 		}

@@ -45,14 +45,14 @@ namespace Kitty.GameStates.World.Fishing
             {
                 float moveAmount = (float)eventData;
 
+                // This stops any running tween before starting the next one, so two tweens never
+                // fight over the offset. The stopped tween snaps to its target, so no scroll is
+                // lost and the new tween starts from there.
+                LeanTween.cancel(gameObject, true);
+
                 // Each move adds to the current offset, so scrolling accumulates. For example, a
                 // move of 10 with mod 1 shifts the texture by 1.0.
                 float targetOffset = offset + (moveAmount*BASE_SCROLL_MOD*scrollSpeedMod);
-
-                // This stops any running tween before starting the next one, so two tweens never
-                // fight over the offset. The new tween starts from wherever the previous one left
-                // off.
-                LeanTween.cancel(gameObject, false);
 
                 // The duration uses the same formula as the root's boat tween, so the rocks finish
                 // together with the boat. The completion callback snaps the offset to the exact

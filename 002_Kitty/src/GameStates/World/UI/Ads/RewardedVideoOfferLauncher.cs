@@ -89,9 +89,11 @@ namespace Kitty.GameStates.World.UI.Ads
 
             private void OnLoadFailure(Core.AssetManager.AssetLoadError error)
             {
-                // A failed load only drops the loading panel; Finished is not raised, so the
-                // availability responder stays disabled.
+                // A failed load drops the loading panel and ends the launch as a close does, so the
+                // availability responder is refreshed and the load released.
                 Loading = false;
+                Finished(this, EventArgs.Empty);
+                Dispose();
             }
 
             private void OnClosed()

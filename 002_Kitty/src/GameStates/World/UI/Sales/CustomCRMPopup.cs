@@ -143,15 +143,13 @@ namespace Kitty.GameStates.World.UI.Sales
             return false;
         }
 
-        /// <summary>
-        /// onPopupShown is not cleared here, so its subscribers stay attached after Dispose.
-        /// </summary>
         public void Dispose()
         {
             crmEvent = null;
             onButtonClick = null;
             PopupLoaded = null;
             PopupLoadFailed = null;
+            onPopupShown = null;
         }
 
         protected void DispatchLoadedEvent()
