@@ -268,6 +268,16 @@ namespace Kitty.Tests
 			CatchableView[] fish = Object.FindObjectsOfType<CatchableView>();
 			Assert.Equal(model.Chunks.Count * 2, fish.Length);
 			Assert.All(fish, c => Assert.Equal("pond-" + c.Guid[0], model.Chunks[c.ChunkIndex].DefId));
+
+			// With one chunk allowed at the player's level it follows itself; with none the pond stays empty.
+			foreach (string left in new[] { "pond-a", "" })
+			{
+				Scene();
+				IDictionary<string, object> chunks = gs.data.Data.Get<IDictionary<string, object>>(KittyDataManager.Config, "fishing.chunks");
+				foreach (string id in chunks.Keys.Where(k => k != left).ToList()) chunks.Remove(id);
+				Enter();
+				Assert.Equal(Enumerable.Repeat(left, left == "" ? 0 : 5), Model.Chunks.Select(c => c.DefId));
+			}
 		}
 
 		[Fact]

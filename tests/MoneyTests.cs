@@ -149,8 +149,13 @@ namespace Kitty.Tests
 				Assert.Equal(50, Premium);
 				// A one-time pack leaves the shop once bought; its bonus kitten is in the inventory.
 				pay("starterpack", Receipt(key, "com.kitty.starterpack", "GPA.5"), true);
+				// With no caller waiting (a purchase left pending before a restart) the gems are granted all the same.
+				StoreStandIn.AllowNextPurchase(Receipt(key, "com.kitty.gems.small", "GPA.6"));
+				WithStoreKey(key, () => { IAPManager.Instance.TryPurchase("gems-small", null, failed); EngineLoop.Run(2); });
 			}
-			Assert.Equal(250, Premium);
+			Assert.Equal(350, Premium);
+			EngineLoop.Run(60);
+			Assert.Contains(Host.Dump(), l => l.EndsWith("hardCurrencyWidget/fixedTimeTweeningTextWidget/label: 350"));
 			Assert.Equal(1L, InventoryManager.InventoryItemCount("kitten-tabby"));
 			Assert.DoesNotContain(IAPManager.Instance.GetActiveShopDefinitions()["all"], d => d.Id == "starterpack");
 		}
@@ -375,6 +380,12 @@ namespace Kitty.Tests
 			EtceteraAndroidManager.alertButtonClicked(LocalizationUtils.Get("enjoy-cta-no"));
 			Assert.Equal(2, completed);
 			Assert.False(WasTracked("Rate game visit"));
+			// Dismissed by the back key it is done too, and a later alert's button is none of its business.
+			new AppReviewCoordinator("settings", () => completed++).BeginReviewFlow();
+			EtceteraAndroidManager.alertCancelled();
+			Assert.Equal(3, completed);
+			EtceteraAndroidManager.alertButtonClicked(LocalizationUtils.Get("enjoy-cta-no"));
+			Assert.Equal(3, completed);
 		}
 
 		[Fact]

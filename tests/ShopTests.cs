@@ -217,6 +217,13 @@ namespace Kitty.Tests
 			at = Game.Hold(Item("shop-windmill"), 1);
 			Assert.Empty(Game.Shown("UIRoot/WorldUI/BodyTooltip/"));
 			Game.Pointer(at, false);
+			// Once bought open, it tells of the building like any unlocked one.
+			Click(Item("shop-windmill").transform.Find("unlockButton"));
+			at = Game.Hold(Item("shop-windmill"));
+			Assert.Contains("headerLabel: Windmill", Game.Shown("UIRoot/WorldUI/BuildingShopItemTooltip/"));
+			Game.Pointer(at, false);
+			Edit("cancelButton");
+			OpenShop();
 			// An unlocked one on a long press.
 			at = Game.Hold(Item("shop-bakery"));
 			Assert.Equal(new[] { "constructionTimeLabel: 00:01:00", "headerLabel: Bakery", "bodyLabel: Bakes bread for the town." }, Game.Shown("UIRoot/WorldUI/BuildingShopItemTooltip/"));

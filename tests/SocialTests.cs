@@ -156,6 +156,9 @@ namespace Kitty.Tests
 			Assert.False(F<GameObject>(dot, "clanBadgeContainer").activeSelf);
 			eve.SetShowClanRank(true, true);
 			Assert.Equal(LocalizationUtils.Get("clan-rank-member"), F<TextMeshPro>(eve, "clanRankLabel").text);
+			// With the rank turned off the card drops it.
+			eve.SetShowClanRank(false, true);
+			Assert.Equal("", F<TextMeshPro>(eve, "clanRankLabel").text);
 			dot.SetShowClanRank(true);
 			dot.Contact = dot.Contact;
 			Assert.Equal("", F<TextMeshPro>(dot, "clanRankLabel").text);

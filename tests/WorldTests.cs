@@ -282,6 +282,14 @@ namespace Kitty.Tests
 			Frames(20);
 			Assert.Equal(new[] { 1200, 60 }, new[] { "soft", "premium" }.Select(c => PlayerModel.Instance.CurrencyBalance(c)));
 			Assert.IsType<IdleAction>(Current);
+			// A level with no loot table is announced all the same, with no rewards, and so is the next.
+			Data.Get<IDictionary<string, object>>(KittyDataManager.Config, "accountlevelrewards").Remove("l4");
+			PlayerModel.Instance.XpAdd(70).Apply();
+			Frames(20);
+			Assert.Equal(new[] { "levelLabel: Level 4" }, Game.Shown("UIRoot/levelup/"));
+			Game.TapPopupButton("button");
+			Frames(20);
+			Assert.Equal("levelLabel: Level 5", Game.Shown("UIRoot/levelup/")[0]);
 		}
 
 		[Fact]

@@ -23,6 +23,7 @@ namespace Prime31
 		public static event Action<string> alertButtonClickedEvent;
 		public static event Action<string> promptFinishedWithTextEvent;
 		public static event Action promptCancelledEvent;
+		public static event Action alertCancelledEvent;
 
 		// What the native side sends when the player taps an alert button (here: a test, as the player).
 		public static void alertButtonClicked(string buttonText)
@@ -30,6 +31,15 @@ namespace Prime31
 			if (alertButtonClickedEvent != null)
 			{
 				alertButtonClickedEvent(buttonText);
+			}
+		}
+
+		// What the native side sends when the player dismisses an alert by the back button or a tap outside it.
+		public static void alertCancelled()
+		{
+			if (alertCancelledEvent != null)
+			{
+				alertCancelledEvent();
 			}
 		}
 	}

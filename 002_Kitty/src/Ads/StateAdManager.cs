@@ -123,8 +123,8 @@ namespace Kitty.Ads
       if (context.Gems < placementDef.MinimumGems || context.Gems > placementDef.MaximumGems) { return AdAvailableResult.UnmetRequirements; }
 
       var allowableMissingResources = placementDef.MissingResourcesList;
-      // Every missing item must be in the placement's allowed list.
-      if ((context.MissingItemIds != null) && context.MissingItemIds.Any(x => !allowableMissingResources.Contains(x)))
+      // Every missing item must be in the placement's allowed list; a placement with no list allows none.
+      if ((context.MissingItemIds != null) && context.MissingItemIds.Any(x => allowableMissingResources == null || !allowableMissingResources.Contains(x)))
       {
         return AdAvailableResult.UnmetRequirements;
       }

@@ -90,8 +90,8 @@ namespace Kitty.Managers
 			{
 				LootContainerModel rewards = GetRewards(level);
 				// ToArray below runs ClaimLoot for every reward, even with no subscriber to the
-				// event.
-				var convertResult = from r in rewards
+				// event. A level with no loot table claims nothing but is still announced.
+				var convertResult = from r in rewards ?? new LootContainerModel()
 									select new ClaimedLootModel(r,
 										LootManager.ClaimLoot(r, "Level up", "Collect"));
 				var data = new PropertyContainer(

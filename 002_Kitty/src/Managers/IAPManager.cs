@@ -433,6 +433,12 @@ namespace Kitty.Managers
 				// deltas were already applied above.
 				purchaseSuccessfulCallback(iapDef.Id, deltaContext);
 			}
+			else
+			{
+				// No caller waits for this purchase (one left pending before a restart), so the
+				// currency delta is applied here.
+				deltaContext.Apply();
+			}
 
 			return PurchaseProcessingResult.Complete;
 		}

@@ -37,11 +37,13 @@ namespace Kitty.Poll
 		}
 
 		/// <summary>
-		/// Clears only the callback; alert handlers still hooked up will run but call nothing.
+		/// Clears the callback and unhooks the alert handlers, so a later alert is not answered here.
 		/// </summary>
 		public void Dispose()
 		{
 			onComplete = null;
+			EtceteraAndroidManager.alertButtonClickedEvent -= OnEnjoyCTAButtonClicked;
+			EtceteraAndroidManager.alertCancelledEvent -= OnEnjoyCTACancelled;
 		}
 
 		public void BeginReviewFlow()
@@ -56,14 +58,27 @@ namespace Kitty.Poll
 			currentAlertYesText = LocalizationUtils.Get(ENJOY_CTA_YES);
 			EtceteraAndroid.showAlert(LocalizationUtils.Get(ENJOY_CTA_HEADER), null, currentAlertYesText, LocalizationUtils.Get(ENJOY_CTA_NO));
 
-			// Handler is added after the alert is shown and removed on the first click, so each
-			// alert is answered once.
+			// Handlers are added after the alert is shown and removed on the first click or on a
+			// dismissal, so each alert is answered once.
 			EtceteraAndroidManager.alertButtonClickedEvent += OnEnjoyCTAButtonClicked;
+			EtceteraAndroidManager.alertCancelledEvent += OnEnjoyCTACancelled;
+		}
+
+		void OnEnjoyCTACancelled()
+		{
+			EtceteraAndroidManager.alertButtonClickedEvent -= OnEnjoyCTAButtonClicked;
+			EtceteraAndroidManager.alertCancelledEvent -= OnEnjoyCTACancelled;
+
+			if (onComplete != null)
+			{
+				onComplete();
+			}
 		}
 
 		void OnEnjoyCTAButtonClicked(string buttonText)
 		{
 			EtceteraAndroidManager.alertButtonClickedEvent -= OnEnjoyCTAButtonClicked;
+			EtceteraAndroidManager.alertCancelledEvent -= OnEnjoyCTACancelled;
 
 			// The clicked button is recognised by its localized label, so yes and no must localize
 			// to different text.

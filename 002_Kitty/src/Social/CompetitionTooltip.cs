@@ -88,7 +88,7 @@ namespace Kitty.Social
             // The fill button works only once the numerator reaches the denominator, e.g. 3 of 3
             // but not 2 of 3.
             fillButton.enabled = numerator >= denominator;
-            helpButton.enabled = false;
+            helpButton.enabled = onHelpPressed != null;
         }
 
         public void UpdateForRewards(RewardEntryVO entryVO, bool collectable, Vector3 position, Action onChosenPressed)

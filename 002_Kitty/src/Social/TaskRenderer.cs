@@ -88,7 +88,9 @@ namespace Kitty.Social {
         IEnumerator CountdownTimer(System.DateTime endTime){
             while(true) {
                 System.TimeSpan timeLeft = endTime - System.DateTime.UtcNow;
-                timeLabel.text = LocalizationUtils.Get("(countdown_timer_dynamic_2fig)", timeLeft);
+                if(timeLabel != null) {
+                    timeLabel.text = LocalizationUtils.Get("(countdown_timer_dynamic_2fig)", timeLeft);
+                }
                 /* Wait one second and loop, or fire event that the task has expired */
                 if(timeLeft.Ticks > 0) {
                     yield return new WaitForSecondsRealtime(1f);

@@ -181,6 +181,7 @@ namespace Kitty.GameStates.World
 			}
 			else
 			{
+				locked = false;
 				if (shopItemVO.CanOwnInfinite)
 				{
 					if (shopItemVO.TotalOwned == 0)

@@ -71,7 +71,7 @@ namespace Kitty.GameStates.World
 		public int TotalStoredNotPlaced
 		{
 			// Can be negative if more are placed than the inventory count reports.
-			get { return TotalOwned - BuildingManager.GetPlacedBuildingCountByDefId(BuildingDef.Id); }
+			get { return TotalOwned - (BuildingDef == null ? 0 : BuildingManager.GetPlacedBuildingCountByDefId(BuildingDef.Id)); }
 		}
 
 		public bool CanOwnInfinite
@@ -95,7 +95,7 @@ namespace Kitty.GameStates.World
 				}
 
 				// Hitting the placed cap blocks the item even when spare copies are in storage.
-				if (!CanOwnInfinite && BuildingManager.GetPlacedBuildingCountByDefId(BuildingDef.Id) >= shopItemDef.MaxCap)
+				if (!CanOwnInfinite && BuildingDef != null && BuildingManager.GetPlacedBuildingCountByDefId(BuildingDef.Id) >= shopItemDef.MaxCap)
 				{
 					return false;
 				}

@@ -273,7 +273,8 @@ namespace Kitty.GameStates.World
             for (int i = 0; i < itemContainerTransform.childCount; i++)
             {
                 item = itemContainerTransform.GetChild(i).GetComponent<TerrainDrawerItem>();
-                // Every item except the clicked one is disabled until the next rebuild.
+                // The clicked item is disabled until the next rebuild; the others stay open, so
+                // another item can still be picked.
                 item.EnableSelection(item != drawerItem);
             }
         }

@@ -175,6 +175,11 @@ namespace Kitty.Social.UI
 						clanRankLabel.color = roleDef.Color;
 					}
 				}
+				else if (clanRankLabel != null)
+				{
+					// No rank to show: the label drops the previous contact's rank.
+					clanRankLabel.text = string.Empty;
+				}
 			}
 		}
 

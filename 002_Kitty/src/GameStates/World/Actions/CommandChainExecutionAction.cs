@@ -151,11 +151,11 @@ namespace Kitty.GameStates.World.Actions
 
 		private void OnLoadAssetsFailure(AssetLoadError error)
 		{
-			// A failed preload still starts the chain.
+			// A failed preload still starts the chain, once the characters are loaded.
 			if (showLoadingPanel)
 				WorldViewerUI.Instance.HideLoadingPanel();
 
-			commandChain.Start();
+			WaitForCharacterLoad();
 		}
 
 		/// <summary>

@@ -191,7 +191,13 @@ namespace Kitty.GameStates.World.Fishing
 		{
 			while (NewChunkNeeded())
 			{
+				int chunkCount = fishingModel.Chunks.Count;
 				CreateNewChunk();
+				// No chunk is allowed at the player's level.
+				if (fishingModel.Chunks.Count == chunkCount)
+				{
+					break;
+				}
 			}
 		}
 
@@ -250,7 +256,7 @@ namespace Kitty.GameStates.World.Fishing
 		/// <summary>
 		/// Draws from a shuffled list of chunks allowed at the player's level until it runs out, so
 		/// each comes once before any repeats. The chunk just added is left out at each refill, so
-		/// none repeats right after itself.
+		/// none repeats right after itself, unless it is the only one allowed.
 		/// </summary>
 		private void CreateNewChunk()
 		{
@@ -267,7 +273,11 @@ namespace Kitty.GameStates.World.Fishing
 					from kvp in fishingDef.Chunks.Where((kvp) => kvp.Value.LevelRange.IsWithin(level, true, true, null))
 					orderby Random.value
 					select kvp.Key
-					).Where((string x) => x != curChunkId).ToList();
+					).ToList();
+				if (randomNoRepeatChunksIds.Count > 1)
+				{
+					randomNoRepeatChunksIds.Remove(curChunkId);
+				}
 			}
 			if (randomNoRepeatChunksIds.Count != 0)
 			{
