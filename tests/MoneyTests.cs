@@ -149,7 +149,7 @@ namespace Kitty.Tests
 				Assert.Equal(50, Premium);
 				// A one-time pack leaves the shop once bought; its bonus kitten is in the inventory.
 				pay("starterpack", Receipt(key, "com.kitty.starterpack", "GPA.5"), true);
-				// With no caller waiting (a purchase left pending before a restart) the gems are granted all the same.
+				// With no caller waiting (a purchase left pending before a restart) the gems still reach the HUD.
 				StoreStandIn.AllowNextPurchase(Receipt(key, "com.kitty.gems.small", "GPA.6"));
 				WithStoreKey(key, () => { IAPManager.Instance.TryPurchase("gems-small", null, failed); EngineLoop.Run(2); });
 			}

@@ -92,8 +92,8 @@ namespace Kitty.Social
                 }
             }
 
-            // Layout and scroll are reset after groups change so positions reflect the new count;
-            // the cyclist's place and the background width are read after Reposition.
+            // The layout is reset after groups change so positions reflect the new count; the
+            // cyclist's place and the background width are read after Reposition.
             uiLayout.Reposition();
             cyclistUC.ChangeState(cyclistIndex != -1 ? ON : OFF);
             if (cyclistIndex > -1)

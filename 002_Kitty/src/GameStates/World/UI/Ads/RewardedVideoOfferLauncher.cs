@@ -89,11 +89,9 @@ namespace Kitty.GameStates.World.UI.Ads
 
             private void OnLoadFailure(Core.AssetManager.AssetLoadError error)
             {
-                // A failed load drops the loading panel and ends the launch as a close does, so the
+                // A failed load ends the launch as a close does: the loading panel goes, the
                 // availability responder is refreshed and the load released.
-                Loading = false;
-                Finished(this, EventArgs.Empty);
-                Dispose();
+                OnClosed();
             }
 
             private void OnClosed()
