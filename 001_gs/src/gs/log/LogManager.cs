@@ -7,6 +7,6 @@ namespace gs.log
 		/// Callers can check this before Log to avoid building the args array.
 		/// </summary>
 		Boolean IsLogEnabled(String name, LogLevel level);
-		void Log(LogLevel level, String name, String umsg, Object[] args);
+		void Log(LogLevel level, String name, String format, Object[] args);
 	}
 }
