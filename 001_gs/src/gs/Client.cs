@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 
 namespace gs {
-	#region [Client: Enums]
-
 	/// <summary>
 	/// Keep track of what sort of state version our client is running with
 	/// </summary>
@@ -22,10 +20,6 @@ namespace gs {
 		RANGE
 	}
 
-	#endregion
-
-	#region [Client: Clock sync]
-
 	/// <summary>
 	/// Runs a named sync operation against the client state dictionary, using the supplied
 	/// parameters and services.
@@ -33,10 +27,6 @@ namespace gs {
 	public interface SyncOp {
 		void execute(IDictionary<string,object> state, IDictionary<string,object> parameters, SyncOpServices services);
 	}
-
-	#endregion
-
-	#region [Client: Interface]
 
 	/// <summary>
 	/// Single entry point that exposes each service manager as a property.
@@ -126,5 +116,4 @@ namespace gs {
 		void RegisterGameEvent(string eventId, EventHandler callback);
 		void FireGameEvent(string eventId);
 	}
-	#endregion
 }
