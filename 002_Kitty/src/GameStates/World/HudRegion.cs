@@ -92,10 +92,10 @@ namespace Kitty.GameStates.World
         {
             foreach (string clipName in clipNames)
             {
-                AnimationClip tmp = regionAnimation.GetClip(clipName);
-                if (tmp != null)
+                AnimationClip clip = regionAnimation.GetClip(clipName);
+                if (clip != null)
                 {
-                    return tmp;
+                    return clip;
                 }
             }
 
