@@ -28,11 +28,11 @@ namespace Kitty.GameStates.World
 
             // The keys of LanuageIconAssetIds are language codes, and each one is assigned as an
             // entry's LanguageCode.
-            foreach (string iconAssetId in KittyLocalizationManager.LanuageIconAssetIds.Keys)
+            foreach (string languageCode in KittyLocalizationManager.LanuageIconAssetIds.Keys)
             {
                 LanguageSelectorEntry newLanguageEntry = UnityEngine.GameObject.Instantiate(languageEntryTemplate);
                 newLanguageEntry.transform.SetParent(languageEntryLayoutGroup.transform, false);
-                newLanguageEntry.LanguageCode = iconAssetId;
+                newLanguageEntry.LanguageCode = languageCode;
                 newLanguageEntry.LanguageChangedEvent += OnLanguageChanged;
 
                 if (this.languageEntries != null)
@@ -40,7 +40,7 @@ namespace Kitty.GameStates.World
                     this.languageEntries.Add(newLanguageEntry);
                 }
             }
-            ((UnityEngine.Component)languageEntryTemplate).gameObject.SetActive(false);
+            languageEntryTemplate.gameObject.SetActive(false);
 
             languageEntryLayoutGroup.Reposition();
         }
