@@ -105,10 +105,10 @@ namespace Kitty.GameStates.World
         {
             foreach (AchievementGroupDef def in AchievementsManager.InGameAchievementGroups)
             {
-                GameObject obj = Instantiate(achievementTemplateObject);
-                obj.transform.SetParent(scrollListContentsTransform, false);
+                GameObject entryObject = Instantiate(achievementTemplateObject);
+                entryObject.transform.SetParent(scrollListContentsTransform, false);
 
-                AchievementEntyItem achievEntry = obj.GetComponent<AchievementEntyItem>();
+                AchievementEntyItem achievEntry = entryObject.GetComponent<AchievementEntyItem>();
                 achievEntry.Init(def);
 
                 achievementEntries.Add(achievEntry);
