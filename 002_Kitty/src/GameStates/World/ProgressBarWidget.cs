@@ -100,7 +100,7 @@ namespace Kitty.GameStates.World
             if (progressBar != null)
             {
                 // A max of zero shows as full; the ratio is clamped to 0..1.
-                progressBar.value = maxValue != 0 ? (float)Math.Min(1, Math.Max(0, (float) (currentValue / maxValue))) : 1.0f;
+                progressBar.value = maxValue != 0 ? Math.Min(1, Math.Max(0, (float) (currentValue / maxValue))) : 1.0f;
             }
             // valuesWidget is required; a null here throws on every refresh.
             valuesWidget.CurrentValue = (long) currentValue;
