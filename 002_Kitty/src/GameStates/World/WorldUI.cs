@@ -405,19 +405,19 @@ namespace Kitty.GameStates.World
 				storageBuildingMenu.Dispose();
 				storageBuildingMenu = null;
 			}
-			// These fields are compared as UnityEngine.Object so that a component whose GameObject
-			// was already destroyed counts as null and is not disposed again.
-			if ((UnityEngine.Object)competitionHub != (UnityEngine.Object)null)
+			// A component whose GameObject was already destroyed compares equal to null, so it is
+			// not disposed again.
+			if (competitionHub != null)
 			{
 				competitionHub.Dispose();
 				competitionHub = null;
 			}
-			if ((UnityEngine.Object)clanVH != (UnityEngine.Object)null)
+			if (clanVH != null)
 			{
 				clanVH.Dispose();
 				clanVH = null;
 			}
-			if ((UnityEngine.Object)socialVH != (UnityEngine.Object)null)
+			if (socialVH != null)
 			{
 				socialVH.Dispose();
 				socialVH = null;
@@ -427,7 +427,7 @@ namespace Kitty.GameStates.World
 				clanChatMenu.Dispose();
 				clanChatMenu = null;
 			}
-			if ((UnityEngine.Object)rushHarvestMenu != (UnityEngine.Object)null)
+			if (rushHarvestMenu != null)
 			{
 				rushHarvestMenu.Dispose();
 				rushHarvestMenu = null;
@@ -1878,7 +1878,7 @@ namespace Kitty.GameStates.World
 		/// </summary>
 		public void ShowSocialVH(int targetTab = -1)
 		{
-			if ((UnityEngine.Object)socialVH == (UnityEngine.Object)null)
+			if (socialVH == null)
 			{
 				if (!TryLoadMenu("SocialHubContainerSmall"))
 				{
@@ -1926,7 +1926,7 @@ namespace Kitty.GameStates.World
 
 		private void OnClanVHHidden()
 		{
-			if((UnityEngine.Object)clanVH != (UnityEngine.Object)null)
+			if(clanVH != null)
 			{
 				clanVH.Dispose();
 				UnityEngine.Object.Destroy(clanVH.gameObject);
@@ -1950,7 +1950,7 @@ namespace Kitty.GameStates.World
 		/// </summary>
 		public void OnCompetitionButtonClicked()
 		{
-			if ((UnityEngine.Object)this.competitionHub == (UnityEngine.Object)null)
+			if (this.competitionHub == null)
 			{
 				if (!TryLoadMenu("SocialCompetitionContainer"))
 				{
@@ -1967,7 +1967,7 @@ namespace Kitty.GameStates.World
 		
 		private void OnCompetitionHubHidden()
 		{
-			if((UnityEngine.Object)this.competitionHub != (UnityEngine.Object)null)
+			if(this.competitionHub != null)
 			{
 				this.competitionHub.Dispose();
 				UnityEngine.Object.Destroy(this.competitionHub.gameObject);
