@@ -1595,14 +1595,14 @@ namespace Kitty.GameStates.World
 				editRepeatableBuildingUI.transform.SetParent(transform, false);
 				editRepeatableBuildingUI.Init(onComplete, buildingDef);
 
-				// Places the UI against the panel's world corner at index 0, offset by half the
-				// widget bounds so that its edge lines up with that corner; x and z are fixed at
+				// Places the UI against the panel's bottom-left world corner (index 0), offset by half
+				// the widget bounds so that its edge lines up with that corner; x and z are fixed at
 				// 0.
-				Bounds foregroundBounds = NGUIMath.CalculateAbsoluteWidgetBounds(editRepeatableBuildingUI.transform);
-				Vector3[] localWorldCorners = GetComponent<UIPanel>().worldCorners;
-				Vector3 localTopLeftCorner = localWorldCorners[0];
+				Bounds menuBounds = NGUIMath.CalculateAbsoluteWidgetBounds(editRepeatableBuildingUI.transform);
+				Vector3[] panelWorldCorners = GetComponent<UIPanel>().worldCorners;
+				Vector3 bottomLeftCorner = panelWorldCorners[0];
 
-				editRepeatableBuildingUI.transform.position = new Vector3(0, localTopLeftCorner.y + foregroundBounds.extents.y, 0);
+				editRepeatableBuildingUI.transform.position = new Vector3(0, bottomLeftCorner.y + menuBounds.extents.y, 0);
 
 				editRepeatableBuildingUI.Show();
 			}
