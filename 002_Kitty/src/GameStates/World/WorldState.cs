@@ -152,7 +152,7 @@ namespace Kitty.GameStates.World
 			Kitty.Utils.Environment.Instance.ResetFailedLoadCount();
 
 			//preload fairly far into the future so this happens during downtime in the gameplay
-			DC.DelayCall(PRELOAD_BUNDLES_DELAY_SECONDS, PreloadRequiredAssetBundles); //preload fairly far into the future so this happens during downtime in the gameplay
+			DC.DelayCall(PRELOAD_BUNDLES_DELAY_SECONDS, PreloadRequiredAssetBundles);
 		}
 
 		public override void OnExit()
