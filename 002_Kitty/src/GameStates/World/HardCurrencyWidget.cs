@@ -102,9 +102,8 @@ namespace Kitty.GameStates.World
             if (queuedDeltas.Contains(context))
             {
                 queuedDeltas.Remove(context);
-                // Casts to long before subtracting so a drop in an unsigned value gives a negative
-                // delta instead of wrapping, e.g. 5 - 8 = -3.
-                fixedTimeTweeningTextWidget.DesiredValue += (long) context.NewValue - (long) context.OldValue;
+                // A drop in the balance gives a negative delta, e.g. 5 - 8 = -3.
+                fixedTimeTweeningTextWidget.DesiredValue += context.NewValue - context.OldValue;
 
                 // Receiving currency.
                 if (context.NewValue > context.OldValue)

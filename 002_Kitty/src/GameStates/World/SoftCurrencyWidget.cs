@@ -102,8 +102,8 @@ namespace Kitty.GameStates.World
             if (queuedDeltas.Contains(context))
             {
                 queuedDeltas.Remove(context);
-                // Long arithmetic keeps a spend negative rather than wrapping the unsigned values.
-                progressBarWidget.DesiredValue += (long) context.NewValue - (long) context.OldValue;
+                // A spend gives a negative delta, which lowers the target.
+                progressBarWidget.DesiredValue += context.NewValue - context.OldValue;
 
                 // Receiving currency.
                 if (context.NewValue > context.OldValue)
