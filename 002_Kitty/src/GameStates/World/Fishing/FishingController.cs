@@ -70,15 +70,15 @@ namespace Kitty.GameStates.World.Fishing
 		/// </summary>
 		public static IEnumerable<string> GetAllAssets(object config)
 		{
-			List<string> list = new FishingDef(config.Opt<object>(FISHING_CONFIG_PATH)).AllAssets.Distinct().ToList();
-			list.Add("FishingUI");
-			return list;
+			List<string> assets = new FishingDef(config.Opt<object>(FISHING_CONFIG_PATH)).AllAssets.Distinct().ToList();
+			assets.Add("FishingUI");
+			return assets;
 		}
 
 		public void Init(FishingAction fishingAction)
 		{
 			this.fishingAction = fishingAction;
-			fishingDef = new FishingDef(((object)KittyDataManager.Config).Opt<object>(FISHING_CONFIG_PATH));
+			fishingDef = new FishingDef(KittyDataManager.Config.Opt<object>(FISHING_CONFIG_PATH));
 			fishingModel = new FishingModel();
 			ValidateAll();
 		}
@@ -209,14 +209,14 @@ namespace Kitty.GameStates.World.Fishing
 		/// </summary>
 		private void RemoveOldChunks()
 		{
-			float num = fishingModel.ChunkDist;
+			float chunkDist = fishingModel.ChunkDist;
 			for (int i = 0; i < fishingModel.Chunks.Count;)
 			{
 				ChunkModel model = fishingModel.Chunks[i];
-				if (IsChunkComplete(model.DefId, num))
+				if (IsChunkComplete(model.DefId, chunkDist))
 				{
 					ChunkDef chunkDef = fishingDef.Chunks[model.DefId];
-					num -= chunkDef.Width;
+					chunkDist -= chunkDef.Width;
 					fishingModel.RemoveChunk(i);
 					GlobalEventDispatcher.DispatchEvent("FISH_CHUNK_REMOVED", i);
 				}
@@ -225,14 +225,14 @@ namespace Kitty.GameStates.World.Fishing
 					break;
 				}
 			}
-			fishingModel.ChunkDist = num;
+			fishingModel.ChunkDist = chunkDist;
 		}
 
 		private bool IsChunkComplete(string chunkId, float distFromStart)
 		{
 			ChunkDef chunkDef = fishingDef.Chunks[chunkId];
-			// Subtracts FISH_DESPAWN_X, so a chunk ends 5 units past its width.
-			return distFromStart > chunkDef.Width - -5f;
+			// FISH_DESPAWN_X is negative, so a chunk ends 5 units past its width.
+			return distFromStart > chunkDef.Width - FISH_DESPAWN_X;
 		}
 
 		/// <summary>
@@ -245,12 +245,12 @@ namespace Kitty.GameStates.World.Fishing
 			{
 				return true;
 			}
-			float num = fishingDef.Chunks[fishingModel.Chunks[0].DefId].Width - fishingModel.ChunkDist;
+			float lengthAhead = fishingDef.Chunks[fishingModel.Chunks[0].DefId].Width - fishingModel.ChunkDist;
 			for (int i = 1; i < fishingModel.Chunks.Count; i++)
 			{
-				num += fishingDef.Chunks[fishingModel.Chunks[i].DefId].Width;
+				lengthAhead += fishingDef.Chunks[fishingModel.Chunks[i].DefId].Width;
 			}
-			return num < MIN_CHUNKS_SIZE;
+			return lengthAhead < MIN_CHUNKS_SIZE;
 		}
 
 		/// <summary>
@@ -261,7 +261,7 @@ namespace Kitty.GameStates.World.Fishing
 		private void CreateNewChunk()
 		{
 			int level = PlayerModel.Instance.Level;
-			string text = null;
+			string chunkId = null;
 			if (randomNoRepeatChunksIds.Count == 0)
 			{
 				string curChunkId = string.Empty;
@@ -281,12 +281,12 @@ namespace Kitty.GameStates.World.Fishing
 			}
 			if (randomNoRepeatChunksIds.Count != 0)
 			{
-				text = randomNoRepeatChunksIds[randomNoRepeatChunksIds.Count - 1];
+				chunkId = randomNoRepeatChunksIds[randomNoRepeatChunksIds.Count - 1];
 				randomNoRepeatChunksIds.RemoveAt(randomNoRepeatChunksIds.Count - 1);
 			}
-			if (!string.IsNullOrEmpty(text))
+			if (!string.IsNullOrEmpty(chunkId))
 			{
-				fishingModel.AddChunk(text);
+				fishingModel.AddChunk(chunkId);
 				GlobalEventDispatcher.DispatchEvent("FISH_CHUNK_CREATED", fishingModel.Chunks.Count - 1);
 			}
 			else
