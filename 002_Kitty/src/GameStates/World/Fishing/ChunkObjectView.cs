@@ -137,20 +137,20 @@ namespace Kitty.GameStates.World.Fishing
 		/// </summary>
 		private void OnTriggerEnter(Collider other)
 		{
-			ObstacleView componentInParent = other.GetComponentInParent<ObstacleView>();
-			if (componentInParent != null && !obstructions.Contains(componentInParent))
+			ObstacleView obstacle = other.GetComponentInParent<ObstacleView>();
+			if (obstacle != null && !obstructions.Contains(obstacle))
 			{
-				obstructions.Add(componentInParent);
-				componentInParent.ObjectRemovedEvent += RemoveObstacle;
+				obstructions.Add(obstacle);
+				obstacle.ObjectRemovedEvent += RemoveObstacle;
 			}
 		}
 
 		private void OnTriggerExit(Collider other)
 		{
-			ObstacleView componentInParent = other.GetComponentInParent<ObstacleView>();
-			if (componentInParent != null && obstructions.Contains(componentInParent))
+			ObstacleView obstacle = other.GetComponentInParent<ObstacleView>();
+			if (obstacle != null && obstructions.Contains(obstacle))
 			{
-				RemoveObstacle(componentInParent);
+				RemoveObstacle(obstacle);
 			}
 		}
 

@@ -34,33 +34,33 @@ namespace Kitty.GameStates.World.Fishing
 			IDictionary<string, CatchableDef> catchables = chunkDef.Catchables;
 			// Caught or removed catchables are skipped so they do not appear again. Revealed ones
 			// keep their fish id.
-			foreach (string item in catchables.Keys)
+			foreach (string catchableGuid in catchables.Keys)
 			{
-				if (chunkModel.CaughtCatchables.Contains(item) || chunkModel.RemovedCatchables.Contains(item))
+				if (chunkModel.CaughtCatchables.Contains(catchableGuid) || chunkModel.RemovedCatchables.Contains(catchableGuid))
 				{
 					continue;
 				}
 				CatchableVO catchableVO = new CatchableVO();
-				string value;
-				if (chunkModel.RevealedCatchables.TryGetValue(item, out value))
+				string fishId;
+				if (chunkModel.RevealedCatchables.TryGetValue(catchableGuid, out fishId))
 				{
-					catchableVO.FishId = value;
+					catchableVO.FishId = fishId;
 				}
-				GameObject gameObject;
-				if (Core.AssetManager.AssetManager.Instance.TryInstantiate<GameObject>(catchables[item].AssetId, out gameObject))
+				GameObject catchableObject;
+				if (Core.AssetManager.AssetManager.Instance.TryInstantiate<GameObject>(catchables[catchableGuid].AssetId, out catchableObject))
 				{
-					CatchableView component = gameObject.GetComponent<CatchableView>();
-					if (component != null)
+					CatchableView catchableView = catchableObject.GetComponent<CatchableView>();
+					if (catchableView != null)
 					{
-						component.gameObject.SetActive(true);
-						component.transform.SetParent(transform, false);
-						component.Init(index, item, new Action<string>(this.RemoveChunkObject), catchableVO, catchables[item]);
-						chunkObjects.Add(component);
+						catchableView.gameObject.SetActive(true);
+						catchableView.transform.SetParent(transform, false);
+						catchableView.Init(index, catchableGuid, RemoveChunkObject, catchableVO, catchables[catchableGuid]);
+						chunkObjects.Add(catchableView);
 						continue;
 					}
 				}
 				// Reached only when instantiation fails or the prefab has no CatchableView.
-				logger.Error("Failed to load catchable asset with ID {0}", catchables[item].AssetId);
+				logger.Error("Failed to load catchable asset with ID {0}", catchables[catchableGuid].AssetId);
 			}
 			foreach (KeyValuePair<string, ObstacleDef> obstacle in chunkDef.Obstacles)
 			{
@@ -68,16 +68,16 @@ namespace Kitty.GameStates.World.Fishing
 				{
 					continue;
 				}
-				GameObject gameObject2;
-				if (Core.AssetManager.AssetManager.Instance.TryInstantiate<GameObject>(obstacle.Value.AssetId, out gameObject2))
+				GameObject obstacleObject;
+				if (Core.AssetManager.AssetManager.Instance.TryInstantiate<GameObject>(obstacle.Value.AssetId, out obstacleObject))
 				{
-					ObstacleView component2 = gameObject2.GetComponent<ObstacleView>();
-					if (component2 != null)
+					ObstacleView obstacleView = obstacleObject.GetComponent<ObstacleView>();
+					if (obstacleView != null)
 					{
-						component2.gameObject.SetActive(true);
-						component2.transform.SetParent(transform, false);
-						component2.Init(index, obstacle.Key, new Action<string>(this.RemoveChunkObject), obstacle.Value);
-						chunkObjects.Add(component2);
+						obstacleView.gameObject.SetActive(true);
+						obstacleView.transform.SetParent(transform, false);
+						obstacleView.Init(index, obstacle.Key, RemoveChunkObject, obstacle.Value);
+						chunkObjects.Add(obstacleView);
 						continue;
 					}
 				}
