@@ -239,8 +239,8 @@ namespace Kitty.GameStates.World.Fishing
 
 		public Bounds GetBounds()
 		{
-			BoxCollider componentInChildren = outlineGO.GetComponentInChildren<BoxCollider>();
-			return new Bounds(componentInChildren.transform.position, componentInChildren.size);
+			BoxCollider outlineCollider = outlineGO.GetComponentInChildren<BoxCollider>();
+			return new Bounds(outlineCollider.transform.position, outlineCollider.size);
 		}
 
 		/// <summary>

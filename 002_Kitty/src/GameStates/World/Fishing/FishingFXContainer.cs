@@ -30,26 +30,26 @@ namespace Kitty.GameStates.World.Fishing
 		/// </summary>
 		public void PlayBigSploosh(Vector3 position, Transform parent)
 		{
-			ParticleSystem particleSystem = Object.Instantiate(bigSploosh);
-			particleSystem.gameObject.SetActive(true);
-			particleSystem.transform.SetParent(parent, false);
-			particleSystem.transform.position = position;
+			ParticleSystem effect = Object.Instantiate(bigSploosh);
+			effect.gameObject.SetActive(true);
+			effect.transform.SetParent(parent, false);
+			effect.transform.position = position;
 		}
 
 		public void PlayRocksExplode(Vector3 position, Transform parent)
 		{
-			ParticleSystem particleSystem = Object.Instantiate(rocksExplode);
-			particleSystem.gameObject.SetActive(true);
-			particleSystem.transform.SetParent(parent, false);
-			particleSystem.transform.position = position;
+			ParticleSystem effect = Object.Instantiate(rocksExplode);
+			effect.gameObject.SetActive(true);
+			effect.transform.SetParent(parent, false);
+			effect.transform.position = position;
 		}
 
 		public void PlayRipple(Vector3 position, Transform parent)
 		{
-			ParticleSystem particleSystem = Object.Instantiate(ripple);
-			particleSystem.gameObject.SetActive(true);
-			particleSystem.transform.SetParent(parent, false);
-			particleSystem.transform.position = position;
+			ParticleSystem effect = Object.Instantiate(ripple);
+			effect.gameObject.SetActive(true);
+			effect.transform.SetParent(parent, false);
+			effect.transform.position = position;
 		}
 	}
 }

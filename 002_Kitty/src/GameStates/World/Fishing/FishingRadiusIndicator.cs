@@ -25,8 +25,8 @@ namespace Kitty.GameStates.World.Fishing
 			{
 				sprite.transform.localScale = Vector3.one;
 				Bounds bounds = sprite.bounds;
-				float num = (float)value * 2f;
-				sprite.transform.localScale = new Vector3(num / bounds.size.x, num / bounds.size.x, 1f);
+				float diameter = value * 2f;
+				sprite.transform.localScale = new Vector3(diameter / bounds.size.x, diameter / bounds.size.x, 1f);
 			}
 		}
 

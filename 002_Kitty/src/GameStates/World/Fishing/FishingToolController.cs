@@ -30,9 +30,9 @@ namespace Kitty.GameStates.World.Fishing
             set { getObstructionsFunc = value; }
         }
 
-        private Action<ChunkObjectView, ChunkObjectSelection> selectionFunc = (obj, selection) => { obj.SetSelection(selection); };
+        private Action<ChunkObjectView, ChunkObjectSelection> selectionFunc = (chunkObject, selection) => { chunkObject.SetSelection(selection); };
 
-        private Func<ChunkObjectView, IEnumerable<ChunkObjectView>> getObstructionsFunc = (obj) => { return obj.Obstructions; };
+        private Func<ChunkObjectView, IEnumerable<ChunkObjectView>> getObstructionsFunc = (chunkObject) => { return chunkObject.Obstructions; };
 
         private List<ChunkObjectView> SelectedObjects { get; set; }
 
