@@ -16,7 +16,7 @@ namespace Kitty.GameStates.World.Actions
 		{
 			base.OnEnter();
 			handlesInput = false;
-			((WorldUI)WorldUI.Instance).ShowClanChatWindow(OnWindowClosed);
+			WorldUI.Instance.ShowClanChatWindow(OnWindowClosed);
 		}
 
 		public override void OnExit()
@@ -25,7 +25,7 @@ namespace Kitty.GameStates.World.Actions
 			if (!closed)
 			{
 				closed = true;
-				((WorldUI)WorldUI.Instance).HideClanChatWindow();
+				WorldUI.Instance.HideClanChatWindow();
 			}
 		}
 
