@@ -121,11 +121,11 @@ namespace Kitty.GameStates.World.Actions
 		/// </summary>
 		private void WaitForCharacterLoad()
 		{            
-			foreach (var pair in CharacterManager.AllCharacters)
+			foreach (var character in CharacterManager.AllCharacters)
 			{
-				if (pair.IsLoading)
+				if (character.IsLoading)
 				{
-					pair.LoadedCallback += OnCharacterLoaded;
+					character.LoadedCallback += OnCharacterLoaded;
 					++characterLoadWaitCount;
 				}
 			}
