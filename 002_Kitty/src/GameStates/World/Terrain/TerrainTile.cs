@@ -264,10 +264,10 @@ namespace Kitty.GameStates.World.Terrain
             }
             
             // someday we may support more complex logic... for now just show the one
-            foreach (var go in subObjects.Values)
+            foreach (var subObject in subObjects.Values)
             {
                 // Non-immediate destroy: the object plays its destroy animation before removal.
-                go.Destroy();
+                subObject.Destroy();
             }
             subObjects.Clear();
             

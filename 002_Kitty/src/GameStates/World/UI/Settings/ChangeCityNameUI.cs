@@ -61,11 +61,11 @@ namespace Kitty.GameStates.World.UI.Settings
             SyncAssetLoadResult loadResult = AssetManager.Instance.LoadAssetSync(ASSET_ID);
             assetLoadProxy = loadResult.AssetLoadProxy;
             
-            ChangeCityNameUI go = AssetManager.Instance.Instantiate<GameObject>(ASSET_ID).GetComponent<ChangeCityNameUI>();
-            go.transform.SetParent(parent, false);
-            go.CleanupSelf = true;
+            ChangeCityNameUI menu = AssetManager.Instance.Instantiate<GameObject>(ASSET_ID).GetComponent<ChangeCityNameUI>();
+            menu.transform.SetParent(parent, false);
+            menu.CleanupSelf = true;
 
-            return go;
+            return menu;
         }
 
         public void Show(CityNameParams cityNameParams, bool forced, Action onClosedCallback)
