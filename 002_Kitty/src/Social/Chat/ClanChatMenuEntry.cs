@@ -257,9 +257,9 @@ namespace Kitty.Social.Chat
                     return;
                 }
 
-                string mySocialId = Data.Opt<string>(message.UserData, "social-id", null);
-                if (!string.IsNullOrEmpty(mySocialId) &&
-                    mySocialId == GS.Api.SocialId)
+                string senderSocialId = Data.Opt<string>(message.UserData, "social-id", null);
+                if (!string.IsNullOrEmpty(senderSocialId) &&
+                    senderSocialId == GS.Api.SocialId)
                 {
                     return;
                 }
