@@ -436,7 +436,7 @@ namespace Kitty.Social
         public static void ShowClanError(APIError clanError, Action onComplete = null)
         {
             PopupManager.Queue.Push("generic",
-                (obj) =>
+                (popup) =>
                 {
                     if (onComplete != null)
                     {

@@ -89,7 +89,7 @@ namespace Kitty.Social
             // are available when the view is filled.
             ContactInfoRequest request = ContactsManager.CreateGetContactInfoRequest(vos.Select(x => x.playerContact), false);
 
-            request.TaskCompleted += delegate (IAsyncTask obj)
+            request.TaskCompleted += delegate (IAsyncTask task)
             {
                 // The leaderboard is read again here rather than reusing vos, so the view shows
                 // whatever the manager holds when the request finishes.

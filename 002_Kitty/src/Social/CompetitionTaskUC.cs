@@ -334,7 +334,7 @@ namespace Kitty.Social
             }
             // Any existing countdown is removed first, so at most one timer runs under
             // TASK_UC_TIMER.
-            CountdownController.CreateCountdown(TASK_UC_TIMER, endTime, onUpdate, (object obj) => { this.UpdateView(); });
+            CountdownController.CreateCountdown(TASK_UC_TIMER, endTime, onUpdate, (object key) => { this.UpdateView(); });
         }
 
         private void HandleCrateFillVisuals(TaskCrateVH crateVH)
