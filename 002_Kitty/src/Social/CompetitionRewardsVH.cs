@@ -168,9 +168,9 @@ namespace Kitty.Social
             {
                 if (i >= rewardGroups.Count)
                 {
-                    GameObject entryInstance = GameObject.Instantiate(rewardGroupTemplate.gameObject) as GameObject;
-                    entryInstance.transform.SetParent(uiLayout.transform, false);
-                    rewardGroups.Add(entryInstance.GetComponent<CompetitionRewardGroup>());
+                    GameObject groupInstance = GameObject.Instantiate(rewardGroupTemplate.gameObject) as GameObject;
+                    groupInstance.transform.SetParent(uiLayout.transform, false);
+                    rewardGroups.Add(groupInstance.GetComponent<CompetitionRewardGroup>());
                 }
             }
 

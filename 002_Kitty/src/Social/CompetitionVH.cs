@@ -365,7 +365,7 @@ namespace Kitty.Social
                 return;
             }
 
-            ICompetitionUC newUIc = uiControllers[tabContainer.CurrentTab];
+            ICompetitionUC newUIController = uiControllers[tabContainer.CurrentTab];
 
             if (currentUIController != null)
             {
@@ -374,7 +374,7 @@ namespace Kitty.Social
 
             // The old controller is hidden before the null check, so a null entry leaves no
             // controller showing.
-            currentUIController = newUIc;
+            currentUIController = newUIController;
 
             if (currentUIController == null)
             {

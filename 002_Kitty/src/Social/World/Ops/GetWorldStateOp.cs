@@ -45,8 +45,8 @@ namespace Kitty.Social.World.Ops
 					(assetProxy) =>
 					{
 						NPCVisit npcVisit = AssetManager.Instance.Instantiate<NPCVisit>("npcTown");
-						var orderData = new NPCHelpGenerator(contact.UserId);
-						npcVisit.InjectOrderData(orderData.OrderData);
+						var helpGenerator = new NPCHelpGenerator(contact.UserId);
+						npcVisit.InjectOrderData(helpGenerator.OrderData);
 						// The result uses the same "state" key a server response would, so callers
 						// handle both alike.
 						Succeed(new Dictionary<string, object>
