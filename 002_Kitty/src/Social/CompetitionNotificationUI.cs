@@ -58,7 +58,7 @@ namespace Kitty.Social
 
         public void OnPressed()
         {
-            ((WorldUI)WorldUI.Instance).OnCompetitionButtonClicked();
+            WorldUI.Instance.OnCompetitionButtonClicked();
         }
 
         private void OnClanChanged(object sender, ClanManagerEventArgs e)

@@ -116,7 +116,7 @@ namespace Kitty.Social
                 {
                     // SetParent with false keeps the template's local transform, so clones sit
                     // where the layout expects them.
-                    GameObject entryInstance = GameObject.Instantiate(entryTemplate.gameObject) as GameObject;
+                    GameObject entryInstance = GameObject.Instantiate(entryTemplate.gameObject);
                     entryInstance.transform.SetParent(rewardLayout.transform, false);
                     entries.Add(entryInstance.GetComponent<CompetitionRewardEntry>());
                 }

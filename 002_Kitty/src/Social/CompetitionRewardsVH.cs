@@ -168,7 +168,7 @@ namespace Kitty.Social
             {
                 if (i >= rewardGroups.Count)
                 {
-                    GameObject groupInstance = GameObject.Instantiate(rewardGroupTemplate.gameObject) as GameObject;
+                    GameObject groupInstance = GameObject.Instantiate(rewardGroupTemplate.gameObject);
                     groupInstance.transform.SetParent(uiLayout.transform, false);
                     rewardGroups.Add(groupInstance.GetComponent<CompetitionRewardGroup>());
                 }

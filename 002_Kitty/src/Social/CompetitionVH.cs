@@ -333,7 +333,7 @@ namespace Kitty.Social
             }
 
             // A zero or negative remaining time shows the ended text instead of a countdown.
-            TimeSpan remainingTime = new TimeSpan((endTime - DateTime.UtcNow).Ticks);
+            TimeSpan remainingTime = endTime - DateTime.UtcNow;
             if (remainingTime.Ticks > 0)
             {
                 timerLabel.text = LocalizationUtils.Get("(countdown_timer_dynamic_2fig)", remainingTime);
