@@ -81,7 +81,7 @@ namespace Kitty.Social
                     manager.ClaimCheckpointRewards(selectedEntries);
                     // After claiming, the screen returns to tab 0.
                     manager.FinalizeState();
-                    this.competitionVH.TabContainer.SelectTab(0, true);
+                    this.competitionVH.TabContainer.SelectTab(CompetitionVH.TASK_TAB, true);
                     break;
 
                 case "CLAN_COMP_OPEN_LEADERBOARD_PRESSED":
@@ -133,7 +133,7 @@ namespace Kitty.Social
         public bool HandlesTabClick(int tabIndex, ref int targetTab)
         {
             // Tab 3 is this controller's own tab.
-            targetTab = 3;
+            targetTab = CompetitionVH.REWARD_TAB;
             int currentTab = this.competitionVH.TabContainer.CurrentTab;
 
             if (targetTab == currentTab)

@@ -297,7 +297,7 @@ namespace Kitty.Social
         {
             int currentTab = this.competitionVH.TabContainer.CurrentTab;
             // Tab 0 is this controller's own tab.
-            targetTab = 0;
+            targetTab = CompetitionVH.TASK_TAB;
 
             if (currentTab == targetTab)
             {

@@ -240,7 +240,7 @@ namespace Kitty.Social
 
             // Opens on the task tab unless rewards are ready, in which case the end-of-competition
             // flow chooses the tab.
-            int openTab = 0;
+            int openTab = TASK_TAB;
             if (compMan.ClientRewardsReady)
             {
                 openTab = GetTabForCompetitionEndFlow();
