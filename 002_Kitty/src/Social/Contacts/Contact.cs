@@ -7,8 +7,7 @@ namespace Kitty.Social.Contacts
 	/// </summary>
 	public class Contact
 	{
-		// The third argument is passed by the friend-list callers (always false there); its meaning
-		// belongs to the social area, which keeps it.
+		// The third argument is not used; every caller passes false.
 		public Contact(string userId, BackingNetwork backingNetwork, bool flag)
 		{
 			UserId = userId;

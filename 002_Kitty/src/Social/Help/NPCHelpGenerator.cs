@@ -4,7 +4,7 @@ namespace Kitty.Social.Help
 {
 	/// <summary>
 	/// Builds the help orders an NPC town shows, as world-state entries that NPCVisit.InjectOrderData
-	/// lays over the town. No NPC orders are defined yet, so the data is empty.
+	/// lays over the town. No NPC orders are defined, so the data is empty.
 	/// </summary>
 	public class NPCHelpGenerator
 	{

@@ -1,7 +1,7 @@
 namespace Kitty.Social.World
 {
 	/// <summary>
-	/// The "error" codes of world-state replies; the server stand-in sends the same ints.
+	/// The "error" codes of world-state replies, sent as these ints.
 	/// </summary>
 	public enum WorldUserStateErrors
 	{
