@@ -371,13 +371,13 @@ namespace Kitty.Social
         private void OnShowTaskPreviewTooltip(GameObject tooltipTarget)
         {
             CompetitionDataManager manager = CompetitionDataManager.Instance;
-            Kitty.Social.Competitions.Task[] chosenTasks = manager.GetTaskChoices();
+            Kitty.Social.Competitions.Task[] taskChoices = manager.GetTaskChoices();
             // With no choices available, no preview tooltip is shown.
-            if (chosenTasks.Length > 0)
+            if (taskChoices.Length > 0)
             {
                 //Use next tasks as proporty in Tooltip Task Preview
                 Core.PropertyContainer properties = new Core.PropertyContainer();
-                properties.Add("task-choices", chosenTasks);
+                properties.Add("task-choices", taskChoices);
                 TooltipManager.ShowTooltip(TooltipManager.TooltipType.CLAN_COMP_TASK_PREVIEW, TooltipManager.TooltipShowSide.TOP, tooltipTarget.transform, properties);
             }
         }
