@@ -297,7 +297,7 @@ namespace Kitty.Social
         {
             int currentTab = this.competitionVH.TabContainer.CurrentTab;
             // Tab 0 is this controller's own tab.
-            targetTab = 0;
+            targetTab = CompetitionVH.TASK_TAB;
 
             if (currentTab == targetTab)
             {
@@ -334,7 +334,7 @@ namespace Kitty.Social
             }
             // Any existing countdown is removed first, so at most one timer runs under
             // TASK_UC_TIMER.
-            CountdownController.CreateCountdown(TASK_UC_TIMER, endTime, onUpdate, (object obj) => { this.UpdateView(); });
+            CountdownController.CreateCountdown(TASK_UC_TIMER, endTime, onUpdate, (object key) => { this.UpdateView(); });
         }
 
         private void HandleCrateFillVisuals(TaskCrateVH crateVH)
@@ -371,13 +371,13 @@ namespace Kitty.Social
         private void OnShowTaskPreviewTooltip(GameObject tooltipTarget)
         {
             CompetitionDataManager manager = CompetitionDataManager.Instance;
-            Kitty.Social.Competitions.Task[] chosenTasks = manager.GetTaskChoices();
+            Kitty.Social.Competitions.Task[] taskChoices = manager.GetTaskChoices();
             // With no choices available, no preview tooltip is shown.
-            if (chosenTasks.Length > 0)
+            if (taskChoices.Length > 0)
             {
                 //Use next tasks as proporty in Tooltip Task Preview
                 Core.PropertyContainer properties = new Core.PropertyContainer();
-                properties.Add("task-choices", chosenTasks);
+                properties.Add("task-choices", taskChoices);
                 TooltipManager.ShowTooltip(TooltipManager.TooltipType.CLAN_COMP_TASK_PREVIEW, TooltipManager.TooltipShowSide.TOP, tooltipTarget.transform, properties);
             }
         }

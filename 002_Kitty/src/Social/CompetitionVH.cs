@@ -240,7 +240,7 @@ namespace Kitty.Social
 
             // Opens on the task tab unless rewards are ready, in which case the end-of-competition
             // flow chooses the tab.
-            int openTab = 0;
+            int openTab = TASK_TAB;
             if (compMan.ClientRewardsReady)
             {
                 openTab = GetTabForCompetitionEndFlow();
@@ -333,7 +333,7 @@ namespace Kitty.Social
             }
 
             // A zero or negative remaining time shows the ended text instead of a countdown.
-            TimeSpan remainingTime = new TimeSpan((endTime - DateTime.UtcNow).Ticks);
+            TimeSpan remainingTime = endTime - DateTime.UtcNow;
             if (remainingTime.Ticks > 0)
             {
                 timerLabel.text = LocalizationUtils.Get("(countdown_timer_dynamic_2fig)", remainingTime);
@@ -365,7 +365,7 @@ namespace Kitty.Social
                 return;
             }
 
-            ICompetitionUC newUIc = uiControllers[tabContainer.CurrentTab];
+            ICompetitionUC newUIController = uiControllers[tabContainer.CurrentTab];
 
             if (currentUIController != null)
             {
@@ -374,7 +374,7 @@ namespace Kitty.Social
 
             // The old controller is hidden before the null check, so a null entry leaves no
             // controller showing.
-            currentUIController = newUIc;
+            currentUIController = newUIController;
 
             if (currentUIController == null)
             {
