@@ -91,13 +91,13 @@ namespace Kitty.Managers
 				LootContainerModel rewards = GetRewards(level);
 				// ToArray below runs ClaimLoot for every reward, even with no subscriber to the
 				// event. A level with no loot table claims nothing but is still announced.
-				var convertResult = from r in rewards ?? new LootContainerModel()
+				var claimedRewards = from r in rewards ?? new LootContainerModel()
 									select new ClaimedLootModel(r,
 										LootManager.ClaimLoot(r, "Level up", "Collect"));
 				var data = new PropertyContainer(
 					"popupId", "levelup",
 					"level", (long) level,
-					"claimedRewards", convertResult.ToArray());
+					"claimedRewards", claimedRewards.ToArray());
 				if (LevelUpRewardsClaimed != null)
 				{
 					LevelUpRewardsClaimed(data);
