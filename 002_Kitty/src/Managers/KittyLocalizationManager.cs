@@ -138,7 +138,7 @@ namespace Kitty.Managers
 			LocalizationLoadAsyncTask locLoadTask = new LocalizationLoadAsyncTask();
 			// The new source is added first and then the current language is set again, so its
 			// terms are used. Loaded becomes true even when the task produced no source.
-			locLoadTask.TaskCompleted += (obj) =>
+			locLoadTask.TaskCompleted += (task) =>
 			{
 				locLoadingAssetLoadProxy = locLoadTask.LocAssetsLoadProxy;
 				currentLanguageSource = locLoadTask.LocLanguageSource;
@@ -232,11 +232,11 @@ namespace Kitty.Managers
 				return langName;
             }
 
-			string tracLang = Utils.LocalizationUtils.Get(locId);
+			string translatedName = Utils.LocalizationUtils.Get(locId);
 
 			// A result equal to the id counts as untranslated and falls back to the English name.
 			// A code missing from both tables gives an empty string.
-			return string.Equals(tracLang, locId) ? langName : tracLang;
+			return string.Equals(translatedName, locId) ? langName : translatedName;
 		}
 
 		public string GetLanguageNameFromCode(string code)
