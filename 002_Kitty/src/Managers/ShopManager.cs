@@ -232,8 +232,7 @@ namespace Kitty.Managers
 		/// <param name="shopItemDef">Shop item def.</param>
 		public static int GetModifiedCost (int baseCost, ShopItemDef shopItemDef)
 		{
-			var shopCategory = shopItemDef.Category;
-			switch (shopCategory) {
+			switch (shopItemDef.Category) {
 			case SHOP_CATEGORY_BUILDING:
 			case SHOP_CATEGORY_TREE:
 				{
@@ -247,9 +246,9 @@ namespace Kitty.Managers
 				}
 			case SHOP_CATEGORY_ROAD:
 				{
-					var b = new ShopItemVO (shopItemDef);
+					var shopItemVO = new ShopItemVO (shopItemDef);
 					// A road already purchased is free.
-					if (b.Purchased) {
+					if (shopItemVO.Purchased) {
 						return 0;
 					}
 					return Math.Max (0, KittenBonusManager.GetCeiledBonusModifiedItemValue (baseCost, "kitten-bonus-shop-roads"));
@@ -290,13 +289,13 @@ namespace Kitty.Managers
 		/// <returns>List of Item Pack Definitions</returns>
 		public static List<ItemPackDef> GetItemPacksByItemId (string itemId)
 		{
-			List<ItemPackDef> def;
-			if (!itemPackDefGroupMap.TryGetValue (itemId, out def)) {
+			List<ItemPackDef> itemPacks;
+			if (!itemPackDefGroupMap.TryGetValue (itemId, out itemPacks)) {
 				return new List<ItemPackDef> ();
 			}
 
 			// Returns a new sorted copy, so the stored group keeps load order.
-			return def.OrderBy (x => x.Quantity).ToList ();
+			return itemPacks.OrderBy (x => x.Quantity).ToList ();
 		}
 	}
 }
