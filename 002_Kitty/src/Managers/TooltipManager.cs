@@ -80,13 +80,13 @@ namespace Kitty.Managers
 		// The position that puts the tooltip's widgets edge to edge with the target's widgets on that side.
 		private static Vector3 Beside(Transform target, TooltipShowSide side, Transform tooltip)
 		{
-			Bounds to = NGUIMath.CalculateAbsoluteWidgetBounds(target);
-			Bounds own = NGUIMath.CalculateAbsoluteWidgetBounds(tooltip);
-			Vector3 centre = side == TooltipShowSide.TOP ? new Vector3(to.center.x, to.max.y + own.extents.y, to.center.z)
-				: side == TooltipShowSide.BOTTOM ? new Vector3(to.center.x, to.min.y - own.extents.y, to.center.z)
-				: side == TooltipShowSide.LEFT ? new Vector3(to.min.x - own.extents.x, to.center.y, to.center.z)
-				: new Vector3(to.max.x + own.extents.x, to.center.y, to.center.z);
-			return centre + tooltip.position - own.center;
+			Bounds targetBounds = NGUIMath.CalculateAbsoluteWidgetBounds(target);
+			Bounds tooltipBounds = NGUIMath.CalculateAbsoluteWidgetBounds(tooltip);
+			Vector3 centre = side == TooltipShowSide.TOP ? new Vector3(targetBounds.center.x, targetBounds.max.y + tooltipBounds.extents.y, targetBounds.center.z)
+				: side == TooltipShowSide.BOTTOM ? new Vector3(targetBounds.center.x, targetBounds.min.y - tooltipBounds.extents.y, targetBounds.center.z)
+				: side == TooltipShowSide.LEFT ? new Vector3(targetBounds.min.x - tooltipBounds.extents.x, targetBounds.center.y, targetBounds.center.z)
+				: new Vector3(targetBounds.max.x + tooltipBounds.extents.x, targetBounds.center.y, targetBounds.center.z);
+			return centre + tooltip.position - tooltipBounds.center;
 		}
 	}
 }
