@@ -148,8 +148,7 @@ namespace Kitty.Managers
 			var helpDefs = gs.data.Data.Get<Dictionary<string, object>>(KittyDataManager.Config, "socialhelp");
 			foreach (var helpDef in helpDefs)
 			{
-				var helpingDef = new Kitty.DataModel.SocialHelpDef(helpDef.Key);
-				helpingDefs.Add(helpDef.Key, helpingDef);
+				helpingDefs.Add(helpDef.Key, new Kitty.DataModel.SocialHelpDef(helpDef.Key));
 			}
 		}
 
@@ -167,8 +166,7 @@ namespace Kitty.Managers
 
 			// Staggers the next call for polling completed requests by a portion of the active requests polling time
 			// so that they don't request at the same time.
-			float completedPollingTime = COMPLETED_REQUESTS_POLLING_STAGGER_TIME;
-			Core.DelayedCallController.DelayCall(completedPollingTime, PollForUsersCompletedRequests, allowDuplicates: false);
+			Core.DelayedCallController.DelayCall(COMPLETED_REQUESTS_POLLING_STAGGER_TIME, PollForUsersCompletedRequests, allowDuplicates: false);
 		}
 
 		/// <summary>
@@ -228,16 +226,14 @@ namespace Kitty.Managers
 			usersActiveHelpRequestsTask.OperationSucceeded +=
 				(IDictionary<string, object> responseData) =>
 				{
-					var requestEntries = CreateRequestEntriesListFromData(responseData);
-					usersActiveRequestEntries = requestEntries;
+					usersActiveRequestEntries = CreateRequestEntriesListFromData(responseData);
 				};
 
 			var userCompletedHelpRequestsTask = new GetUsersCompletedHelpRequestsOp(null);
 			userCompletedHelpRequestsTask.OperationSucceeded +=
 				(IDictionary<string, object> responseData) =>
 				{
-					var requestEntries = CreateRequestEntriesListFromData(responseData);
-					usersCompletedRequestEntries = requestEntries;
+					usersCompletedRequestEntries = CreateRequestEntriesListFromData(responseData);
 				};
 
 			startupAsyncTasks.AddTask(usersActiveHelpRequestsTask);
@@ -454,16 +450,12 @@ namespace Kitty.Managers
 
 		public static GetUsersActiveHelpRequestsOp GetUsersActiveHelpRequestsTask(string userId)
 		{
-			var getUsersActiveHelpRequestsTask = new GetUsersActiveHelpRequestsOp(userId);
-
-			return getUsersActiveHelpRequestsTask;
+			return new GetUsersActiveHelpRequestsOp(userId);
 		}
 
 		public static GetUsersCompletedHelpRequestsOp GetUsersCompletedHelpRequestsTask(string userId)
 		{
-			var getUsersCompletedHelpRequestsTask = new GetUsersCompletedHelpRequestsOp(userId);
-
-			return getUsersCompletedHelpRequestsTask;
+			return new GetUsersCompletedHelpRequestsOp(userId);
 		}
 
 		private static void PruneCompletedRequests()
@@ -473,7 +465,7 @@ namespace Kitty.Managers
 				return;
 			}
 
-			var completedOwnKeys = new List<SocialHelpManager.SocialHelpRequestEntry>();
+			var completedOwnRequests = new List<SocialHelpManager.SocialHelpRequestEntry>();
 
 			// Check each of the user's active requests to see if it was actually completed.
 			foreach (var activeRequest in usersActiveRequestEntries)
@@ -483,12 +475,12 @@ namespace Kitty.Managers
 				{
 					if (activeRequest.RequestId == completedRequest.RequestId)
 					{
-						completedOwnKeys.Add(activeRequest);
+						completedOwnRequests.Add(activeRequest);
 					}
 				}
 			}
 
-			foreach (var completedRequest in completedOwnKeys)
+			foreach (var completedRequest in completedOwnRequests)
 			{
 				usersActiveRequestEntries.Remove(completedRequest);
 			}
