@@ -109,7 +109,7 @@ namespace Kitty.Managers
 		}
 
 		/// <summary>
-		/// Not referenced in this file; treats device UTC as server time.
+		/// Treats device UTC as server time; nothing calls it.
 		/// </summary>
 		private static void OnBypassServerTimeTaskComplete (IAsyncTask task)
 		{
@@ -148,8 +148,7 @@ namespace Kitty.Managers
 				// Server time advances by local elapsed time since the last sync, plus the debug
 				// offset. Example: synced at 12:00:00, 90 s pass locally, offset 30 gives
 				// 12:02:00.
-				var result = serverTime.Add (DateTime.UtcNow.Subtract (localTime)).AddSeconds (TimeOffsetSeconds);
-				return result;
+				return serverTime.Add (DateTime.UtcNow.Subtract (localTime)).AddSeconds (TimeOffsetSeconds);
 			}
 			set {
 				// Both fields are set together so elapsed time is measured from this sync point.
