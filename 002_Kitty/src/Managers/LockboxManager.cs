@@ -53,7 +53,7 @@ namespace Kitty.Managers
 		{
 			// When no saved state exists, an empty object is used so a new player still gets a
 			// model.
-			WorldLockboxModel = new WorldLockboxModel(Data.GetOSD<IDictionary<string, object>>(KittyDataManager.State, WORLD_LOCKBOX_STATE_PATH, Data.Obj() as Dictionary<string, object>), WorldLockboxDef);
+			WorldLockboxModel = new WorldLockboxModel(Data.GetOSD<IDictionary<string, object>>(KittyDataManager.State, WORLD_LOCKBOX_STATE_PATH, Data.Obj()), WorldLockboxDef);
 			WorldLockboxModel.Init();
 		}
 

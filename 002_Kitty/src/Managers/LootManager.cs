@@ -191,7 +191,7 @@ namespace Kitty.Managers
       DooberManager.Instance.AddTweeningDoober(
         new Kitty.GameStates.World.Doobers.DooberParams() { 
           Context = context, 
-          Data = (Dictionary<string, object>)Data.Obj("itemquantity", count), 
+          Data = Data.Obj("itemquantity", count), 
           Icon = lootIconAssetKey, 
           StartPosUIWorldSpace = startPosition, 
           Receiver = lootDooberDestination,
