@@ -1,7 +1,7 @@
 namespace Kitty.Managers
 {
 	/// <summary>
-	/// Keeps the world's flat sprites facing the camera. Nothing registers sprites yet, so Init and
+	/// Keeps the world's flat sprites facing the camera. Nothing registers sprites, so Init and
 	/// Dispose only mark it running.
 	/// </summary>
 	public class BillboardedWorldSpriteManager

@@ -1,7 +1,7 @@
 namespace Kitty.Managers
 {
 	/// <summary>
-	/// The world's notification markers. No marker kind is written yet: the view has nothing to load.
+	/// The world's notification markers. The view has nothing to load.
 	/// </summary>
 	public class NotificationManager
 	{

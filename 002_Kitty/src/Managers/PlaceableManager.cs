@@ -44,7 +44,7 @@ namespace Kitty.Managers
 			return placeable;
 		}
 
-		/// <summary>Nothing to do until placeables unlock by level.</summary>
+		/// <summary>Does nothing: no placeable unlocks by level.</summary>
 		public static void TryRegisterUnlockedPlaceables()
 		{
 		}

@@ -1,8 +1,7 @@
 namespace Kitty.Managers
 {
 	/// <summary>
-	/// Spawns placeables into the world over time. No spawner is written yet: the view has nothing to
-	/// load.
+	/// Spawns placeables into the world over time. The view has nothing to load.
 	/// </summary>
 	public static class PlaceableSpawnerManager
 	{

@@ -13,7 +13,7 @@ namespace Kitty.Managers
 		private const string REGIONS_STATE_KEY = "world.regions.";
 
 		/// <summary>
-		/// The assets the regions' views need: none so far.
+		/// The assets the regions' views need: none.
 		/// </summary>
 		public static List<string> AssetIdsToLoad
 		{

@@ -1,8 +1,8 @@
 namespace Kitty.Managers
 {
 	/// <summary>
-	/// Shows toasts (quest, achievement, help done) in the world. The toast views come with their
-	/// areas; until then Init and Dispose only mark it running.
+	/// Shows toasts (quest, achievement, help done) in the world. Init and Dispose only mark it
+	/// running.
 	/// </summary>
 	public class ToasterManager
 	{

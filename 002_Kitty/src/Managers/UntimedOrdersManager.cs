@@ -3,7 +3,7 @@ using Kitty.GameStates.World;
 namespace Kitty.Managers
 {
 	/// <summary>
-	/// The world's untimed orders. The order views are not written yet: the view has nothing to load.
+	/// The world's untimed orders. The view has nothing to load.
 	/// </summary>
 	public static class UntimedOrdersManager
 	{

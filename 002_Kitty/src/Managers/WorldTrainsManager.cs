@@ -1,7 +1,7 @@
 namespace Kitty.Managers
 {
 	/// <summary>
-	/// The trains that cross the world. No train is written yet: the view has nothing to load.
+	/// The trains that cross the world. The view has nothing to load.
 	/// </summary>
 	public class WorldTrainsManager
 	{
