@@ -126,7 +126,7 @@ namespace Kitty.Managers
 		public static void OnStateChange(object sender, EventArgs e)
 		{}
 
-		private static UpdateTypes HandleStateChange(string path)
+		private static UpdateTypes GetUpdateType(string path)
 		{
 			// A match at index 0 means the path starts with the key. The checks run in a fixed
 			// order, so a path gets only the first matching type: account, then inventory, then
@@ -160,7 +160,7 @@ namespace Kitty.Managers
 			// call. An empty list triggers nothing.
 			for (int i = 0; i < paths.Count; i++)
 			{
-				update |= HandleStateChange(paths[i]);
+				update |= GetUpdateType(paths[i]);
 			}
 
 			if ((update & UpdateTypes.Account) == UpdateTypes.Account)
