@@ -37,8 +37,7 @@ namespace Core.AssetManager
             try {
                 // Malformed JSON yields null rather than an exception, so callers must check for
                 // null.
-                EmbeddedManifestVO embeddedManifestVO =  JsonConvert.DeserializeObject<EmbeddedManifestVO>(json);
-                return embeddedManifestVO;
+                return JsonConvert.DeserializeObject<EmbeddedManifestVO>(json);
             }
             catch
             {
@@ -49,12 +48,11 @@ namespace Core.AssetManager
         /// <summary>
         /// Returns null instead of throwing when serialization fails.
         /// </summary>
-        public static string Serialize(EmbeddedManifestVO EmbeddedManifestVO)
+        public static string Serialize(EmbeddedManifestVO embeddedManifestVO)
         {
             try
             {
-                string serializedString = JsonConvert.SerializeObject(EmbeddedManifestVO, Formatting.None);
-                return serializedString;
+                return JsonConvert.SerializeObject(embeddedManifestVO, Formatting.None);
             }
             catch
             {

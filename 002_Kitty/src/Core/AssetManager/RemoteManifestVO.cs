@@ -33,8 +33,7 @@ namespace Core.AssetManager
         public static RemoteManifestVO Deserialize(string json)
         {
             try {
-                RemoteManifestVO remoteManifestVO =  JsonConvert.DeserializeObject<RemoteManifestVO>(json);
-                return remoteManifestVO;
+                return JsonConvert.DeserializeObject<RemoteManifestVO>(json);
             }
             catch
             {
@@ -46,8 +45,7 @@ namespace Core.AssetManager
         {
             try
             {
-                string serializedString = JsonConvert.SerializeObject(remoteManifestVO, Formatting.None);
-                return serializedString;
+                return JsonConvert.SerializeObject(remoteManifestVO, Formatting.None);
             }
             catch
             {
