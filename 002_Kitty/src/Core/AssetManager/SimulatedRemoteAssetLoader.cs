@@ -38,8 +38,7 @@ namespace Core.AssetManager
             
             // The filename argument is ignored; the same bundled manifest is always returned,
             // synchronously.
-            TextAsset textAsset = Resources.Load<TextAsset>("Manifest/AssetManifest");
-            request.Data = textAsset.text;
+            request.Data = Resources.Load<TextAsset>("Manifest/AssetManifest").text;
 
             request.Complete();
             return request;
