@@ -22,14 +22,14 @@ namespace Kitty.Utils
 			if(!PlayerPrefs.HasKey(key))
 			{
 				logger.Warn("Could not find DataObj with key '{0}'!", key);
-				return (Dictionary<string, object>)Data.Obj();
+				return Data.Obj();
 			}
 			
 			string json = PlayerPrefs.GetString(key);
 			if(string.IsNullOrEmpty(json))
 			{
 				logger.Warn("Data at key '{0}' was null or empty!", key);
-				return (Dictionary<string, object>)Data.Obj();
+				return Data.Obj();
 			}
 			
 			IDictionary<string, object> ret = null;
@@ -41,17 +41,17 @@ namespace Kitty.Utils
 			catch(Exception e)
 			{
 				logger.Error("Could not parse JSON with error message '[{0}]'!", e.Message);
-				return (Dictionary<string, object>)Data.Obj();
+				return Data.Obj();
 			}
 			
 			return ret;
 		}
 		
-		public static void SetDataObj(string key, IDictionary<string, object> obj)
+		public static void SetDataObj(string key, IDictionary<string, object> dataObj)
 		{
 			// Nothing is written when the key is empty, the object is null or serialization fails,
 			// so the old stored value stays.
-			if(string.IsNullOrEmpty(key) || obj == null)
+			if(string.IsNullOrEmpty(key) || dataObj == null)
 			{
 				logger.Error("Key or Value was null!");
 				return;
@@ -61,7 +61,7 @@ namespace Kitty.Utils
 			
 			try
 			{
-				json = JSON.Stringify(obj, Newtonsoft.Json.Formatting.None);
+				json = JSON.Stringify(dataObj, Newtonsoft.Json.Formatting.None);
 			}
 			catch(Exception e)
 			{
