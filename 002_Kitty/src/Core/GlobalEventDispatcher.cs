@@ -14,38 +14,38 @@ namespace Core
 		/// </summary>
 		public static void Subscribe(string eventType, IEventHandler handler, bool unique = false)
 		{
-			List<IEventHandler> list;
-			if (!handlers.TryGetValue(eventType, out list))
+			List<IEventHandler> subscribers;
+			if (!handlers.TryGetValue(eventType, out subscribers))
 			{
-				handlers[eventType] = list = new List<IEventHandler>();
+				handlers[eventType] = subscribers = new List<IEventHandler>();
 			}
-			if (!unique || !list.Contains(handler))
+			if (!unique || !subscribers.Contains(handler))
 			{
-				list.Add(handler);
+				subscribers.Add(handler);
 			}
 		}
 
 		public static void Unsubscribe(string eventType, IEventHandler handler)
 		{
-			List<IEventHandler> list;
-			if (handlers.TryGetValue(eventType, out list))
+			List<IEventHandler> subscribers;
+			if (handlers.TryGetValue(eventType, out subscribers))
 			{
-				list.RemoveAll(h => h == handler);
+				subscribers.RemoveAll(h => h == handler);
 			}
 		}
 
 		public static void DispatchEvent(string eventType, object eventData = null)
 		{
-			List<IEventHandler> list;
-			if (!handlers.TryGetValue(eventType, out list))
+			List<IEventHandler> subscribers;
+			if (!handlers.TryGetValue(eventType, out subscribers))
 			{
 				return;
 			}
-			foreach (IEventHandler handler in list.ToArray())
+			foreach (IEventHandler handler in subscribers.ToArray())
 			{
 				// Skips handlers removed earlier in this dispatch and components already destroyed.
 				UnityEngine.Object unityObject = handler as UnityEngine.Object;
-				if (!list.Contains(handler) || (unityObject is object && unityObject == null))
+				if (!subscribers.Contains(handler) || (unityObject is object && unityObject == null))
 				{
 					continue;
 				}
