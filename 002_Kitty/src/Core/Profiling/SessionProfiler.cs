@@ -28,13 +28,13 @@ namespace Core.Profiling
 			{
 				return;
 			}
-			StringBuilder text = new StringBuilder("Session samples:");
+			StringBuilder message = new StringBuilder("Session samples:");
 			float start = samples[0].Value;
 			foreach (KeyValuePair<string, float> sample in samples)
 			{
-				text.AppendFormat(" {0}@{1:0.000}s", sample.Key, sample.Value - start);
+				message.AppendFormat(" {0}@{1:0.000}s", sample.Key, sample.Value - start);
 			}
-			logger.Info(text.ToString());
+			logger.Info(message.ToString());
 			samples.Clear();
 		}
 	}
