@@ -63,11 +63,11 @@ namespace Core
 		{
 			ActiveTouchCount = Input.touchCount;
 			int button = -1;
-			for (int b = 0; b < 3 && button < 0; b++)
+			for (int mouseButton = 0; mouseButton < 3 && button < 0; mouseButton++)
 			{
-				if (Input.GetMouseButton(b))
+				if (Input.GetMouseButton(mouseButton))
 				{
-					button = b;
+					button = mouseButton;
 				}
 			}
 			Vector2 position = Input.mousePosition;
