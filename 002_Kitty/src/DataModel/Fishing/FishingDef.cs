@@ -61,14 +61,14 @@ namespace Kitty.DataModel.Fishing
 			Width = node.Opt<float>("width");
 			LevelRange = new LevelRange(node.Opt("minlevel", 0), node.Opt("maxlevel", int.MaxValue));
 			Catchables = new Dictionary<string, CatchableDef>();
-			foreach (KeyValuePair<string, object> item in node.Opt<IDictionary<string, object>>("catchables", new Dictionary<string, object>()))
+			foreach (KeyValuePair<string, object> catchable in node.Opt<IDictionary<string, object>>("catchables", new Dictionary<string, object>()))
 			{
-				Catchables.Add(item.Key, new CatchableDef(item.Value));
+				Catchables.Add(catchable.Key, new CatchableDef(catchable.Value));
 			}
 			Obstacles = new Dictionary<string, ObstacleDef>();
-			foreach (KeyValuePair<string, object> item in node.Opt<IDictionary<string, object>>("obstacles", new Dictionary<string, object>()))
+			foreach (KeyValuePair<string, object> obstacle in node.Opt<IDictionary<string, object>>("obstacles", new Dictionary<string, object>()))
 			{
-				Obstacles.Add(item.Key, new ObstacleDef(item.Value));
+				Obstacles.Add(obstacle.Key, new ObstacleDef(obstacle.Value));
 			}
 		}
 	}
