@@ -296,9 +296,7 @@ namespace Kitty.Utils
 				realizedTimeFragments.Add(localized.Seconds);
 			}
 
-			var realizedTimeString = string.Join(" ", realizedTimeFragments.ToArray());
-
-			return ReplaceFirst(value, replacementString, realizedTimeString);
+			return ReplaceFirst(value, replacementString, string.Join(" ", realizedTimeFragments.ToArray()));
 		}
 
 		public static string ReplaceCountdownDynamic2Fig(string value, TimeSpan timeSpan, string replacementString)
@@ -365,10 +363,10 @@ namespace Kitty.Utils
 			return text.Substring(0, pos) + replace + text.Substring(pos + search.Length);
 		}
 
-		public static string Get(string value, string numerator, string denominator)
+		public static string Get(string key, string numerator, string denominator)
 		{
 			// Fills the {NUMERATOR} and {DENOMINATOR} placeholders of the localized string.
-			return Get(value, new Dictionary<string, string> { { "{NUMERATOR}", numerator }, { "{DENOMINATOR}", denominator } });
+			return Get(key, new Dictionary<string, string> { { "{NUMERATOR}", numerator }, { "{DENOMINATOR}", denominator } });
 		}
 	}
 }
