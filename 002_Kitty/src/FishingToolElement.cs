@@ -228,14 +228,14 @@ namespace Kitty
             }
 
             // Callbacks
-            void DragDropItem_DragDropStartedEvent(GameObject obj)
+            void DragDropItem_DragDropStartedEvent(GameObject dragCopy)
             {
                 // With none owned, a drag opens the shop instead, and the spawned drag object is
                 // destroyed at once so nothing is carried.
                 if (InventoryManager.InventoryItemCount(ItemDef.ItemType.FishingTool, toolDef.Id) == 0L)
                 {
                     OnBuyMorePressed();
-                    UnityEngine.Object.Destroy(obj);
+                    UnityEngine.Object.Destroy(dragCopy);
                 }
                 else
                 {
@@ -243,7 +243,7 @@ namespace Kitty
                     dragDropItem.gameObject.SetActive(false);
 
                     // Save a ref to this item as it's the thing we're currently dragging
-                    currentDragItem = obj.GetComponent<SGNUIDragDropItem>();
+                    currentDragItem = dragCopy.GetComponent<SGNUIDragDropItem>();
                     currentDragItem.DragDropMovedEvent += OnCurrentDragMoved;
                     currentDragItem.DragDropReleasedEvent += OnCurrentDragReleased;
 
@@ -271,7 +271,7 @@ namespace Kitty
                 GlobalEventDispatcher.DispatchEvent("FISH_TOOL_MOVE_EVENT", screenPos);
             }
 
-            private void OnCurrentDragReleased(GameObject obj)
+            private void OnCurrentDragReleased(GameObject draggedObject)
             {
                 // Listeners hear about the deselect before the drag item is torn down.
                 GlobalEventDispatcher.DispatchEvent("FISH_TOOL_DESELECTED_EVENT", null);
