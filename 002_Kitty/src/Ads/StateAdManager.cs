@@ -46,7 +46,7 @@ namespace Kitty.Ads
     protected StateAdManager()
     {
       def = new AdsDef(Data.Opt<IDictionary<string, object>>(KittyDataManager.Config, ADS_DEF_CONFIG_PATH, null));
-      model = new AdsModel(Data.GetOSD<IDictionary<string, object>>(KittyDataManager.State, ADS_STATE_PATH, (Dictionary<string, object>)Data.Obj()));
+      model = new AdsModel(Data.GetOSD<IDictionary<string, object>>(KittyDataManager.State, ADS_STATE_PATH, Data.Obj()));
     }
 
     public virtual IAsyncTask Init()
@@ -163,7 +163,7 @@ namespace Kitty.Ads
       // E.g. placement "shop" gives "shop-IronSource".
       var trackingItemId = string.Format("{0}-{1}", placementId, AnalyticsItemId);
       IVideoAdTask task = (isSpender && !placementDef.SpendersWatchAds) ?
-        (IVideoAdTask)new FastForwardedVideoTask(reward, trackingItemId) :
+        new FastForwardedVideoTask(reward, trackingItemId) :
         CreateRewardedVideoWatchTask(placementId, reward, trackingItemId);
 
       // The watch is counted and the reward queued on start, not on completion; the pruning window
