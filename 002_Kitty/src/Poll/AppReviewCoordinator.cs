@@ -42,8 +42,7 @@ namespace Kitty.Poll
 		public void Dispose()
 		{
 			onComplete = null;
-			EtceteraAndroidManager.alertButtonClickedEvent -= OnEnjoyCTAButtonClicked;
-			EtceteraAndroidManager.alertCancelledEvent -= OnEnjoyCTACancelled;
+			UnhookAlert();
 		}
 
 		public void BeginReviewFlow()
@@ -64,10 +63,16 @@ namespace Kitty.Poll
 			EtceteraAndroidManager.alertCancelledEvent += OnEnjoyCTACancelled;
 		}
 
-		void OnEnjoyCTACancelled()
+		// Each alert is answered once: its click or its dismissal unhooks both handlers.
+		private void UnhookAlert()
 		{
 			EtceteraAndroidManager.alertButtonClickedEvent -= OnEnjoyCTAButtonClicked;
 			EtceteraAndroidManager.alertCancelledEvent -= OnEnjoyCTACancelled;
+		}
+
+		void OnEnjoyCTACancelled()
+		{
+			UnhookAlert();
 
 			if (onComplete != null)
 			{
@@ -77,8 +82,7 @@ namespace Kitty.Poll
 
 		void OnEnjoyCTAButtonClicked(string buttonText)
 		{
-			EtceteraAndroidManager.alertButtonClickedEvent -= OnEnjoyCTAButtonClicked;
-			EtceteraAndroidManager.alertCancelledEvent -= OnEnjoyCTACancelled;
+			UnhookAlert();
 
 			// The clicked button is recognised by its localized label, so yes and no must localize
 			// to different text.
