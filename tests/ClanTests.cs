@@ -34,7 +34,6 @@ namespace Kitty.Tests
 		static T[] Rows<T>() where T : Component { return Hub.GetComponentsInChildren<T>(); }
 		static GameObject Hud(string field) { return F<GameObject>(Game.World.Container.SocialRegion, field); }
 		static void Frames(int n = 3) { EngineLoop.Run(n, Host.FrameSeconds); }
-		static void TapOn(Component on, string path) { Game.Tap(on.transform.Find(path)); }
 
 		// Enters the world and opens the hub.
 		static void Boot()
@@ -47,7 +46,7 @@ namespace Kitty.Tests
 		// Back to the no-clan view, as a player does: the hub closed and opened again.
 		static void Home()
 		{
-			TapOn(Hub, "closeButton");
+			Game.Tap(Hub, "closeButton");
 			Host.Drag("clanButton", 0, 0);
 		}
 
@@ -58,7 +57,7 @@ namespace Kitty.Tests
 			{
 				Home();
 			}
-			TapOn(Content, "findClanButton");
+			Game.Tap(Content, "findClanButton");
 			Frames();
 			Game.RunUntil(() => Rows<ClanSearchItem>().Length > 0);
 			Game.Tap(Rows<ClanSearchItem>().Single(r => r.ClanProxy.ClanId == clanId));
@@ -71,7 +70,7 @@ namespace Kitty.Tests
 			Game.Tap(F<UIButton>(Content, "joinClanButton"));
 			ClanJoinRequest form = F<ClanJoinRequest>(Hub, "joinRequest");
 			Game.Type(F<TMP_InputFieldNGUI>(form, "requestMessage"), message);
-			TapOn(form, "sendButton");
+			Game.Tap(form, "sendButton");
 			Frames();
 		}
 
@@ -81,12 +80,12 @@ namespace Kitty.Tests
 			{
 				Home();
 			}
-			TapOn(Content, "createClanButton");
+			Game.Tap(Content, "createClanButton");
 			ClanCreateEditUI form = F<ClanCreateEditUI>(Hub, "createEditUI");
 			Game.Type(F<TMP_InputFieldNGUI>(form, "nameInput"), name);
 			Game.Type(F<TMP_InputFieldNGUI>(form, "descriptionInput"), "We like naps");
 			Game.Type(F<TMP_InputFieldNGUI>(form, "minLevelInput"), "3");
-			TapOn(form, "saveButton");
+			Game.Tap(form, "saveButton");
 		}
 
 		// Creates a clan with the start's 50 gems, its price.
@@ -119,7 +118,7 @@ namespace Kitty.Tests
 			Assert.Equal("NoClan", State);
 			// Only the no-clan view's labels show.
 			Assert.Equal(new[] { "createClanButtonText: 50 " + ItemManager.GetIconAssetKey("premium") }, Game.Shown(Panel));
-			TapOn(Hub, "closeButton");
+			Game.Tap(Hub, "closeButton");
 			Assert.Null(F<ClanVH>(Game.World.Container, "clanVH"));
 		}
 
@@ -168,7 +167,7 @@ namespace Kitty.Tests
 				GameServerBackend.Current.Clans["clan-x" + i] = Data.Obj("id", "clan-x" + i, "displayName", "Extra " + i, "language", "en", "players", Data.Obj());
 			}
 			Transform button = F<UIWidget>(Content, "searchListButtonParent").transform;
-			TapOn(Content, "findClanButton");
+			Game.Tap(Content, "findClanButton");
 			Game.RunUntil(() => Rows<ClanSearchItem>().Length == 10);
 			Assert.Equal(new[] { "clan-otters", "clan-foxes" }, Rows<ClanSearchItem>().Take(2).Select(r => r.ClanProxy.ClanId));
 			Assert.True(Content.RecommenedGuildLabelGO.activeSelf);
@@ -184,13 +183,13 @@ namespace Kitty.Tests
 			Content.ReturnSearchListButton();
 			Assert.Equal(home, button.localPosition);
 			Game.Type(Content.SearchTermLabel, "FOX");
-			TapOn(Content, "searchButton");
+			Game.Tap(Content, "searchButton");
 			Game.RunUntil(() => Rows<ClanSearchItem>().Length == 1);
 			Assert.False(Content.RecommenedGuildLabelGO.activeSelf);
 			Game.Type(Content.SearchTermLabel, "zzz");
-			TapOn(Content, "searchButton");
+			Game.Tap(Content, "searchButton");
 			Game.RunUntil(() => Content.NoResultsLabelGO.activeSelf);
-			TapOn(Content, "clearButton");
+			Game.Tap(Content, "clearButton");
 			Game.RunUntil(() => Rows<ClanSearchItem>().Length == 10);
 		}
 
@@ -224,7 +223,7 @@ namespace Kitty.Tests
 			Game.Type(input, new string('a', 120));
 			Frames(1);
 			Assert.Equal(("100 of 100", 100), (Text(form, "characterLimitLabel"), input.text.Length));
-			TapOn(form, "closeFormButton");
+			Game.Tap(form, "closeFormButton");
 			Assert.False(form.gameObject.activeSelf);
 		}
 
@@ -234,7 +233,7 @@ namespace Kitty.Tests
 			Boot();
 			Join("clan-otters");
 			Game.RunUntil(() => Hud("chatButton").activeSelf);
-			TapOn(Content, "leaveClanButton");
+			Game.Tap(Content, "leaveClanButton");
 			Game.RunUntil(() => State == "NoClan");
 			Assert.Null(Mine);
 			Assert.False(Data.Has(StoreClan("clan-otters"), "players." + Me));
@@ -247,14 +246,14 @@ namespace Kitty.Tests
 		{
 			Boot();
 			Create("Cat Club");
-			TapOn(Content, "editClanButton");
+			Game.Tap(Content, "editClanButton");
 			ClanCreateEditUI form = F<ClanCreateEditUI>(Hub, "createEditUI");
 			Assert.Equal("Cat Club", F<TMP_InputFieldNGUI>(form, "nameInput").text);
 			Game.Type(F<TMP_InputFieldNGUI>(form, "nameInput"), "Dog Club");
 			Game.Type(F<TMP_InputFieldNGUI>(form, "minLevelInput"), "15");
-			TapOn(form, "badgeRenderer");
-			TapOn(form, "permissionButton");
-			TapOn(form, "saveButton");
+			Game.Tap(form, "badgeRenderer");
+			Game.Tap(form, "permissionButton");
+			Game.Tap(form, "saveButton");
 			Game.RunUntil(() => Text(Content, "clanMinLevelLabel") == "Min. level: 15");
 			Assert.Equal("Dog Club", Text(Content, "clanNameLabel"));
 			Assert.Equal(("Protected", form.Badge), (Data.Get<string>(StoreClan(Mine.id), "joinPermission"), Data.Get<string>(StoreClan(Mine.id), "displayImage")));
@@ -270,24 +269,24 @@ namespace Kitty.Tests
 			// The hub, opened again, brings the player's clan up to date.
 			Home();
 			Game.RunUntil(() => Mine.pending.Count == 1);
-			TapOn(Hub, "viewRequestsButton");
+			Game.Tap(Hub, "viewRequestsButton");
 			Game.RunUntil(() => Rows<ClanRequestItem>().Length == 1);
 			Assert.Equal(("ClanRequest", "hi", "Cy"), (State, Text(Rows<ClanRequestItem>().Single(), "messageLabel"), Card(Rows<ClanRequestItem>().Single()).Item1));
-			TapOn(Rows<ClanRequestItem>().Single(), "acceptButton");
+			Game.Tap(Rows<ClanRequestItem>().Single(), "acceptButton");
 			Game.RunUntil(() => State == "NoClanRequest");
-			TapOn(Content, "viewMembersButton");
+			Game.Tap(Content, "viewMembersButton");
 			Game.RunUntil(() => Rows<ClanMemberItem>().Length == 2);
 			Assert.Equal(new[] { ("Kitty Keeper", "Leader"), ("Cy", "Member") }, Rows<ClanMemberItem>().Select(Card));
 			ClanMemberItem cy = Rows<ClanMemberItem>().Single(r => r.Contact.UserId == "player-cy");
 			ClanMemberItem self = Rows<ClanMemberItem>().Single(r => r.Contact.UserId == Me);
 			Assert.Equal((true, true), (F<GameObject>(cy, "manageButtonGO").activeSelf, F<GameObject>(cy, "visitButtonGO").activeSelf));
 			Assert.Equal((false, false), (F<GameObject>(self, "manageButtonGO").activeSelf, F<GameObject>(self, "visitButtonGO").activeSelf));
-			TapOn(cy, "manageButtonGO");
-			TapOn(F<ClanPromotionUI>(Hub, "promotionUI"), "promoteButton");
+			Game.Tap(cy, "manageButtonGO");
+			Game.Tap(F<ClanPromotionUI>(Hub, "promotionUI"), "promoteButton");
 			// The list is drawn again: the new row manages Cy as Admin.
 			Game.RunUntil(() => Rows<ClanMemberItem>().Any(r => r != cy && Card(r) == ("Cy", "Admin")));
-			TapOn(Rows<ClanMemberItem>().Single(r => r != cy && r.Contact.UserId == "player-cy"), "manageButtonGO");
-			TapOn(F<ClanPromotionUI>(Hub, "promotionUI"), "kickButton");
+			Game.Tap(Rows<ClanMemberItem>().Single(r => r != cy && r.Contact.UserId == "player-cy"), "manageButtonGO");
+			Game.Tap(F<ClanPromotionUI>(Hub, "promotionUI"), "kickButton");
 			Game.RunUntil(() => Rows<ClanMemberItem>().Length == 1);
 			Assert.False(Data.Has(StoreClan(Mine.id), "players.player-cy"));
 		}
@@ -297,11 +296,11 @@ namespace Kitty.Tests
 		{
 			Boot();
 			Find("clan-otters");
-			TapOn(Content, "viewMembersButton");
+			Game.Tap(Content, "viewMembersButton");
 			Game.RunUntil(() => Rows<ClanMemberItem>().Length == 2);
 			ClanMemberItem ada = Rows<ClanMemberItem>().Single(r => r.Contact.UserId == "player-ada");
 			Assert.Equal((false, true), (F<GameObject>(ada, "manageButtonGO").activeSelf, F<GameObject>(ada, "visitButtonGO").activeSelf));
-			TapOn(ada, "visitButtonGO");
+			Game.Tap(ada, "visitButtonGO");
 			Game.RunUntil(() => KittyGameStateController.Instance.CurrentState is VisitState);
 		}
 
@@ -326,7 +325,7 @@ namespace Kitty.Tests
 			Game.RunUntil(() => KittyChatManager.Instance.Messages.Count == 2);
 			Game.RunUntil(() => Hud("chatButton").activeSelf);
 			Assert.Equal("2", Text(Game.World.Container.SocialRegion, "chatNotificationLabel"));
-			TapOn(Hub, "closeButton");
+			Game.Tap(Hub, "closeButton");
 			Host.Drag("chatButton", 0, 0);
 			ClanChatMenu menu = F<ClanChatMenu>(Game.World.Container, "clanChatMenu");
 			Assert.IsType<ClanChatAction>(Game.World.ActionStateMachine.CurrentState);
@@ -336,12 +335,12 @@ namespace Kitty.Tests
 			Assert.False(Hud("chatNotificationGO").activeSelf);
 			Assert.DoesNotContain(Host.Dump(), l => l.Contains("chatNotificationLabel"));
 			Game.Type(F<TMP_InputFieldNGUI>(menu, "messageInput"), "Hi all");
-			TapOn(menu, "sendButton");
+			Game.Tap(menu, "sendButton");
 			Game.RunUntil(() => menu.Entries.Count == 3);
 			Assert.Equal(("Kitty Keeper", "Hi all", "Member", "now"), (menu.Entries[2].NameLabel.text, Text(menu.Entries[2], "messageLabel"), Text(menu.Entries[2], "rankLabel"), Text(menu.Entries[2], "timeLabel")));
 			GameServerBackend.Current.AppendChat("clan-otters", "TEXT", "Ada", "Still there?", null, Data.Obj("client-id", "player-ada"));
 			Game.RunUntil(() => menu.Entries.Count == 4, 200);
-			TapOn(menu, "closeButton");
+			Game.Tap(menu, "closeButton");
 			Game.RunUntil(() => Game.World.ActionStateMachine.CurrentState is IdleAction);
 			GameServerBackend.Current.AppendChat("clan-otters", "TEXT", "Ada", "Hello?", null, Data.Obj("client-id", "player-ada"));
 			Game.RunUntil(() => Hud("chatNotificationGO").activeSelf, 200);

@@ -24,7 +24,6 @@ namespace Kitty.Tests
 		static CompetitionVH Hub { get { return F<CompetitionVH>(Game.World.Container, "competitionHub"); } }
 		static string TaskState { get { return Hub.TaskContent.stateController.CurrentStateName; } }
 		static void Frames(int n = 3) { EngineLoop.Run(n, Host.FrameSeconds); }
-		static void TapOn(Component on, string path) { Game.Tap(on.transform.Find(path)); }
 		static void Tab(int i) { Game.Tap(F<Transform[]>(Hub.TabContainer, "tabs")[i]); }
 
 		// Enters the world as a member of the clan, then taps the HUD's competition element.
@@ -70,9 +69,9 @@ namespace Kitty.Tests
 			Frames(1);
 			Assert.Equal("60", F<TextMeshPro>(Hub, "scoreLabel").text);
 			// A tap that misses the hub's buttons stays on the hub; its close button closes it.
-			TapOn(Hub, "backdrop");
+			Game.Tap(Hub, "backdrop");
 			Assert.Null(PopupManager.Queue.Current);
-			TapOn(Hub, "closeButton");
+			Game.Tap(Hub, "closeButton");
 			Frames(1);
 			Assert.Null(F<CompetitionVH>(Game.World.Container, "competitionHub"));
 		}
@@ -100,17 +99,17 @@ namespace Kitty.Tests
 		{
 			Boot();
 			Choose(1);
-			TapOn(Hub.TaskContent, "basicTaskProgress/trashButton");
+			Game.Tap(Hub.TaskContent, "basicTaskProgress/trashButton");
 			Assert.Equal(new[] { "Drop this task?" }, Game.Shown("UIRoot/generic/titleLabel: "));
 			Game.TapPopupButton("button1");
 			Assert.Equal((null, "Cooldown"), (Comp.StartedTask, TaskState));
 			int premium = PlayerModel.Instance.CurrencyBalance("premium");
 			PlayerModel.Instance.CurrencyConsume("premium", premium).Apply();
 			PlayerModel.Instance.CurrencyAdd("premium", 4, null).Apply();
-			TapOn(Hub.TaskContent, "getTaskNowButton");
+			Game.Tap(Hub.TaskContent, "getTaskNowButton");
 			Assert.Equal((4, "Cooldown"), (PlayerModel.Instance.CurrencyBalance("premium"), TaskState));
 			PlayerModel.Instance.CurrencyAdd("premium", 3, null).Apply();
-			TapOn(Hub.TaskContent, "getTaskNowButton");
+			Game.Tap(Hub.TaskContent, "getTaskNowButton");
 			Assert.Equal((2, "SelectTask"), (PlayerModel.Instance.CurrencyBalance("premium"), TaskState));
 		}
 
@@ -133,7 +132,7 @@ namespace Kitty.Tests
 			Assert.True(Comp.PlayerOnTaskCooldown && Comp.StartedTask == null);
 			PlayerModel.Instance.CurrencyAdd("premium", 10, null).Apply();
 			Tab(0);
-			TapOn(Hub.TaskContent, "getTaskNowButton");
+			Game.Tap(Hub.TaskContent, "getTaskNowButton");
 			Assert.True(Data.Get<long>(GS.Api.State, "competition.cooldown") <= DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
 		}
 
@@ -163,7 +162,7 @@ namespace Kitty.Tests
 		{
 			Boot();
 			Tab(2);
-			TapOn(Hub.LeagueContent, "leaderboardButton");
+			Game.Tap(Hub.LeagueContent, "leaderboardButton");
 			Game.RunUntil(() => Hub.GlobalLeaderboard.gameObject.activeSelf);
 			List<GlobalLeaderboardEntry> rows = F<List<GlobalLeaderboardEntry>>(Hub.GlobalLeaderboard, "entries");
 			Assert.Equal(new[] { "Sly Foxes", "River Otters", "Night Owls" }, rows.Where(r => r.gameObject.activeSelf).Select(r => F<TextMeshPro>(r, "nameLabel").text));
@@ -173,11 +172,11 @@ namespace Kitty.Tests
 			Game.Tap(rows[0]);
 			ClanVH page = F<ClanVH>(F<ICompetitionUC[]>(Hub, "uiControllers")[2], "clanInfo");
 			Game.RunUntil(() => page.ViewedProxy != null && page.ViewedProxy.ClanId == "clan-foxes" && F<TextMeshPro>(page.Content, "clanNameLabel").text == "Sly Foxes");
-			TapOn(page, "closeButton");
+			Game.Tap(page, "closeButton");
 			Assert.False(page.gameObject.activeSelf);
-			TapOn(Hub.GlobalLeaderboard, "dismissButton");
+			Game.Tap(Hub.GlobalLeaderboard, "dismissButton");
 			Assert.False(Hub.GlobalLeaderboard.gameObject.activeSelf);
-			TapOn(Hub.LeagueContent, "leaderboardButton");
+			Game.Tap(Hub.LeagueContent, "leaderboardButton");
 			Game.RunUntil(() => Hub.GlobalLeaderboard.gameObject.activeSelf);
 			Game.Tap(rows[1]);
 			// Closing the hub with the page open takes the page's object away and leaves no tab listener behind.
@@ -221,7 +220,7 @@ namespace Kitty.Tests
 			Assert.Equal(new[] { "taskRenderers0/taskDesc: Deliver 4 bread", "taskRenderers1/taskDesc: Deliver 4 wheat" },
 				Game.Shown("UIRoot/WorldUI/NextTasksTooltip/").Where(l => l.Contains("taskDesc")));
 			Game.Pointer(at, false);
-			TapOn(Hub.TaskContent, "getNewTaskButton");
+			Game.Tap(Hub.TaskContent, "getNewTaskButton");
 			Assert.Equal(new[] { "New tasks?" }, Game.Shown("UIRoot/generic/titleLabel: "));
 			Game.TapPopupButton("button1");
 			Assert.Equal("SelectTask", TaskState);
@@ -276,21 +275,21 @@ namespace Kitty.Tests
 			Assert.True(hud.NoticeGO.activeSelf);
 			Assert.Equal((1, true, "#2"), (Hub.TabContainer.CurrentTab, F<GameObject>(Hub.ClanStandings, "leagueResultGO").activeSelf, F<TextMeshPro>(Hub.ClanStandings, "leagueResultRankLabel").text));
 			int premium = PlayerModel.Instance.CurrencyBalance("premium");
-			TapOn(Hub.ClanStandings, "leagueResultGO/claimLeagueBonusButton");
+			Game.Tap(Hub.ClanStandings, "leagueResultGO/claimLeagueBonusButton");
 			Game.RunUntil(() => Hub.TabContainer.CurrentTab == 3);
 			Assert.Equal(premium + 5, PlayerModel.Instance.CurrencyBalance("premium"));
 			premium += 5;
 			// Without a choice for the reached group the claim is ignored.
-			TapOn(Hub.RewardContent, "claimButton");
+			Game.Tap(Hub.RewardContent, "claimButton");
 			Frames();
 			Assert.False(Comp.State.CollectedCheckpointRewards);
 			Game.Tap(F<List<CompetitionRewardEntry>>(F<List<CompetitionRewardGroup>>(Hub.RewardContent, "rewardGroups")[0], "entries")[1]);
-			TapOn(Hub.Tooltip, "chooseButton");
+			Game.Tap(Hub.Tooltip, "chooseButton");
 			Assert.Equal("l1-b", Comp.RewardGroupVOs[0].SelectedEntry.Guid);
-			TapOn(Hub.RewardContent, "claimButton");
+			Game.Tap(Hub.RewardContent, "claimButton");
 			Game.RunUntil(() => Comp.State.CollectedCheckpointRewards);
 			Assert.Equal((premium + 2, 0), (PlayerModel.Instance.CurrencyBalance("premium"), Hub.TabContainer.CurrentTab));
-			TapOn(Hub, "closeButton");
+			Game.Tap(Hub, "closeButton");
 			Assert.False(hud.NoticeGO.activeSelf);
 		}
 
@@ -302,7 +301,7 @@ namespace Kitty.Tests
 			LeagueInfoVH[] slots = F<LeagueInfoVH[]>(Hub.LeagueContent, "leagueInfo");
 			Assert.Equal(new[] { ("league1", "Bronze League"), ("league2", "Silver League") }, slots.Select(s => (s.LeagueId, F<TextMeshPro>(s, "leagueNameLabel").text)));
 			Assert.Equal("icon_GuildBadge01,icon_GuildBadge04,", F<Kitty.Social.Clans.ClanBadgeRenderer>(slots[0], "badgeRenderer").SeralizeCurrentBadge());
-			TapOn(slots[1], "leagueInfoButton");
+			Game.Tap(slots[1], "leagueInfoButton");
 			Assert.Equal("4 tasks, 3 checkpoints", F<TextMeshPro>(Hub.Tooltip, "bodyLabel").text);
 		}
 	}

@@ -59,6 +59,9 @@ namespace Kitty.Tests
 		/// <summary>What the host does on an object: a touch held for frames, a drag by dx, dy pixels, text typed into it.</summary>
 		public static void Tap(Component target, int frames = 5) { Host.Drag(target.gameObject, 0, 0, frames); }
 
+		/// <summary>A tap on the object at path below a view.</summary>
+		public static void Tap(Component on, string path) { Tap(on.transform.Find(path)); }
+
 		public static void Drag(Component target, float dx, float dy) { Host.Drag(target.gameObject, dx, dy); }
 
 		public static void Type(Component field, string text) { Host.Type(field.gameObject, text); }

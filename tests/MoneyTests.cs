@@ -45,9 +45,8 @@ namespace Kitty.Tests
 		static void Config(string path, object value) { Data.Set(KittyDataManager.Config, path, value); }
 		static int SetUps(string log) { return log.Split("Initializing IAP.").Length - 1; }
 
-		// The HUD's gems (its add-gems button) and the named button of the view shown.
+		// The HUD's gems (its add-gems button).
 		static void TapGems() { Host.Drag("hardCurrencyWidget", 0, 0); }
-		static void Tap(Component view, string button) { Game.Tap(view.transform.Find(button)); }
 
 		// Boots into the world and opens the shop from the HUD's add-gems button, until the store is set up.
 		static void OpenShop()
@@ -85,10 +84,10 @@ namespace Kitty.Tests
 			Assert.Equal(1, SetUps(Output.Of(OpenShop)));
 			Assert.Equal(new[] { "starterpack", "gems-small", "gems-large" }, All<IAPShopItem>().Select(i => i.Def.Id));
 			Assert.Contains(Host.Dump(), l => l.EndsWith("IAPShopItem/costLabel: $0.99"));
-			Tap(All<IAPShopMenu>()[0], "popular");
+			Game.Tap(All<IAPShopMenu>()[0], "popular");
 			Assert.Equal(new[] { "gems-large" }, All<IAPShopItem>().Select(i => i.Def.Id));
 			// Set up already: a second shop lists at once.
-			Tap(All<IAPShopMenu>()[0], "closeButton");
+			Game.Tap(All<IAPShopMenu>()[0], "closeButton");
 			Assert.Equal(0, SetUps(Output.Of(() => { TapGems(); EngineLoop.Run(2); })));
 			Assert.Equal(3, All<IAPShopItem>().Length);
 		}
@@ -177,7 +176,7 @@ namespace Kitty.Tests
 			var offer = (UnityCustomerRelationshipEvent)Field(WorldUI.Instance.StarterPackPopup, "crmEvent");
 			Assert.True(offer.IsSeen);
 			// "ok" asks the store for the event's package; unpaid, nothing changes.
-			Tap(WorldUI.Instance.StarterPackPopup, "buyButton");
+			Game.Tap(WorldUI.Instance.StarterPackPopup, "buyButton");
 			EngineLoop.Run(2);
 			Assert.True(offer.IsComplete);
 			Assert.Equal(50, Premium);

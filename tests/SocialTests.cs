@@ -55,7 +55,6 @@ namespace Kitty.Tests
 		static void Seconds(float s) { EngineLoop.Run((int)(s * 30) + 1, Host.FrameSeconds); }
 
 		// Taps the button at that path under the object (a visited town's, a card's).
-		static void TapOn(Component on, string path) { Game.Tap(on.transform.Find(path)); }
 
 		// Opens the hub and waits for its cards.
 		static SocialFriendItem[] OpenHub(int cards)
@@ -69,14 +68,14 @@ namespace Kitty.Tests
 		// Taps visit on the friend's card in the hub and waits until the visit is entered.
 		static VisitState Visit(string userId, int cards = 2)
 		{
-			TapOn(OpenHub(cards).Single(c => c.Contact.UserId == userId), "visitButtonGO");
+			Game.Tap(OpenHub(cards).Single(c => c.Contact.UserId == userId), "visitButtonGO");
 			Game.RunUntil(() => Visiting != null && Visiting.Container != null && Visiting.Container.Contact != null);
 			return Visiting;
 		}
 
 		static void Back()
 		{
-			TapOn(Visiting.Container, "exitButton");
+			Game.Tap(Visiting.Container, "exitButton");
 			Game.RunUntil(() => Game.World != null && Game.World.Container != null);
 		}
 
@@ -102,9 +101,9 @@ namespace Kitty.Tests
 			Assert.True(Game.World.Container.SocialVH.gameObject.activeInHierarchy);
 			Assert.Equal(new[] { "npc-granny", "player-ada" }, cards.Select(c => c.Contact.UserId));
 			// A tap that misses the hub's buttons stays on the hub (the world's chest lies under its centre).
-			TapOn(Game.World.Container.SocialVH, "backdrop");
+			Game.Tap(Game.World.Container.SocialVH, "backdrop");
 			Assert.Null(PopupManager.Queue.Current);
-			TapOn(cards[1], "visitButtonGO");
+			Game.Tap(cards[1], "visitButtonGO");
 			Assert.Equal("player-ada", Data.Get<string>(F<PropertyContainer>(Visiting, "stateData"), "userId"));
 		}
 
@@ -133,7 +132,7 @@ namespace Kitty.Tests
 			Assert.Equal("Level 3", F<TextMeshPro>(card, "playerLevelText").text);
 			Assert.Equal("portrait-bo", F<UITexture>(card, "playerPortrait").mainTexture.name);
 			Game.RunUntil(() => F<GameObject>(card, "clanBadgeContainer").activeSelf);
-			TapOn(Game.World.Container.SocialVH, "closeButton");
+			Game.Tap(Game.World.Container.SocialVH, "closeButton");
 			Assert.False(Game.World.Container.SocialVH.gameObject.activeSelf);
 		}
 
@@ -222,11 +221,11 @@ namespace Kitty.Tests
 			Game.Boot();
 			Befriend("player-bo");
 			VisitState visit = Visit("player-bo");
-			TapOn(visit.Container, "unfriendableContainer/removeFriendButton");
+			Game.Tap(visit.Container, "unfriendableContainer/removeFriendButton");
 			Game.RunUntil(() => visit.Container.ContactFriendability == VisitUI.Friendability.Friendable);
 			Assert.Empty(Friends);
 			Assert.True(F<GameObject>(visit.Container, "friendableContainer").activeSelf);
-			TapOn(visit.Container, "friendableContainer/addFriendButton");
+			Game.Tap(visit.Container, "friendableContainer/addFriendButton");
 			Game.RunUntil(() => visit.Container.ContactFriendability == VisitUI.Friendability.Unfriendable);
 			Assert.Equal(new[] { "player-bo" }, Friends.Keys);
 			Assert.False(F<GameObject>(visit.Container, "friendableContainer").activeSelf);
@@ -274,7 +273,7 @@ namespace Kitty.Tests
 			Assert.Equal("help-ada-1", menu.Requests.Single().RequestId);
 			bool completed = false;
 			SocialHelpManager.RequestCompletedEvent += () => completed = true;
-			TapOn(Visiting.Container, "helpButtonGO");
+			Game.Tap(Visiting.Container, "helpButtonGO");
 			Game.RunUntil(() => completed);
 			Assert.Equal(Me, Data.Get<string>(Requests("player-ada").Single(), "completedBy"));
 			Assert.Empty(menu.Requests);
